@@ -1,0 +1,7 @@
+namespace irdb;
+
+public struct IndexRange
+{
+  public int startRange;
+  public int endRange;
+}

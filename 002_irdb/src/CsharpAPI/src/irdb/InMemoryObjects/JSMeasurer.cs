@@ -1,0 +1,10 @@
+namespace irdb;
+
+public interface JSMeasurer
+{
+  int getStringLength();
+
+  int getStructSize();
+
+  bool containsStrings();
+}

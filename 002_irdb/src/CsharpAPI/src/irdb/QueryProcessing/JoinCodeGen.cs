@@ -1,0 +1,6 @@
+namespace irdb;
+
+public enum JoinCodeGen
+{
+	THREAD_SETUP, INNER_ASSIGN
+}

@@ -1,0 +1,6 @@
+namespace irdb;
+
+public enum JoinType
+{
+	INNER, LEFT, RIGHT, FULL_OUTER
+}

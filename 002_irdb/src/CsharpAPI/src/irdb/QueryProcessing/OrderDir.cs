@@ -1,0 +1,6 @@
+namespace irdb;
+
+public enum OrderDir
+{
+    ASC, DESC
+}

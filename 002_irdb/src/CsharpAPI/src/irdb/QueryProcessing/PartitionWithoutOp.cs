@@ -1,0 +1,9 @@
+namespace irdb;
+
+public enum PartitionWithoutOp
+{
+  NONE,
+  EXPRESSION,
+  FIRST,
+  LAST
+}

@@ -1,0 +1,7 @@
+namespace irdb;
+
+public enum QueryTableType
+{
+	TABLE, SUBQUERY, INFORMATION_SCHEMA, DYNAMIC_TABLE, STORED_FUNCTION, PIVOT
+
+}

@@ -1,0 +1,8 @@
+namespace irdb;
+
+public enum ReloadGCType
+{
+  NONE,
+  DELAYED_SHREAD,
+  ALL_CASES
+}

@@ -1,0 +1,10 @@
+namespace irdb;
+
+public enum SetOperation
+{
+	UNION_ALL,
+	UNION,
+	INTERSECT,
+	EXCEPT,
+	UNION_ALL_NOLASTNULL
+}

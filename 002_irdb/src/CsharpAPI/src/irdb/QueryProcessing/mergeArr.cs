@@ -1,0 +1,3 @@
+namespace irdb;
+
+public delegate int mergeArr(int2p param);

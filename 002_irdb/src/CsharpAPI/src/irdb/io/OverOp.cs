@@ -1,0 +1,11 @@
+namespace irdb;
+
+public enum OverOp
+{
+    NONE,
+    SUM,
+    RANK,
+    DENSE_RANK,
+    MIN,
+    MAX
+}

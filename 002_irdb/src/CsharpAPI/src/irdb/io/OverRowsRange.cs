@@ -1,0 +1,7 @@
+namespace irdb;
+
+public enum OverRowsRange
+{
+  ENTIRE_PARTITION,
+  ROWS_UNBOUNDED_PRECEDING
+}

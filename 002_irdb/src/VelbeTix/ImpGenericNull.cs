@@ -1,0 +1,9 @@
+namespace jalrimex
+{
+    public class ImpGenericNull
+    {
+        public ImpGenericNull()
+        {
+        }
+    }
+}

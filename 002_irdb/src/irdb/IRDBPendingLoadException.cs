@@ -1,0 +1,11 @@
+using System;
+
+namespace irdb
+{
+	public class IRDBPendingLoadException : Exception
+	{
+		public IRDBPendingLoadException()
+		{
+		}
+	}
+}

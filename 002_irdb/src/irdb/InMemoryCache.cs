@@ -1,0 +1,10 @@
+using System.Collections.Concurrent;
+
+namespace irdb
+{
+    public class InMemoryCacheItem
+    {
+        public int count;
+        public InMemoryTable table;
+    }
+}

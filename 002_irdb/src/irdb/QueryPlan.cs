@@ -1,0 +1,9 @@
+namespace irdb
+{
+    public class QueryPlan
+    {
+        private QueryPlan(InMemoryQuery query, InMemoryDatabase db)
+        {
+        }
+    }
+}

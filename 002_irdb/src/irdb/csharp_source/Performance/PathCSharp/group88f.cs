@@ -1,0 +1,487 @@
+using System;
+
+namespace irdb
+{
+
+public struct group88f : System.IEquatable<group88f>, System.IComparable<group88f>
+{
+	public long n1;
+	public long n2;
+	public long n3;
+	public long n4;
+	public long n5;
+	public long n6;
+	public long n7;
+	public long n8;
+	public long n9;
+	public long n10;
+	public long n11;
+	public long n12;
+	public long n13;
+	public long n14;
+	public long n15;
+	public long n16;
+	public long n17;
+	public long n18;
+	public long n19;
+	public long n20;
+	public long n21;
+	public long n22;
+	public long n23;
+	public long n24;
+	public long n25;
+	public long n26;
+	public long n27;
+	public long n28;
+	public long n29;
+	public long n30;
+	public long n31;
+	public long n32;
+	public long n33;
+	public long n34;
+	public long n35;
+	public long n36;
+	public long n37;
+	public long n38;
+	public long n39;
+	public long n40;
+	public long n41;
+	public long n42;
+	public long n43;
+	public long n44;
+	public long n45;
+	public long n46;
+	public long n47;
+	public long n48;
+	public long n49;
+	public long n50;
+	public long n51;
+	public long n52;
+	public long n53;
+	public long n54;
+	public long n55;
+	public long n56;
+	public long n57;
+	public long n58;
+	public long n59;
+	public long n60;
+	public long n61;
+	public long n62;
+	public long n63;
+	public long n64;
+	public long n65;
+	public long n66;
+	public long n67;
+	public long n68;
+	public long n69;
+	public long n70;
+	public long n71;
+	public long n72;
+	public long n73;
+	public long n74;
+	public long n75;
+	public long n76;
+	public long n77;
+	public long n78;
+	public long n79;
+	public long n80;
+	public long n81;
+	public long n82;
+	public long n83;
+	public long n84;
+	public long n85;
+	public long n86;
+	public long n87;
+	public long n88;
+
+	public group88f (long p1, long p2, long p3, long p4, long p5, long p6, long p7, long p8, long p9, long p10, long p11, long p12, long p13, long p14, long p15, long p16, long p17, long p18, long p19, long p20, long p21, long p22, long p23, long p24, long p25, long p26, long p27, long p28, long p29, long p30, long p31, long p32, long p33, long p34, long p35, long p36, long p37, long p38, long p39, long p40, long p41, long p42, long p43, long p44, long p45, long p46, long p47, long p48, long p49, long p50, long p51, long p52, long p53, long p54, long p55, long p56, long p57, long p58, long p59, long p60, long p61, long p62, long p63, long p64, long p65, long p66, long p67, long p68, long p69, long p70, long p71, long p72, long p73, long p74, long p75, long p76, long p77, long p78, long p79, long p80, long p81, long p82, long p83, long p84, long p85, long p86, long p87, long p88)
+	{
+
+		n1 = p1;
+		n2 = p2;
+		n3 = p3;
+		n4 = p4;
+		n5 = p5;
+		n6 = p6;
+		n7 = p7;
+		n8 = p8;
+		n9 = p9;
+		n10 = p10;
+		n11 = p11;
+		n12 = p12;
+		n13 = p13;
+		n14 = p14;
+		n15 = p15;
+		n16 = p16;
+		n17 = p17;
+		n18 = p18;
+		n19 = p19;
+		n20 = p20;
+		n21 = p21;
+		n22 = p22;
+		n23 = p23;
+		n24 = p24;
+		n25 = p25;
+		n26 = p26;
+		n27 = p27;
+		n28 = p28;
+		n29 = p29;
+		n30 = p30;
+		n31 = p31;
+		n32 = p32;
+		n33 = p33;
+		n34 = p34;
+		n35 = p35;
+		n36 = p36;
+		n37 = p37;
+		n38 = p38;
+		n39 = p39;
+		n40 = p40;
+		n41 = p41;
+		n42 = p42;
+		n43 = p43;
+		n44 = p44;
+		n45 = p45;
+		n46 = p46;
+		n47 = p47;
+		n48 = p48;
+		n49 = p49;
+		n50 = p50;
+		n51 = p51;
+		n52 = p52;
+		n53 = p53;
+		n54 = p54;
+		n55 = p55;
+		n56 = p56;
+		n57 = p57;
+		n58 = p58;
+		n59 = p59;
+		n60 = p60;
+		n61 = p61;
+		n62 = p62;
+		n63 = p63;
+		n64 = p64;
+		n65 = p65;
+		n66 = p66;
+		n67 = p67;
+		n68 = p68;
+		n69 = p69;
+		n70 = p70;
+		n71 = p71;
+		n72 = p72;
+		n73 = p73;
+		n74 = p74;
+		n75 = p75;
+		n76 = p76;
+		n77 = p77;
+		n78 = p78;
+		n79 = p79;
+		n80 = p80;
+		n81 = p81;
+		n82 = p82;
+		n83 = p83;
+		n84 = p84;
+		n85 = p85;
+		n86 = p86;
+		n87 = p87;
+		n88 = p88;
+	}
+
+	public override bool Equals (object that)
+	{
+		if (!(that is group88f)) {
+			return false;
+		}
+		return Equals ((group88f)that);
+	}
+
+	public bool Equals (group88f that)
+	{
+		return n1 == that.n1 && n2 == that.n2 && n3 == that.n3 && n4 == that.n4 && n5 == that.n5 && n6 == that.n6 && n7 == that.n7 && n8 == that.n8 && n9 == that.n9 && n10 == that.n10 && n11 == that.n11 && n12 == that.n12 && n13 == that.n13 && n14 == that.n14 && n15 == that.n15 && n16 == that.n16 && n17 == that.n17 && n18 == that.n18 && n19 == that.n19 && n20 == that.n20 && n21 == that.n21 && n22 == that.n22 && n23 == that.n23 && n24 == that.n24 && n25 == that.n25 && n26 == that.n26 && n27 == that.n27 && n28 == that.n28 && n29 == that.n29 && n30 == that.n30 && n31 == that.n31 && n32 == that.n32 && n33 == that.n33 && n34 == that.n34 && n35 == that.n35 && n36 == that.n36 && n37 == that.n37 && n38 == that.n38 && n39 == that.n39 && n40 == that.n40 && n41 == that.n41 && n42 == that.n42 && n43 == that.n43 && n44 == that.n44 && n45 == that.n45 && n46 == that.n46 && n47 == that.n47 && n48 == that.n48 && n49 == that.n49 && n50 == that.n50 && n51 == that.n51 && n52 == that.n52 && n53 == that.n53 && n54 == that.n54 && n55 == that.n55 && n56 == that.n56 && n57 == that.n57 && n58 == that.n58 && n59 == that.n59 && n60 == that.n60 && n61 == that.n61 && n62 == that.n62 && n63 == that.n63 && n64 == that.n64 && n65 == that.n65 && n66 == that.n66 && n67 == that.n67 && n68 == that.n68 && n69 == that.n69 && n70 == that.n70 && n71 == that.n71 && n72 == that.n72 && n73 == that.n73 && n74 == that.n74 && n75 == that.n75 && n76 == that.n76 && n77 == that.n77 && n78 == that.n78 && n79 == that.n79 && n80 == that.n80 && n81 == that.n81 && n82 == that.n82 && n83 == that.n83 && n84 == that.n84 && n85 == that.n85 && n86 == that.n86 && n87 == that.n87 && n88 == that.n88;
+	}
+
+	public static bool operator == (group88f lhs, group88f rhs)
+	{
+		return lhs.Equals (rhs);
+	}
+
+	public static bool operator != (group88f lhs, group88f rhs)
+	{
+		return !lhs.Equals (rhs);
+	}
+
+	public override int GetHashCode ()
+	{
+		return n1.GetHashCode () + n2.GetHashCode () * 37 + n3.GetHashCode () * 59 + n4.GetHashCode () * 79 + n5.GetHashCode () * 103 + n6.GetHashCode () * 131 + n7.GetHashCode () * 157 + n8.GetHashCode () * 181 + n9.GetHashCode () * 211 + n10.GetHashCode () * 239 + n11.GetHashCode () * 269 + n12.GetHashCode () * 293 + n13.GetHashCode () * 331 + n14.GetHashCode () * 359 + n15.GetHashCode () * 389 + n16.GetHashCode () * 421 + n17.GetHashCode () * 449 + n18.GetHashCode () * 479 + n19.GetHashCode () * 509 + n20.GetHashCode () * 557 + n21.GetHashCode () * 587 + n22.GetHashCode () * 613 + n23.GetHashCode () * 643 + n24.GetHashCode () * 673 + n25.GetHashCode () * 709 + n26.GetHashCode () * 743 + n27.GetHashCode () * 773 + n28.GetHashCode () * 821 + n29.GetHashCode () * 853 + n30.GetHashCode () * 881 + n31.GetHashCode () * 919 + n32.GetHashCode () * 953 + n33.GetHashCode () * 991 + n34.GetHashCode () * 1021 + n35.GetHashCode () * 1051 + n36.GetHashCode () * 1091 + n37.GetHashCode () * 1117 + n38.GetHashCode () * 1163 + n39.GetHashCode () * 1201 + n40.GetHashCode () * 1231 + n41.GetHashCode () * 1279 + n42.GetHashCode () * 1301 + n43.GetHashCode () * 1327 + n44.GetHashCode () * 1399 + n45.GetHashCode () * 1433 + n46.GetHashCode () * 1459 + n47.GetHashCode () * 1489 + n48.GetHashCode () * 1531 + n49.GetHashCode () * 1567 + n50.GetHashCode () * 1601 + n51.GetHashCode () * 1621 + n52.GetHashCode () * 1667 + n53.GetHashCode () * 1709 + n54.GetHashCode () * 1747 + n55.GetHashCode () * 1787 + n56.GetHashCode () * 1831 + n57.GetHashCode () * 1873 + n58.GetHashCode () * 1907 + n59.GetHashCode () * 1951 + n60.GetHashCode () * 1997 + n61.GetHashCode () * 2027 + n62.GetHashCode () * 2069 + n63.GetHashCode () * 2099 + n64.GetHashCode () * 2137 + n65.GetHashCode () * 2179 + n66.GetHashCode () * 2237 + n67.GetHashCode () * 2269 + n68.GetHashCode () * 2297 + n69.GetHashCode () * 2341 + n70.GetHashCode () * 2377 + n71.GetHashCode () * 2399 + n72.GetHashCode () * 2441 + n73.GetHashCode () * 2477 + n74.GetHashCode () * 2543 + n75.GetHashCode () * 2591 + n76.GetHashCode () * 2633 + n77.GetHashCode () * 2671 + n78.GetHashCode () * 2693 + n79.GetHashCode () * 2719 + n80.GetHashCode () * 2753 + n81.GetHashCode () * 2797 + n82.GetHashCode () * 2837 + n83.GetHashCode () * 2879 + n84.GetHashCode () * 2917 + n85.GetHashCode () * 2963 + n86.GetHashCode () * 3011 + n87.GetHashCode () * 3049 + n88.GetHashCode () * 3089;
+	}
+
+	public int CompareTo (group88f other)
+	{
+		int a = n1.CompareTo (other.n1);
+		if (a == 0) {
+			a = n2.CompareTo (other.n2);
+			if (a == 0) {
+				a = n3.CompareTo (other.n3);
+				if (a == 0) {
+					a = n4.CompareTo (other.n4);
+					if (a == 0) {
+						a = n5.CompareTo (other.n5);
+						if (a == 0) {
+							a = n6.CompareTo (other.n6);
+							if (a == 0) {
+								a = n7.CompareTo (other.n7);
+								if (a == 0) {
+									a = n8.CompareTo (other.n8);
+									if (a == 0) {
+										a = n9.CompareTo (other.n9);
+										if (a == 0) {
+											a = n10.CompareTo (other.n10);
+											if (a == 0) {
+												a = n11.CompareTo (other.n11);
+												if (a == 0) {
+													a = n12.CompareTo (other.n12);
+													if (a == 0) {
+														a = n13.CompareTo (other.n13);
+														if (a == 0) {
+															a = n14.CompareTo (other.n14);
+															if (a == 0) {
+																a = n15.CompareTo (other.n15);
+																if (a == 0) {
+																	a = n16.CompareTo (other.n16);
+																	if (a == 0) {
+																		a = n17.CompareTo (other.n17);
+																		if (a == 0) {
+																			a = n18.CompareTo (other.n18);
+																			if (a == 0) {
+																				a = n19.CompareTo (other.n19);
+																				if (a == 0) {
+																					a = n20.CompareTo (other.n20);
+																					if (a == 0) {
+																						a = n21.CompareTo (other.n21);
+																						if (a == 0) {
+																							a = n22.CompareTo (other.n22);
+																							if (a == 0) {
+																								a = n23.CompareTo (other.n23);
+																								if (a == 0) {
+																									a = n24.CompareTo (other.n24);
+																									if (a == 0) {
+																										a = n25.CompareTo (other.n25);
+																										if (a == 0) {
+																											a = n26.CompareTo (other.n26);
+																											if (a == 0) {
+																												a = n27.CompareTo (other.n27);
+																												if (a == 0) {
+																													a = n28.CompareTo (other.n28);
+																													if (a == 0) {
+																														a = n29.CompareTo (other.n29);
+																														if (a == 0) {
+																															a = n30.CompareTo (other.n30);
+																															if (a == 0) {
+																																a = n31.CompareTo (other.n31);
+																																if (a == 0) {
+																																	a = n32.CompareTo (other.n32);
+																																	if (a == 0) {
+																																		a = n33.CompareTo (other.n33);
+																																		if (a == 0) {
+																																			a = n34.CompareTo (other.n34);
+																																			if (a == 0) {
+																																				a = n35.CompareTo (other.n35);
+																																				if (a == 0) {
+																																					a = n36.CompareTo (other.n36);
+																																					if (a == 0) {
+																																						a = n37.CompareTo (other.n37);
+																																						if (a == 0) {
+																																							a = n38.CompareTo (other.n38);
+																																							if (a == 0) {
+																																								a = n39.CompareTo (other.n39);
+																																								if (a == 0) {
+																																									a = n40.CompareTo (other.n40);
+																																									if (a == 0) {
+																																										a = n41.CompareTo (other.n41);
+																																										if (a == 0) {
+																																											a = n42.CompareTo (other.n42);
+																																											if (a == 0) {
+																																												a = n43.CompareTo (other.n43);
+																																												if (a == 0) {
+																																													a = n44.CompareTo (other.n44);
+																																													if (a == 0) {
+																																														a = n45.CompareTo (other.n45);
+																																														if (a == 0) {
+																																															a = n46.CompareTo (other.n46);
+																																															if (a == 0) {
+																																																a = n47.CompareTo (other.n47);
+																																																if (a == 0) {
+																																																	a = n48.CompareTo (other.n48);
+																																																	if (a == 0) {
+																																																		a = n49.CompareTo (other.n49);
+																																																		if (a == 0) {
+																																																			a = n50.CompareTo (other.n50);
+																																																			if (a == 0) {
+																																																				a = n51.CompareTo (other.n51);
+																																																				if (a == 0) {
+																																																					a = n52.CompareTo (other.n52);
+																																																					if (a == 0) {
+																																																						a = n53.CompareTo (other.n53);
+																																																						if (a == 0) {
+																																																							a = n54.CompareTo (other.n54);
+																																																							if (a == 0) {
+																																																								a = n55.CompareTo (other.n55);
+																																																								if (a == 0) {
+																																																									a = n56.CompareTo (other.n56);
+																																																									if (a == 0) {
+																																																										a = n57.CompareTo (other.n57);
+																																																										if (a == 0) {
+																																																											a = n58.CompareTo (other.n58);
+																																																											if (a == 0) {
+																																																												a = n59.CompareTo (other.n59);
+																																																												if (a == 0) {
+																																																													a = n60.CompareTo (other.n60);
+																																																													if (a == 0) {
+																																																														a = n61.CompareTo (other.n61);
+																																																														if (a == 0) {
+																																																															a = n62.CompareTo (other.n62);
+																																																															if (a == 0) {
+																																																																a = n63.CompareTo (other.n63);
+																																																																if (a == 0) {
+																																																																	a = n64.CompareTo (other.n64);
+																																																																	if (a == 0) {
+																																																																		a = n65.CompareTo (other.n65);
+																																																																		if (a == 0) {
+																																																																			a = n66.CompareTo (other.n66);
+																																																																			if (a == 0) {
+																																																																				a = n67.CompareTo (other.n67);
+																																																																				if (a == 0) {
+																																																																					a = n68.CompareTo (other.n68);
+																																																																					if (a == 0) {
+																																																																						a = n69.CompareTo (other.n69);
+																																																																						if (a == 0) {
+																																																																							a = n70.CompareTo (other.n70);
+																																																																							if (a == 0) {
+																																																																								a = n71.CompareTo (other.n71);
+																																																																								if (a == 0) {
+																																																																									a = n72.CompareTo (other.n72);
+																																																																									if (a == 0) {
+																																																																										a = n73.CompareTo (other.n73);
+																																																																										if (a == 0) {
+																																																																											a = n74.CompareTo (other.n74);
+																																																																											if (a == 0) {
+																																																																												a = n75.CompareTo (other.n75);
+																																																																												if (a == 0) {
+																																																																													a = n76.CompareTo (other.n76);
+																																																																													if (a == 0) {
+																																																																														a = n77.CompareTo (other.n77);
+																																																																														if (a == 0) {
+																																																																															a = n78.CompareTo (other.n78);
+																																																																															if (a == 0) {
+																																																																																a = n79.CompareTo (other.n79);
+																																																																																if (a == 0) {
+																																																																																	a = n80.CompareTo (other.n80);
+																																																																																	if (a == 0) {
+																																																																																		a = n81.CompareTo (other.n81);
+																																																																																		if (a == 0) {
+																																																																																			a = n82.CompareTo (other.n82);
+																																																																																			if (a == 0) {
+																																																																																				a = n83.CompareTo (other.n83);
+																																																																																				if (a == 0) {
+																																																																																					a = n84.CompareTo (other.n84);
+																																																																																					if (a == 0) {
+																																																																																						a = n85.CompareTo (other.n85);
+																																																																																						if (a == 0) {
+																																																																																							a = n86.CompareTo (other.n86);
+																																																																																							if (a == 0) {
+																																																																																								a = n87.CompareTo (other.n87);
+																																																																																								if (a == 0) {
+																																																																																									return n88.CompareTo (other.n88);
+																																																																																								}
+																																																																																							}
+																																																																																						}
+																																																																																					}
+																																																																																				}
+																																																																																			}
+																																																																																		}
+																																																																																	}
+																																																																																}
+																																																																															}
+																																																																														}
+																																																																													}
+																																																																												}
+																																																																											}
+																																																																										}
+																																																																									}
+																																																																								}
+																																																																							}
+																																																																						}
+																																																																					}
+																																																																				}
+																																																																			}
+																																																																		}
+																																																																	}
+																																																																}
+																																																															}
+																																																														}
+																																																													}
+																																																												}
+																																																											}
+																																																										}
+																																																									}
+																																																								}
+																																																							}
+																																																						}
+																																																					}
+																																																				}
+																																																			}
+																																																		}
+																																																	}
+																																																}
+																																															}
+																																														}
+																																													}
+																																												}
+																																											}
+																																										}
+																																									}
+																																								}
+																																							}
+																																						}
+																																					}
+																																				}
+																																			}
+																																		}
+																																	}
+																																}
+																															}
+																														}
+																													}
+																												}
+																											}
+																										}
+																									}
+																								}
+																							}
+																						}
+																					}
+																				}
+																			}
+																		}
+																	}
+																}
+															}
+														}
+													}
+												}
+											}
+										}
+									}
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+		return a;
+	}
+
+}
+
+}

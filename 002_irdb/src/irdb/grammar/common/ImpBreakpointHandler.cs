@@ -1,0 +1,5 @@
+namespace irdb.import;
+public interface ImpBreakpointHandler {
+  int handleBreakpoint(ImpProgram context);
+  bool autoCallback();
+}

@@ -1,0 +1,119 @@
+namespace irdb.import;
+
+public enum ImpExpType {
+  VARIABLE,
+  STRING_CONST,
+  INT32_CONST,
+  INT64_CONST,
+  DOUBLE_CONST,
+  DATETIME_CONST,
+  PLUS,
+  MINUS,
+  MULT,
+  DIV,
+  MOD,
+  FUNC1P,
+  FUNC2P,
+  FUNC3P,
+  COMP,
+  SQL,
+  DBFIELD,
+  DB_EOF,
+  BOOL_CONST,
+  GENTEMP,
+  CURRENTDIR,
+  IFF,
+  DECIMAL_CONST,
+  GUID_CONST,
+  NULL,
+  FUNCNP,
+  DB_ROWCOUNT,
+  FUNC0P
+}
+
+public enum ImpFunc_0P {
+  DATE, 
+  GETDATE,
+  GETUTCDATE,
+}
+
+public enum ImpFunc_1P {
+  DAY,
+  MONTH,
+  YEAR,
+  ABS,
+  FLOOR,
+  LEN,
+  LCASE,
+  UCASE,
+  SIGN,
+  LTRIM,
+  RTRIM,
+  TRIM,
+  WEEKDAY,
+  QUARTER,
+  HOUR,
+  MINUTE,
+  SECOND,
+  WEEK,
+  DAYOFWEEK,
+  DAYOFYEAR,
+  EXP,
+  SQRT,
+  LOG,
+  SIN,
+  COS,
+  TAN,
+  SINH,
+  COSH,
+  TANH,
+  ASIN,
+  ACOS,
+  ATAN,
+  CHAR,
+  ASCII,
+  TRUNC,
+  REVERSE,
+  FILEEXISTS,
+  VAREXISTS,
+  TABLEEXISTS,
+  READFILECONTENTS
+}
+
+public enum ImpFunc_2P {
+  LEFT,
+  RIGHT,
+  CONCAT,
+  FORMAT,
+  DATEPART,
+  TRUNCATE,
+  CONTAINS,
+  SUBSTRING,
+  CHARINDEX,
+  REMOVE,
+  LOG,
+  POW,
+  MAX,
+  MIN,
+  ROUND,
+  STARTSWITH,
+  ENDSWITH,
+  DATEDIFFMILLISECOND,
+  DATEDIFFTICK,
+  ATAN2,
+}
+
+public enum ImpFunc_3P {
+  DATESERIAL,
+  DATEADD,
+  DATEDIFF,
+  REPLACE,
+  SUBSTRING,
+  CHARINDEX,
+  INSERT,
+  REMOVE
+}
+
+public enum ImpFunc_NP {
+  CONCAT
+}

@@ -1,0 +1,6 @@
+namespace irdb.import;
+public enum ImportCommandType {
+  TABLE,
+  SQL,
+  FILE
+}

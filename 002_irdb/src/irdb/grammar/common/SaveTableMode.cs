@@ -1,0 +1,6 @@
+namespace irdb.import;
+public enum SaveTableMode {
+  INMEMORY, 
+  CSV,
+  PARQUET
+}

@@ -1,0 +1,28 @@
+namespace irdb.parquet;
+
+enum DataTypeMapping {
+  UNHANDLED = -1,
+  INT = 0,
+  LONG = 1,
+  DOUBLE = 2,
+  INT_TO_DATE = 3,
+  INT_TO_SHORT = 4,
+  STRING = 5,
+  TIMESTAMP_MICROS_TO_DATE = 6,
+  BOOLEAN = 7,
+  INT96 = 8,
+  FLOAT = 9,
+  INT_TO_INT8 = 10,
+  BYTE_ARRAY_TO_DECIMAL = 11,
+  GUID = 12,
+  LIST = 13,
+  COMPLEX_OBJECT = 14,
+  INT_TO_UINT16 = 15,
+  UINT_TO_LONG = 16,
+  ULONG_TO_DECIMAL = 17,
+  TIMESPAN_TO_DATE = 18,
+  INT_TO_BYTE = 19,
+  INTERVAL_TO_STRING = 20,
+  BYTE_ARRAY = 21,
+  LONG_TO_DECIMAL = 22
+}

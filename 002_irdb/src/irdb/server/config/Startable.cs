@@ -1,0 +1,5 @@
+namespace irdb.server;
+
+public interface Startable {
+  void start();
+}

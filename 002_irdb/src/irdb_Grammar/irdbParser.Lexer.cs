@@ -1,0 +1,228 @@
+namespace irdb
+{
+	using System;
+	using Antlr4.Runtime;
+	using Antlr4.Runtime.Atn;
+	using Antlr4.Runtime.Misc;
+	using DFA = Antlr4.Runtime.Dfa.DFA;
+
+	[System.CodeDom.Compiler.GeneratedCode("ANTLR", "4.6.6")]
+	[System.CLSCompliant(false)]
+	public partial class irdbParserLexer : Lexer {
+		public const int
+			T__0=1, TRUE=2, FALSE=3, OJ=4, QUERY_PARAM=5, COMMA=6, FN=7, NOCACHE=8, 
+			PRESERVETEMP=9, IGNOREDELETED=10, CACHE=11, CACHEABLE=12, SELECT1=13, 
+			INTO=14, DROP=15, TABLE=16, DELETE=17, UPDATE=18, WHERE=19, AND=20, SET=21, 
+			DECLARE=22, BETWEEN=23, INNER=24, CROSS=25, JOIN=26, FULL=27, OUTER=28, 
+			LEFT=29, PIVOT=30, FOR=31, OBJECT_ID=32, CSTR=33, TRIM=34, LTRIM=35, 
+			RTRIM=36, REVERSE=37, CDATE=38, DATE_PARSE=39, RIGHT=40, CONCAT=41, SUBSTRING=42, 
+			STRINGSPLIT=43, FORMAT=44, QUERYLOG=45, QUERYLIMIT=46, CALENDARWEEKRULE=47, 
+			LEN=48, EXP=49, INT=50, UCASE=51, LCASE=52, NOT=53, OR=54, ON=55, IN=56, 
+			LIKE=57, FROM=58, GROUP=59, GROUP_CONCAT=60, SEPARATOR=61, GROUPING=62, 
+			SETS=63, ORDER=64, ASC=65, DESC=66, BY=67, SUM=68, RANK=69, DENSE_RANK=70, 
+			ROW_NUMBER=71, MIN=72, MAX=73, AVG=74, VAR=75, VARP=76, STDEV=77, STDEVP=78, 
+			MODE=79, MEDIAN=80, PERCENTILE_DISC=81, PERCENTILE_CONT=82, VARIANCE=83, 
+			VARIANCE_P=84, STDDEV=85, STDDEV_P=86, BALANCE=87, BALANCEWITHZEROES=88, 
+			TIMESHIFT=89, BALORIG=90, OPENBAL=91, OPENBALWITHZEROES=92, LASTCHILD=93, 
+			LASTPRICE=94, LASTPRICEWITHZEROES=95, LASTNONEMPTYCHILD=96, CLOSEBAL=97, 
+			CLOSEBALWITHZEROES=98, VECTOR_DISTANCE=99, COUNT=100, DAY=101, DAYOFWEEK=102, 
+			WEEKDAY=103, DAYOFYEAR=104, WEEK=105, QUARTER=106, ABS=107, IIF=108, 
+			IF=109, FLOOR=110, CEILING=111, TRUNC=112, RANDOM=113, RAND=114, NEWID=115, 
+			TRUNCATE=116, CHARINDEX=117, CHARINDEXSTD=118, CLUSTERED=119, INDEX=120, 
+			INSERT=121, VALUES=122, REMOVE=123, ASCII=124, CONTAINS=125, CONTAINS_SEQ=126, 
+			STARTSWITH=127, ENDSWITH=128, MONTH=129, MONTHNAME=130, LIMIT=131, TOP=132, 
+			HAVING=133, YEAR=134, DISTINCT=135, DATESERIAL=136, DATEADD=137, TIMESTAMPADD=138, 
+			DATEDIFFMILLISECOND=139, DATEDIFFTICK=140, DATEDIFF=141, COLUMNEXISTS=142, 
+			EXISTS=143, DATEPART=144, EXTRACT=145, COALESCE=146, REPLACE=147, REPLICATE=148, 
+			MAXLIST=149, MINLIST=150, AGINGBUCKET=151, CREATE_VECTOR=152, AS=153, 
+			SIGN=154, CASE=155, CAST=156, SAFECAST=157, WHEN=158, THEN=159, ELSE=160, 
+			END=161, NULL=162, UNION=163, INTERSECT=164, EXCEPT=165, MINUS_=166, 
+			TRY=167, CATCH=168, POW=169, POWER=170, ROUND=171, ALTER=172, VOLATILE=173, 
+			WITH=174, WITHIN=175, ROLLUP=176, RECURSIVE=177, FIRST=178, LAST=179, 
+			SQRT=180, LOG=181, SIN=182, COS=183, TAN=184, SINH=185, COSH=186, TANH=187, 
+			ASIN=188, ACOS=189, ATAN=190, ATAN2=191, AVGDIV=192, ALL=193, MOD2=194, 
+			DATE=195, GETDATE=196, GETUTCDATE=197, ROWCOUNTER=198, UNDERSCORE_INDEX=199, 
+			IS=200, ISNULL=201, NOLASTNULL=202, ISNULLOREMPTY=203, ISNUMERIC=204, 
+			EXEC=205, EXECUTE=206, OVER=207, PARTITION=208, WITHOUT=209, IGNORE_PARENT=210, 
+			ROWS=211, UNBOUNDED=212, PRECEDING=213, NOLOCK=214, CAST_NUM_AS_BYTE=215, 
+			CAST_NUM_AS_SHORT=216, CAST_NUM_AS_INT=217, CAST_NUM_AS_LONG=218, CAST_NUM_AS_SINGLE=219, 
+			CAST_NUM_AS_DOUBLE=220, CAST_NUM_AS_DECIMAL=221, CAST_AS_BYTE=222, CAST_AS_SHORT=223, 
+			CAST_AS_INT=224, CAST_AS_LONG=225, CAST_AS_BOOL=226, CAST_AS_SINGLE=227, 
+			CAST_AS_DOUBLE=228, CAST_AS_DECIMAL=229, CAST_AS_VECTOR=230, CAST_AS_UNIQUEIDENTIFIER=231, 
+			CAST_STR_AS_INT=232, CAST_STR_AS_LONG=233, CAST_STR_AS_DOUBLE=234, CAST_STR_AS_DECIMAL=235, 
+			CONVERT=236, SQL_BIGINT=237, SQL_BIT=238, SQL_CHAR=239, SQL_DATE=240, 
+			SQL_TIMESTAMP=241, SQL_DECIMAL=242, SQL_DOUBLE=243, SQL_FLOAT=244, SQL_INTEGER=245, 
+			SQL_LONGVARCHAR=246, SQL_REAL=247, SQL_SMALLINT=248, SQL_TINYINT=249, 
+			SQL_VARCHAR=250, COLLATE=251, INFORMATION_SCHEMA=252, BIGINT=253, BIT=254, 
+			CHAR=255, NCHAR=256, TEXT=257, NTEXT=258, DATETIME=259, DECIMAL=260, 
+			DOUBLE=261, VECTOR=262, FLOAT=263, INTEGER_KEYWORD=264, REAL_KEYWORD=265, 
+			LONG_KEYWORD=266, SMALLINT=267, TINYINT=268, VARCHAR=269, NVARCHAR=270, 
+			UNIQUEIDENTIFIER=271, SQL_TSI_SECOND=272, SQL_TSI_MINUTE=273, SQL_TSI_HOUR=274, 
+			SQL_TSI_DAY=275, SQL_TSI_WEEK=276, SQL_TSI_MONTH=277, SQL_TSI_QUARTER=278, 
+			SQL_TSI_YEAR=279, CREATE=280, PROCEDURE=281, DEFAULT=282, FUNCTION=283, 
+			VIEW=284, PARTITIONED=285, RETURN=286, PRINT=287, BREAKPOINT=288, RETURNS=289, 
+			BEGIN=290, COLUMNIZE=291, BREAK=292, CONTINUE=293, WHILE=294, D=295, 
+			DD=296, WW=297, ISO_WEEK=298, W=299, M=300, MM=301, Q=302, Y=303, T=304, 
+			TS=305, YY=306, YYYY=307, HH=308, H=309, N=310, S=311, MINUTE=312, HOUR=313, 
+			SECOND=314, HASH_LABEL=315, TXT_LABEL=316, AT_LABEL=317, SB_LABEL=318, 
+			DQ_LABEL=319, INTEGER=320, REAL=321, EQ=322, NEQ1=323, NEQ2=324, LTE=325, 
+			LT=326, GTE=327, GT=328, SPACE=329, COMMENT=330, PLUS=331, MINUS=332, 
+			STAR=333, MOD=334, DIVIDE=335, CONCAT_OP=336, LPAREN=337, RPAREN=338, 
+			LCURLY=339, RCURLY=340, ASCIIStringLiteral=341;
+		public static string[] modeNames = {
+			"DEFAULT_MODE"
+		};
+
+		[System.CLSCompliant(false)]
+		public static readonly string[] ruleNames = {
+			"T__0", "TRUE", "FALSE", "OJ", "QUERY_PARAM", "COMMA", "FN", "NOCACHE", 
+			"PRESERVETEMP", "IGNOREDELETED", "CACHE", "CACHEABLE", "SELECT1", "INTO", 
+			"DROP", "TABLE", "DELETE", "UPDATE", "WHERE", "AND", "SET", "DECLARE", 
+			"BETWEEN", "INNER", "CROSS", "JOIN", "FULL", "OUTER", "LEFT", "PIVOT", 
+			"FOR", "OBJECT_ID", "CSTR", "TRIM", "LTRIM", "RTRIM", "REVERSE", "CDATE", 
+			"DATE_PARSE", "RIGHT", "CONCAT", "SUBSTRING", "STRINGSPLIT", "FORMAT", 
+			"QUERYLOG", "QUERYLIMIT", "CALENDARWEEKRULE", "LEN", "EXP", "INT", "UCASE", 
+			"LCASE", "NOT", "OR", "ON", "IN", "LIKE", "FROM", "GROUP", "GROUP_CONCAT", 
+			"SEPARATOR", "GROUPING", "SETS", "ORDER", "ASC", "DESC", "BY", "SUM", 
+			"RANK", "DENSE_RANK", "ROW_NUMBER", "MIN", "MAX", "AVG", "VAR", "VARP", 
+			"STDEV", "STDEVP", "MODE", "MEDIAN", "PERCENTILE_DISC", "PERCENTILE_CONT", 
+			"VARIANCE", "VARIANCE_P", "STDDEV", "STDDEV_P", "BALANCE", "BALANCEWITHZEROES", 
+			"TIMESHIFT", "BALORIG", "OPENBAL", "OPENBALWITHZEROES", "LASTCHILD", 
+			"LASTPRICE", "LASTPRICEWITHZEROES", "LASTNONEMPTYCHILD", "CLOSEBAL", 
+			"CLOSEBALWITHZEROES", "VECTOR_DISTANCE", "COUNT", "DAY", "DAYOFWEEK", 
+			"WEEKDAY", "DAYOFYEAR", "WEEK", "QUARTER", "ABS", "IIF", "IF", "FLOOR", 
+			"CEILING", "TRUNC", "RANDOM", "RAND", "NEWID", "TRUNCATE", "CHARINDEX", 
+			"CHARINDEXSTD", "CLUSTERED", "INDEX", "INSERT", "VALUES", "REMOVE", "ASCII", 
+			"CONTAINS", "CONTAINS_SEQ", "STARTSWITH", "ENDSWITH", "MONTH", "MONTHNAME", 
+			"LIMIT", "TOP", "HAVING", "YEAR", "DISTINCT", "DATESERIAL", "DATEADD", 
+			"TIMESTAMPADD", "DATEDIFFMILLISECOND", "DATEDIFFTICK", "DATEDIFF", "COLUMNEXISTS", 
+			"EXISTS", "DATEPART", "EXTRACT", "COALESCE", "REPLACE", "REPLICATE", 
+			"MAXLIST", "MINLIST", "AGINGBUCKET", "CREATE_VECTOR", "AS", "SIGN", "CASE", 
+			"CAST", "SAFECAST", "WHEN", "THEN", "ELSE", "END", "NULL", "UNION", "INTERSECT", 
+			"EXCEPT", "MINUS_", "TRY", "CATCH", "POW", "POWER", "ROUND", "ALTER", 
+			"VOLATILE", "WITH", "WITHIN", "ROLLUP", "RECURSIVE", "FIRST", "LAST", 
+			"SQRT", "LOG", "SIN", "COS", "TAN", "SINH", "COSH", "TANH", "ASIN", "ACOS", 
+			"ATAN", "ATAN2", "AVGDIV", "ALL", "MOD2", "DATE", "GETDATE", "GETUTCDATE", 
+			"ROWCOUNTER", "UNDERSCORE_INDEX", "IS", "ISNULL", "NOLASTNULL", "ISNULLOREMPTY", 
+			"ISNUMERIC", "EXEC", "EXECUTE", "OVER", "PARTITION", "WITHOUT", "IGNORE_PARENT", 
+			"ROWS", "UNBOUNDED", "PRECEDING", "NOLOCK", "CAST_NUM_AS_BYTE", "CAST_NUM_AS_SHORT", 
+			"CAST_NUM_AS_INT", "CAST_NUM_AS_LONG", "CAST_NUM_AS_SINGLE", "CAST_NUM_AS_DOUBLE", 
+			"CAST_NUM_AS_DECIMAL", "CAST_AS_BYTE", "CAST_AS_SHORT", "CAST_AS_INT", 
+			"CAST_AS_LONG", "CAST_AS_BOOL", "CAST_AS_SINGLE", "CAST_AS_DOUBLE", "CAST_AS_DECIMAL", 
+			"CAST_AS_VECTOR", "CAST_AS_UNIQUEIDENTIFIER", "CAST_STR_AS_INT", "CAST_STR_AS_LONG", 
+			"CAST_STR_AS_DOUBLE", "CAST_STR_AS_DECIMAL", "CONVERT", "SQL_BIGINT", 
+			"SQL_BIT", "SQL_CHAR", "SQL_DATE", "SQL_TIMESTAMP", "SQL_DECIMAL", "SQL_DOUBLE", 
+			"SQL_FLOAT", "SQL_INTEGER", "SQL_LONGVARCHAR", "SQL_REAL", "SQL_SMALLINT", 
+			"SQL_TINYINT", "SQL_VARCHAR", "COLLATE", "INFORMATION_SCHEMA", "BIGINT", 
+			"BIT", "CHAR", "NCHAR", "TEXT", "NTEXT", "DATETIME", "DECIMAL", "DOUBLE", 
+			"VECTOR", "FLOAT", "INTEGER_KEYWORD", "REAL_KEYWORD", "LONG_KEYWORD", 
+			"SMALLINT", "TINYINT", "VARCHAR", "NVARCHAR", "UNIQUEIDENTIFIER", "SQL_TSI_SECOND", 
+			"SQL_TSI_MINUTE", "SQL_TSI_HOUR", "SQL_TSI_DAY", "SQL_TSI_WEEK", "SQL_TSI_MONTH", 
+			"SQL_TSI_QUARTER", "SQL_TSI_YEAR", "CREATE", "PROCEDURE", "DEFAULT", 
+			"FUNCTION", "VIEW", "PARTITIONED", "RETURN", "PRINT", "BREAKPOINT", "RETURNS", 
+			"BEGIN", "COLUMNIZE", "BREAK", "CONTINUE", "WHILE", "D", "DD", "WW", 
+			"ISO_WEEK", "W", "M", "MM", "Q", "Y", "T", "TS", "YY", "YYYY", "HH", 
+			"H", "N", "S", "MINUTE", "HOUR", "SECOND", "HASH_LABEL", "TXT_LABEL", 
+			"AT_LABEL", "SB_LABEL", "DQ_LABEL", "INTEGER", "REAL", "EQ", "NEQ1", 
+			"NEQ2", "LTE", "LT", "GTE", "GT", "SPACE", "COMMENT", "PLUS", "MINUS", 
+			"STAR", "MOD", "DIVIDE", "CONCAT_OP", "LPAREN", "RPAREN", "LCURLY", "RCURLY", 
+			"ASCIIStringLiteral", "A", "B", "C", "E", "F", "G", "H", "I", "J", "K", 
+			"L", "M", "N", "O", "P", "Q", "R", "S", "T", "U", "V", "W", "X", "Y", 
+			"Z", "ESC", "DEC_DIGIT", "HEX_DIGIT"
+		};
+
+		public static readonly IVocabulary DefaultVocabulary;
+
+		[Obsolete("Use Vocabulary instead.")]
+		public static readonly string[] tokenNames;
+
+		public static readonly string _serializedATN;
+
+		public static readonly ATN _ATN;
+
+
+		public void Recover(LexerNoViableAltException e) {
+			throw new SystemException("I quit!\n" + e);
+		}
+
+		public irdbParserLexer(ICharStream input)
+			: base(input)
+		{
+			_interp = new LexerATNSimulator(this,_ATN);
+		}
+
+		private static string[] GenerateTokenNames(IVocabulary vocabulary, int length) {
+			string[] tokenNames = new string[length];
+			for (int i = 0; i < tokenNames.Length; i++) {
+				tokenNames[i] = vocabulary.GetLiteralName(i);
+				if (tokenNames[i] == null) {
+					tokenNames[i] = vocabulary.GetSymbolicName(i);
+				}
+
+				if (tokenNames[i] == null) {
+					tokenNames[i] = "<INVALID>";
+				}
+			}
+
+			return tokenNames;
+		}
+
+		[Obsolete("Use IRecognizer.Vocabulary instead.")]
+		public override string[] TokenNames {
+			get {
+				return tokenNames;
+			}
+		}
+
+		[NotNull]
+		public override IVocabulary Vocabulary {
+			get {
+				return DefaultVocabulary;
+			}
+		}
+
+		public override string GrammarFileName { get { return "irdbParser.g4"; } }
+
+		public override string[] RuleNames { get { return ruleNames; } }
+
+		public override string[] ModeNames { get { return modeNames; } }
+
+		public override string SerializedAtn { get { return _serializedATN; } }
+
+		public override void Action(RuleContext _localctx, int ruleIndex, int actionIndex) {
+			switch (ruleIndex) {
+			case 317: SB_LABEL_action(_localctx, actionIndex); break;
+
+			case 318: DQ_LABEL_action(_localctx, actionIndex); break;
+
+			case 332: SPACE_action(_localctx, actionIndex); break;
+
+			case 333: COMMENT_action(_localctx, actionIndex); break;
+			}
+		}
+		private void SB_LABEL_action(RuleContext _localctx, int actionIndex) {
+			switch (actionIndex) {
+			case 0: 
+					this.Text = this.Text.Substring(1, this.Text.Length-2).Replace("]]","]"); 
+				break;
+			}
+		}
+		private void DQ_LABEL_action(RuleContext _localctx, int actionIndex) {
+			switch (actionIndex) {
+			case 1: 
+					this.Text = this.Text.Substring(1, this.Text.Length-2).Replace("\"\"", "\""); 
+				break;
+			}
+		}
+		private void SPACE_action(RuleContext _localctx, int actionIndex) {
+			switch (actionIndex) {
+			case 2: Skip(); break;
+			}
+		}
+		private void COMMENT_action(RuleContext _localctx, int actionIndex) {
+			switch (actionIndex) {
+			case 3: Skip(); break;
+			}
+		}
+	}
+}

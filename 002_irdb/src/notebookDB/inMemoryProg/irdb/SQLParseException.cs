@@ -1,0 +1,14 @@
+using Antlr4.Runtime;
+
+namespace irdb;
+
+public class SQLParseException : Exception
+{
+    private readonly string
+        message;
+
+    public SQLParseException(string errMessage)
+    {
+        message = errMessage;
+    }
+}

@@ -1,0 +1,325 @@
+using System;
+
+namespace irdb {
+    public struct group60f : IEquatable<group60f>, IComparable<group60f> {
+        public long n1;
+        public long n2;
+        public long n3;
+        public long n4;
+        public long n5;
+        public long n6;
+        public long n7;
+        public long n8;
+        public long n9;
+        public long n10;
+        public long n11;
+        public long n12;
+        public long n13;
+        public long n14;
+        public long n15;
+        public long n16;
+        public long n17;
+        public long n18;
+        public long n19;
+        public long n20;
+        public long n21;
+        public long n22;
+        public long n23;
+        public long n24;
+        public long n25;
+        public long n26;
+        public long n27;
+        public long n28;
+        public long n29;
+        public long n30;
+        public long n31;
+        public long n32;
+        public long n33;
+        public long n34;
+        public long n35;
+        public long n36;
+        public long n37;
+        public long n38;
+        public long n39;
+        public long n40;
+        public long n41;
+        public long n42;
+        public long n43;
+        public long n44;
+        public long n45;
+        public long n46;
+        public long n47;
+        public long n48;
+        public long n49;
+        public long n50;
+        public long n51;
+        public long n52;
+        public long n53;
+        public long n54;
+        public long n55;
+        public long n56;
+        public long n57;
+        public long n58;
+        public long n59;
+        public long n60;
+        public group60f(long p1, long p2, long p3, long p4, long p5, long p6, long p7, long p8, long p9, long p10, long p11, long p12, long p13, long p14, long p15, long p16, long p17, long p18, long p19, long p20, long p21, long p22, long p23, long p24, long p25, long p26, long p27, long p28, long p29, long p30, long p31, long p32, long p33, long p34, long p35, long p36, long p37, long p38, long p39, long p40, long p41, long p42, long p43, long p44, long p45, long p46, long p47, long p48, long p49, long p50, long p51, long p52, long p53, long p54, long p55, long p56, long p57, long p58, long p59, long p60) {
+            n1 = p1;
+            n2 = p2;
+            n3 = p3;
+            n4 = p4;
+            n5 = p5;
+            n6 = p6;
+            n7 = p7;
+            n8 = p8;
+            n9 = p9;
+            n10 = p10;
+            n11 = p11;
+            n12 = p12;
+            n13 = p13;
+            n14 = p14;
+            n15 = p15;
+            n16 = p16;
+            n17 = p17;
+            n18 = p18;
+            n19 = p19;
+            n20 = p20;
+            n21 = p21;
+            n22 = p22;
+            n23 = p23;
+            n24 = p24;
+            n25 = p25;
+            n26 = p26;
+            n27 = p27;
+            n28 = p28;
+            n29 = p29;
+            n30 = p30;
+            n31 = p31;
+            n32 = p32;
+            n33 = p33;
+            n34 = p34;
+            n35 = p35;
+            n36 = p36;
+            n37 = p37;
+            n38 = p38;
+            n39 = p39;
+            n40 = p40;
+            n41 = p41;
+            n42 = p42;
+            n43 = p43;
+            n44 = p44;
+            n45 = p45;
+            n46 = p46;
+            n47 = p47;
+            n48 = p48;
+            n49 = p49;
+            n50 = p50;
+            n51 = p51;
+            n52 = p52;
+            n53 = p53;
+            n54 = p54;
+            n55 = p55;
+            n56 = p56;
+            n57 = p57;
+            n58 = p58;
+            n59 = p59;
+            n60 = p60;
+        }
+        public override bool Equals(object that) {
+            if (that == null) {
+                return false;
+            }
+            return Equals((group60f)that);
+        }
+        public bool Equals(group60f that) {
+            return n1 == that.n1 && n2 == that.n2 && n3 == that.n3 && n4 == that.n4 && n5 == that.n5 && n6 == that.n6 && n7 == that.n7 && n8 == that.n8 && n9 == that.n9 && n10 == that.n10 && n11 == that.n11 && n12 == that.n12 && n13 == that.n13 && n14 == that.n14 && n15 == that.n15 && n16 == that.n16 && n17 == that.n17 && n18 == that.n18 && n19 == that.n19 && n20 == that.n20 && n21 == that.n21 && n22 == that.n22 && n23 == that.n23 && n24 == that.n24 && n25 == that.n25 && n26 == that.n26 && n27 == that.n27 && n28 == that.n28 && n29 == that.n29 && n30 == that.n30 && n31 == that.n31 && n32 == that.n32 && n33 == that.n33 && n34 == that.n34 && n35 == that.n35 && n36 == that.n36 && n37 == that.n37 && n38 == that.n38 && n39 == that.n39 && n40 == that.n40 && n41 == that.n41 && n42 == that.n42 && n43 == that.n43 && n44 == that.n44 && n45 == that.n45 && n46 == that.n46 && n47 == that.n47 && n48 == that.n48 && n49 == that.n49 && n50 == that.n50 && n51 == that.n51 && n52 == that.n52 && n53 == that.n53 && n54 == that.n54 && n55 == that.n55 && n56 == that.n56 && n57 == that.n57 && n58 == that.n58 && n59 == that.n59 && n60 == that.n60;
+        }
+        public static bool operator ==(group60f lhs, group60f rhs) { return lhs.Equals(rhs); }
+        public static bool operator !=(group60f lhs, group60f rhs) { return !lhs.Equals(rhs); }
+        public override int GetHashCode() {
+            return n1.GetHashCode() +
+                n2.GetHashCode() * 37 +
+                n3.GetHashCode() * 59 +
+                n4.GetHashCode() * 79 +
+                n5.GetHashCode() * 103 +
+                n6.GetHashCode() * 131 +
+                n7.GetHashCode() * 157 +
+                n8.GetHashCode() * 181 +
+                n9.GetHashCode() * 211 +
+                n10.GetHashCode() * 239 +
+                n11.GetHashCode() * 269 +
+                n12.GetHashCode() * 293 +
+                n13.GetHashCode() * 331 +
+                n14.GetHashCode() * 359 +
+                n15.GetHashCode() * 389 +
+                n16.GetHashCode() * 421 +
+                n17.GetHashCode() * 449 +
+                n18.GetHashCode() * 479 +
+                n19.GetHashCode() * 509 +
+                n20.GetHashCode() * 557 +
+                n21.GetHashCode() * 587 +
+                n22.GetHashCode() * 613 +
+                n23.GetHashCode() * 643 +
+                n24.GetHashCode() * 673 +
+                n25.GetHashCode() * 709 +
+                n26.GetHashCode() * 743 +
+                n27.GetHashCode() * 773 +
+                n28.GetHashCode() * 821 +
+                n29.GetHashCode() * 853 +
+                n30.GetHashCode() * 881 +
+                n31.GetHashCode() * 919 +
+                n32.GetHashCode() * 953 +
+                n33.GetHashCode() * 991 +
+                n34.GetHashCode() * 1021 +
+                n35.GetHashCode() * 1051 +
+                n36.GetHashCode() * 1091 +
+                n37.GetHashCode() * 1117 +
+                n38.GetHashCode() * 1163 +
+                n39.GetHashCode() * 1201 +
+                n40.GetHashCode() * 1231 +
+                n41.GetHashCode() * 1279 +
+                n42.GetHashCode() * 1301 +
+                n43.GetHashCode() * 1327 +
+                n44.GetHashCode() * 1399 +
+                n45.GetHashCode() * 1433 +
+                n46.GetHashCode() * 1459 +
+                n47.GetHashCode() * 1489 +
+                n48.GetHashCode() * 1531 +
+                n49.GetHashCode() * 1567 +
+                n50.GetHashCode() * 1601 +
+                n51.GetHashCode() * 1621 +
+                n52.GetHashCode() * 1667 +
+                n53.GetHashCode() * 1709 +
+                n54.GetHashCode() * 1747 +
+                n55.GetHashCode() * 1787 +
+                n56.GetHashCode() * 1831 +
+                n57.GetHashCode() * 1873 +
+                n58.GetHashCode() * 1907 +
+                n59.GetHashCode() * 1951 +
+                n60.GetHashCode() * 1997 +
+                0;
+        }
+        public int CompareTo(group60f other) {
+            var c = n1.CompareTo(other.n1);
+            if (c != 0) return c;
+            c = n2.CompareTo(other.n2);
+            if (c != 0) return c;
+            c = n3.CompareTo(other.n3);
+            if (c != 0) return c;
+            c = n4.CompareTo(other.n4);
+            if (c != 0) return c;
+            c = n5.CompareTo(other.n5);
+            if (c != 0) return c;
+            c = n6.CompareTo(other.n6);
+            if (c != 0) return c;
+            c = n7.CompareTo(other.n7);
+            if (c != 0) return c;
+            c = n8.CompareTo(other.n8);
+            if (c != 0) return c;
+            c = n9.CompareTo(other.n9);
+            if (c != 0) return c;
+            c = n10.CompareTo(other.n10);
+            if (c != 0) return c;
+            c = n11.CompareTo(other.n11);
+            if (c != 0) return c;
+            c = n12.CompareTo(other.n12);
+            if (c != 0) return c;
+            c = n13.CompareTo(other.n13);
+            if (c != 0) return c;
+            c = n14.CompareTo(other.n14);
+            if (c != 0) return c;
+            c = n15.CompareTo(other.n15);
+            if (c != 0) return c;
+            c = n16.CompareTo(other.n16);
+            if (c != 0) return c;
+            c = n17.CompareTo(other.n17);
+            if (c != 0) return c;
+            c = n18.CompareTo(other.n18);
+            if (c != 0) return c;
+            c = n19.CompareTo(other.n19);
+            if (c != 0) return c;
+            c = n20.CompareTo(other.n20);
+            if (c != 0) return c;
+            c = n21.CompareTo(other.n21);
+            if (c != 0) return c;
+            c = n22.CompareTo(other.n22);
+            if (c != 0) return c;
+            c = n23.CompareTo(other.n23);
+            if (c != 0) return c;
+            c = n24.CompareTo(other.n24);
+            if (c != 0) return c;
+            c = n25.CompareTo(other.n25);
+            if (c != 0) return c;
+            c = n26.CompareTo(other.n26);
+            if (c != 0) return c;
+            c = n27.CompareTo(other.n27);
+            if (c != 0) return c;
+            c = n28.CompareTo(other.n28);
+            if (c != 0) return c;
+            c = n29.CompareTo(other.n29);
+            if (c != 0) return c;
+            c = n30.CompareTo(other.n30);
+            if (c != 0) return c;
+            c = n31.CompareTo(other.n31);
+            if (c != 0) return c;
+            c = n32.CompareTo(other.n32);
+            if (c != 0) return c;
+            c = n33.CompareTo(other.n33);
+            if (c != 0) return c;
+            c = n34.CompareTo(other.n34);
+            if (c != 0) return c;
+            c = n35.CompareTo(other.n35);
+            if (c != 0) return c;
+            c = n36.CompareTo(other.n36);
+            if (c != 0) return c;
+            c = n37.CompareTo(other.n37);
+            if (c != 0) return c;
+            c = n38.CompareTo(other.n38);
+            if (c != 0) return c;
+            c = n39.CompareTo(other.n39);
+            if (c != 0) return c;
+            c = n40.CompareTo(other.n40);
+            if (c != 0) return c;
+            c = n41.CompareTo(other.n41);
+            if (c != 0) return c;
+            c = n42.CompareTo(other.n42);
+            if (c != 0) return c;
+            c = n43.CompareTo(other.n43);
+            if (c != 0) return c;
+            c = n44.CompareTo(other.n44);
+            if (c != 0) return c;
+            c = n45.CompareTo(other.n45);
+            if (c != 0) return c;
+            c = n46.CompareTo(other.n46);
+            if (c != 0) return c;
+            c = n47.CompareTo(other.n47);
+            if (c != 0) return c;
+            c = n48.CompareTo(other.n48);
+            if (c != 0) return c;
+            c = n49.CompareTo(other.n49);
+            if (c != 0) return c;
+            c = n50.CompareTo(other.n50);
+            if (c != 0) return c;
+            c = n51.CompareTo(other.n51);
+            if (c != 0) return c;
+            c = n52.CompareTo(other.n52);
+            if (c != 0) return c;
+            c = n53.CompareTo(other.n53);
+            if (c != 0) return c;
+            c = n54.CompareTo(other.n54);
+            if (c != 0) return c;
+            c = n55.CompareTo(other.n55);
+            if (c != 0) return c;
+            c = n56.CompareTo(other.n56);
+            if (c != 0) return c;
+            c = n57.CompareTo(other.n57);
+            if (c != 0) return c;
+            c = n58.CompareTo(other.n58);
+            if (c != 0) return c;
+            c = n59.CompareTo(other.n59);
+            if (c != 0) return c;
+            c = n60.CompareTo(other.n60);
+            if (c != 0) return c;
+            return 0;
+        }
+    }
+}
