@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Threading;
 
-namespace jalrimex
+namespace irdb
 {
     public class QueryJoin
     {

@@ -1,4 +1,4 @@
-using irlib;
+using irdb;
 using System;
 using System.Collections.Generic;
 using System.Text;

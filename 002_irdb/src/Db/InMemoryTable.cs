@@ -4,11 +4,11 @@ using System.Collections.Generic;
 using System.Runtime.Caching;
 using System.Text;
 using Antlr4.Runtime.Misc;
-using jalrimex.driver;
-using jalrimex.io;
-using jalrimex.sort;
+using irdb.driver;
+using irdb.io;
+using irdb.sort;
 
-namespace jalrimex
+namespace irdb
 {
     public partial class InMemoryTable
     {

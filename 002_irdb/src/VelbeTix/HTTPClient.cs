@@ -5,14 +5,14 @@ using System.IO;
 using System.Net.Http.Headers;
 using System.Net.Http;
 using System.Net;
-using jalrimex;
-using jalrimex.io;
+using irdb;
+using irdb.io;
 using System.Collections.Immutable;
 using System.Net.Http.Json;
 using System.Net.Mime;
 using Microsoft.CodeAnalysis.CSharp;
 
-namespace jalrimex
+namespace irdb
 {
     public class HTTPClient : CommonClient, IDisposable
     {

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Concurrent;
 
-using jalrimex;
-using jalrimex.io;
+using irdb;
+using irdb.io;
 using System.Net.Http.Json;
 using System.Runtime.InteropServices;
-namespace jalrimex
+namespace irdb
 {
     public static class ImpExtensions
     {

@@ -1,4 +1,4 @@
-namespace jalrimex
+namespace irdb
 {
     public class ImpGenericNull
     {

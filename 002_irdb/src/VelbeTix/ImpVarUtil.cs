@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 
-namespace jalrimex
+namespace irdb
 {
     public class ImpVarUtil
     {

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Concurrent;
 
-using jalrimex;
-using jalrimex.io;
+using irdb;
+using irdb.io;
 
-namespace jalrimex
+namespace irdb
 {
     public class ImpVariable<T> : ImpVar
     {

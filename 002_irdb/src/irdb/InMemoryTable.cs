@@ -39,7 +39,7 @@ namespace irdb
                 if (string.Compare(myType.ToString(), "Oracle.ManagedDataAccess.Client.OracleDataReader", StringComparison.OrdinalIgnoreCase) == 0) {
                     if (InMemoryDatabase.DEBUG_IMPORT) 
                     {
-                        irlib.ConLogger.WriteLine("Found Oracle.ManagedDataAccess.Client.OracleDataReader");
+                        irdb.ConLogger.WriteLine("Found Oracle.ManagedDataAccess.Client.OracleDataReader");
                     }
                     applyOracleDecimalFix = true;
                     try {
@@ -55,14 +55,14 @@ namespace irdb
 
                         if (InMemoryDatabase.DEBUG_IMPORT)
                         {
-                            irlib.ConLogger.WriteLine("Trying to set Property SuppressGetDecimalInvalidCastException");
+                            irdb.ConLogger.WriteLine("Trying to set Property SuppressGetDecimalInvalidCastException");
                         }
                         oraclePropertyInfo = myType.GetProperty("SuppressGetDecimalInvalidCastException");
                     } catch (Exception except) {
                         if (InMemoryDatabase.DEBUG_IMPORT)
                         {
-                            irlib.ConLogger.WriteLine("Exception Returned trying to set SuppressGetDecimalInvalidCastException=true");
-                            irlib.ConLogger.WriteLine(except.Message);
+                            irdb.ConLogger.WriteLine("Exception Returned trying to set SuppressGetDecimalInvalidCastException=true");
+                            irdb.ConLogger.WriteLine(except.Message);
                         }
                     }
                 }
@@ -130,9 +130,9 @@ namespace irdb
                         {
                             if (InMemoryDatabase.DEBUG_IMPORT)
                             {
-                                irlib.ConLogger.WriteLine("Exception encountered reading row " + (numRecs).ToString());
-                                irlib.ConLogger.WriteLine(exx.Message);
-                                irlib.ConLogger.WriteLine("Trying Row, Column by Column");
+                                irdb.ConLogger.WriteLine("Exception encountered reading row " + (numRecs).ToString());
+                                irdb.ConLogger.WriteLine(exx.Message);
+                                irdb.ConLogger.WriteLine("Trying Row, Column by Column");
                             }
 
                             // suppress Oracle.ManagedDataAccess.Client.OracleException.GetTypeSpecificValue
@@ -141,7 +141,7 @@ namespace irdb
                                 oraclePropertyInfo.SetValue(reader, true);
                                 if (InMemoryDatabase.DEBUG_IMPORT)
                                 {
-                                    irlib.ConLogger.WriteLine("Turned on Oracle Decimal Fix");
+                                    irdb.ConLogger.WriteLine("Turned on Oracle Decimal Fix");
                                 }
                             }
 
@@ -152,18 +152,18 @@ namespace irdb
                                 {
                                     if (InMemoryDatabase.DEBUG_IMPORT)
                                     {
-                                        irlib.ConLogger.Write("Column " + (i).ToString() + " : ");
+                                        irdb.ConLogger.Write("Column " + (i).ToString() + " : ");
                                     }
                                     values[i] = reader.GetValue(i);
                                     if (InMemoryDatabase.DEBUG_IMPORT)
                                     {
                                         if (values[i] == null)
                                         {
-                                            irlib.ConLogger.WriteLine(" NULL");
+                                            irdb.ConLogger.WriteLine(" NULL");
                                         }
                                         else
                                         {
-                                            irlib.ConLogger.WriteLine(values[i].ToString());
+                                            irdb.ConLogger.WriteLine(values[i].ToString());
                                         }
                                     }
                                 }
@@ -174,24 +174,24 @@ namespace irdb
                                     {
                                         if (InMemoryDatabase.DEBUG_IMPORT)
                                         {
-                                            irlib.ConLogger.Write("Exception: ");
-                                            irlib.ConLogger.WriteLine(exx.Message);
+                                            irdb.ConLogger.Write("Exception: ");
+                                            irdb.ConLogger.WriteLine(exx.Message);
                                         }
 
                                         object providerSpecificObject = reader.GetProviderSpecificValue(i);
 
                                         if (InMemoryDatabase.DEBUG_IMPORT)
                                         {
-                                            irlib.ConLogger.Write("Provider Specific Info: ");
+                                            irdb.ConLogger.Write("Provider Specific Info: ");
                                             if (providerSpecificObject == null)
                                             {
-                                                irlib.ConLogger.WriteLine(" NULL");
+                                                irdb.ConLogger.WriteLine(" NULL");
                                             }
                                             else
                                             {
-                                                irlib.ConLogger.WriteLine(providerSpecificObject.ToString());
+                                                irdb.ConLogger.WriteLine(providerSpecificObject.ToString());
                                             }
-                                            irlib.ConLogger.WriteLine("Type: " + providerSpecificObject.GetType()?.ToString());
+                                            irdb.ConLogger.WriteLine("Type: " + providerSpecificObject.GetType()?.ToString());
                                         }
 
                                         // SQL Decimal 
@@ -199,7 +199,7 @@ namespace irdb
                                         {
                                             if (InMemoryDatabase.DEBUG_IMPORT)
                                             {
-                                                irlib.ConLogger.WriteLine("SqlDecimal: Converting");
+                                                irdb.ConLogger.WriteLine("SqlDecimal: Converting");
                                             }
 
                                             //from https://stackoverflow.com/questions/4325506/how-to-deal-with-a-sql-server-2008-decimal38-data-and-c-sharp-4-0-decimal-deci
@@ -213,17 +213,17 @@ namespace irdb
                                         {
                                             if (InMemoryDatabase.DEBUG_IMPORT)
                                             {
-                                                irlib.ConLogger.WriteLine("Cannot Handle Type. Failing Row");
+                                                irdb.ConLogger.WriteLine("Cannot Handle Type. Failing Row");
                                             }
                                             resolved = false;
                                         }
                                     }
                                     catch (Exception exx3)
                                     {
-                                        irlib.ConLogger.WriteLine("Provider Specific Type Exception: " + exx3.Message);
+                                        irdb.ConLogger.WriteLine("Provider Specific Type Exception: " + exx3.Message);
                                         if (exx3.InnerException != null)
                                         {
-                                            irlib.ConLogger.WriteLine("Additional Info: " + exx3.InnerException.Message);
+                                            irdb.ConLogger.WriteLine("Additional Info: " + exx3.InnerException.Message);
                                         }
                                         resolved = false;
                                     }
@@ -235,19 +235,19 @@ namespace irdb
                                 oraclePropertyInfo.SetValue(reader, true);
                                 if (InMemoryDatabase.DEBUG_IMPORT)
                                 {
-                                    irlib.ConLogger.WriteLine("Turned off Oracle Decimal Fix");
+                                    irdb.ConLogger.WriteLine("Turned off Oracle Decimal Fix");
                                 }
                             }
 
                             if (!resolved)
                             {
-                                irlib.ConLogger.WriteLine("Error reading row " + (numRecs).ToString() + ". Skipping Row.");
+                                irdb.ConLogger.WriteLine("Error reading row " + (numRecs).ToString() + ". Skipping Row.");
                             }
                             else
                             {
                                 if (InMemoryDatabase.DEBUG_IMPORT)
                                 {
-                                    irlib.ConLogger.WriteLine("Row Resolved");
+                                    irdb.ConLogger.WriteLine("Row Resolved");
                                 }
                                 queue.Enqueue(values);
                                 // fall through
@@ -261,11 +261,11 @@ namespace irdb
                 }
                 catch (Exception exe1)
                 {
-                    irlib.ConLogger.WriteLine("Major Error in reading from table.");
-                    irlib.ConLogger.WriteLine(exe1.Message);
+                    irdb.ConLogger.WriteLine("Major Error in reading from table.");
+                    irdb.ConLogger.WriteLine(exe1.Message);
                     if (exe1.InnerException != null)
                     {
-                        irlib.ConLogger.WriteLine(exe1.InnerException.Message);
+                        irdb.ConLogger.WriteLine(exe1.InnerException.Message);
                     }
                     errorReadingRecord = true;
                 }
@@ -419,11 +419,11 @@ namespace irdb
                                 {
                                     if ((rowCount % 7900000) == 0)
                                     {
-                                        irlib.ConLogger.WriteLine(".");
+                                        irdb.ConLogger.WriteLine(".");
                                     }
                                     else
                                     {
-                                        irlib.ConLogger.Write(".");
+                                        irdb.ConLogger.Write(".");
                                     }
                                     if(token.IsCancellationRequested)
                                     {
@@ -434,7 +434,7 @@ namespace irdb
                                 {
                                     if (rowCount % ForceGCWhenImporting == 0)
                                     {
-                                        irlib.Util.gcCollect();
+                                        irdb.Util.gcCollect();
                                     }
                                 }
 
@@ -676,11 +676,11 @@ namespace irdb
                                             {
                                                 if ((rowCount % 7900000) == 0)
                                                 {
-                                                    irlib.ConLogger.WriteLine(".");
+                                                    irdb.ConLogger.WriteLine(".");
                                                 }
                                                 else
                                                 {
-                                                    irlib.ConLogger.Write(".");
+                                                    irdb.ConLogger.Write(".");
                                                 }
                                                 if (token.IsCancellationRequested)
                                                 {
@@ -691,7 +691,7 @@ namespace irdb
                                             {
                                                 if (rowCount % ForceGCWhenImporting == 0)
                                                 {
-                                                    irlib.Util.gcCollect();
+                                                    irdb.Util.gcCollect();
                                                 }
                                             }
                                         }
@@ -708,18 +708,18 @@ namespace irdb
                 }
                 catch (Exception exx)
                 {
-                    irlib.ConLogger.WriteLine("");
-                    irlib.ConLogger.WriteLine("Major Error in storing records. Out of Memory Probably.");
-                    irlib.ConLogger.WriteLine("Row " + (rowCount+1).ToString() + " column " + (i+1).ToString());
+                    irdb.ConLogger.WriteLine("");
+                    irdb.ConLogger.WriteLine("Major Error in storing records. Out of Memory Probably.");
+                    irdb.ConLogger.WriteLine("Row " + (rowCount+1).ToString() + " column " + (i+1).ToString());
                     try
                     {
-                        irlib.ConLogger.WriteLine(values[i]);
+                        irdb.ConLogger.WriteLine(values[i]);
                     }
                     catch (Exception)
                     {
 
                     }
-                    irlib.ConLogger.WriteLine(exx.ToString());
+                    irdb.ConLogger.WriteLine(exx.ToString());
                     errorAppendingRecord = true;
                 }
             });
@@ -762,7 +762,7 @@ namespace irdb
 
             if (rowCount > 100000 && rowImportLimit < 0)
             {
-                irlib.ConLogger.WriteLine("");
+                irdb.ConLogger.WriteLine("");
             }
 
             for (int i=0;i< columnCount; i++)

@@ -65,7 +65,7 @@ public class ServerConfig {
   public int calendarWeekRule = -1;
   public int bitpackRowCuttoff = BitPack.rowsBeforeBitPickingKicksIn;
   public int lazyLoadStreams   = 1;
-  public int filtered_subtables_rowcutoff = inmemorydatabase.InMemoryDatabase.filtered_subtables_rowcutoff;
+  public int filtered_subtables_rowcutoff = irdb.InMemoryDatabase.filtered_subtables_rowcutoff;
   public bool columnSanityChecks = true;
   public int tempFileLife = 24;
   public int logRetentionDays = DBConfig.logRetentionDays;
@@ -85,7 +85,7 @@ public class ServerConfig {
   public string logScale = "DD";//HH,DD,MM
 
   public ServerConfig(string iniFileLocation) {
-    inmemorydatabase.InMemoryDatabase.DisplayTableNamesToConsoleWhenWriting = false;
+    irdb.InMemoryDatabase.DisplayTableNamesToConsoleWhenWriting = false;
     if (iniFileLocation.Length == 0) {
       //try default name
       iniFileLocation = Directory.GetCurrentDirectory() + Path.DirectorySeparatorChar+DBConfig.IniFile;
@@ -238,7 +238,7 @@ public class ServerConfig {
         t_shred_timer = int.Parse(s_shred_Timer);
         if (t_shred_timer >= 0) {
           shredTimer                      = t_shred_timer;
-          inmemorydatabase.InMemoryDBHost.shredTimer = t_shred_timer;
+          irdb.InMemoryDBHost.shredTimer = t_shred_timer;
         }
       } catch (Exception) {
         ConLogger.WriteLine("Could not parse shred_timer.");
@@ -285,20 +285,20 @@ public class ServerConfig {
 
     var s_col = BlankDictionaryUtil.getValue(generalSection,"collation");
     if (s_col.Length > 0) {
-      inmemorydatabase.InMemoryDatabase.setCollation(s_col);
+      irdb.InMemoryDatabase.setCollation(s_col);
       ConLogger.WriteLine("Collation set to "+s_col);
     }
 
     var s_noc = BlankDictionaryUtil.getValue(generalSection,"nocache");
     if (s_noc.Length > 0 && string.Compare(s_noc,"true",StringComparison.OrdinalIgnoreCase)==0) {
       nocache = true;
-      inmemorydatabase.InMemoryDatabase.defaultQueriesToNoCache = true;
+      irdb.InMemoryDatabase.defaultQueriesToNoCache = true;
     }
 
     var s_3vl = BlankDictionaryUtil.getValue(generalSection,"disablethreevaluelogic");
     if (s_3vl.Length > 0 && string.Compare(s_3vl,"true",StringComparison.OrdinalIgnoreCase)==0) {
       disableThreeValueLogic = true;
-      inmemorydatabase.InMemoryDatabase.disableThreeValueLogic = true;
+      irdb.InMemoryDatabase.disableThreeValueLogic = true;
     }
 
     var s_http = BlankDictionaryUtil.getValue(generalSection,"enable_http");
@@ -309,18 +309,18 @@ public class ServerConfig {
     var s_ro = BlankDictionaryUtil.getValue(generalSection,"readonly");
     if (s_ro.Length > 0 && string.Compare(s_ro,"true",StringComparison.OrdinalIgnoreCase)==0) {
       readOnly = true;
-      inmemorydatabase.InMemoryDBHost.readOnly = true;
+      irdb.InMemoryDBHost.readOnly = true;
     }
 
     var s_o = BlankDictionaryUtil.getValue(generalSection,"optimizer");
     if (s_o.Length > 0) {
       if (string.Compare(s_o,"true",StringComparison.OrdinalIgnoreCase)==0) {
         queryOptimizer = true;
-        inmemorydatabase.InMemoryDatabase.ENABLE_QUERY_OPTIMIZER = true;
+        irdb.InMemoryDatabase.ENABLE_QUERY_OPTIMIZER = true;
       }
       if (string.Compare(s_o,"false",StringComparison.OrdinalIgnoreCase)==0) {
         queryOptimizer = false;
-        inmemorydatabase.InMemoryDatabase.ENABLE_QUERY_OPTIMIZER = false;
+        irdb.InMemoryDatabase.ENABLE_QUERY_OPTIMIZER = false;
       }
     }
 
@@ -339,13 +339,13 @@ public class ServerConfig {
     var s_echoqc = BlankDictionaryUtil.getValue(generalSection,"echoquerycompilationdebug");
     if (s_echoqc.Length > 0 && string.Compare(s_echoqc,"true",StringComparison.OrdinalIgnoreCase)==0) {
       echoQueryCompilationDebug = true;
-      inmemorydatabase.InMemoryDatabase.echoQueryCompilationDebug = true;
+      irdb.InMemoryDatabase.echoQueryCompilationDebug = true;
     }
 
     var s_fstd= BlankDictionaryUtil.getValue(generalSection,"filtered_subtables_debug");
     if (s_fstd.Length > 0 && string.Compare(s_fstd,"true",StringComparison.OrdinalIgnoreCase)==0) {
       filterSubtablesDebug = true;
-      inmemorydatabase.InMemoryDatabase.FILTERED_SUBTABLES_DEBUG = true;
+      irdb.InMemoryDatabase.FILTERED_SUBTABLES_DEBUG = true;
     }
 
     var s_fstr = BlankDictionaryUtil.getValue(generalSection,"filtered_subtables_rowcutoff");
@@ -355,7 +355,7 @@ public class ServerConfig {
       } else {
         ConLogger.WriteLine("Could not parse filtered_subtables_rowcutoff as an int.");
       }
-      inmemorydatabase.InMemoryDatabase.filtered_subtables_rowcutoff = filtered_subtables_rowcutoff;
+      irdb.InMemoryDatabase.filtered_subtables_rowcutoff = filtered_subtables_rowcutoff;
     }
 
     var s_ddfr = BlankDictionaryUtil.getValue(generalSection,"autodelete_database_files_on_restart");
@@ -396,24 +396,24 @@ public class ServerConfig {
         skipTables = lst.ToArray();
       }
 
-      inmemorydatabase.InMemoryDBHost.skipTables =  skipTables;
+      irdb.InMemoryDBHost.skipTables =  skipTables;
     }
 
     var s_ll = BlankDictionaryUtil.getValue(generalSection,"lazyload");
     if (s_ll.Length > 0 && string.Compare(s_ll,"true",StringComparison.OrdinalIgnoreCase)==0) {
       lazyLoad = true;
-      inmemorydatabase.InMemoryDBHost.lazyLoadDatabases = true;
+      irdb.InMemoryDBHost.lazyLoadDatabases = true;
     }
 
     var s_rl = BlankDictionaryUtil.getValue(generalSection,"reloadgc_debug");
     if (s_rl.Length > 0 && string.Compare(s_rl,"true",StringComparison.OrdinalIgnoreCase)==0) {
-      inmemorydatabase.InMemoryDatabase.DEBUG_RELOADGC = true;
+      irdb.InMemoryDatabase.DEBUG_RELOADGC = true;
       ConLogger.WriteLine("Read InI Setting reloadgc_debug=true");
     }
 
     var s_lld = BlankDictionaryUtil.getValue(generalSection,"lazyload_debug");
     if (s_lld.Length > 0 && string.Compare(s_lld,"true",StringComparison.OrdinalIgnoreCase)==0) {
-      inmemorydatabase.InMemoryDatabase.DEBUG_LAZYLOAD = true;
+      irdb.InMemoryDatabase.DEBUG_LAZYLOAD = true;
     }
 
     var s_lld2 = BlankDictionaryUtil.getValue(generalSection,"lazyload_unload_column_timer");
@@ -423,7 +423,7 @@ public class ServerConfig {
         t_lld2 = int.Parse(s_lld2);
         if (t_lld2 >= 0) {
           lazyLoadColumnUnloadTimer = t_lld2;
-          inmemorydatabase.InMemoryDBHost.lazyLoadUnloadColumnTimer = lazyLoadColumnUnloadTimer;
+          irdb.InMemoryDBHost.lazyLoadUnloadColumnTimer = lazyLoadColumnUnloadTimer;
         }
       } catch (Exception) {
         ConLogger.WriteLine("Could not parse lazyload_unload_column_timer.");
@@ -504,7 +504,7 @@ public class ServerConfig {
     var s_qc = BlankDictionaryUtil.getValue(generalSection,"querycache");
     if (s_qc.Length > 0 && string.Compare(s_qc,"true",StringComparison.OrdinalIgnoreCase)==0) {
       queryCache = true;
-      inmemorydatabase.InMemoryDBHost.QueryCacheCount = 1;
+      irdb.InMemoryDBHost.QueryCacheCount = 1;
     }
 
     var s_dt = BlankDictionaryUtil.getValue(generalSection,"dynamic_tables");
@@ -554,7 +554,7 @@ public class ServerConfig {
         t_serverClientTimeout = int.Parse(s_serverClientTimeout);
         if (t_serverClientTimeout >= 0) {
           clientTimeout                       = t_serverClientTimeout;
-          inmemorydatabase.InMemoryDBHost.serverClientTimeout = t_serverClientTimeout;
+          irdb.InMemoryDBHost.serverClientTimeout = t_serverClientTimeout;
         }
       } catch (Exception) {
         ConLogger.WriteLine("Could not parse maxCpus.");
@@ -568,7 +568,7 @@ public class ServerConfig {
         t_queryLogSize = int.Parse(s_queryLogSize);
         if (t_queryLogSize >= 0) {
           queryStatsLogSize                  = t_queryLogSize;
-          inmemorydatabase.InMemoryDBHost.queryStatsLogSize = t_queryLogSize;
+          irdb.InMemoryDBHost.queryStatsLogSize = t_queryLogSize;
         }
       } catch (Exception) {
         ConLogger.WriteLine("Could not parse query_log_size.");

@@ -18,7 +18,7 @@ namespace irdbServerConsoleCore
 
                 if (Environment.UserInteractive)
                 {
-                    RosCompile.setRosCompile(new RosCompilerCore.RosCompileCore());
+                    RosCompile.setRosCompile(new irdb.RosCompileCore());
 
                     if (args.Length == 1) // supose that this will be the config file name
                     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace jalrimex
+namespace irdb
 {
 public class StoredProcedureParam
 {

@@ -5,9 +5,9 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using jalrimex.DictionarySlim;
+using irdb.DictionarySlim;
 
-namespace jalrimex
+namespace irdb
 {
     public class InMemoryQuery
     {

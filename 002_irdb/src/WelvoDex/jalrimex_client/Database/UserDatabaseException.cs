@@ -1,6 +1,6 @@
 using System;
 
-namespace jalrimex.server
+namespace irdb.server
 {
     /// <summary>
     /// Exception class for error scenarios while executing user database requests.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace jalrimex.server
+namespace irdb.server
 {
     /// <summary>
     /// A utility class that defines functions to work with simple Dictionaries.
