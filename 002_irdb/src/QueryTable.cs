@@ -914,7 +914,7 @@ namespace irdb
                     {
                         return false;
                     }
-                    if (function.sft == StoredFunctionType.SQL_QUERY)
+                    if (function.sft == StoredFunctionType.INLINE_TABLE_VALUE)
                     {
                         QueryList functionQueryList = QueryList.Clone(function.queryList);
                         if (functionQueryList.substituteVars(db, context, functionVars, out error) == false)

@@ -12,7 +12,7 @@ namespace irdb
 {
     public partial class InMemoryTable
     {
-        public void sortTable(List<OrderField> orderList, bool calculateRowValuesOnly, out object outputRowValues, out double outputMultiplicity, out string errorText, out string debugText, bool nullsLast)
+        public void sortTable(List<OrderField> orderList, bool calculateRowValuesOnly, out object outputRowValues, out double outputMultiplicity, out string errorText, out string debugText, bool nullsLast = false)
         {
             debugText = "";
             errorText = "";

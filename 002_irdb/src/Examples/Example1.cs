@@ -1,7 +1,7 @@
 using System;
 
 
-namespace ConsoleApplication1
+namespace irdb
 {
     /// <summary>
     ///  A simple timer.
@@ -23,6 +23,13 @@ namespace ConsoleApplication1
         }
 
         /// <summary>
+        ///     Timer without a label, used where only the elapsed ticks are wanted
+        /// </summary>
+        public Timer()
+        {
+        }
+
+        /// <summary>
         ///      Start timer
         /// </summary>
         public void start()
@@ -36,6 +43,41 @@ namespace ConsoleApplication1
         public void stop()
         {
             elapsed += DateTime.Now.Ticks - lastStarted;
+            lastStarted = 0;
+        }
+
+        /// <summary>
+        ///     Add the elapsed time of another timer to this one
+        ///     (timers of parallel tasks are summed into shared timers, so this is atomic)
+        /// </summary>
+        public void addElapsed(Timer t)
+        {
+            if (t != null)
+                addElapsed(t.getElapsed());
+        }
+
+        /// <summary>
+        ///     Add a number of ticks to the elapsed time
+        /// </summary>
+        public void addElapsed(long ticks)
+        {
+            System.Threading.Interlocked.Add(ref elapsed, ticks);
+        }
+
+        /// <summary>
+        ///     Total elapsed ticks (100 ns units)
+        /// </summary>
+        public long getElapsed()
+        {
+            return System.Threading.Interlocked.Read(ref elapsed);
+        }
+
+        /// <summary>
+        ///     Clear the elapsed time
+        /// </summary>
+        public void reset()
+        {
+            System.Threading.Interlocked.Exchange(ref elapsed, 0);
             lastStarted = 0;
         }
 

@@ -23,6 +23,7 @@ namespace irdb {
         private bool genStats;
         private StringBuilder statsText;
         public SQLBreakPointHandler breakpointHandler;
+        public const int BREAK_NEXT_STEP = 0; // returned by a SQLBreakPointHandler: no stepping, run on to the next BREAKPOINT
         private int tableCount;
         public bool isTempDB;
         public List<FlushedTables> flushedTables;
@@ -2935,7 +2936,7 @@ namespace irdb {
                 bool skip = false;
                 if (InMemoryDBHost.skipTables != null) {
                     foreach (string pattern in InMemoryDBHost.skipTables) {
-                        if (SqlLikeStringExtensions.SqlLike(name, pattern)) {
+                        if (SqlLikeStringUtilities.SqlLike(pattern, name)) {
                             skip = true;
                             break;
                         }
@@ -3067,7 +3068,7 @@ namespace irdb {
                     bool skip = false;
                     if (InMemoryDBHost.skipTables != null) {
                         foreach (string pattern in InMemoryDBHost.skipTables) {
-                            if (SqlLikeStringExtensions.SqlLike(name, pattern)) {
+                            if (SqlLikeStringUtilities.SqlLike(pattern, name)) {
                                 skip = true;
                                 break;
                             }

@@ -660,7 +660,7 @@ namespace irdb
                     JoinType joinType = qj.getJoinType();
                     if (joinType == JoinType.RIGHT || joinType == JoinType.FULL_OUTER)
                     {
-                        if (joinCodeGen != JoinCodeGen.FIND_MATCHERS)
+                        if (joinCodeGen != JoinCodeGen.THREAD_SETUP)
                         {
                             if (joinCodeGen == JoinCodeGen.INNER_ASSIGN)
                             {

@@ -154,7 +154,7 @@ namespace irdb
                     allDataFields.Add ( column.getOutputName ());
                 }
 
-            } else if ( type == QueryTableType.DBTABLE )
+            } else if ( type == QueryTableType.TABLE )
             {
                 InMemoryTable table = db.getTable ( sourceTable.getTableName () );
                 if ( table == null )

@@ -82,7 +82,7 @@ namespace irdb
         public static void setup()
         {
             // only run once
-            if (loadStatus != (RosLoadingStatus.NOT_LOADED))
+            if (loadStatus != (RosLoadingStatus.NOT_INITIALIZED))
             {
                 return;
             }

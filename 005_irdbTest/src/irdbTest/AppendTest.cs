@@ -27,7 +27,7 @@ namespace irdbTest
                 string err = "";
                 string s = null;
                 InMemoryTable top;
-                top = db.execute($"select * from [{tableName}] limit {dividingRow}", null, ref err, ref s, token);
+                top = db.execute($"select * from [{tableName}] limit {dividingRow}", null, out err, out s, token);
                 if (top == null)
                 {
                     ConLogger.WriteLine(err);
@@ -45,7 +45,7 @@ namespace irdbTest
                     return;
                 }
 
-                InMemoryTable bottom = db.execute($"select * from [{tableName}] limit {dividingRow},{totalRows}", null, ref err, ref s, token);
+                InMemoryTable bottom = db.execute($"select * from [{tableName}] limit {dividingRow},{totalRows}", null, out err, out s, token);
                 if (bottom == null)
                 {
                     ConLogger.WriteLine(err);
@@ -55,7 +55,7 @@ namespace irdbTest
                 setupTimer.stop();
                 String error = "";
                 appendTimer.start();
-                bool b = top.appendTable(bottom, true, ref error);
+                bool b = top.appendTable(bottom, true, out error);
                 appendTimer.stop();
 
                 top.setTableName(importTableSource.getTableName());
@@ -98,7 +98,7 @@ namespace irdbTest
                 }
 
                 appendTimer.start();
-                b = topSource.appendTable(bottom, true, ref error);
+                b = topSource.appendTable(bottom, true, out error);
                 appendTimer.stop();
                 if (b == false)
                 {

@@ -76,7 +76,7 @@ namespace irdbTest
                     Environment.ExitCode = -2;
                     return;
                 }
-                table.naturalSort(ref error, ref message);
+                table.naturalSort(out error, out message);
                 if (error.Length > 0)
                 {
                     ConLogger.WriteLine("Encountered error sorting " + tablename);

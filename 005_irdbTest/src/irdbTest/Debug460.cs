@@ -19,7 +19,7 @@ namespace irdbTest
       public int handleBreakpoint(InMemoryDatabase       db,     InMemoryProgramContext context, 
                                     ConcurrentDictionary<string,ImpVar> vars, InMemoryStatement nextStatement)
       {
-         if ( nextStatement.statementType != StatementType.USE )
+         if ( nextStatement.statementType != irdb.StatementType.USE )
             ConLogger.WriteLine(nextStatement);
 
          while (true)
@@ -48,7 +48,7 @@ namespace irdbTest
             }
             String errstr = null;
             String stepstr = null;
-            InMemoryTable tab = db.execute( stat, vars, ref errstr, ref stepstr, true, context, context.token );
+            InMemoryTable tab = db.execute( stat, vars, out errstr, out stepstr, true, context, context.token );
             if ( errstr.Length > 0 )
                ConLogger.WriteLine( errstr );
             else if ( stepstr.Length > 0 )
@@ -68,7 +68,7 @@ namespace irdbTest
 
          String errstr = null;
          String stepstr = null;
-         InMemoryTable tab = db.execute( sql, null, ref errstr, ref stepstr, token );
+         InMemoryTable tab = db.execute( sql, null, out errstr, out stepstr, token );
          if ( errstr.Length > 0 )
          {
             ConLogger.WriteLine("Program encountered the following error:");  

@@ -51,7 +51,7 @@ namespace irdbTest
             {
                String       errstr = null;
                String       stepstr = null;
-               InMemoryTable tab    = context.db.execute( stat.Right(stat.Length-1), context.variables, ref errstr, ref stepstr, true, context.cancellationToken );
+               InMemoryTable tab    = context.db.execute( stat.Right(stat.Length-1), context.variables, out errstr, out stepstr, true, context.cancellationToken );
                if ( errstr.Length > 0 )
                   ConLogger.WriteLine( errstr );
                else

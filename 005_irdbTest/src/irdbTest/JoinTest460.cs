@@ -95,7 +95,7 @@ namespace irdbTest
          if (parseProg.statements.Count >= 1)
          {
             InMemoryStatement st = parseProg.statements[0];
-            if ( st.statementType != StatementType.SELECT)
+            if ( st.statementType != irdb.StatementType.SELECT)
             {
                ConLogger.WriteLine("First statement in query file needs to be a select statement");
                Environment.ExitCode = -1;
@@ -190,7 +190,7 @@ namespace irdbTest
 
          String err1 = null;
          String st1 = null;
-         irdbResult.naturalSort( ref err1, ref st1 );
+         irdbResult.naturalSort( out err1, out st1 );
          if ( err1.Length > 0 )
          { 
             ConLogger.WriteLine("Error sorting results of IRDB Query");
@@ -201,7 +201,7 @@ namespace irdbTest
 
          String err2a = null;
          String st2a = null;
-         sqlSrvResult.naturalSort( ref err2a, ref st2a );
+         sqlSrvResult.naturalSort( out err2a, out st2a );
          if ( err2a.Length > 0 )
          {
             ConLogger.WriteLine("Error sorting results of Sql Query");

@@ -78,7 +78,7 @@ namespace irdbTest
 
          String errstr = null;
          String stepstr = null;
-         lastResult  = db.execute("select * from sp_debug() as xyz ", vars, ref errstr, ref stepstr, true, context, context.token);
+         lastResult  = db.execute("select * from sp_debug() as xyz ", vars, out errstr, out stepstr, true, context, context.token);
          if ( lastResult == null )
          {
             throw new Exception("Error trying to determine last result");

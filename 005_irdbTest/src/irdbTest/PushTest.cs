@@ -56,7 +56,7 @@ namespace irdbTest
             IPClient ipClient = null;
             try
             {
-                ipClient = new IPClient(args[0], ref test);
+                ipClient = new IPClient(args[0], out test);
             } catch(Exception e)
             {
                 ConLogger.WriteLine("Could not connect to server.");
@@ -73,7 +73,7 @@ namespace irdbTest
             string e2 = null;
             try
             {
-                test = ipClient.transferDBToServer(database, imdb, true, ref e2, token);
+                test = ipClient.transferDBToServer(database, imdb, true, out e2, token);
             } catch(Exception e)
             {
                 ConLogger.WriteLine("Encountered an exception transferring database to server.");

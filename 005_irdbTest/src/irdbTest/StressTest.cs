@@ -144,7 +144,7 @@ namespace irdbTest
                 return false;
             }
             string errMsgRef = "";
-            if (!ic.remoteLoad(ref errMsgRef))
+            if (!ic.remoteLoad(out errMsgRef))
             {
                 ConLogger.WriteLine("Could not Load database file");
                 return false;
@@ -171,7 +171,7 @@ namespace irdbTest
                     return;
                 }
                 string err = "";
-                InMemoryTable imt = client.execute(database, query, ref err);
+                InMemoryTable imt = client.execute(database, query, out err);
                 if (imt == null || err.Length > 0)
                 {
                     ConLogger.WriteLine("Error executing sql " + query);

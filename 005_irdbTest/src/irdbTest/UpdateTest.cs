@@ -12,7 +12,7 @@ namespace irdbTest
             bool test = false;
             try
             {
-                ipClient = new IPClient(connString, ref test);
+                ipClient = new IPClient(connString, out test);
             } catch (Exception)
             {
 
@@ -21,7 +21,7 @@ namespace irdbTest
             try
             {
                 if (test)
-                    ipClient.removeTempDB(tempDBName, ref e0);
+                    ipClient.removeTempDB(tempDBName, out e0);
                 ipClient.close();
             }
             catch (Exception)
@@ -80,7 +80,7 @@ namespace irdbTest
             IPClient ipClient = null;
             try
             {
-                ipClient = new IPClient(args[0], ref test);
+                ipClient = new IPClient(args[0], out test);
             }
             catch (Exception e)
             {
@@ -99,7 +99,7 @@ namespace irdbTest
             string taskKey = null;
             try
             {
-                taskKey = ipClient.createTempDB(ref e1);
+                taskKey = ipClient.createTempDB(out e1);
                 if (taskKey == null || e1.Length > 0)
                 {
                     ConLogger.WriteLine("Could not create temporary workspace on server.");
@@ -116,7 +116,7 @@ namespace irdbTest
             }
             try
             {
-                test = ipClient.loadDBtoTempDB(database, taskKey, ref e1);
+                test = ipClient.loadDBtoTempDB(database, taskKey, out e1);
                 if(!test || e1.Length > 0)
                 {
                     ConLogger.WriteLine("Could not load database " + database + " into temporary workspace.");
@@ -136,12 +136,12 @@ namespace irdbTest
                 string[] tabs = imdb.getTableNames();
                 foreach (string t in tabs)
                 {
-                    ipClient.dropTableInTempDB(taskKey, t, ref e1);
+                    ipClient.dropTableInTempDB(taskKey, t, out e1);
                 }
                 test = true;
                 foreach (string t in tabs)
                 {
-                    test = ipClient.addTableToTempDB(taskKey, t, imdb.getTable(t), ref e1);
+                    test = ipClient.addTableToTempDB(taskKey, t, imdb.getTable(t), out e1);
                     if (!test || e1.Length > 0)
                         break;
                 }
@@ -164,7 +164,7 @@ namespace irdbTest
             }
             try
             {
-                test = ipClient.saveTempDB(taskKey, database, true, ref e1);
+                test = ipClient.saveTempDB(taskKey, database, true, out e1);
                 if (!test || e1.Length>0)
                 {
                     ConLogger.WriteLine("Encountered an error trying to save database on server and make it live.");

@@ -350,7 +350,7 @@ public class StoredFunction
 
     public bool containsOutputColumn(string fieldName)
     {
-        if (sft == StoredFunctionType.SET_OP)
+        if (sft == StoredFunctionType.INLINE_TABLE_VALUE)
             return queryList.containsOutputColumn(fieldName);
         else
         {
@@ -627,7 +627,7 @@ public class StoredView
             return false;
         }
 
-        if (queries.Count > 1 && queryList.setOp != SetOpType.UNION)
+        if (queries.Count > 1 && queryList.setOp != SetOperation.UNION_ALL)
         {
             errorsOutput = "A Partitioned View can only use UNION ALL between its individual Tables";
             return false;

@@ -8,15 +8,10 @@ using System.Collections.Concurrent;
 using System.Reflection;
 using irdb;
 using irdb.io;
-using irdb.apps;
 using System.Security.Authentication;
 using System.IO;
 using System.Text;
-using irdb.engine;
 using System.Security.Principal;
-using irdb.protocol;
-using irdb.test;
-using irdb.processor;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.Emit;
 using System.Data;
@@ -693,7 +688,7 @@ namespace irdb.server
                                                     {
                                                         // password accepted, we can just return an OK
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         // There is actually no need to flush here, as we can wait until the next command
                                                         // reply to actually send data across the pipe.
 
@@ -733,7 +728,7 @@ namespace irdb.server
                                                         if (config.verifyPasswordV2(username, rndNumBytes, array, newRndBytes))
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                            bw.Write((byte)InMemoryProtocol.OK);
                                                             bw.Flush();
                                                             if (type == InMemoryProtocol.AUTH_V2_NO_TIMEOUT)
                                                             {
@@ -745,7 +740,7 @@ namespace irdb.server
                                                         {
                                                             
                                                                 bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                                bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_FAILED);
+                                                                bw.Write((byte)InMemoryProtocol.ERR);
                                                                 bw.Flush();
                                                                 bw.Close();
                                                                 socket.Disconnect(false);
@@ -757,7 +752,7 @@ namespace irdb.server
                                                     {
                                                         
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_FAILED);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Flush();
                                                             bw.Close();
                                                             socket.Disconnect(false);
@@ -774,7 +769,7 @@ namespace irdb.server
                                                     if (config.verifyPassword(username, password))
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_FAILED);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
                                                         bw.Close();
                                                         socket.Disconnect(false);
@@ -783,7 +778,7 @@ namespace irdb.server
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Flush();
                                                         if (type == InMemoryProtocol.AUTH_NO_TIMEOUT)
                                                         {
@@ -801,7 +796,7 @@ namespace irdb.server
                                                     try
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_FAILED);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
                                                         socket.Disconnect(false);
                                                         negotiateStream.Close();
@@ -819,7 +814,7 @@ namespace irdb.server
                                                 else
                                                 {
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                     if (type == InMemoryProtocol.AUTH_NO_TIMEOUT)
                                                     {
@@ -930,7 +925,7 @@ namespace irdb.server
                                                     {
                                                         // In lockdown mode, can't actually create the table
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Cannot create tempdb, as the database is read only.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -942,7 +937,7 @@ namespace irdb.server
                                                     string pool_id = Util.GetGuid();
                                                     dbs.addDatabase(pool_id, tempdb);
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Write(pool_id);
                                                     bw.Flush();
                                                 }
@@ -959,7 +954,7 @@ namespace irdb.server
                                                     InMemoryDatabase existing = this.dbs.getDB(db);
                                                     if (!dbs.isLoaded(db) || existing == null)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write(dbFileName + " is not loaded.");
                                                         bw.Flush();
                                                         break;
@@ -967,7 +962,7 @@ namespace irdb.server
                                                     if (existing.isReadOnly())
                                                     {
                                                         // In lockdown mode, can't actually create the table
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Cannot add table to database, as the database is read only.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -998,7 +993,7 @@ namespace irdb.server
                                                             oldTable = InMemoryTable.decompileTable(oldTable, connection.cts.Token);
                                                             if (oldTable == null)
                                                             {
-                                                                bw.Write((byte)InMemoryProtocol.ERROR);
+                                                                bw.Write((byte)InMemoryProtocol.ERR);
                                                                 bw.Write("Error appending to table " + tableName + ". Failed to decompiled existing table.");
                                                                 bw.Flush();
                                                                 break;
@@ -1009,7 +1004,7 @@ namespace irdb.server
                                                             String ret = null;
                                                             if (!oldTable.appendTable(table, true, out ret))
                                                             {
-                                                                bw.Write((byte)InMemoryProtocol.ERROR);
+                                                                bw.Write((byte)InMemoryProtocol.ERR);
                                                                 bw.Write("Error appending to table " + tableName + "." + ret);
                                                                 bw.Flush();
                                                                 break;
@@ -1017,7 +1012,7 @@ namespace irdb.server
                                                         }
                                                         catch (Exception e)
                                                         {
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write("Failed to append to table " + tableName + ". Probably out of memory on server.");
                                                             bw.Flush();
                                                             if (InMemoryDBHost.LogServer)
@@ -1029,7 +1024,7 @@ namespace irdb.server
                                                         }
                                                         // normal exit path for append, skip the break at the end.
                                                     }
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                 }
                                                 break;
@@ -1047,7 +1042,7 @@ namespace irdb.server
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
                                                     if (existing == null)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("TempDB with id " + dbName + " has not been created.");
                                                         bw.Flush();
                                                         break;
@@ -1055,7 +1050,7 @@ namespace irdb.server
                                                     if (existing.isReadOnly())
                                                     {
                                                         // In lockdown mode, can't actually create the table
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Cannot add table to tempdb, as the database is read only.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1086,7 +1081,7 @@ namespace irdb.server
                                                             oldTable = InMemoryTable.decompileTable(oldTable, connection.cts.Token);
                                                             if (oldTable == null)
                                                             {
-                                                                bw.Write((byte)InMemoryProtocol.ERROR);
+                                                                bw.Write((byte)InMemoryProtocol.ERR);
                                                                 bw.Write("Error appending to table " + tableName + ". Failed to decompiled existing table.");
                                                                 bw.Flush();
                                                                 break;
@@ -1097,7 +1092,7 @@ namespace irdb.server
                                                             String? ret = null;
                                                             if (!oldTable.appendTable(table, true, out ret))
                                                             {
-                                                                bw.Write((byte)InMemoryProtocol.ERROR);
+                                                                bw.Write((byte)InMemoryProtocol.ERR);
                                                                 bw.Write("Error appending to table " + tableName + "." + ret);
                                                                 bw.Flush();
                                                                 break;
@@ -1105,7 +1100,7 @@ namespace irdb.server
                                                         }
                                                         catch (Exception e)
                                                         {
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write("Failed to append to table " + tableName + ". Probably out of memory on server.");
                                                             bw.Flush();
                                                             if (InMemoryDBHost.LogServer)
@@ -1117,7 +1112,7 @@ namespace irdb.server
                                                         }
                                                         // normal exit path for append, skip the break at the end.
                                                     }
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
 
                                                 }
@@ -1135,7 +1130,7 @@ namespace irdb.server
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
                                                     if (existing == null)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("TempDB with id " + dbName + " has not been created.");
                                                         bw.Flush();
                                                         break;
@@ -1143,7 +1138,7 @@ namespace irdb.server
                                                     if (existing.isReadOnly())
                                                     {
                                                         // In lockdown mode, can't actually create the table
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Cannot drop table from tempdb, as the database is read only.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1154,7 +1149,7 @@ namespace irdb.server
                                                     }
                                                     if (existing.getTable(tableName) == null)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Table " + tableName + " is not contained within tempDB");
                                                         bw.Flush();
                                                         break;
@@ -1163,7 +1158,7 @@ namespace irdb.server
                                                     existing.markActivity();
                                                     connection.lastDatabaseIdentifier = existing.getDBIdentifier();
                                                     existing.dropTable(tableName);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                 }
                                                 break;
@@ -1180,7 +1175,7 @@ namespace irdb.server
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
                                                     if (existing == null)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("TempDB " + dbName + " has not been created.");
                                                         bw.Flush();
                                                         break;
@@ -1188,7 +1183,7 @@ namespace irdb.server
                                                     if (existing.isReadOnly())
                                                     {
                                                         // In lockdown mode, can't actually create the table
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Cannot columnize table in tempdb, as the database is read only.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1203,7 +1198,7 @@ namespace irdb.server
                                                     InMemoryTable? table = existing.getTable(tableName);
                                                     if (table == null)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("TempDB doesn't contain table " + tableName);
                                                         bw.Flush();
                                                         break;
@@ -1232,7 +1227,7 @@ namespace irdb.server
                                                         t.Join();
                                                         if (!table.isCompiled | error)
                                                         {
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write("Error trying to columnize table " + tableName + ". Table is not compiled after calling compile.");
                                                             bw.Flush();
                                                             if (InMemoryDBHost.LogServer)
@@ -1244,13 +1239,13 @@ namespace irdb.server
                                                     }
                                                     catch (Exception e)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Error trying to columnize table " + tableName + ". Potentially out of memory on the server.");
                                                         bw.Flush();
                                                         break;
                                                     }
                                                     // normal path for columnize table.
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                 }
                                                 break;
@@ -1263,7 +1258,7 @@ namespace irdb.server
                                                     if (existing == null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("TempDB " + dbName + " has not been created.");
                                                         bw.Flush();
                                                     }
@@ -1279,7 +1274,7 @@ namespace irdb.server
                                                         {
                                                             errorMessage = "Cannot run query because of an invalid license.";
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
@@ -1292,13 +1287,13 @@ namespace irdb.server
                                                             if (temp == null || errorMessage.Length > 0)
                                                             {
                                                                 bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                                bw.Write((byte)InMemoryProtocol.ERROR);
+                                                                bw.Write((byte)InMemoryProtocol.ERR);
                                                                 bw.Write(errorMessage);
                                                                 bw.Flush();
                                                                 break;
                                                             }
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                            bw.Write((byte)InMemoryProtocol.OK);
                                                             Timer timer2 = new Timer("Write");
                                                             if (!InMemoryDatabase.DisableTimers)
                                                                 timer2.start();
@@ -1317,7 +1312,7 @@ namespace irdb.server
                                                         {
                                                             ConLogger.WriteLine(e.ToString());
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write("Server Side Exception trying to run Query. " + e.Message);
                                                             bw.Flush();
                                                         }
@@ -1348,7 +1343,7 @@ namespace irdb.server
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
                                                     if (existing == null)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("TempDB " + dbName + " has not been created.");
                                                         bw.Flush();
                                                         break;
@@ -1356,7 +1351,7 @@ namespace irdb.server
                                                     if (existing.isReadOnly())
                                                     {
                                                         // In lockdown mode, can't actually create the table
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Cannot add table chunk to table in tempdb, as the database is read only.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1385,7 +1380,7 @@ namespace irdb.server
                                                                 table = InMemoryTable.decompileTable(table, connection.cts.Token);
                                                                 if (table == null)
                                                                 {
-                                                                    bw.Write((byte)InMemoryProtocol.ERROR);
+                                                                    bw.Write((byte)InMemoryProtocol.ERR);
                                                                     bw.Write("Error decompiling existing table, during append table chunk");
                                                                     bw.Flush();
                                                                     break;
@@ -1396,7 +1391,7 @@ namespace irdb.server
                                                             }
                                                             if (!table.appendTable(chunk, false, out errorMessage))
                                                             {
-                                                                bw.Write((byte)InMemoryProtocol.ERROR);
+                                                                bw.Write((byte)InMemoryProtocol.ERR);
                                                                 bw.Write(errorMessage);
                                                                 bw.Flush();
                                                                 break;
@@ -1405,7 +1400,7 @@ namespace irdb.server
                                                     }
                                                     catch (Exception e)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Failed to append data chunk to table " + tableName + ". Probably out of memory on server");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1417,7 +1412,7 @@ namespace irdb.server
                                                     }
                                                     // normal exit path for append, skip the break at the end.
 
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                 }
                                                 break;
@@ -1440,7 +1435,7 @@ namespace irdb.server
                                                     if (tempDatabase == null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Could not find database " + tempdbName + " to save.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1452,7 +1447,7 @@ namespace irdb.server
                                                     if (tempDatabase.isReadOnly())
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Cannot save tempdb, as the database is read only.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1464,7 +1459,7 @@ namespace irdb.server
                                                     if (!config.doesUserDataDirExist(username))
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("No data directory exists for user " + username);
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1508,12 +1503,12 @@ namespace irdb.server
                                                         if (success)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                            bw.Write((byte)InMemoryProtocol.OK);
                                                         }
                                                         else
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(" Failed to save temp database to disk.");
                                                             if (InMemoryDBHost.LogServer)
                                                             {
@@ -1524,7 +1519,7 @@ namespace irdb.server
                                                     catch (Exception e)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Failed to save temp database to disk.");
                                                         if (InMemoryDBHost.LogServer)
                                                         {
@@ -1549,7 +1544,7 @@ namespace irdb.server
                                                         if (tempDatabase == null)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write("TempDB " + tempdbName + " has not been created.");
                                                             bw.Flush();
                                                             break;
@@ -1557,7 +1552,7 @@ namespace irdb.server
                                                         if (tempDatabase.isReadOnly())
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write("Cannot load databae to tempdb, as the database is read only.");
                                                             bw.Flush();
                                                             if (InMemoryDBHost.LogServer)
@@ -1617,7 +1612,7 @@ namespace irdb.server
                                                                 ConLogger.WriteLine(errors);
                                                             }
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write("Load to tempDB from db + " + db + " failed. " + errors);
                                                             bw.Flush();
                                                             break;
@@ -1627,14 +1622,14 @@ namespace irdb.server
                                                             InMemoryDatabase.DisplayTimings();
                                                         }
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Flush();
                                                     }
                                                     catch (Exception e)
                                                     {
                                                         ConLogger.WriteLine(now.ToString() + " Load to tempDB Failed :" + e.Message);
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Load to tempDB Failed.");
                                                         bw.Flush();
                                                     }
@@ -1645,7 +1640,7 @@ namespace irdb.server
                                                 {
                                                     // In lockdown mode, can't actually create the table
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.ERROR);
+                                                    bw.Write((byte)InMemoryProtocol.ERR);
                                                     bw.Write("Cannot remove tempdb, as the database is read only.");
                                                     bw.Flush();
                                                     if (InMemoryDBHost.LogServer)
@@ -1660,7 +1655,7 @@ namespace irdb.server
                                                     ConLogger.WriteLine(now.ToString() + " Remove TempDB " + dbName);
                                                     dbs.unload(dbName, true);
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                     this.dbs.gcCollect();
                                                 }
@@ -1675,7 +1670,7 @@ namespace irdb.server
                                                     if (dbNames != null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Write(dbNames.Length);
                                                         for (int i = 0; i < dbNames.Length; i++)
                                                         {
@@ -1686,7 +1681,7 @@ namespace irdb.server
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
 
                                                     }
@@ -1704,7 +1699,7 @@ namespace irdb.server
                                                     if (existing == null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
                                                     }
                                                     else
@@ -1715,7 +1710,7 @@ namespace irdb.server
                                                         if (tempDBStats != null)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                            bw.Write((byte)InMemoryProtocol.OK);
                                                             bw.Write(tempDBStats.Length);
                                                             for (int i = 0; i < tempDBStats.Length; i++)
                                                             {
@@ -1728,7 +1723,7 @@ namespace irdb.server
                                                         else
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Flush();
                                                         }
                                                     }
@@ -1745,7 +1740,7 @@ namespace irdb.server
                                                     if (InMemoryDBHost.readOnly)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Cannot transfer db to the database, as the database is read only.");
                                                         bw.Flush();
                                                         if (InMemoryDBHost.LogServer)
@@ -1779,11 +1774,11 @@ namespace irdb.server
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
                                                     if (success)
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                     }
                                                     else
                                                     {
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Failed to save database to disk.");
                                                     }
                                                     bw.Flush();
@@ -1819,7 +1814,7 @@ namespace irdb.server
                                                 {
                                                     // In lockdown mode, can't actually delete the table
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.ERROR);
+                                                    bw.Write((byte)InMemoryProtocol.ERR);
                                                     bw.Write("Cannot delete database, as the database is read only.");
                                                     bw.Flush();
                                                     if (InMemoryDBHost.LogServer)
@@ -1838,13 +1833,13 @@ namespace irdb.server
                                                         }
                                                         dbs.unload(db, true);
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Flush();
                                                     }
                                                     catch (Exception e)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Exception, trying to delete database.");
                                                         bw.Flush();
                                                     }
@@ -1853,7 +1848,7 @@ namespace irdb.server
                                             case InMemoryProtocol.NOOP:
                                                 {
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                 }
                                                 break;
@@ -1877,7 +1872,7 @@ namespace irdb.server
                                                             InMemoryDatabase.DisplayTimings();
                                                         }
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Flush();
                                                         if (loaded)
                                                         {
@@ -1903,14 +1898,14 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(now.ToString() + " Pending Load :" + e.Message);
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.PENDING);
+                                                        bw.Write((byte)InMemoryProtocol.PENDING_LOAD);
                                                         bw.Flush();
                                                     }
                                                     catch (Exception e)
                                                     {
                                                         ConLogger.WriteLine(now.ToString() + " Load Failed :" + e.Message);
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
                                                     }
                                                 }
@@ -1928,7 +1923,7 @@ namespace irdb.server
                                                             InMemoryDatabase.DisplayTimings();
                                                         }
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Flush();
                                                         if (loaded)
                                                         {
@@ -1956,14 +1951,14 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(now.ToString() + " Pending Reload :" + e.Message);
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.PENDING);
+                                                        bw.Write((byte)InMemoryProtocol.PENDING_LOAD);
                                                         bw.Flush();
                                                     }
                                                     catch (Exception e)
                                                     {
                                                         ConLogger.WriteLine(now.ToString() + " Reload Failed :" + e.Message);
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
                                                     }
                                                 }
@@ -1976,7 +1971,7 @@ namespace irdb.server
                                                     }
                                                     LoadStatus result = dbs.getLoadStatus(db);
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Write((int)result);
                                                     bw.Flush();
                                                 }
@@ -1989,7 +1984,7 @@ namespace irdb.server
                                                     }
                                                     LoadStatus result = dbs.getLoadStatus(db, true, false);
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Write((int)result);
                                                     bw.Flush();
                                                 }
@@ -1998,7 +1993,7 @@ namespace irdb.server
                                                 if (InMemoryDBHost.readOnly)
                                                 {
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.ERROR);
+                                                    bw.Write((byte)InMemoryProtocol.ERR);
                                                     bw.Flush();
                                                     if (InMemoryDBHost.LogServer)
                                                     {
@@ -2011,7 +2006,7 @@ namespace irdb.server
                                                     ConLogger.WriteLine(now.ToString() + " Unload " + db);
                                                     dbs.unload(db, true);
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                     this.dbs.gcCollect();
                                                 }
@@ -2044,7 +2039,7 @@ namespace irdb.server
                                                     {
                                                         errorMessage = "Cannot run query because of an invalid license.";
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write(errorMessage);
                                                         bw.Flush();
                                                         break;
@@ -2057,13 +2052,13 @@ namespace irdb.server
                                                         if (result == null || errorMessage.Length > 0)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
                                                         }
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         Timer t = new Timer("Write");
                                                         if(!InMemoryDatabase.DisableTimers)
                                                             t.start();
@@ -2091,7 +2086,7 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(e.ToString());
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Server Side Exception trying to run Query. " + e.Message);
                                                         bw.Flush();
                                                     }
@@ -2112,7 +2107,7 @@ namespace irdb.server
                                                     for (int i = 0; i < nParams; i++)
                                                     {
                                                         string key = br.ReadString();
-                                                        ImpVar value = irdb.protocol.ImpExtensions.Read(br);
+                                                        ImpVar value = ImpExtensions.Read(br);
                                                         if (!session_parameters.ContainsKey(key))
                                                         {
                                                             session_parameters.TryAdd(key, value);
@@ -2147,7 +2142,7 @@ namespace irdb.server
                                                     {
                                                         errorMessage = "Cannot run query because of an invalid license.";
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write(errorMessage);
                                                         bw.Flush();
                                                         break;
@@ -2158,7 +2153,7 @@ namespace irdb.server
                                                         if (!dbs.parseQuery(db, sql, session_parameters, out errorMessage, connection.cts.Token, ref connection.lastDatabaseIdentifier) || errorMessage.Length > 0)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
@@ -2166,14 +2161,14 @@ namespace irdb.server
 
                                                         // there's no data to return here.
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Flush();
                                                     }
                                                     catch (Exception e)
                                                     {
                                                         ConLogger.WriteLine(e.ToString());
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Server Side Exception trying to parseQuery. " + e.Message);
                                                         bw.Flush();
                                                     }
@@ -2193,7 +2188,7 @@ namespace irdb.server
                                                     for (int i = 0; i < nParams; i++)
                                                     {
                                                         string key = br.ReadString();
-                                                        ImpVar value = irdb.protocol.ImpExtensions.Read(br);
+                                                        ImpVar value = ImpExtensions.Read(br);
                                                         if (!session_parameters.ContainsKey(key))
                                                         {
                                                             session_parameters.TryAdd(key, value);
@@ -2229,7 +2224,7 @@ namespace irdb.server
                                                     {
                                                         errorMessage = "Cannot run query because of an invalid license.";
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write(errorMessage);
                                                         bw.Flush();
                                                         break;
@@ -2242,14 +2237,14 @@ namespace irdb.server
                                                         if (result == null || errorMessage.Length > 0)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
                                                         }
 
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         Timer t = new Timer("Write");
                                                         if(!InMemoryDatabase.DisableTimers)
                                                             t.start();
@@ -2269,7 +2264,7 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(e.ToString());
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Server Side Exception trying to run Query. " + e.Message);
                                                         bw.Flush();
                                                     }
@@ -2290,7 +2285,7 @@ namespace irdb.server
                                                     for (int i = 0; i < nParams; i++)
                                                     {
                                                         string key = br.ReadString();
-                                                        ImpVar value = irdb.protocol.ImpExtensions.Read(br);
+                                                        ImpVar value = ImpExtensions.Read(br);
                                                         if (!session_parameters.ContainsKey(key))
                                                         {
                                                             session_parameters.TryAdd(key, value);
@@ -2325,7 +2320,7 @@ namespace irdb.server
                                                     {
                                                         errorMessage = "Cannot run query because of an invalid license.";
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write(errorMessage);
                                                         bw.Flush();
                                                         break;
@@ -2338,13 +2333,13 @@ namespace irdb.server
                                                         if (result == null || errorMessage.Length > 0)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
                                                         }
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         Timer t = new Timer("Write");
                                                         if(!InMemoryDatabase.DisableTimers)
                                                             t.start();
@@ -2363,7 +2358,7 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(e.ToString());
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Server Side Exception trying to run Query. " + e.Message);
                                                         bw.Flush();
                                                     }
@@ -2383,7 +2378,7 @@ namespace irdb.server
                                                     if (tables != null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Write(tables.Length);
                                                         for (int i = 0; i < tables.Length; i++)
                                                         {
@@ -2394,7 +2389,7 @@ namespace irdb.server
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
 
                                                     }
@@ -2414,7 +2409,7 @@ namespace irdb.server
                                                     if (fields != null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Write(fields.Length);
                                                         for (int i = 0; i < fields.Length; i++)
                                                         {
@@ -2428,7 +2423,7 @@ namespace irdb.server
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
 
                                                     }
@@ -2444,7 +2439,7 @@ namespace irdb.server
                                                     if (dbNames != null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Write(dbNames.Length);
                                                         for (int i = 0; i < dbNames.Length; i++)
                                                         {
@@ -2455,7 +2450,7 @@ namespace irdb.server
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
 
                                                     }
@@ -2477,13 +2472,13 @@ namespace irdb.server
                                                     if (killConnection(now, type, killParameter, out killMessage))
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Flush();
                                                     }
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write(killMessage);
                                                         bw.Flush();
 
@@ -2500,7 +2495,7 @@ namespace irdb.server
                                                     if (DBStats != null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Write(DBStats.Length);
                                                         for (int i = 0; i < DBStats.Length; i++)
                                                         {
@@ -2519,7 +2514,7 @@ namespace irdb.server
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
 
                                                     }
@@ -2535,14 +2530,14 @@ namespace irdb.server
                                                     if (result != null)
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         result.save(bw);
                                                         bw.Flush();
                                                     }
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Error generating list of Connections.");
                                                         bw.Flush();
                                                     }
@@ -2573,13 +2568,13 @@ namespace irdb.server
                                                         if (temp == null || errorMessage.Length > 0)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
                                                         }
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         String tableName = "Cursor_" + cursorCount.ToString();
                                                         cursorCount++;
                                                         bw.Write(tableName);
@@ -2603,7 +2598,7 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(e.ToString());
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Server Side Exception trying to run Query. " + e.Message);
                                                         bw.Flush();
                                                     }
@@ -2625,7 +2620,7 @@ namespace irdb.server
                                                     {
                                                         InMemoryTable result = new InMemoryTable(table, startingRow + 1, rowsToFetch);
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         Timer t = new Timer("Cursor Write");
                                                         if(!InMemoryDatabase.DisableTimers)
                                                             t.start();
@@ -2643,7 +2638,7 @@ namespace irdb.server
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
                                                     }
                                                     if (InMemoryDBHost.LogTimings)
@@ -2658,13 +2653,13 @@ namespace irdb.server
                                                     if (cursorDB.dropTable(cursorName))
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         bw.Flush();
                                                     }
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Flush();
                                                     }
                                                 }
@@ -2686,13 +2681,13 @@ namespace irdb.server
                                                         if (statement == null || errorMessage.Length > 0)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
                                                         }
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         String statementName = "Statement_" + cursorCount.ToString();
                                                         cursorCount++;
                                                         bw.Write(statementName);
@@ -2705,7 +2700,7 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(e.ToString());
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Server Side Exception trying to run Query. " + e.Message);
                                                         bw.Flush();
                                                     }
@@ -2722,12 +2717,12 @@ namespace irdb.server
                                                     if (statementTable.TryRemove(statementName, out query))
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                     }
                                                     else
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                     }
                                                     bw.Flush();
                                                 }
@@ -2775,7 +2770,7 @@ namespace irdb.server
                                                     if (!statementTable.TryGetValue(statementName, out ps))
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Could not find statment " + statementName);
                                                         bw.Flush();
                                                         break;
@@ -2784,7 +2779,7 @@ namespace irdb.server
                                                     {
                                                         errorMessage = "Cannot run query because of an invalid license.";
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write(errorMessage);
                                                         bw.Flush();
                                                         break;
@@ -2797,14 +2792,14 @@ namespace irdb.server
                                                         {
 
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
                                                         }
 
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         Timer t = new Timer("Write");
                                                         if(!InMemoryDatabase.DisableTimers)
                                                             t.start();
@@ -2823,7 +2818,7 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(e.ToString());
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Server Side Exception trying to run Query. " + e.Message);
                                                         bw.Flush();
                                                     }
@@ -2851,7 +2846,7 @@ namespace irdb.server
                                                     if (!statementTable.TryGetValue(statementName, out ps))
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Could not find statment " + statementName);
                                                         bw.Flush();
                                                         break;
@@ -2863,13 +2858,13 @@ namespace irdb.server
                                                         if (temp == null || errorMessage.Length > 0)
                                                         {
                                                             bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                            bw.Write((byte)InMemoryProtocol.ERROR);
+                                                            bw.Write((byte)InMemoryProtocol.ERR);
                                                             bw.Write(errorMessage);
                                                             bw.Flush();
                                                             break;
                                                         }
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                        bw.Write((byte)InMemoryProtocol.OK);
                                                         String tableName = "Cursor_" + cursorCount.ToString();
                                                         cursorCount++;
                                                         bw.Write(tableName);
@@ -2893,7 +2888,7 @@ namespace irdb.server
                                                     {
                                                         ConLogger.WriteLine(e.ToString());
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                        bw.Write((byte)InMemoryProtocol.ERROR);
+                                                        bw.Write((byte)InMemoryProtocol.ERR);
                                                         bw.Write("Server Side Exception trying to run Query. " + e.Message);
                                                         bw.Flush();
                                                     }
@@ -2928,7 +2923,7 @@ namespace irdb.server
                                                         // eat it. doesn't matter.
                                                     }
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write((byte)InMemoryProtocol.AUTH_RETURN_STEP_OK);
+                                                    bw.Write((byte)InMemoryProtocol.OK);
                                                     bw.Flush();
                                                 }
                                                 break;
@@ -2947,7 +2942,7 @@ namespace irdb.server
                                                         }
                                                     }
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
-                                                    bw.Write(reloaded ? (byte)InMemoryProtocol.AUTH_RETURN_STEP_OK : (byte)InMemoryProtocol.ERROR);
+                                                    bw.Write(reloaded ? (byte)InMemoryProtocol.OK : (byte)InMemoryProtocol.ERR);
                                                     bw.Flush();
                                                 }
                                                 break;                                            

@@ -261,7 +261,7 @@ namespace irdb
                 }
                 else
                 {
-                    writer.Write((byte)InMemoryProtocol.AUTH_NOTIMEOUT);     // *** Timeout off
+                    writer.Write((byte)InMemoryProtocol.AUTH_NO_TIMEOUT);     // *** Timeout off
                 }
 
                 if (windowsAuth == false)
@@ -276,11 +276,11 @@ namespace irdb
             {
                 if (enableTimeOut)
                 {
-                    writer.Write((byte)InMemoryProtocol.AUTH_HASHED_PARTIAL); // ** Timeout on
+                    writer.Write((byte)InMemoryProtocol.AUTH_V2); // ** Timeout on
                 }
                 else
                 {
-                    writer.Write((byte)InMemoryProtocol.AUTH_HASHED_PARTIAL_NOTIMEOUT);     // *** Timeout off
+                    writer.Write((byte)InMemoryProtocol.AUTH_V2_NO_TIMEOUT);     // *** Timeout off
                 }
 
                 if (windowsAuth == false)
@@ -566,7 +566,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.TRANSFER_DB);
+            writer.Write((byte)InMemoryProtocol.TRANSFER_DB_TO_SERVER);
             writer.Write(dbName);
             writer.Write(loadWhenFinished);
 
@@ -722,7 +722,7 @@ namespace irdb
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
 
-            writer.Write((tag == null) ? (byte)InMemoryProtocol.EXECUTE : (byte)InMemoryProtocol.EXECUTE_TAGGED);
+            writer.Write((tag == null) ? (byte)InMemoryProtocol.EXECUTE : (byte)InMemoryProtocol.EXECUTE_WITH_TAG);
 
             writer.Write(dbName);
             writer.Write(sql);
@@ -1112,7 +1112,7 @@ namespace irdb
 
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.FETCH_CURSOR);
+            writer.Write((byte)InMemoryProtocol.FETCH_FROM_CURSOR);
             writer.Write(databaseName);
             writer.Write(cursorName);
             writer.Write(startRow);
@@ -1242,7 +1242,7 @@ namespace irdb
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
 
-            writer.Write((tag == null) ? (byte)InMemoryProtocol.STATEMENT_EXECUTE : (byte)InMemoryProtocol.STATEMENT_EXECUTE_TAGGED);
+            writer.Write((tag == null) ? (byte)InMemoryProtocol.STATEMENT_EXECUTE : (byte)InMemoryProtocol.STATEMENT_EXECUTE_WITH_TAG);
 
             writer.Write(dbName);
             writer.Write(statementName);
@@ -1382,7 +1382,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LST_TABLES);
+            writer.Write((byte)InMemoryProtocol.LIST_TABLES);
             writer.Write(dbName);
 
             writer.Flush();
@@ -1429,7 +1429,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LST_FIELDS);
+            writer.Write((byte)InMemoryProtocol.LIST_FIELDS);
             writer.Write(dbName);
             writer.Write(tableName);
 
@@ -1484,7 +1484,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.GET_LOAD_STATUS);
+            writer.Write((byte)InMemoryProtocol.ISLOADINGV2);
             writer.Write(dbName);
 
             writer.Flush();
@@ -1515,7 +1515,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LST_DBS);
+            writer.Write((byte)InMemoryProtocol.LIST_DBS);
 
             writer.Flush();
 
@@ -1551,7 +1551,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LST_DBS_DETAILED);
+            writer.Write((byte)InMemoryProtocol.LIST_DBS_DETAILED);
 
             writer.Flush();
 
@@ -1598,7 +1598,7 @@ namespace irdb
                 if (opened)
                 {
                     writer.Write(InMemoryDBHost.MAGIC_NUM);
-                    writer.Write((byte)InMemoryProtocol.CLOSE);
+                    writer.Write((byte)InMemoryProtocol.QUIT);
                     writer.Flush();
                     reader.Close();
                     writer.Close();
@@ -1809,7 +1809,7 @@ namespace irdb
 
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.KILL_CONNECTION);
+            writer.Write((byte)InMemoryProtocol.KILL_CONNECTION_BY_ID);
             writer.Write(connectionID);
 
             writer.Flush();
@@ -1907,7 +1907,7 @@ namespace irdb
 
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.CREATE_TEMP_DB);
+            writer.Write((byte)InMemoryProtocol.CREATE_TEMPDB);
 
             writer.Flush();
 
@@ -1966,7 +1966,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.TEMP_DB_SWITCH);
+            writer.Write((byte)InMemoryProtocol.SAVE_TEMPDB);
             writer.Write(permanentDBName);
             writer.Write(tempDBName);
             writer.Write(loadWhenFinished);
@@ -2028,7 +2028,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LOAD_DB_TO_TEMP_DB);
+            writer.Write((byte)InMemoryProtocol.LOAD_DB_TO_TEMPDB);
             writer.Write(permanentDBName);
             writer.Write(tempDBName);
 
@@ -2083,7 +2083,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.REMOVE_TEMP_DB);
+            writer.Write((byte)InMemoryProtocol.REMOVE_TEMPDB);
             writer.Write(tempDBName);
 
             writer.Flush();
@@ -2143,7 +2143,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.COMPILE_TABLE_TEMP_DB);
+            writer.Write((byte)InMemoryProtocol.COLUMNIZE_TABLE_IN_TEMPDB);
             writer.Write(tempDBName);
             writer.Write(tableName);
 
@@ -2204,7 +2204,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.DROP_TABLE_IN_TEMP_DB);
+            writer.Write((byte)InMemoryProtocol.DROP_TABLE_FROM_TEMPDB);
             writer.Write(tempDBName);
             writer.Write(tableName);
 
@@ -2278,7 +2278,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LST_TABLE_TEMP_DB);
+            writer.Write((byte)InMemoryProtocol.ADD_TABLE_TO_TEMPDB);
             writer.Write(tempDBName);
             writer.Write(tableName);
             writer.Flush();
@@ -2354,7 +2354,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LST_TABLE_DB);
+            writer.Write((byte)InMemoryProtocol.ADD_TABLE_TO_DB);
             writer.Write(dbName);
             writer.Write(tableName);
             writer.Flush();
@@ -2430,7 +2430,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LST_TABLE_TEMP_DB);
+            writer.Write((byte)InMemoryProtocol.ADD_TABLE_CHUNK_TO_TEMPDB);
             writer.Write(tempDBName);
             writer.Write(tableName);
             writer.Flush();
@@ -2568,7 +2568,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.LIST_TEMP_DBS);
+            writer.Write((byte)InMemoryProtocol.LIST_TEMPDBS);
 
             writer.Flush();
 
@@ -2614,7 +2614,7 @@ namespace irdb
             }
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
-            writer.Write((byte)InMemoryProtocol.TEMP_DB_TABLE_STATS);
+            writer.Write((byte)InMemoryProtocol.LIST_TEMPDB_TABLES);
             writer.Write(dbName);
 
             writer.Flush();
@@ -2669,7 +2669,7 @@ namespace irdb
 
             writer.Write(InMemoryDBHost.MAGIC_NUM);
 
-            writer.Write((byte)InMemoryProtocol.EXECUTE_TEMP_DB);
+            writer.Write((byte)InMemoryProtocol.EXECUTE_TEMPDB);
             writer.Write(dbName);
             writer.Write(sql);
 

@@ -165,7 +165,7 @@ public class ParquetIRDBConn
 
         QueryTable t = q!.getTable(0);
 
-        if (t.getQueryTableType() != QueryTableType.QUERY_TABLE)
+        if (t.getQueryTableType() != QueryTableType.TABLE)
         {
             error = "Can only import parquet from full Tables. SubSelects are not supported.";
             return false;

@@ -1036,7 +1036,7 @@ namespace irdb
                     {
                         if ((tableName == null) || string.Compare(tableName, table.getAliasName(), StringComparison.OrdinalIgnoreCase) == 0)
                         {
-                            if (table.getType() == QueryTableType.NAMED_TABLE)
+                            if (table.getType() == QueryTableType.TABLE)
                             {
                                 InMemoryTable tableIM = getTableFromQueryDB(table.getTableName());
                                 if (tableIM == null)
@@ -1503,7 +1503,7 @@ namespace irdb
             foreach (InMemoryQuery pagQ in originalQL.getQueries())
             {
                 QueryTable table2 = pagQ.getTable(0);
-                if (table2.getQueryTableType() != QueryTableType.NAMED_TABLE)
+                if (table2.getQueryTableType() != QueryTableType.TABLE)
                 {
                     return false;
                 }
@@ -3625,7 +3625,7 @@ namespace irdb
             }
 
             QueryTable drivingTable = this.getTable(drivingIndex);
-            if (drivingTable != null && drivingTable.drivingTable && drivingTable.getType() == QueryTableType.NAMED_TABLE && this.where != null)
+            if (drivingTable != null && drivingTable.drivingTable && drivingTable.getType() == QueryTableType.TABLE && this.where != null)
             {
                 WhereExpression tablePartialWhere = this.where.generatePartialWhere(drivingTable.getAliasName());
 
@@ -5175,7 +5175,7 @@ namespace irdb
 
                                 updateSQL += "inner join ";
 
-                                if (joinTableOld.getType() == QueryTableType.NAMED_TABLE)
+                                if (joinTableOld.getType() == QueryTableType.TABLE)
                                 {
                                     updateSQL += "[" + joinTableOld.getTableName() + "] ";
                                 }

@@ -435,7 +435,7 @@ namespace irdb {
                 errors = " Cannot generate over sum on that datatype";
                 return false;
             }
-            if (!partialResults.replaceColumn(outputColumn.getColumnName(), outputColumn))
+            if (!partialResults.replaceColumn(outputColumn.getColumnName(), outputColumn, db))
             {
                 errors += "Error applying new column " + outputColumn.getColumnName();
                 return false;
@@ -538,7 +538,7 @@ namespace irdb {
                                 byteOutputValues[i] = byteSum;
                             }
                         }
-                        else if (range == OverRowsRange.RANGE_UNBOUNDED_PRECEDING)
+                        else if (range == OverRowsRange.ENTIRE_PARTITION)
                         {
                             int setRangeStart = 0;
                             for (int i = 0; i < rowCount; i++)
@@ -580,7 +580,7 @@ namespace irdb {
                                 shortSum += shortCol.getValue(i);
                                 shortOutputValues[i] = shortSum;
                             }
-                        } else if (range == OverRowsRange.RANGE_UNBOUNDED_PRECEDING)
+                        } else if (range == OverRowsRange.ENTIRE_PARTITION)
                         {
                             int setRangeStart = 0;
                             for (int i = 0; i < rowCount; i++)
@@ -625,7 +625,7 @@ namespace irdb {
                                 intOutputValues[i] = intSum;
                             }
                         }
-                        else if (range == OverRowsRange.RANGE_UNBOUNDED_PRECEDING)
+                        else if (range == OverRowsRange.ENTIRE_PARTITION)
                         {
                             int setRangeStart = 0;
                             for (int i = 0; i < rowCount; i++)
@@ -669,7 +669,7 @@ namespace irdb {
                                 longOutputValues[i] = longSum;
                             }
                         }
-                        else if (range == OverRowsRange.RANGE_UNBOUNDED_PRECEDING)
+                        else if (range == OverRowsRange.ENTIRE_PARTITION)
                         {
                             int setRangeStart = 0;
                             for (int i = 0; i < rowCount; i++)
@@ -714,7 +714,7 @@ namespace irdb {
                                 floatOutputValues[i] = floatSum;
                             }
                         }
-                        else if (range == OverRowsRange.RANGE_UNBOUNDED_PRECEDING)
+                        else if (range == OverRowsRange.ENTIRE_PARTITION)
                         {
                             int setRangeStart = 0;
                             for (int i = 0; i < rowCount; i++)
@@ -759,7 +759,7 @@ namespace irdb {
                                 doubleOutputValues[i] = doubleSum;
                             }
                         }
-                        else if (range == OverRowsRange.RANGE_UNBOUNDED_PRECEDING)
+                        else if (range == OverRowsRange.ENTIRE_PARTITION)
                         {
                             int setRangeStart = 0;
                             for (int i = 0; i < rowCount; i++)
@@ -803,7 +803,7 @@ namespace irdb {
                                 decOutputValues[i] = decSum;
                             }
                         }
-                        else if (range == OverRowsRange.RANGE_UNBOUNDED_PRECEDING)
+                        else if (range == OverRowsRange.ENTIRE_PARTITION)
                         {
                             int setRangeStart = 0;
                             for (int i = 0; i < rowCount; i++)

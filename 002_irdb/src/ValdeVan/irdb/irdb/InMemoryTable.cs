@@ -633,7 +633,6 @@ namespace irdb
 
 
 
-        public static DateTime OLE_DATE_CUTOFF = new DateTime(1754, 01, 01);
 
 
         private string ConvertStr(Object strValue, out bool isThisNull)

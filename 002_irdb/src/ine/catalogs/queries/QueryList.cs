@@ -109,7 +109,7 @@ namespace irdb
 
             switch (setOp)
             {
-                case SetOperation.NONE:
+                case SetOperation.UNION_ALL:
                 case SetOperation.UNION:
                 case SetOperation.UNION_ALL_NOLASTNULL:
                     int count1 = 0;
@@ -688,7 +688,7 @@ namespace irdb
                 return null;
             }
             QueryTable qt = query0.getTable(0);
-            if (qt.getQueryTableType() != QueryTableType.BASE_TABLE)
+            if (qt.getQueryTableType() != QueryTableType.TABLE)
             {
                 errors = "Only direct tables are supported in Partitioned Views.";
                 return null;
