@@ -60,6 +60,13 @@ namespace irdb.import
             cancellationToken = cts.Token;
         }
 
+        private ImpProgram(InMemoryDatabase db, ConcurrentDictionary<string, ImpVar> variables, ConcurrentDictionary<string, UniConnection> connections)
+        {
+            this.db = db;
+            this.variables = variables;
+            this.connections = connections;
+        }
+
         public void addCommand(Command command)
         {
             if (command != null)
@@ -128,11 +135,7 @@ namespace irdb.import
         // the connections and the settings; the caller gives it its own token
         public ImpProgram cloneContext()
         {
-            ImpProgram clone = new ImpProgram();
-            clone.db.Dispose();
-            clone.db = db;
-            clone.variables = variables;
-            clone.connections = connections;
+            ImpProgram clone = new ImpProgram(db, variables, connections);
             clone.cts = cts;
             clone.cancellationToken = cancellationToken;
             clone.outputfile = outputfile;
