@@ -5,7 +5,6 @@ using System.Data.Common;
 using System.Linq;
 using System.Globalization;
 using LumenWorks.Framework.IO.Csv;
-using irdb.obj;
 
 
 namespace irdb.csv

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Data.SqlClient;
 using System.Collections.Concurrent;
-using IRDBLib.DynamicFunctions;
 using System.Threading;
 using System.ComponentModel.Design.Serialization;
 using System.Threading.Tasks;

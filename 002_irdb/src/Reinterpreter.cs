@@ -1,7 +1,6 @@
 using System;
 
 using doubleword = System.UInt64;
-using Type = irdb.Type;
 
 namespace irdb
 {

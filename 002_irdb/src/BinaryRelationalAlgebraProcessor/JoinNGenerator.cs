@@ -299,7 +299,7 @@ namespace irdb
                 "                    bitmapTimer.displayTimings();\r\n" +
                 "                    Timer bitCounterTimer = new Timer(\"Bit Counter\");\r\n" +
                 "                    bitCounterTimer.start();\r\n" +
-                "            uniqueValues = uniqueValueBitmap.CountBitsParallel();\r\n" +
+                "            uniqueValues = BitCounter.CountBitsParallel(uniqueValueBitmap);\r\n" +
                 "            bitCounterTimer.stop();\r\n" +
                 "            bitCounterTimer.displayTimings();\r\n" +
                 "\r\n\r\n\r\n" +

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Runtime.Caching;
 using System.Text;
 using Antlr4.Runtime.Misc;
-using irdb.driver;
 using irdb.io;
 using irdb.sort;
 

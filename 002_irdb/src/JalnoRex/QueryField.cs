@@ -46,7 +46,7 @@ namespace irdb
 
 
         public void setExpression(Expression exp) {
-            if (exp.getExpOp() == Expression.ExpOperation.DBFIELD) {
+            if (exp.getExpOp() == ExpOp.DBFIELD) {
                 QueryField qf = exp.getQueryField();
                 this.table = qf.table;
                 this.table_alias = qf.table_alias;
@@ -479,7 +479,7 @@ namespace irdb
             oneExp2.setIntConst(1);
 
             Expression exp1 = new Expression();
-            exp1.setComp(Expression.ExpComp.EQ, oneExp, oneExp2);
+            exp1.setComp(ExpComp.EQ, oneExp, oneExp2);
 
             WhereExpression expWhere1 = new WhereExpression();
             expWhere1.setPredicate(exp1);
@@ -496,7 +496,7 @@ namespace irdb
             nullExp1.setNull();
 
             Expression exp2 = new Expression();
-            exp2.setComp(Expression.ExpComp.EQ, fieldExp, nullExp1);
+            exp2.setComp(ExpComp.EQ, fieldExp, nullExp1);
 
             WhereExpression expWhere2 = new WhereExpression();
             expWhere2.setPredicate(exp2);
@@ -504,7 +504,7 @@ namespace irdb
 
             // where 1 = 1 or [] is null
             WhereExpression expWhere3 = new WhereExpression();
-            expWhere3.setLogic(Expression.ExpLogic.OR, expWhere1, expWhere2);
+            expWhere3.setLogic(ExpLogic.OR, expWhere1, expWhere2);
 
 
             // when 1 = 1 or [] is null then 1 else 1 end

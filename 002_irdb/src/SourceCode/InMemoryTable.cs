@@ -130,7 +130,7 @@ namespace irdb
                     else
                     {
                         var newDateOLE = value.getValue();
-                        tvdate.setValueToInsert(newDateOLE, false);
+                        tvdate.setValueToInsert(Convert.ToDouble(newDateOLE), false);
                     }
                     break;
 

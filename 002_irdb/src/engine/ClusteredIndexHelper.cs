@@ -7,7 +7,7 @@ namespace irdb
     /// <summary>
     /// Narrows the main loop of a compiled query over a table sorted on its clustered column.
     /// The where clause (WhereExpression.compileClusteredIndexHelper) may limit the rows to
-    /// [startRow, endRow) (endRow exclusive; the defaults cover the whole table); a join with a small
+    /// startRow..endRow (both included; the defaults cover the whole table); a join with a small
     /// table (QueryTable.compileClusteredIndexJoinHelper) may limit them to the row ranges of the
     /// clustered values it matches, added one value id at a time with addIndex().
     /// The object is passed to the compiled query (parameter clusteredIndexHelper), whose loop header
@@ -20,7 +20,7 @@ namespace irdb
         public const int PARALLEL_RANGES_CUTOFF = 64;
 
         public int startRow = 0;
-        public int endRow = int.MaxValue;
+        public int endRow = int.MaxValue - 1;
         public InMemoryColumnBase column;
         public InMemoryIndex index;
         public QueryField queryField;
@@ -30,7 +30,8 @@ namespace irdb
 
         /// <summary>
         /// Adds the row range of clustered value id valueIndex (from column.findIndex; negative = value not
-        /// in the column, nothing to add). Ranges are kept in row order, so the rows are read in table order.
+        /// in the column, nothing to add). A range runs from startRange to endRange, both included, like the
+        /// index. Ranges are kept in row order, so the rows are read in table order.
         /// </summary>
         public void addIndex(int valueIndex)
         {
@@ -44,8 +45,8 @@ namespace irdb
             }
             IndexRange range = new IndexRange();
             range.startRange = index.otm_range_start[valueIndex];
-            range.endRange = index.otm_range_end[valueIndex] + 1;
-            if (range.endRange <= range.startRange)
+            range.endRange = index.otm_range_end[valueIndex];
+            if (range.endRange < range.startRange)
             {
                 return;
             }
@@ -75,7 +76,7 @@ namespace irdb
                 parallelInnerLoop = true;
                 afterCode = "";
                 code.Append("int mainLoopStart = Math.Max(0, clusteredIndexHelper.startRow);");
-                code.Append("int mainLoopEnd = Math.Min(" + ts + "_rowCount, clusteredIndexHelper.endRow);");
+                code.Append("int mainLoopEnd = Math.Min(" + ts + "_rowCount, 1 + clusteredIndexHelper.endRow);");
                 code.Append("if (mainLoopEnd < mainLoopStart) mainLoopEnd = mainLoopStart;");
                 code.Append("int mainLoopRows = mainLoopEnd - mainLoopStart;");
                 return code.ToString();
@@ -94,7 +95,7 @@ namespace irdb
                 afterCode = "}";
             }
             code.Append("int mainLoopStart = Math.Max(ci_range.startRange, Math.Max(0, clusteredIndexHelper.startRow));");
-            code.Append("int mainLoopEnd = Math.Min(ci_range.endRange, Math.Min(" + ts + "_rowCount, clusteredIndexHelper.endRow));");
+            code.Append("int mainLoopEnd = Math.Min(1 + ci_range.endRange, Math.Min(" + ts + "_rowCount, 1 + clusteredIndexHelper.endRow));");
             code.Append("if (mainLoopEnd < mainLoopStart) mainLoopEnd = mainLoopStart;");
             code.Append("int mainLoopRows = mainLoopEnd - mainLoopStart;");
             return code.ToString();

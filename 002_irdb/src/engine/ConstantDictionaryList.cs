@@ -6,46 +6,13 @@ namespace irdb
     /// <summary>
     /// The constants of a query that is compiled to C#. Each constant Expression gets an index; the list
     /// (getItems) is passed to the compiled query as its "constants" parameter, whose setup code reads them
-    /// back (e.g. constants[0].getIntConst()). The same key (or the same Expression object) gets the same index.
+    /// back (e.g. constants[0].getIntConst()).
     /// </summary>
     public class ConstantDictionaryList
     {
         private List<Expression> items = new List<Expression>();
-        private Dictionary<string, int> keyLookup = new Dictionary<string, int>(StringComparer.Ordinal);
-        private Dictionary<Expression, int> expressionLookup = new Dictionary<Expression, int>(ReferenceEqualityComparer.Instance);
 
-        /// <summary>Registers a constant; returns its index in getItems().</summary>
-        public int add(Expression constant)
-        {
-            int index;
-            if (expressionLookup.TryGetValue(constant, out index))
-            {
-                return index;
-            }
-            index = items.Count;
-            items.Add(constant);
-            expressionLookup.Add(constant, index);
-            return index;
-        }
-
-        /// <summary>Registers a constant under a key (e.g. its value text); a key seen before returns the first index.</summary>
-        public int add(string key, Expression constant)
-        {
-            int index;
-            if (keyLookup.TryGetValue(key, out index))
-            {
-                return index;
-            }
-            index = add(constant);
-            keyLookup.Add(key, index);
-            return index;
-        }
-
-        public int Count
-        {
-            get { return items.Count; }
-        }
-
+        /// <summary>The constants, in index order; Expression.compileConstFields appends to it.</summary>
         public List<Expression> getItems()
         {
             return items;
@@ -80,16 +47,6 @@ namespace irdb
                 keyLookup.Add(key, name);
             }
             return name;
-        }
-
-        public string add(Expression constantExpression)
-        {
-            return add(constantExpression.ToString(), constantExpression);
-        }
-
-        public int Count
-        {
-            get { return names.Count; }
         }
 
         /// <summary>C# declarations computing every registered constant expression once.</summary>

@@ -231,10 +231,13 @@ namespace irdb.import
             if (!success)
             {
                 // a program that was stopped (EXIT/RETURN) unwinds without an error
-                if (isCancelled() && output.Length == 0)
+                if (isCancelled() && (stopRequested || output.Length == 0 || output == "Operation Cancelled." || output == "Cancelled"))
                     return false;
-                if (isCancelled() && (stopRequested || output == "Operation Cancelled." || output == "Cancelled"))
+                // a block (IF, WHILE, PARALLEL ...) whose command failed: the error is already recorded
+                if (output.Length == 0 && ExitValue < 0)
                     return false;
+                if (output.Length == 0)
+                    output = "Command failed: " + command.getCommandDescription(this);
                 ErrorDescription = output;
                 ExitValue = -1;
                 Environment.ExitCode = -1;

@@ -129,7 +129,7 @@ namespace irdb.import
                     }
                     else if (uniConn.isParquet())
                     {
-                        ParquetIRDBConn parquetConn = new ParquetIRDBConn(uniConn.connectionString);
+                        irdb.parquet.ParquetIRDBConn parquetConn = new irdb.parquet.ParquetIRDBConn(uniConn.connectionString);
                         string fileName;
                         string[] columns;
                         if (!parquetConn.parseSql(sql, out fileName, out columns, out output))

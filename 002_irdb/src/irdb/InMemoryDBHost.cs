@@ -9,7 +9,6 @@ using System.Net.Security;
 using System.Threading;
 using irdb.server;
 using Microsoft.SqlServer.Server;
-using TokenParserSearch;
 using static irdb.InMemoryDatabase;
 
 namespace irdb

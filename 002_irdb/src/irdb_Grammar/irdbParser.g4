@@ -45,12 +45,13 @@ using System.Globalization;
 		return ctx.transformTableName(name);
 	}
 
-	// source text from start up to the last token read (empty when nothing was read)
+	// source text from start up to the last token read, as written (with its spaces and comments;
+	// empty when nothing was read)
 	private string textFrom(IToken start) {
 		IToken stop = _input.Lt(-1);
 		if (start == null || stop == null || stop.TokenIndex < start.TokenIndex)
 			return "";
-		return _input.GetText(start, stop);
+		return start.InputStream.GetText(Interval.Of(start.StartIndex, stop.StopIndex));
 	}
 
 	// 'it''s' -> it's
@@ -164,8 +165,30 @@ using System.Globalization;
 		where.logic = ExpLogic.OR_LIST;
 		where.predicates = new List<WhereExpression>();
 		for (int i = 0; i < values.Count; i++)
-			where.predicates.Add(predicateWhere(comp(ExpComp.EQ, i == 0 ? exp : Expression.Clone(exp), values[i])));
+		{
+			WhereExpression member = predicateWhere(comp(ExpComp.EQ, i == 0 ? exp : Expression.Clone(exp), values[i]));
+			member.logic = ExpLogic.CONDITION;
+			where.predicates.Add(member);
+		}
 		return where;
+	}
+
+	// EXISTS ( query ): ( SELECT COUNT ( * ) FROM ( query ) AS alias ) > 0
+	private static WhereExpression existsWhere(QueryList queryList) {
+		QueryTable source = new QueryTable();
+		source.setQueryList(queryList, "__exists_subquery");
+		Expression one = new Expression();
+		one.setIntConst(1);
+		SelectColumn count = new SelectColumn();
+		count.setAggExpression(new AggExpression(AggOp.COUNT, one));
+		InMemoryQuery countQuery = new InMemoryQuery();
+		countQuery.addColumn(count);
+		countQuery.addTable(source);
+		Expression rowCount = new Expression();
+		rowCount.setSubquery(countQuery);
+		Expression zero = new Expression();
+		zero.setIntConst(0);
+		return predicateWhere(comp(ExpComp.GT, rowCount, zero));
 	}
 
 	// CASE WHEN exp IS NULL THEN ifNull ELSE exp END
@@ -241,6 +264,33 @@ using System.Globalization;
 			case "System.Float[]": return FuncOp_1P.CAST_AS_VECTOR;
 		}
 		throw new CustomParseException("Cannot convert to type " + dotnetType);
+	}
+
+	// CAST / CONVERT of an expression; a date or guid written as an ISO string constant becomes a constant
+	// (the form Expression prints them in: CAST ( 'yyyy-MM-dd HH:mm:ss.fff' AS DATETIME ))
+	private static readonly string[] isoDateFormats = {
+		"yyyy-MM-dd", "yyyy-MM-dd HH:mm", "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm:ss.fff", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-ddTHH:mm:ss.fff"
+	};
+
+	private static Expression castExp(string dotnetType, Expression exp) {
+		if (exp.getExpOp() == ExpOp.STRINGCONST && exp.getStringConst() != null) {
+			if (dotnetType == "System.DateTime") {
+				DateTime date;
+				if (DateTime.TryParseExact(exp.getStringConst().Trim(), isoDateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None, out date)) {
+					Expression dateConst = new Expression();
+					dateConst.setDateConst(date);
+					return dateConst;
+				}
+			} else if (dotnetType == "System.Guid") {
+				Guid guid;
+				if (Guid.TryParse(exp.getStringConst().Trim(), out guid)) {
+					Expression guidConst = new Expression();
+					guidConst.setGuidConst(guid);
+					return guidConst;
+				}
+			}
+		}
+		return func1(castOp(dotnetType), exp);
 	}
 
 	// SAFECAST: like CAST, but a value that does not convert gives NULL
@@ -498,7 +548,7 @@ createProcedure[InMemoryProgram program]
 	  {
 		procedure.setProcedure($label.text2, body);
 		procedure.setBodyText(bodyText);
-		procedure.setProgText($text);
+		procedure.setProgText(textFrom($start));
 		$program.addCreateProcedure(procedure);
 	  }
 	;
@@ -528,7 +578,7 @@ createFunction[InMemoryProgram program]
 	  | createFunction2[function]
 	  )
 	  {
-		function.setProgText($text);
+		function.setProgText(textFrom($start));
 		$program.addCreateFunction(function);
 	  }
 	;
@@ -574,7 +624,7 @@ createView[InMemoryProgram program]
 		StoredView view = new StoredView();
 		view.setViewName($label.text2);
 		view.setQueryList($select.queryList);
-		view.setViewText($text);
+		view.setViewText(textFrom($start));
 		$program.addCreateView(view);
 	  }
 	;
@@ -587,7 +637,7 @@ createView2[InMemoryProgram program]
 		view.setViewName($label.text2);
 		view.setQueryList($select.queryList);
 		view.setPartitioned();
-		view.setViewText($text);
+		view.setViewText(textFrom($start));
 		$program.addCreateView(view);
 	  }
 	;
@@ -1078,6 +1128,8 @@ subexpression returns [Expression exp]
 	: constant { $exp = $constant.exp; }
 	| LPAREN mainquery RPAREN { $exp = new Expression(); $exp.setSubquery($mainquery.query); }
 	| LPAREN expression RPAREN { $exp = $expression.exp; }
+	| LPAREN a1=expression AND a2=expression RPAREN { $exp = func2(FuncOp_2P.AND, $a1.exp, $a2.exp); }
+	| LPAREN o1=expression OR o2=expression RPAREN { $exp = func2(FuncOp_2P.OR, $o1.exp, $o2.exp); }
 	| aggExpression { $exp = $aggExpression.exp; }
 	| functionOp_1p { $exp = $functionOp_1p.exp; }
 	| functionOp_2p { $exp = $functionOp_2p.exp; }
@@ -1201,7 +1253,7 @@ timeRangeCombined returns [string range]
 convert_2p returns [Expression exp]
 @init { string dotnetType = null; }
 	: CONVERT LPAREN createTableDatatype COMMA a=expression (COMMA INTEGER)? RPAREN
-	  { $exp = func1(castOp($createTableDatatype.dotnetType), $a.exp); }
+	  { $exp = castExp($createTableDatatype.dotnetType, $a.exp); }
 	| CONVERT LPAREN b=expression COMMA
 	  ( SQL_BIGINT { dotnetType = "System.Int64"; }
 	  | SQL_BIT { dotnetType = "System.Boolean"; }
@@ -1215,13 +1267,13 @@ convert_2p returns [Expression exp]
 	  | SQL_TINYINT { dotnetType = "System.Byte"; }
 	  )
 	  RPAREN
-	  { $exp = func1(castOp(dotnetType), $b.exp); }
+	  { $exp = castExp(dotnetType, $b.exp); }
 	;
 
 // CAST ( e AS type )
 convert_1p returns [Expression exp]
 	: CAST LPAREN expression AS createTableDatatype RPAREN
-	  { $exp = func1(castOp($createTableDatatype.dotnetType), $expression.exp); }
+	  { $exp = castExp($createTableDatatype.dotnetType, $expression.exp); }
 	;
 
 // SAFECAST ( e AS type )
@@ -1391,8 +1443,8 @@ searchCondition2 returns [WhereExpression where]
 	;
 
 searchCondition3 returns [WhereExpression where]
-	: predicate { $where = $predicate.where; }
-	| LPAREN searchCondition RPAREN { $where = $searchCondition.where; }
+	: LPAREN searchCondition RPAREN { $where = $searchCondition.where; }
+	| predicate { $where = $predicate.where; }
 	;
 
 // x [NOT] BETWEEN a AND b  ->  x >= a AND x <= b
@@ -1438,6 +1490,7 @@ predicate returns [WhereExpression where]
 		if (not)
 			$where = logicWhere(ExpLogic.NOT, $where, null);
 	  }
+	| EXISTS LPAREN exists=select[vars, ctx] RPAREN { $where = existsWhere($exists.queryList); }
 	| betweenPredicate { $where = $betweenPredicate.where; }
 	| i=expression { $where = predicateWhere($i.exp); }
 	;
@@ -2033,7 +2086,8 @@ HOUR : H O U R ;
 SECOND : S E C O N D ;
 // #temp table
 HASH_LABEL : '#' [A-Za-z0-9_#]+ ;
-TXT_LABEL : [A-Za-z_] [A-Za-z0-9_$]* ;
+// (# and @ inside a name: the run-time names of temp tables, _#t______12, read back unbracketed)
+TXT_LABEL : [A-Za-z_] [A-Za-z0-9_$#@]* ;
 // @variable / @table variable
 AT_LABEL : '@' [A-Za-z0-9_@#$]+ ;
 // [name] with ]] for ]
@@ -2046,14 +2100,15 @@ DQ_LABEL : '"' ( ~'"' | '""' )* '"' {
 	} ;
 
 INTEGER : DEC_DIGIT+ ;
-REAL : DEC_DIGIT+ '.' DEC_DIGIT* EXPONENT?
-	| '.' DEC_DIGIT+ EXPONENT?
-	| DEC_DIGIT+ EXPONENT
+REAL : DEC_DIGIT+ '.' DEC_DIGIT* (E [+\-]? DEC_DIGIT+)?
+	| '.' DEC_DIGIT+ (E [+\-]? DEC_DIGIT+)?
+	| DEC_DIGIT+ E [+\-]? DEC_DIGIT+
 	;
+// the 4 fragments between DQ_LABEL and SPACE keep SPACE and COMMENT at rule indexes 332 and 333
 fragment DEC_DIGIT : [0-9] ;
 fragment HEX_DIGIT : [0-9A-Fa-f] ;
-fragment EXPONENT : [eE] [+\-]? DEC_DIGIT+ ;
 fragment ESC : '\\' . ;
+fragment E : [eE] ;
 
 EQ : '=' ;
 NEQ1 : '!=' ;
@@ -2082,7 +2137,6 @@ ASCIIStringLiteral : '\'' ( ~'\'' | '\'\'' )* '\'' ;
 fragment A : [aA] ;
 fragment B : [bB] ;
 fragment C : [cC] ;
-fragment E : [eE] ;
 fragment F : [fF] ;
 fragment G : [gG] ;
 fragment I : [iI] ;

@@ -1,8 +1,6 @@
 using irdb;
 using System;
 using System.Net.Http;
-using static irdb.Builtin;
-using static irdb.irdb;
 
 namespace irdb
 {

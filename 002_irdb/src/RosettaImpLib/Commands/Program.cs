@@ -82,7 +82,7 @@ namespace irdb.import
                 CommonTokenStream commonTokenStream = new CommonTokenStream(lexer);
                 irdbimport4Parser parser = new irdbimport4Parser(commonTokenStream);
                 parser.ErrorHandler = new MyBailErrorStrategy();
-                irdbimport4Parser.ProgContext context = parser.parseProgram();
+                irdbimport4Parser.ParseProgramContext context = parser.parseProgram();
 
                 parsedProgram = context.prog;
                 parsedProgram.outputfile = outputFileName;

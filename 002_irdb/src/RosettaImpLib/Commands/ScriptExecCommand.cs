@@ -36,7 +36,7 @@ namespace irdb.import
                 CommonTokenStream commonTokenStream = new CommonTokenStream(lexer);
                 irdbimport4Parser parser = new irdbimport4Parser(commonTokenStream);
                 parser.ErrorHandler = new MyBailErrorStrategy();
-                irdbimport4Parser.ProgContext tree = parser.parseProgram();
+                irdbimport4Parser.ParseProgramContext tree = parser.parseProgram();
 
                 ImpProgram childProgram = tree.prog;
                 if (childProgram != null)

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using irdb.Utils;
 
 
 namespace irdb

@@ -13,10 +13,12 @@
  *   - keywords are case-insensitive; a statement may end with ';'
  *   - comments: -- to end of line, and /* ... * /
  *   - variables are @name (the same dictionary is visible to the embedded SQL)
+ *   - a table field is table.field (current row of MOVEFIRST/MOVENEXT) or
+ *     table.field(row); also table.EOF, table.ROWCOUNT, table.EXISTS
  *   - identifiers: name, [name] or "name"
  *   - strings: 'text' ('' for a quote); decimals end in M (12.50M)
  *   - SQL text is written between braces: SQL { select ... into t from ... }
- *     (braces may nest; quoted strings inside may hold any brace)
+ *     (braces inside may nest one level, or stand in quoted strings)
  *   - script parameters: $(0) is the script path, $(1).. the arguments after
  *     it; they are replaced as text in SQL text, SQL files and table names,
  *     and are also declared as the string variables @ARG0, @ARG1, ..
@@ -215,9 +217,11 @@ importStatement returns [Command cmd]
     ;
 
 // FROM datasource TABLE name | FROM datasource SQL {..} | FROM datasource FILE 'file.sql'
+// (TABLE schema.name is passed on as schema.name; TABLE 'text' passes the text as it is)
 importStep returns [ImportCommandStep step]
+@init { string name = null; }
     : FROM d=id
-      ( TABLE t=id { $step = new ImportCommandStep(ImportCommandType.TABLE, $d.s, $t.s); }
+      ( TABLE t=id { name = $t.s; } ( DOT t2=id { name = name + "." + $t2.s; } )* { $step = new ImportCommandStep(ImportCommandType.TABLE, $d.s, name); }
       | TABLE ts=STRING_LITERAL { $step = new ImportCommandStep(ImportCommandType.TABLE, $d.s, unquote($ts.text)); }
       | SQL q=SQL_TEXT { $step = new ImportCommandStep(ImportCommandType.SQL, $d.s, $q.text); }
       | SQL qs=STRING_LITERAL { $step = new ImportCommandStep(ImportCommandType.SQL, $d.s, unquote($qs.text)); }
@@ -453,11 +457,11 @@ maxCpusStatement returns [Command cmd]
     : MAXCPUS EQ? e=impExpression { $cmd = new MaxCpusCommand($e.exp); }
     ;
 
-// SET @var = e | SET table.field = e | SET table.field[row] = e
+// SET @var = e | SET table.field = e | SET table.field(row) = e
 setStatement returns [Command cmd]
     : SET v=AT_LABEL EQ e=impExpression { $cmd = new SetCommand($v.text, $e.exp); }
     | SET t=id DOT f=id EQ e2=impExpression { $cmd = new SetCommand($t.s, $f.s, $e2.exp); }
-    | SET t2=id DOT f2=id LBRACKET r=impExpression RBRACKET EQ e3=impExpression { $cmd = new SetCommand($t2.s, $f2.s, $r.exp, $e3.exp); }
+    | SET t2=id DOT f2=id LPAREN r=impExpression RPAREN EQ e3=impExpression { $cmd = new SetCommand($t2.s, $f2.s, $r.exp, $e3.exp); }
     ;
 
 setCultureStatement returns [Command cmd]
@@ -627,7 +631,7 @@ subImpExpression returns [ImpExpression exp]
     | t2=id DOT ROWCOUNT { $exp.setRowCount($t2.s); }
     | t3=id DOT EXISTS { $exp.setDBField($t3.s, "exists"); }
     | t4=id DOT fd=id { $exp.setDBField($t4.s, $fd.s); }
-    | t5=id DOT fr=id LBRACKET r=impExpression RBRACKET { $exp.setDBField($t5.s, $fr.s, $r.exp); }
+    | t5=id DOT fr=id LPAREN r=impExpression RPAREN { $exp.setDBField($t5.s, $fr.s, $r.exp); }
     ;
 
 constant returns [ImpExpression exp]
@@ -1017,15 +1021,14 @@ DIVIDE : '/' ;
 PERCENT : '%' ;
 LPAREN : '(' ;
 RPAREN : ')' ;
-LBRACKET : '[' ;
-RBRACKET : ']' ;
 COMMA : ',' ;
 DOT : '.' ;
 SEMI : ';' ;
 
-// SQL text between braces, kept verbatim (the braces are removed)
-SQL_TEXT : SQL_BRACES { Text = Text.Substring(1, Text.Length - 2); } ;
-fragment SQL_BRACES : '{' ( SQL_BRACES | SQL_QUOTED | ~[{}'] )* '}' ;
+// SQL text between braces, kept verbatim (the braces are removed). Braces
+// inside it may nest one level ({fn ...}) or stand in quoted strings.
+SQL_TEXT : '{' ( SQL_INNER_BRACES | SQL_QUOTED | ~[{}'] )* '}' { Text = Text.Substring(1, Text.Length - 2); } ;
+fragment SQL_INNER_BRACES : '{' ( SQL_QUOTED | ~[{}'] )* '}' ;
 fragment SQL_QUOTED : '\'' ~'\''* '\'' ;
 
 STRING_LITERAL : '\'' ( ~'\'' | '\'\'' )* '\'' ;

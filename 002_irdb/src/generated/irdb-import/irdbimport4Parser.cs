@@ -69,10 +69,10 @@ public partial class irdbimport4Parser : Parser {
 		VAREXISTS=202, VECTOR=203, VERIFY=204, WEEK=205, WEEKDAY=206, WHEN=207, 
 		WHILE=208, YEAR=209, EQ=210, NEQ1=211, NEQ2=212, LTE=213, LT=214, GTE=215, 
 		GT=216, PLUS=217, MINUS=218, STAR=219, DIVIDE=220, PERCENT=221, LPAREN=222, 
-		RPAREN=223, LBRACKET=224, RBRACKET=225, COMMA=226, DOT=227, SEMI=228, 
-		SQL_TEXT=229, STRING_LITERAL=230, DECIMAL_LITERAL=231, REAL_LITERAL=232, 
-		INTEGER_LITERAL=233, AT_LABEL=234, SB_LABEL=235, DQ_LABEL=236, TXT_LABEL=237, 
-		LINE_COMMENT=238, BLOCK_COMMENT=239, SPACE=240;
+		RPAREN=223, COMMA=224, DOT=225, SEMI=226, SQL_TEXT=227, STRING_LITERAL=228, 
+		DECIMAL_LITERAL=229, REAL_LITERAL=230, INTEGER_LITERAL=231, AT_LABEL=232, 
+		SB_LABEL=233, DQ_LABEL=234, TXT_LABEL=235, LINE_COMMENT=236, BLOCK_COMMENT=237, 
+		SPACE=238;
 	public const int
 		RULE_parseProgram = 0, RULE_statement = 1, RULE_ifStatement = 2, RULE_assertStatement = 3, 
 		RULE_tryStatement = 4, RULE_whileStatement = 5, RULE_forStatement = 6, 
@@ -150,8 +150,8 @@ public partial class irdbimport4Parser : Parser {
 		null, null, null, null, null, null, null, null, null, null, null, null, 
 		null, null, null, null, null, null, null, null, null, null, null, null, 
 		null, null, null, null, null, null, "'='", "'<>'", "'!='", "'<='", "'<'", 
-		"'>='", "'>'", "'+'", "'-'", "'*'", "'/'", "'%'", "'('", "')'", "'['", 
-		"']'", "','", "'.'", "';'"
+		"'>='", "'>'", "'+'", "'-'", "'*'", "'/'", "'%'", "'('", "')'", "','", 
+		"'.'", "';'"
 	};
 	private static readonly string[] _SymbolicNames = {
 		null, "ABS", "ACOS", "ADD", "ALLOW", "ALTER", "AND", "AS", "ASC", "ASCII", 
@@ -184,10 +184,10 @@ public partial class irdbimport4Parser : Parser {
 		"TRUNC", "TRUNCATE", "TRY", "UCASE", "UNIQUEIDENTIFIER", "UTCNOW", "VALUES", 
 		"VARCHAR", "VAREXISTS", "VECTOR", "VERIFY", "WEEK", "WEEKDAY", "WHEN", 
 		"WHILE", "YEAR", "EQ", "NEQ1", "NEQ2", "LTE", "LT", "GTE", "GT", "PLUS", 
-		"MINUS", "STAR", "DIVIDE", "PERCENT", "LPAREN", "RPAREN", "LBRACKET", 
-		"RBRACKET", "COMMA", "DOT", "SEMI", "SQL_TEXT", "STRING_LITERAL", "DECIMAL_LITERAL", 
-		"REAL_LITERAL", "INTEGER_LITERAL", "AT_LABEL", "SB_LABEL", "DQ_LABEL", 
-		"TXT_LABEL", "LINE_COMMENT", "BLOCK_COMMENT", "SPACE"
+		"MINUS", "STAR", "DIVIDE", "PERCENT", "LPAREN", "RPAREN", "COMMA", "DOT", 
+		"SEMI", "SQL_TEXT", "STRING_LITERAL", "DECIMAL_LITERAL", "REAL_LITERAL", 
+		"INTEGER_LITERAL", "AT_LABEL", "SB_LABEL", "DQ_LABEL", "TXT_LABEL", "LINE_COMMENT", 
+		"BLOCK_COMMENT", "SPACE"
 	};
 	public static readonly IVocabulary DefaultVocabulary = new Vocabulary(_LiteralNames, _SymbolicNames);
 
@@ -2064,6 +2064,7 @@ public partial class irdbimport4Parser : Parser {
 		public ImportCommandStep step;
 		public IdContext d;
 		public IdContext t;
+		public IdContext t2;
 		public IToken ts;
 		public IToken q;
 		public IToken qs;
@@ -2080,6 +2081,10 @@ public partial class irdbimport4Parser : Parser {
 		public ITerminalNode FILE() { return GetToken(irdbimport4Parser.FILE, 0); }
 		public ITerminalNode STRING_LITERAL() { return GetToken(irdbimport4Parser.STRING_LITERAL, 0); }
 		public ITerminalNode SQL_TEXT() { return GetToken(irdbimport4Parser.SQL_TEXT, 0); }
+		public ITerminalNode[] DOT() { return GetTokens(irdbimport4Parser.DOT); }
+		public ITerminalNode DOT(int i) {
+			return GetToken(irdbimport4Parser.DOT, i);
+		}
 		public ImportStepContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
@@ -2104,50 +2109,68 @@ public partial class irdbimport4Parser : Parser {
 	public ImportStepContext importStep() {
 		ImportStepContext _localctx = new ImportStepContext(_ctx, State);
 		EnterRule(_localctx, 26, RULE_importStep);
+		 string name = null; 
+		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
 			State = 564; Match(FROM);
 			State = 565; _localctx.d = id();
-			State = 582;
+			State = 592;
 			_errHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(_input,20,_ctx) ) {
+			switch ( Interpreter.AdaptivePredict(_input,21,_ctx) ) {
 			case 1:
 				{
 				State = 566; Match(TABLE);
 				State = 567; _localctx.t = id();
-				 _localctx.step =  new ImportCommandStep(ImportCommandType.TABLE, _localctx.d.s, _localctx.t.s); 
+				 name = _localctx.t.s; 
+				State = 575;
+				_errHandler.Sync(this);
+				_la = _input.La(1);
+				while (_la==DOT) {
+					{
+					{
+					State = 569; Match(DOT);
+					State = 570; _localctx.t2 = id();
+					 name = name + "." + _localctx.t2.s; 
+					}
+					}
+					State = 577;
+					_errHandler.Sync(this);
+					_la = _input.La(1);
+				}
+				 _localctx.step =  new ImportCommandStep(ImportCommandType.TABLE, _localctx.d.s, name); 
 				}
 				break;
 
 			case 2:
 				{
-				State = 570; Match(TABLE);
-				State = 571; _localctx.ts = Match(STRING_LITERAL);
+				State = 580; Match(TABLE);
+				State = 581; _localctx.ts = Match(STRING_LITERAL);
 				 _localctx.step =  new ImportCommandStep(ImportCommandType.TABLE, _localctx.d.s, unquote((_localctx.ts!=null?_localctx.ts.Text:null))); 
 				}
 				break;
 
 			case 3:
 				{
-				State = 573; Match(SQL);
-				State = 574; _localctx.q = Match(SQL_TEXT);
+				State = 583; Match(SQL);
+				State = 584; _localctx.q = Match(SQL_TEXT);
 				 _localctx.step =  new ImportCommandStep(ImportCommandType.SQL, _localctx.d.s, (_localctx.q!=null?_localctx.q.Text:null)); 
 				}
 				break;
 
 			case 4:
 				{
-				State = 576; Match(SQL);
-				State = 577; _localctx.qs = Match(STRING_LITERAL);
+				State = 586; Match(SQL);
+				State = 587; _localctx.qs = Match(STRING_LITERAL);
 				 _localctx.step =  new ImportCommandStep(ImportCommandType.SQL, _localctx.d.s, unquote((_localctx.qs!=null?_localctx.qs.Text:null))); 
 				}
 				break;
 
 			case 5:
 				{
-				State = 579; Match(FILE);
-				State = 580; _localctx.f = Match(STRING_LITERAL);
+				State = 589; Match(FILE);
+				State = 590; _localctx.f = Match(STRING_LITERAL);
 				 _localctx.step =  new ImportCommandStep(ImportCommandType.FILE, _localctx.d.s, unquote((_localctx.f!=null?_localctx.f.Text:null))); 
 				}
 				break;
@@ -2203,24 +2226,24 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 584; Match(SAVE);
-			State = 589;
+			State = 594; Match(SAVE);
+			State = 599;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==TO) {
 				{
-				State = 585; Match(TO);
-				State = 586; _localctx.f = impExpression();
+				State = 595; Match(TO);
+				State = 596; _localctx.f = impExpression();
 				 saveCmd.setFileName(_localctx.f.exp); 
 				}
 			}
 
-			State = 593;
+			State = 603;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==VERIFY) {
 				{
-				State = 591; Match(VERIFY);
+				State = 601; Match(VERIFY);
 				 saveCmd.verify = true; 
 				}
 			}
@@ -2280,25 +2303,25 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 595; Match(FLUSH);
-			State = 600;
+			State = 605; Match(FLUSH);
+			State = 610;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==TABLE) {
 				{
-				State = 596; Match(TABLE);
-				State = 597; _localctx.t = id();
+				State = 606; Match(TABLE);
+				State = 607; _localctx.t = id();
 				 flushCmd.tableName = _localctx.t.s; 
 				}
 			}
 
-			State = 606;
+			State = 616;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==TO) {
 				{
-				State = 602; Match(TO);
-				State = 603; _localctx.f = impExpression();
+				State = 612; Match(TO);
+				State = 613; _localctx.f = impExpression();
 				 flushCmd.fileName = _localctx.f.exp; 
 				}
 			}
@@ -2352,19 +2375,19 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 608; Match(DEBUG);
-			State = 616;
+			State = 618; Match(DEBUG);
+			State = 626;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case ON:
 				{
-				State = 609; Match(ON);
+				State = 619; Match(ON);
 				 ImpExpression on = new ImpExpression(); on.setBoolConst(true); _localctx.cmd =  new DebugCommand(on); 
 				}
 				break;
 			case OFF:
 				{
-				State = 611; Match(OFF);
+				State = 621; Match(OFF);
 				 ImpExpression off = new ImpExpression(); off.setBoolConst(false); _localctx.cmd =  new DebugCommand(off); 
 				}
 				break;
@@ -2459,7 +2482,7 @@ public partial class irdbimport4Parser : Parser {
 			case DQ_LABEL:
 			case TXT_LABEL:
 				{
-				State = 613; _localctx.e = impExpression();
+				State = 623; _localctx.e = impExpression();
 				 _localctx.cmd =  new DebugCommand(_localctx.e.exp); 
 				}
 				break;
@@ -2510,8 +2533,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 618; Match(NO);
-			State = 619; Match(PARALLEL);
+			State = 628; Match(NO);
+			State = 629; Match(PARALLEL);
 			 _localctx.cmd =  new NoParallelCommand(); 
 			}
 		}
@@ -2556,7 +2579,7 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 622; Match(TIMINGS);
+			State = 632; Match(TIMINGS);
 			 _localctx.cmd =  new TimingsCommand(); 
 			}
 		}
@@ -2616,46 +2639,46 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 625; Match(DROP);
-			State = 627;
+			State = 635; Match(DROP);
+			State = 637;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==TABLE) {
 				{
-				State = 626; Match(TABLE);
+				State = 636; Match(TABLE);
 				}
 			}
 
-			State = 632;
+			State = 642;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==IF) {
 				{
-				State = 629; Match(IF);
-				State = 630; Match(EXISTS);
+				State = 639; Match(IF);
+				State = 640; Match(EXISTS);
 				 ifExists = true; 
 				}
 			}
 
-			State = 634; _localctx.t = id();
+			State = 644; _localctx.t = id();
 			 dropCmd = new DropCommand(_localctx.t.s, ifExists); _localctx.cmd =  dropCmd; 
-			State = 638;
+			State = 648;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==SHRED) {
 				{
-				State = 636; Match(SHRED);
+				State = 646; Match(SHRED);
 				 dropCmd.shred = true; 
 				}
 			}
 
-			State = 644;
+			State = 654;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==IN) {
 				{
-				State = 640; Match(IN);
-				State = 641; _localctx.d = id();
+				State = 650; Match(IN);
+				State = 651; _localctx.d = id();
 				 dropCmd.datasourceName = _localctx.d.s; 
 				}
 			}
@@ -2712,35 +2735,35 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 646; Match(ALLOW);
-			State = 651;
+			State = 656; Match(ALLOW);
+			State = 661;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case DROP:
 				{
-				State = 647; Match(DROP);
+				State = 657; Match(DROP);
 				 drop = true; 
 				}
 				break;
 			case TRUNCATE:
 				{
-				State = 649; Match(TRUNCATE);
+				State = 659; Match(TRUNCATE);
 				 drop = false; 
 				}
 				break;
 			default:
 				throw new NoViableAltException(this);
 			}
-			State = 654;
+			State = 664;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==ON) {
 				{
-				State = 653; Match(ON);
+				State = 663; Match(ON);
 				}
 			}
 
-			State = 656; _localctx.d = id();
+			State = 666; _localctx.d = id();
 			 _localctx.cmd =  new AllowCommand(_localctx.d.s, drop); 
 			}
 		}
@@ -2796,27 +2819,27 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 659; Match(RENAME);
-			State = 661;
+			State = 669; Match(RENAME);
+			State = 671;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==TABLE) {
 				{
-				State = 660; Match(TABLE);
+				State = 670; Match(TABLE);
 				}
 			}
 
-			State = 663; _localctx.a = id();
-			State = 665;
+			State = 673; _localctx.a = id();
+			State = 675;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==TO) {
 				{
-				State = 664; Match(TO);
+				State = 674; Match(TO);
 				}
 			}
 
-			State = 667; _localctx.b = id();
+			State = 677; _localctx.b = id();
 			 _localctx.cmd =  new RenameCommand(_localctx.a.s, _localctx.b.s); 
 			}
 		}
@@ -2872,12 +2895,12 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 670; Match(ADD);
-			State = 671; Match(CONSTANT);
-			State = 672; Match(COLUMN);
-			State = 673; _localctx.c = id();
-			State = 674; Match(EQ);
-			State = 675; _localctx.e = impExpression();
+			State = 680; Match(ADD);
+			State = 681; Match(CONSTANT);
+			State = 682; Match(COLUMN);
+			State = 683; _localctx.c = id();
+			State = 684; Match(EQ);
+			State = 685; _localctx.e = impExpression();
 			 _localctx.cmd =  new AddConstantColumnCommand(_localctx.c.s, _localctx.e.exp); 
 			}
 		}
@@ -2939,25 +2962,25 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 678; Match(ALTER);
-			State = 679; Match(TABLE);
-			State = 680; _localctx.t = id();
-			State = 681; Match(ADD);
-			State = 682; Match(COLUMN);
-			State = 683; _localctx.c = id();
-			State = 684; Match(AS);
-			State = 689;
+			State = 688; Match(ALTER);
+			State = 689; Match(TABLE);
+			State = 690; _localctx.t = id();
+			State = 691; Match(ADD);
+			State = 692; Match(COLUMN);
+			State = 693; _localctx.c = id();
+			State = 694; Match(AS);
+			State = 699;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case SQL_TEXT:
 				{
-				State = 685; _localctx.q = Match(SQL_TEXT);
+				State = 695; _localctx.q = Match(SQL_TEXT);
 				 sql = (_localctx.q!=null?_localctx.q.Text:null); 
 				}
 				break;
 			case STRING_LITERAL:
 				{
-				State = 687; _localctx.qs = Match(STRING_LITERAL);
+				State = 697; _localctx.qs = Match(STRING_LITERAL);
 				 sql = unquote((_localctx.qs!=null?_localctx.qs.Text:null)); 
 				}
 				break;
@@ -3042,26 +3065,26 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 693; Match(ALTER);
-			State = 694; Match(TABLE);
-			State = 695; _localctx.t = id();
-			State = 696; Match(ADD);
-			State = 697; Match(COLUMNS);
+			State = 703; Match(ALTER);
+			State = 704; Match(TABLE);
+			State = 705; _localctx.t = id();
+			State = 706; Match(ADD);
+			State = 707; Match(COLUMNS);
 			 add = new AlterTableAddColumnCommand(_localctx.t.s); _localctx.cmd =  add; 
-			State = 699; _localctx.c = id();
-			State = 700; Match(AS);
-			State = 705;
+			State = 709; _localctx.c = id();
+			State = 710; Match(AS);
+			State = 715;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case SQL_TEXT:
 				{
-				State = 701; _localctx.q = Match(SQL_TEXT);
+				State = 711; _localctx.q = Match(SQL_TEXT);
 				 sql = (_localctx.q!=null?_localctx.q.Text:null); 
 				}
 				break;
 			case STRING_LITERAL:
 				{
-				State = 703; _localctx.qs = Match(STRING_LITERAL);
+				State = 713; _localctx.qs = Match(STRING_LITERAL);
 				 sql = unquote((_localctx.qs!=null?_localctx.qs.Text:null)); 
 				}
 				break;
@@ -3069,27 +3092,27 @@ public partial class irdbimport4Parser : Parser {
 				throw new NoViableAltException(this);
 			}
 			 add.addColumn(_localctx.c.s, sql); 
-			State = 721;
+			State = 731;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 708; Match(COMMA);
-				State = 709; _localctx.c2 = id();
-				State = 710; Match(AS);
-				State = 715;
+				State = 718; Match(COMMA);
+				State = 719; _localctx.c2 = id();
+				State = 720; Match(AS);
+				State = 725;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case SQL_TEXT:
 					{
-					State = 711; _localctx.q2 = Match(SQL_TEXT);
+					State = 721; _localctx.q2 = Match(SQL_TEXT);
 					 sql = (_localctx.q2!=null?_localctx.q2.Text:null); 
 					}
 					break;
 				case STRING_LITERAL:
 					{
-					State = 713; _localctx.qs2 = Match(STRING_LITERAL);
+					State = 723; _localctx.qs2 = Match(STRING_LITERAL);
 					 sql = unquote((_localctx.qs2!=null?_localctx.qs2.Text:null)); 
 					}
 					break;
@@ -3099,7 +3122,7 @@ public partial class irdbimport4Parser : Parser {
 				 add.addColumn(_localctx.c2.s, sql); 
 				}
 				}
-				State = 723;
+				State = 733;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -3161,23 +3184,23 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 724; Match(ALTER);
-			State = 725; Match(TABLE);
-			State = 726; _localctx.t = id();
-			State = 727; Match(REMOVE);
-			State = 728; Match(COLUMN);
-			State = 732;
+			State = 734; Match(ALTER);
+			State = 735; Match(TABLE);
+			State = 736; _localctx.t = id();
+			State = 737; Match(REMOVE);
+			State = 738; Match(COLUMN);
+			State = 742;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==IF) {
 				{
-				State = 729; Match(IF);
-				State = 730; Match(EXISTS);
+				State = 739; Match(IF);
+				State = 740; Match(EXISTS);
 				 ifExists = true; 
 				}
 			}
 
-			State = 734; _localctx.c = id();
+			State = 744; _localctx.c = id();
 			 _localctx.cmd =  new AlterTableRemoveColumnCommand(_localctx.t.s, _localctx.c.s, ifExists); 
 			}
 		}
@@ -3226,8 +3249,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 737; Match(SLURP);
-			State = 738; _localctx.d = id();
+			State = 747; Match(SLURP);
+			State = 748; _localctx.d = id();
 			 _localctx.cmd =  new SlurpCommand(_localctx.d.s); 
 			}
 		}
@@ -3276,19 +3299,19 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 741; Match(SQL);
-			State = 746;
+			State = 751; Match(SQL);
+			State = 756;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case SQL_TEXT:
 				{
-				State = 742; _localctx.q = Match(SQL_TEXT);
+				State = 752; _localctx.q = Match(SQL_TEXT);
 				 _localctx.cmd =  new SQLCommand((_localctx.q!=null?_localctx.q.Text:null)); 
 				}
 				break;
 			case STRING_LITERAL:
 				{
-				State = 744; _localctx.qs = Match(STRING_LITERAL);
+				State = 754; _localctx.qs = Match(STRING_LITERAL);
 				 _localctx.cmd =  new SQLCommand(unquote((_localctx.qs!=null?_localctx.qs.Text:null))); 
 				}
 				break;
@@ -3343,8 +3366,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 748; Match(SQLFILE);
-			State = 749; _localctx.f = impExpression();
+			State = 758; Match(SQLFILE);
+			State = 759; _localctx.f = impExpression();
 			 fileCmd.setFileName(_localctx.f.exp); 
 			}
 		}
@@ -3393,14 +3416,14 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 752; Match(EXIT);
+			State = 762; Match(EXIT);
 			 _localctx.cmd =  new ExitCommand(null); 
-			State = 757;
+			State = 767;
 			_errHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(_input,40,_ctx) ) {
+			switch ( Interpreter.AdaptivePredict(_input,41,_ctx) ) {
 			case 1:
 				{
-				State = 754; _localctx.e = impExpression();
+				State = 764; _localctx.e = impExpression();
 				 _localctx.cmd =  new ExitCommand(_localctx.e.exp); 
 				}
 				break;
@@ -3452,8 +3475,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 759; Match(PRINT);
-			State = 760; _localctx.e = impExpression();
+			State = 769; Match(PRINT);
+			State = 770; _localctx.e = impExpression();
 			 _localctx.cmd =  new PrintCommand(_localctx.e.exp); 
 			}
 		}
@@ -3507,10 +3530,10 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 763; Match(CUSTOMIO);
-			State = 764; _localctx.a = impExpression();
-			State = 765; Match(COMMA);
-			State = 766; _localctx.c = impExpression();
+			State = 773; Match(CUSTOMIO);
+			State = 774; _localctx.a = impExpression();
+			State = 775; Match(COMMA);
+			State = 776; _localctx.c = impExpression();
 			 _localctx.cmd =  new CustomIOCommand(_localctx.a.exp, _localctx.c.exp); 
 			}
 		}
@@ -3565,16 +3588,16 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 769; Match(CMDEXEC);
-			State = 770; _localctx.p = impExpression();
+			State = 779; Match(CMDEXEC);
+			State = 780; _localctx.p = impExpression();
 			 _localctx.cmd =  new CmdExecCommand(_localctx.p.exp, null); 
-			State = 776;
+			State = 786;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==COMMA) {
 				{
-				State = 772; Match(COMMA);
-				State = 773; _localctx.a = impExpression();
+				State = 782; Match(COMMA);
+				State = 783; _localctx.a = impExpression();
 				 _localctx.cmd =  new CmdExecCommand(_localctx.p.exp, _localctx.a.exp); 
 				}
 			}
@@ -3639,34 +3662,34 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 778; Match(SAVETABLE);
-			State = 779; _localctx.t = impExpression();
-			State = 780; Match(COMMA);
-			State = 781; _localctx.f = impExpression();
-			State = 791;
+			State = 788; Match(SAVETABLE);
+			State = 789; _localctx.t = impExpression();
+			State = 790; Match(COMMA);
+			State = 791; _localctx.f = impExpression();
+			State = 801;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==COMMA) {
 				{
-				State = 782; Match(COMMA);
-				State = 789;
+				State = 792; Match(COMMA);
+				State = 799;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case CSV:
 					{
-					State = 783; Match(CSV);
+					State = 793; Match(CSV);
 					 mode = SaveTableMode.CSV; 
 					}
 					break;
 				case PARQUET:
 					{
-					State = 785; Match(PARQUET);
+					State = 795; Match(PARQUET);
 					 mode = SaveTableMode.PARQUET; 
 					}
 					break;
 				case INMEMORY:
 					{
-					State = 787; Match(INMEMORY);
+					State = 797; Match(INMEMORY);
 					 mode = SaveTableMode.INMEMORY; 
 					}
 					break;
@@ -3724,8 +3747,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 795; Match(SCRIPTEXEC);
-			State = 796; _localctx.e = impExpression();
+			State = 805; Match(SCRIPTEXEC);
+			State = 806; _localctx.e = impExpression();
 			 _localctx.cmd =  new ScriptExecCommand(_localctx.e.exp); 
 			}
 		}
@@ -3774,8 +3797,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 799; Match(MOVENEXT);
-			State = 800; _localctx.t = id();
+			State = 809; Match(MOVENEXT);
+			State = 810; _localctx.t = id();
 			 _localctx.cmd =  new MoveNextCommand(_localctx.t.s); 
 			}
 		}
@@ -3824,8 +3847,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 803; Match(MOVEFIRST);
-			State = 804; _localctx.t = id();
+			State = 813; Match(MOVEFIRST);
+			State = 814; _localctx.t = id();
 			 _localctx.cmd =  new MoveFirstCommand(_localctx.t.s); 
 			}
 		}
@@ -3874,8 +3897,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 807; Match(BUFFER2D);
-			State = 808; _localctx.e = impExpression();
+			State = 817; Match(BUFFER2D);
+			State = 818; _localctx.e = impExpression();
 			 _localctx.cmd =  new Buffer2dCommand(_localctx.e.exp); 
 			}
 		}
@@ -3924,8 +3947,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 811; Match(IMPORTTIMEOUT);
-			State = 812; _localctx.e = impExpression();
+			State = 821; Match(IMPORTTIMEOUT);
+			State = 822; _localctx.e = impExpression();
 			 _localctx.cmd =  new ImportTimeoutCommand(_localctx.e.exp); 
 			}
 		}
@@ -3974,8 +3997,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 815; Match(EXPORTTIMEOUT);
-			State = 816; _localctx.e = impExpression();
+			State = 825; Match(EXPORTTIMEOUT);
+			State = 826; _localctx.e = impExpression();
 			 _localctx.cmd =  new ExportTimeoutCommand(_localctx.e.exp); 
 			}
 		}
@@ -4024,8 +4047,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 819; Match(SLEEP);
-			State = 820; _localctx.e = impExpression();
+			State = 829; Match(SLEEP);
+			State = 830; _localctx.e = impExpression();
 			 _localctx.cmd =  new SleepCommand(_localctx.e.exp); 
 			}
 		}
@@ -4074,14 +4097,14 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 823; Match(FORCEGC);
+			State = 833; Match(FORCEGC);
 			 _localctx.cmd =  new ForceGCCommand(null); 
-			State = 828;
+			State = 838;
 			_errHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(_input,44,_ctx) ) {
+			switch ( Interpreter.AdaptivePredict(_input,45,_ctx) ) {
 			case 1:
 				{
-				State = 825; _localctx.e = impExpression();
+				State = 835; _localctx.e = impExpression();
 				 _localctx.cmd =  new ForceGCCommand(_localctx.e.exp); 
 				}
 				break;
@@ -4133,8 +4156,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 830; Match(LOADASSEMBLY);
-			State = 831; _localctx.e = impExpression();
+			State = 840; Match(LOADASSEMBLY);
+			State = 841; _localctx.e = impExpression();
 			 _localctx.cmd =  new LoadAssemblyCommand(_localctx.e.exp); 
 			}
 		}
@@ -4212,49 +4235,49 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 834; Match(INSERT);
-			State = 835; Match(INTO);
-			State = 836; _localctx.t = id();
+			State = 844; Match(INSERT);
+			State = 845; Match(INTO);
+			State = 846; _localctx.t = id();
 			 ins = new InsertCommand(_localctx.t.s); _localctx.cmd =  ins; 
-			State = 838; Match(LPAREN);
-			State = 839; _localctx.c = id();
+			State = 848; Match(LPAREN);
+			State = 849; _localctx.c = id();
 			 ins.addColumn(_localctx.c.s); 
-			State = 847;
+			State = 857;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 841; Match(COMMA);
-				State = 842; _localctx.c2 = id();
+				State = 851; Match(COMMA);
+				State = 852; _localctx.c2 = id();
 				 ins.addColumn(_localctx.c2.s); 
 				}
 				}
-				State = 849;
+				State = 859;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
-			State = 850; Match(RPAREN);
-			State = 851; Match(VALUES);
-			State = 852; Match(LPAREN);
-			State = 853; _localctx.v = impExpression();
+			State = 860; Match(RPAREN);
+			State = 861; Match(VALUES);
+			State = 862; Match(LPAREN);
+			State = 863; _localctx.v = impExpression();
 			 ins.addValue(_localctx.v.exp); 
-			State = 861;
+			State = 871;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 855; Match(COMMA);
-				State = 856; _localctx.v2 = impExpression();
+				State = 865; Match(COMMA);
+				State = 866; _localctx.v2 = impExpression();
 				 ins.addValue(_localctx.v2.exp); 
 				}
 				}
-				State = 863;
+				State = 873;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
-			State = 864; Match(RPAREN);
+			State = 874; Match(RPAREN);
 			}
 		}
 		catch (RecognitionException re) {
@@ -4324,31 +4347,31 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 866; Match(CREATE);
-			State = 867; Match(TABLE);
-			State = 868; _localctx.t = id();
+			State = 876; Match(CREATE);
+			State = 877; Match(TABLE);
+			State = 878; _localctx.t = id();
 			 create = new CreateTableCommand(_localctx.t.s); _localctx.cmd =  create; 
-			State = 870; Match(LPAREN);
-			State = 871; _localctx.c = id();
-			State = 872; _localctx.d = createTableDatatype();
+			State = 880; Match(LPAREN);
+			State = 881; _localctx.c = id();
+			State = 882; _localctx.d = createTableDatatype();
 			 create.addColumn(_localctx.c.s, _localctx.d.type, _localctx.d.width); 
-			State = 881;
+			State = 891;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 874; Match(COMMA);
-				State = 875; _localctx.c2 = id();
-				State = 876; _localctx.d2 = createTableDatatype();
+				State = 884; Match(COMMA);
+				State = 885; _localctx.c2 = id();
+				State = 886; _localctx.d2 = createTableDatatype();
 				 create.addColumn(_localctx.c2.s, _localctx.d2.type, _localctx.d2.width); 
 				}
 				}
-				State = 883;
+				State = 893;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
-			State = 884; Match(RPAREN);
+			State = 894; Match(RPAREN);
 			}
 		}
 		catch (RecognitionException re) {
@@ -4417,40 +4440,40 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 886; Match(REORDER);
-			State = 888;
+			State = 896; Match(REORDER);
+			State = 898;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==TABLE) {
 				{
-				State = 887; Match(TABLE);
+				State = 897; Match(TABLE);
 				}
 			}
 
-			State = 890; _localctx.t = id();
+			State = 900; _localctx.t = id();
 			 reorder = new ReorderTableCommand(_localctx.t.s); _localctx.cmd =  reorder; 
-			State = 893;
+			State = 903;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==BY) {
 				{
-				State = 892; Match(BY);
+				State = 902; Match(BY);
 				}
 			}
 
-			State = 895; _localctx.c = id();
+			State = 905; _localctx.c = id();
 			 dir = OrderDir.ASC; 
-			State = 900;
+			State = 910;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case ASC:
 				{
-				State = 897; Match(ASC);
+				State = 907; Match(ASC);
 				}
 				break;
 			case DESC:
 				{
-				State = 898; Match(DESC);
+				State = 908; Match(DESC);
 				 dir = OrderDir.DESC; 
 				}
 				break;
@@ -4514,26 +4537,26 @@ public partial class irdbimport4Parser : Parser {
 				break;
 			}
 			 reorder.addColumn(_localctx.c.s, dir); 
-			State = 915;
+			State = 925;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 903; Match(COMMA);
-				State = 904; _localctx.c2 = id();
+				State = 913; Match(COMMA);
+				State = 914; _localctx.c2 = id();
 				 dir = OrderDir.ASC; 
-				State = 909;
+				State = 919;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case ASC:
 					{
-					State = 906; Match(ASC);
+					State = 916; Match(ASC);
 					}
 					break;
 				case DESC:
 					{
-					State = 907; Match(DESC);
+					State = 917; Match(DESC);
 					 dir = OrderDir.DESC; 
 					}
 					break;
@@ -4599,7 +4622,7 @@ public partial class irdbimport4Parser : Parser {
 				 reorder.addColumn(_localctx.c2.s, dir); 
 				}
 				}
-				State = 917;
+				State = 927;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -4656,11 +4679,11 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 918; Match(CREATE);
-			State = 919; Match(DYNAMIC);
-			State = 920; Match(TABLE);
-			State = 921; _localctx.t = id();
-			State = 922; _localctx.s = importStep();
+			State = 928; Match(CREATE);
+			State = 929; Match(DYNAMIC);
+			State = 930; Match(TABLE);
+			State = 931; _localctx.t = id();
+			State = 932; _localctx.s = importStep();
 			 _localctx.cmd =  new CreateDynamicTableCommand(_localctx.t.s, _localctx.s.step); 
 			}
 		}
@@ -4709,8 +4732,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 925; Match(RETURN);
-			State = 926; _localctx.e = impExpression();
+			State = 935; Match(RETURN);
+			State = 936; _localctx.e = impExpression();
 			 _localctx.cmd =  new ReturnCommand(_localctx.e.exp); 
 			}
 		}
@@ -4759,8 +4782,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 929; Match(COLUMNIZE);
-			State = 930; _localctx.t = id();
+			State = 939; Match(COLUMNIZE);
+			State = 940; _localctx.t = id();
 			 _localctx.cmd =  new ColumnizeCommand(_localctx.t.s); 
 			}
 		}
@@ -4809,8 +4832,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 933; Match(DECOLUMNIZE);
-			State = 934; _localctx.t = id();
+			State = 943; Match(DECOLUMNIZE);
+			State = 944; _localctx.t = id();
 			 _localctx.cmd =  new DecolumnizeCommand(_localctx.t.s); 
 			}
 		}
@@ -4888,7 +4911,7 @@ public partial class irdbimport4Parser : Parser {
 		 _localctx.width =  -1; 
 		int _la;
 		try {
-			State = 968;
+			State = 978;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case CHAR:
@@ -4900,7 +4923,7 @@ public partial class irdbimport4Parser : Parser {
 			case VARCHAR:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 937;
+				State = 947;
 				_la = _input.La(1);
 				if ( !(_la==CHAR || ((((_la - 128)) & ~0x3f) == 0 && ((1L << (_la - 128)) & ((1L << (NCHAR - 128)) | (1L << (NTEXT - 128)) | (1L << (NVARCHAR - 128)) | (1L << (STRING - 128)) | (1L << (TEXT - 128)))) != 0) || _la==VARCHAR) ) {
 				_errHandler.RecoverInline(this);
@@ -4913,12 +4936,12 @@ public partial class irdbimport4Parser : Parser {
 					Consume();
 				}
 				 _localctx.type =  "System.String"; 
-				State = 942;
+				State = 952;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==LPAREN) {
 					{
-					State = 939; _localctx.l = textlen();
+					State = 949; _localctx.l = textlen();
 					 _localctx.width =  _localctx.l.len; 
 					}
 				}
@@ -4930,7 +4953,7 @@ public partial class irdbimport4Parser : Parser {
 			case INTEGER:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 944;
+				State = 954;
 				_la = _input.La(1);
 				if ( !(((((_la - 105)) & ~0x3f) == 0 && ((1L << (_la - 105)) & ((1L << (INT - 105)) | (1L << (INT32 - 105)) | (1L << (INTEGER - 105)))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -4950,7 +4973,7 @@ public partial class irdbimport4Parser : Parser {
 			case LONG:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 946;
+				State = 956;
 				_la = _input.La(1);
 				if ( !(_la==BIGINT || _la==INT64 || _la==LONG) ) {
 				_errHandler.RecoverInline(this);
@@ -4968,7 +4991,7 @@ public partial class irdbimport4Parser : Parser {
 			case SMALLINT:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 948; Match(SMALLINT);
+				State = 958; Match(SMALLINT);
 				 _localctx.type =  "System.Int16"; 
 				}
 				break;
@@ -4976,7 +4999,7 @@ public partial class irdbimport4Parser : Parser {
 			case TINYINT:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 950;
+				State = 960;
 				_la = _input.La(1);
 				if ( !(_la==BYTE || _la==TINYINT) ) {
 				_errHandler.RecoverInline(this);
@@ -4995,7 +5018,7 @@ public partial class irdbimport4Parser : Parser {
 			case FLOAT:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 952;
+				State = 962;
 				_la = _input.La(1);
 				if ( !(_la==DOUBLE || _la==FLOAT) ) {
 				_errHandler.RecoverInline(this);
@@ -5013,7 +5036,7 @@ public partial class irdbimport4Parser : Parser {
 			case REAL_KW:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 954; Match(REAL_KW);
+				State = 964; Match(REAL_KW);
 				 _localctx.type =  "System.Single"; 
 				}
 				break;
@@ -5022,7 +5045,7 @@ public partial class irdbimport4Parser : Parser {
 			case BOOLEAN:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 956;
+				State = 966;
 				_la = _input.La(1);
 				if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << BIT) | (1L << BOOL) | (1L << BOOLEAN))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -5041,7 +5064,7 @@ public partial class irdbimport4Parser : Parser {
 			case DATETIME:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 958;
+				State = 968;
 				_la = _input.La(1);
 				if ( !(_la==DATE || _la==DATETIME) ) {
 				_errHandler.RecoverInline(this);
@@ -5059,7 +5082,7 @@ public partial class irdbimport4Parser : Parser {
 			case DECIMAL:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 960; Match(DECIMAL);
+				State = 970; Match(DECIMAL);
 				 _localctx.type =  "System.Decimal"; 
 				}
 				break;
@@ -5067,7 +5090,7 @@ public partial class irdbimport4Parser : Parser {
 			case UNIQUEIDENTIFIER:
 				EnterOuterAlt(_localctx, 11);
 				{
-				State = 962;
+				State = 972;
 				_la = _input.La(1);
 				if ( !(_la==GUID || _la==UNIQUEIDENTIFIER) ) {
 				_errHandler.RecoverInline(this);
@@ -5085,8 +5108,8 @@ public partial class irdbimport4Parser : Parser {
 			case VECTOR:
 				EnterOuterAlt(_localctx, 12);
 				{
-				State = 964; Match(VECTOR);
-				State = 965; _localctx.v = textlen();
+				State = 974; Match(VECTOR);
+				State = 975; _localctx.v = textlen();
 				 _localctx.type =  "System.Float[]"; _localctx.width =  _localctx.v.len; 
 				}
 				break;
@@ -5141,17 +5164,17 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 970; Match(MAXCPUS);
-			State = 972;
+			State = 980; Match(MAXCPUS);
+			State = 982;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 971; Match(EQ);
+				State = 981; Match(EQ);
 				}
 			}
 
-			State = 974; _localctx.e = impExpression();
+			State = 984; _localctx.e = impExpression();
 			 _localctx.cmd =  new MaxCpusCommand(_localctx.e.exp); 
 			}
 		}
@@ -5193,8 +5216,8 @@ public partial class irdbimport4Parser : Parser {
 		public IdContext id(int i) {
 			return GetRuleContext<IdContext>(i);
 		}
-		public ITerminalNode LBRACKET() { return GetToken(irdbimport4Parser.LBRACKET, 0); }
-		public ITerminalNode RBRACKET() { return GetToken(irdbimport4Parser.RBRACKET, 0); }
+		public ITerminalNode LPAREN() { return GetToken(irdbimport4Parser.LPAREN, 0); }
+		public ITerminalNode RPAREN() { return GetToken(irdbimport4Parser.RPAREN, 0); }
 		public SetStatementContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
@@ -5220,16 +5243,16 @@ public partial class irdbimport4Parser : Parser {
 		SetStatementContext _localctx = new SetStatementContext(_ctx, State);
 		EnterRule(_localctx, 104, RULE_setStatement);
 		try {
-			State = 1002;
+			State = 1012;
 			_errHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(_input,56,_ctx) ) {
+			switch ( Interpreter.AdaptivePredict(_input,57,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 977; Match(SET);
-				State = 978; _localctx.v = Match(AT_LABEL);
-				State = 979; Match(EQ);
-				State = 980; _localctx.e = impExpression();
+				State = 987; Match(SET);
+				State = 988; _localctx.v = Match(AT_LABEL);
+				State = 989; Match(EQ);
+				State = 990; _localctx.e = impExpression();
 				 _localctx.cmd =  new SetCommand((_localctx.v!=null?_localctx.v.Text:null), _localctx.e.exp); 
 				}
 				break;
@@ -5237,12 +5260,12 @@ public partial class irdbimport4Parser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 983; Match(SET);
-				State = 984; _localctx.t = id();
-				State = 985; Match(DOT);
-				State = 986; _localctx.f = id();
-				State = 987; Match(EQ);
-				State = 988; _localctx.e2 = impExpression();
+				State = 993; Match(SET);
+				State = 994; _localctx.t = id();
+				State = 995; Match(DOT);
+				State = 996; _localctx.f = id();
+				State = 997; Match(EQ);
+				State = 998; _localctx.e2 = impExpression();
 				 _localctx.cmd =  new SetCommand(_localctx.t.s, _localctx.f.s, _localctx.e2.exp); 
 				}
 				break;
@@ -5250,15 +5273,15 @@ public partial class irdbimport4Parser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 991; Match(SET);
-				State = 992; _localctx.t2 = id();
-				State = 993; Match(DOT);
-				State = 994; _localctx.f2 = id();
-				State = 995; Match(LBRACKET);
-				State = 996; _localctx.r = impExpression();
-				State = 997; Match(RBRACKET);
-				State = 998; Match(EQ);
-				State = 999; _localctx.e3 = impExpression();
+				State = 1001; Match(SET);
+				State = 1002; _localctx.t2 = id();
+				State = 1003; Match(DOT);
+				State = 1004; _localctx.f2 = id();
+				State = 1005; Match(LPAREN);
+				State = 1006; _localctx.r = impExpression();
+				State = 1007; Match(RPAREN);
+				State = 1008; Match(EQ);
+				State = 1009; _localctx.e3 = impExpression();
 				 _localctx.cmd =  new SetCommand(_localctx.t2.s, _localctx.f2.s, _localctx.r.exp, _localctx.e3.exp); 
 				}
 				break;
@@ -5312,18 +5335,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1004; Match(SET);
-			State = 1005; Match(CULTURE);
-			State = 1007;
+			State = 1014; Match(SET);
+			State = 1015; Match(CULTURE);
+			State = 1017;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1006; Match(EQ);
+				State = 1016; Match(EQ);
 				}
 			}
 
-			State = 1009; _localctx.e = impExpression();
+			State = 1019; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetCultureCommand(_localctx.e.exp); 
 			}
 		}
@@ -5375,18 +5398,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1012; Match(SET);
-			State = 1013; Match(DEBUGIMPORT);
-			State = 1015;
+			State = 1022; Match(SET);
+			State = 1023; Match(DEBUGIMPORT);
+			State = 1025;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1014; Match(EQ);
+				State = 1024; Match(EQ);
 				}
 			}
 
-			State = 1017; _localctx.e = impExpression();
+			State = 1027; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetDebugImportCommand(_localctx.e.exp); 
 			}
 		}
@@ -5438,18 +5461,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1020; Match(SET);
-			State = 1021; Match(COLLATION);
-			State = 1023;
+			State = 1030; Match(SET);
+			State = 1031; Match(COLLATION);
+			State = 1033;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1022; Match(EQ);
+				State = 1032; Match(EQ);
 				}
 			}
 
-			State = 1025; _localctx.e = impExpression();
+			State = 1035; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetCollationCommand(_localctx.e.exp); 
 			}
 		}
@@ -5501,18 +5524,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1028; Match(SET);
-			State = 1029; Match(PRESERVE_DECIMAL);
-			State = 1031;
+			State = 1038; Match(SET);
+			State = 1039; Match(PRESERVE_DECIMAL);
+			State = 1041;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1030; Match(EQ);
+				State = 1040; Match(EQ);
 				}
 			}
 
-			State = 1033; _localctx.e = impExpression();
+			State = 1043; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetPreserveDecimalCommand(_localctx.e.exp); 
 			}
 		}
@@ -5564,18 +5587,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1036; Match(SET);
-			State = 1037; Match(BITPACK);
-			State = 1039;
+			State = 1046; Match(SET);
+			State = 1047; Match(BITPACK);
+			State = 1049;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1038; Match(EQ);
+				State = 1048; Match(EQ);
 				}
 			}
 
-			State = 1041; _localctx.e = impExpression();
+			State = 1051; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetBitpackCommand(_localctx.e.exp); 
 			}
 		}
@@ -5627,18 +5650,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1044; Match(SET);
-			State = 1045; Match(COLUMNSANITYCHECKS);
-			State = 1047;
+			State = 1054; Match(SET);
+			State = 1055; Match(COLUMNSANITYCHECKS);
+			State = 1057;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1046; Match(EQ);
+				State = 1056; Match(EQ);
 				}
 			}
 
-			State = 1049; _localctx.e = impExpression();
+			State = 1059; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetColumnSanityChecksCommand(_localctx.e.exp); 
 			}
 		}
@@ -5690,18 +5713,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1052; Match(SET);
-			State = 1053; Match(CONCURRENTSTREAMS);
-			State = 1055;
+			State = 1062; Match(SET);
+			State = 1063; Match(CONCURRENTSTREAMS);
+			State = 1065;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1054; Match(EQ);
+				State = 1064; Match(EQ);
 				}
 			}
 
-			State = 1057; _localctx.e = impExpression();
+			State = 1067; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetConcurrentStreamsCommand(_localctx.e.exp); 
 			}
 		}
@@ -5753,18 +5776,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1060; Match(SET);
-			State = 1061; Match(MINSIZETOLOADBEFOREGC);
-			State = 1063;
+			State = 1070; Match(SET);
+			State = 1071; Match(MINSIZETOLOADBEFOREGC);
+			State = 1073;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1062; Match(EQ);
+				State = 1072; Match(EQ);
 				}
 			}
 
-			State = 1065; _localctx.e = impExpression();
+			State = 1075; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetMinSizeToLoadBeforeGCCommand(_localctx.e.exp); 
 			}
 		}
@@ -5816,18 +5839,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1068; Match(SET);
-			State = 1069; Match(DISABLE_THREE_VALUE_LOGIC);
-			State = 1071;
+			State = 1078; Match(SET);
+			State = 1079; Match(DISABLE_THREE_VALUE_LOGIC);
+			State = 1081;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1070; Match(EQ);
+				State = 1080; Match(EQ);
 				}
 			}
 
-			State = 1073; _localctx.e = impExpression();
+			State = 1083; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetDisableThreeValueLogicCommand(_localctx.e.exp); 
 			}
 		}
@@ -5879,18 +5902,18 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1076; Match(SET);
-			State = 1077; Match(PRESERVE_UNIQUEIDENTIFIER);
-			State = 1079;
+			State = 1086; Match(SET);
+			State = 1087; Match(PRESERVE_UNIQUEIDENTIFIER);
+			State = 1089;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1078; Match(EQ);
+				State = 1088; Match(EQ);
 				}
 			}
 
-			State = 1081; _localctx.e = impExpression();
+			State = 1091; _localctx.e = impExpression();
 			 _localctx.cmd =  new SetPreserveUniqueIdentifierCommand(_localctx.e.exp); 
 			}
 		}
@@ -5948,14 +5971,14 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1084; Match(CREATE);
-			State = 1085; Match(CLUSTERED);
-			State = 1086; Match(INDEX);
-			State = 1087; Match(ON);
-			State = 1088; _localctx.t = id();
-			State = 1089; Match(LPAREN);
-			State = 1090; _localctx.f = id();
-			State = 1091; Match(RPAREN);
+			State = 1094; Match(CREATE);
+			State = 1095; Match(CLUSTERED);
+			State = 1096; Match(INDEX);
+			State = 1097; Match(ON);
+			State = 1098; _localctx.t = id();
+			State = 1099; Match(LPAREN);
+			State = 1100; _localctx.f = id();
+			State = 1101; Match(RPAREN);
 			 _localctx.cmd =  new CreateClusteredIndexCommand(_localctx.t.s, _localctx.f.s); 
 			}
 		}
@@ -6014,26 +6037,26 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1094; Match(DECLARE);
-			State = 1095; _localctx.v = Match(AT_LABEL);
-			State = 1097;
+			State = 1104; Match(DECLARE);
+			State = 1105; _localctx.v = Match(AT_LABEL);
+			State = 1107;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==AS) {
 				{
-				State = 1096; Match(AS);
+				State = 1106; Match(AS);
 				}
 			}
 
-			State = 1099; _localctx.d = impDatatype();
+			State = 1109; _localctx.d = impDatatype();
 			 decl = new DeclareCommand((_localctx.v!=null?_localctx.v.Text:null), _localctx.d.type); _localctx.cmd =  decl; 
-			State = 1105;
+			State = 1115;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==EQ) {
 				{
-				State = 1101; Match(EQ);
-				State = 1102; _localctx.e = impExpression();
+				State = 1111; Match(EQ);
+				State = 1112; _localctx.e = impExpression();
 				 decl.setInitialValue(_localctx.e.exp); 
 				}
 			}
@@ -6110,7 +6133,7 @@ public partial class irdbimport4Parser : Parser {
 		EnterRule(_localctx, 130, RULE_impDatatype);
 		int _la;
 		try {
-			State = 1131;
+			State = 1141;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case CHAR:
@@ -6122,7 +6145,7 @@ public partial class irdbimport4Parser : Parser {
 			case VARCHAR:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1107;
+				State = 1117;
 				_la = _input.La(1);
 				if ( !(_la==CHAR || ((((_la - 128)) & ~0x3f) == 0 && ((1L << (_la - 128)) & ((1L << (NCHAR - 128)) | (1L << (NTEXT - 128)) | (1L << (NVARCHAR - 128)) | (1L << (STRING - 128)) | (1L << (TEXT - 128)))) != 0) || _la==VARCHAR) ) {
 				_errHandler.RecoverInline(this);
@@ -6134,12 +6157,12 @@ public partial class irdbimport4Parser : Parser {
 					_errHandler.ReportMatch(this);
 					Consume();
 				}
-				State = 1109;
+				State = 1119;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==LPAREN) {
 					{
-					State = 1108; textlen();
+					State = 1118; textlen();
 					}
 				}
 
@@ -6154,7 +6177,7 @@ public partial class irdbimport4Parser : Parser {
 			case TINYINT:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1112;
+				State = 1122;
 				_la = _input.La(1);
 				if ( !(_la==BYTE || ((((_la - 105)) & ~0x3f) == 0 && ((1L << (_la - 105)) & ((1L << (INT - 105)) | (1L << (INT32 - 105)) | (1L << (INTEGER - 105)))) != 0) || _la==SMALLINT || _la==TINYINT) ) {
 				_errHandler.RecoverInline(this);
@@ -6174,7 +6197,7 @@ public partial class irdbimport4Parser : Parser {
 			case LONG:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1114;
+				State = 1124;
 				_la = _input.La(1);
 				if ( !(_la==BIGINT || _la==INT64 || _la==LONG) ) {
 				_errHandler.RecoverInline(this);
@@ -6194,7 +6217,7 @@ public partial class irdbimport4Parser : Parser {
 			case REAL_KW:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1116;
+				State = 1126;
 				_la = _input.La(1);
 				if ( !(_la==DOUBLE || _la==FLOAT || _la==REAL_KW) ) {
 				_errHandler.RecoverInline(this);
@@ -6214,7 +6237,7 @@ public partial class irdbimport4Parser : Parser {
 			case BOOLEAN:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1118;
+				State = 1128;
 				_la = _input.La(1);
 				if ( !((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << BIT) | (1L << BOOL) | (1L << BOOLEAN))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -6233,7 +6256,7 @@ public partial class irdbimport4Parser : Parser {
 			case DATETIME:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1120;
+				State = 1130;
 				_la = _input.La(1);
 				if ( !(_la==DATE || _la==DATETIME) ) {
 				_errHandler.RecoverInline(this);
@@ -6251,7 +6274,7 @@ public partial class irdbimport4Parser : Parser {
 			case DECIMAL:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1122; Match(DECIMAL);
+				State = 1132; Match(DECIMAL);
 				 _localctx.type =  ImpDataTypes.DECIMAL; 
 				}
 				break;
@@ -6259,7 +6282,7 @@ public partial class irdbimport4Parser : Parser {
 			case UNIQUEIDENTIFIER:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1124;
+				State = 1134;
 				_la = _input.La(1);
 				if ( !(_la==GUID || _la==UNIQUEIDENTIFIER) ) {
 				_errHandler.RecoverInline(this);
@@ -6277,13 +6300,13 @@ public partial class irdbimport4Parser : Parser {
 			case VECTOR:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1126; Match(VECTOR);
-				State = 1128;
+				State = 1136; Match(VECTOR);
+				State = 1138;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==LPAREN) {
 					{
-					State = 1127; textlen();
+					State = 1137; textlen();
 					}
 				}
 
@@ -6341,7 +6364,7 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1133;
+			State = 1143;
 			_la = _input.La(1);
 			if ( !(_la==EXEC || _la==EXECUTE) ) {
 			_errHandler.RecoverInline(this);
@@ -6353,7 +6376,7 @@ public partial class irdbimport4Parser : Parser {
 				_errHandler.ReportMatch(this);
 				Consume();
 			}
-			State = 1134; _localctx.e = impExpression();
+			State = 1144; _localctx.e = impExpression();
 			 _localctx.cmd =  new ExecuteCommand(_localctx.e.exp); 
 			}
 		}
@@ -6410,20 +6433,20 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1137; _localctx.a = searchCondition1();
+			State = 1147; _localctx.a = searchCondition1();
 			 _localctx.w =  _localctx.a.w; 
-			State = 1145;
+			State = 1155;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==OR) {
 				{
 				{
-				State = 1139; Match(OR);
-				State = 1140; _localctx.b = searchCondition1();
+				State = 1149; Match(OR);
+				State = 1150; _localctx.b = searchCondition1();
 				 ImpWhereExpression or = new ImpWhereExpression(); or.setLogic(ExpLogic.OR, _localctx.w, _localctx.b.w); _localctx.w =  or; 
 				}
 				}
-				State = 1147;
+				State = 1157;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -6482,20 +6505,20 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1148; _localctx.a = searchCondition2();
+			State = 1158; _localctx.a = searchCondition2();
 			 _localctx.w =  _localctx.a.w; 
-			State = 1156;
+			State = 1166;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==AND) {
 				{
 				{
-				State = 1150; Match(AND);
-				State = 1151; _localctx.b = searchCondition2();
+				State = 1160; Match(AND);
+				State = 1161; _localctx.b = searchCondition2();
 				 ImpWhereExpression and = new ImpWhereExpression(); and.setLogic(ExpLogic.AND, _localctx.w, _localctx.b.w); _localctx.w =  and; 
 				}
 				}
-				State = 1158;
+				State = 1168;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -6548,14 +6571,14 @@ public partial class irdbimport4Parser : Parser {
 		SearchCondition2Context _localctx = new SearchCondition2Context(_ctx, State);
 		EnterRule(_localctx, 138, RULE_searchCondition2);
 		try {
-			State = 1166;
+			State = 1176;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case NOT:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1159; Match(NOT);
-				State = 1160; _localctx.a = searchCondition2();
+				State = 1169; Match(NOT);
+				State = 1170; _localctx.a = searchCondition2();
 				 _localctx.w =  new ImpWhereExpression(); _localctx.w.setNot(_localctx.a.w); 
 				}
 				break;
@@ -6651,7 +6674,7 @@ public partial class irdbimport4Parser : Parser {
 			case TXT_LABEL:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1163; _localctx.b = searchCondition3();
+				State = 1173; _localctx.b = searchCondition3();
 				 _localctx.w =  _localctx.b.w; 
 				}
 				break;
@@ -6707,13 +6730,13 @@ public partial class irdbimport4Parser : Parser {
 		SearchCondition3Context _localctx = new SearchCondition3Context(_ctx, State);
 		EnterRule(_localctx, 140, RULE_searchCondition3);
 		try {
-			State = 1176;
+			State = 1186;
 			_errHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(_input,75,_ctx) ) {
+			switch ( Interpreter.AdaptivePredict(_input,76,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1168; _localctx.p = predicate();
+				State = 1178; _localctx.p = predicate();
 				 _localctx.w =  new ImpWhereExpression(); _localctx.w.setPredicate(_localctx.p.exp); 
 				}
 				break;
@@ -6721,9 +6744,9 @@ public partial class irdbimport4Parser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1171; Match(LPAREN);
-				State = 1172; _localctx.c = searchCondition();
-				State = 1173; Match(RPAREN);
+				State = 1181; Match(LPAREN);
+				State = 1182; _localctx.c = searchCondition();
+				State = 1183; Match(RPAREN);
 				 _localctx.w =  _localctx.c.w; 
 				}
 				break;
@@ -6783,20 +6806,20 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1178; _localctx.a = impExpression();
+			State = 1188; _localctx.a = impExpression();
 			 _localctx.list.Add(_localctx.a.exp); 
-			State = 1186;
+			State = 1196;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1180; Match(COMMA);
-				State = 1181; _localctx.b = impExpression();
+				State = 1190; Match(COMMA);
+				State = 1191; _localctx.b = impExpression();
 				 _localctx.list.Add(_localctx.b.exp); 
 				}
 				}
-				State = 1188;
+				State = 1198;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -6846,7 +6869,7 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1189; _localctx.a = impExpression_l0();
+			State = 1199; _localctx.a = impExpression_l0();
 			 _localctx.exp =  _localctx.a.exp; 
 			}
 		}
@@ -6908,37 +6931,37 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1192; _localctx.a = impExpression_l1();
+			State = 1202; _localctx.a = impExpression_l1();
 			 _localctx.exp =  _localctx.a.exp; 
-			State = 1205;
+			State = 1215;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==PLUS || _la==MINUS) {
 				{
 				{
-				State = 1198;
+				State = 1208;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case PLUS:
 					{
-					State = 1194; Match(PLUS);
+					State = 1204; Match(PLUS);
 					 op = ImpExpType.PLUS; 
 					}
 					break;
 				case MINUS:
 					{
-					State = 1196; Match(MINUS);
+					State = 1206; Match(MINUS);
 					 op = ImpExpType.MINUS; 
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
-				State = 1200; _localctx.b = impExpression_l1();
+				State = 1210; _localctx.b = impExpression_l1();
 				 ImpExpression e = new ImpExpression(); e.setArithmetic(op, _localctx.exp, _localctx.b.exp); _localctx.exp =  e; 
 				}
 				}
-				State = 1207;
+				State = 1217;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -7010,33 +7033,33 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1208; _localctx.a = impExpression_l2();
+			State = 1218; _localctx.a = impExpression_l2();
 			 _localctx.exp =  _localctx.a.exp; 
-			State = 1223;
+			State = 1233;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==MOD || ((((_la - 219)) & ~0x3f) == 0 && ((1L << (_la - 219)) & ((1L << (STAR - 219)) | (1L << (DIVIDE - 219)) | (1L << (PERCENT - 219)))) != 0)) {
 				{
 				{
-				State = 1216;
+				State = 1226;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case STAR:
 					{
-					State = 1210; Match(STAR);
+					State = 1220; Match(STAR);
 					 op = ImpExpType.MULT; 
 					}
 					break;
 				case DIVIDE:
 					{
-					State = 1212; Match(DIVIDE);
+					State = 1222; Match(DIVIDE);
 					 op = ImpExpType.DIV; 
 					}
 					break;
 				case MOD:
 				case PERCENT:
 					{
-					State = 1214;
+					State = 1224;
 					_la = _input.La(1);
 					if ( !(_la==MOD || _la==PERCENT) ) {
 					_errHandler.RecoverInline(this);
@@ -7054,11 +7077,11 @@ public partial class irdbimport4Parser : Parser {
 				default:
 					throw new NoViableAltException(this);
 				}
-				State = 1218; _localctx.b = impExpression_l2();
+				State = 1228; _localctx.b = impExpression_l2();
 				 ImpExpression e = new ImpExpression(); e.setArithmetic(op, _localctx.exp, _localctx.b.exp); _localctx.exp =  e; 
 				}
 				}
-				State = 1225;
+				State = 1235;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -7113,14 +7136,14 @@ public partial class irdbimport4Parser : Parser {
 		ImpExpression_l2Context _localctx = new ImpExpression_l2Context(_ctx, State);
 		EnterRule(_localctx, 150, RULE_impExpression_l2);
 		try {
-			State = 1237;
+			State = 1247;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case MINUS:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1226; Match(MINUS);
-				State = 1227; _localctx.a = impExpression_l2();
+				State = 1236; Match(MINUS);
+				State = 1237; _localctx.a = impExpression_l2();
 
 				        _localctx.exp =  _localctx.a.exp;
 				        if (_localctx.exp.type == ImpExpType.INT32_CONST) _localctx.exp.setIntLongConst(-(long)_localctx.exp.intconst);
@@ -7140,8 +7163,8 @@ public partial class irdbimport4Parser : Parser {
 			case PLUS:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1230; Match(PLUS);
-				State = 1231; _localctx.b = impExpression_l2();
+				State = 1240; Match(PLUS);
+				State = 1241; _localctx.b = impExpression_l2();
 				 _localctx.exp =  _localctx.b.exp; 
 				}
 				break;
@@ -7235,7 +7258,7 @@ public partial class irdbimport4Parser : Parser {
 			case TXT_LABEL:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1234; _localctx.c = impExpression_l3();
+				State = 1244; _localctx.c = impExpression_l3();
 				 _localctx.exp =  _localctx.c.exp; 
 				}
 				break;
@@ -7291,7 +7314,7 @@ public partial class irdbimport4Parser : Parser {
 		ImpExpression_l3Context _localctx = new ImpExpression_l3Context(_ctx, State);
 		EnterRule(_localctx, 152, RULE_impExpression_l3);
 		try {
-			State = 1247;
+			State = 1257;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case ABS:
@@ -7383,16 +7406,16 @@ public partial class irdbimport4Parser : Parser {
 			case TXT_LABEL:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1239; _localctx.s = subImpExpression();
+				State = 1249; _localctx.s = subImpExpression();
 				 _localctx.exp =  _localctx.s.exp; 
 				}
 				break;
 			case LPAREN:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1242; Match(LPAREN);
-				State = 1243; _localctx.e = impExpression();
-				State = 1244; Match(RPAREN);
+				State = 1252; Match(LPAREN);
+				State = 1253; _localctx.e = impExpression();
+				State = 1254; Match(RPAREN);
 				 _localctx.exp =  _localctx.e.exp; 
 				}
 				break;
@@ -7489,8 +7512,6 @@ public partial class irdbimport4Parser : Parser {
 		}
 		public ITerminalNode ROWCOUNT() { return GetToken(irdbimport4Parser.ROWCOUNT, 0); }
 		public ITerminalNode EXISTS() { return GetToken(irdbimport4Parser.EXISTS, 0); }
-		public ITerminalNode LBRACKET() { return GetToken(irdbimport4Parser.LBRACKET, 0); }
-		public ITerminalNode RBRACKET() { return GetToken(irdbimport4Parser.RBRACKET, 0); }
 		public SubImpExpressionContext(ParserRuleContext parent, int invokingState)
 			: base(parent, invokingState)
 		{
@@ -7517,13 +7538,13 @@ public partial class irdbimport4Parser : Parser {
 		EnterRule(_localctx, 154, RULE_subImpExpression);
 		 _localctx.exp =  new ImpExpression(); 
 		try {
-			State = 1335;
+			State = 1345;
 			_errHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(_input,84,_ctx) ) {
+			switch ( Interpreter.AdaptivePredict(_input,85,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1249; _localctx.k = constant();
+				State = 1259; _localctx.k = constant();
 				 _localctx.exp =  _localctx.k.exp; 
 				}
 				break;
@@ -7531,7 +7552,7 @@ public partial class irdbimport4Parser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1252; _localctx.v = Match(AT_LABEL);
+				State = 1262; _localctx.v = Match(AT_LABEL);
 				 _localctx.exp.setVariable((_localctx.v!=null?_localctx.v.Text:null)); 
 				}
 				break;
@@ -7539,7 +7560,7 @@ public partial class irdbimport4Parser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1254; _localctx._caseStatement = caseStatement();
+				State = 1264; _localctx._caseStatement = caseStatement();
 				 _localctx.exp =  _localctx._caseStatement.exp; 
 				}
 				break;
@@ -7547,7 +7568,7 @@ public partial class irdbimport4Parser : Parser {
 			case 4:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1257; _localctx._iifStatement = iifStatement();
+				State = 1267; _localctx._iifStatement = iifStatement();
 				 _localctx.exp =  _localctx._iifStatement.exp; 
 				}
 				break;
@@ -7555,8 +7576,8 @@ public partial class irdbimport4Parser : Parser {
 			case 5:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1260; Match(SQL);
-				State = 1261; _localctx.q = Match(SQL_TEXT);
+				State = 1270; Match(SQL);
+				State = 1271; _localctx.q = Match(SQL_TEXT);
 				 _localctx.exp.setSql((_localctx.q!=null?_localctx.q.Text:null)); 
 				}
 				break;
@@ -7564,30 +7585,30 @@ public partial class irdbimport4Parser : Parser {
 			case 6:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1275;
+				State = 1285;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case DATE:
 					{
-					State = 1263; Match(DATE);
-					State = 1264; Match(LPAREN);
-					State = 1265; Match(RPAREN);
+					State = 1273; Match(DATE);
+					State = 1274; Match(LPAREN);
+					State = 1275; Match(RPAREN);
 					 _localctx.exp.setFuncOp_0P(ImpFunc_0P.DATE); 
 					}
 					break;
 				case GETDATE:
 					{
-					State = 1267; Match(GETDATE);
-					State = 1268; Match(LPAREN);
-					State = 1269; Match(RPAREN);
+					State = 1277; Match(GETDATE);
+					State = 1278; Match(LPAREN);
+					State = 1279; Match(RPAREN);
 					 _localctx.exp.setFuncOp_0P(ImpFunc_0P.GETDATE); 
 					}
 					break;
 				case GETUTCDATE:
 					{
-					State = 1271; Match(GETUTCDATE);
-					State = 1272; Match(LPAREN);
-					State = 1273; Match(RPAREN);
+					State = 1281; Match(GETUTCDATE);
+					State = 1282; Match(LPAREN);
+					State = 1283; Match(RPAREN);
 					 _localctx.exp.setFuncOp_0P(ImpFunc_0P.GETUTCDATE); 
 					}
 					break;
@@ -7600,10 +7621,10 @@ public partial class irdbimport4Parser : Parser {
 			case 7:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1277; _localctx.f1 = functionOp_1p();
-				State = 1278; Match(LPAREN);
-				State = 1279; _localctx.a1 = impExpression();
-				State = 1280; Match(RPAREN);
+				State = 1287; _localctx.f1 = functionOp_1p();
+				State = 1288; Match(LPAREN);
+				State = 1289; _localctx.a1 = impExpression();
+				State = 1290; Match(RPAREN);
 				 _localctx.exp.setFuncOp_1P(_localctx.f1.f, _localctx.a1.exp); 
 				}
 				break;
@@ -7611,12 +7632,12 @@ public partial class irdbimport4Parser : Parser {
 			case 8:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1283; _localctx.f2 = functionOp_2p();
-				State = 1284; Match(LPAREN);
-				State = 1285; _localctx.a2 = impExpression();
-				State = 1286; Match(COMMA);
-				State = 1287; _localctx.b2 = impExpression();
-				State = 1288; Match(RPAREN);
+				State = 1293; _localctx.f2 = functionOp_2p();
+				State = 1294; Match(LPAREN);
+				State = 1295; _localctx.a2 = impExpression();
+				State = 1296; Match(COMMA);
+				State = 1297; _localctx.b2 = impExpression();
+				State = 1298; Match(RPAREN);
 
 				        if (_localctx.f2.f == ImpFunc_2P.FORMAT) _localctx.b2.exp.applyFormatConstHack();
 				        _localctx.exp.setFuncOp_2P(_localctx.f2.f, _localctx.a2.exp, _localctx.b2.exp);
@@ -7627,14 +7648,14 @@ public partial class irdbimport4Parser : Parser {
 			case 9:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1291; _localctx.f3 = functionOp_3p();
-				State = 1292; Match(LPAREN);
-				State = 1293; _localctx.a3 = impExpression();
-				State = 1294; Match(COMMA);
-				State = 1295; _localctx.b3 = impExpression();
-				State = 1296; Match(COMMA);
-				State = 1297; _localctx.c3 = impExpression();
-				State = 1298; Match(RPAREN);
+				State = 1301; _localctx.f3 = functionOp_3p();
+				State = 1302; Match(LPAREN);
+				State = 1303; _localctx.a3 = impExpression();
+				State = 1304; Match(COMMA);
+				State = 1305; _localctx.b3 = impExpression();
+				State = 1306; Match(COMMA);
+				State = 1307; _localctx.c3 = impExpression();
+				State = 1308; Match(RPAREN);
 				 _localctx.exp.setFuncOp_3P(_localctx.f3.f, _localctx.a3.exp, _localctx.b3.exp, _localctx.c3.exp); 
 				}
 				break;
@@ -7642,10 +7663,10 @@ public partial class irdbimport4Parser : Parser {
 			case 10:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1301; _localctx.fn = functionOp_np();
-				State = 1302; Match(LPAREN);
-				State = 1303; _localctx.l = expression_list();
-				State = 1304; Match(RPAREN);
+				State = 1311; _localctx.fn = functionOp_np();
+				State = 1312; Match(LPAREN);
+				State = 1313; _localctx.l = expression_list();
+				State = 1314; Match(RPAREN);
 				 _localctx.exp.setFuncOp_NP(_localctx.fn.f, _localctx.l.list); 
 				}
 				break;
@@ -7653,9 +7674,9 @@ public partial class irdbimport4Parser : Parser {
 			case 11:
 				EnterOuterAlt(_localctx, 11);
 				{
-				State = 1307; _localctx.t1 = id();
-				State = 1308; Match(DOT);
-				State = 1309; Match(EOF_KW);
+				State = 1317; _localctx.t1 = id();
+				State = 1318; Match(DOT);
+				State = 1319; Match(EOF_KW);
 				 _localctx.exp.setEOF(_localctx.t1.s); 
 				}
 				break;
@@ -7663,9 +7684,9 @@ public partial class irdbimport4Parser : Parser {
 			case 12:
 				EnterOuterAlt(_localctx, 12);
 				{
-				State = 1312; _localctx.t2 = id();
-				State = 1313; Match(DOT);
-				State = 1314; Match(ROWCOUNT);
+				State = 1322; _localctx.t2 = id();
+				State = 1323; Match(DOT);
+				State = 1324; Match(ROWCOUNT);
 				 _localctx.exp.setRowCount(_localctx.t2.s); 
 				}
 				break;
@@ -7673,9 +7694,9 @@ public partial class irdbimport4Parser : Parser {
 			case 13:
 				EnterOuterAlt(_localctx, 13);
 				{
-				State = 1317; _localctx.t3 = id();
-				State = 1318; Match(DOT);
-				State = 1319; Match(EXISTS);
+				State = 1327; _localctx.t3 = id();
+				State = 1328; Match(DOT);
+				State = 1329; Match(EXISTS);
 				 _localctx.exp.setDBField(_localctx.t3.s, "exists"); 
 				}
 				break;
@@ -7683,9 +7704,9 @@ public partial class irdbimport4Parser : Parser {
 			case 14:
 				EnterOuterAlt(_localctx, 14);
 				{
-				State = 1322; _localctx.t4 = id();
-				State = 1323; Match(DOT);
-				State = 1324; _localctx.fd = id();
+				State = 1332; _localctx.t4 = id();
+				State = 1333; Match(DOT);
+				State = 1334; _localctx.fd = id();
 				 _localctx.exp.setDBField(_localctx.t4.s, _localctx.fd.s); 
 				}
 				break;
@@ -7693,12 +7714,12 @@ public partial class irdbimport4Parser : Parser {
 			case 15:
 				EnterOuterAlt(_localctx, 15);
 				{
-				State = 1327; _localctx.t5 = id();
-				State = 1328; Match(DOT);
-				State = 1329; _localctx.fr = id();
-				State = 1330; Match(LBRACKET);
-				State = 1331; _localctx.r = impExpression();
-				State = 1332; Match(RBRACKET);
+				State = 1337; _localctx.t5 = id();
+				State = 1338; Match(DOT);
+				State = 1339; _localctx.fr = id();
+				State = 1340; Match(LPAREN);
+				State = 1341; _localctx.r = impExpression();
+				State = 1342; Match(RPAREN);
 				 _localctx.exp.setDBField(_localctx.t5.s, _localctx.fr.s, _localctx.r.exp); 
 				}
 				break;
@@ -7761,98 +7782,98 @@ public partial class irdbimport4Parser : Parser {
 		EnterRule(_localctx, 156, RULE_constant);
 		 _localctx.exp =  new ImpExpression(); 
 		try {
-			State = 1364;
+			State = 1374;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case STRING_LITERAL:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1337; _localctx.s = Match(STRING_LITERAL);
+				State = 1347; _localctx.s = Match(STRING_LITERAL);
 				 _localctx.exp.setStringConst(unquote((_localctx.s!=null?_localctx.s.Text:null))); 
 				}
 				break;
 			case INTEGER_LITERAL:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1339; _localctx.i = Match(INTEGER_LITERAL);
+				State = 1349; _localctx.i = Match(INTEGER_LITERAL);
 				 _localctx.exp.setIntLongConst(long.Parse((_localctx.i!=null?_localctx.i.Text:null), System.Globalization.CultureInfo.InvariantCulture)); 
 				}
 				break;
 			case REAL_LITERAL:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1341; _localctx.r = Match(REAL_LITERAL);
+				State = 1351; _localctx.r = Match(REAL_LITERAL);
 				 _localctx.exp.setRealConst(double.Parse((_localctx.r!=null?_localctx.r.Text:null), System.Globalization.CultureInfo.InvariantCulture)); 
 				}
 				break;
 			case DECIMAL_LITERAL:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1343; _localctx.d = Match(DECIMAL_LITERAL);
+				State = 1353; _localctx.d = Match(DECIMAL_LITERAL);
 				 _localctx.exp.setDecimalConst(decimal.Parse((_localctx.d!=null?_localctx.d.Text:null).Substring(0, (_localctx.d!=null?_localctx.d.Text:null).Length - 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture)); 
 				}
 				break;
 			case GUID:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1345; Match(GUID);
-				State = 1346; _localctx.g = Match(STRING_LITERAL);
+				State = 1355; Match(GUID);
+				State = 1356; _localctx.g = Match(STRING_LITERAL);
 				 _localctx.exp.setGuidConst(System.Guid.Parse(unquote((_localctx.g!=null?_localctx.g.Text:null)))); 
 				}
 				break;
 			case TRUE:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1348; Match(TRUE);
+				State = 1358; Match(TRUE);
 				 _localctx.exp.setBoolConst(true); 
 				}
 				break;
 			case FALSE:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1350; Match(FALSE);
+				State = 1360; Match(FALSE);
 				 _localctx.exp.setBoolConst(false); 
 				}
 				break;
 			case NULL:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1352; Match(NULL);
+				State = 1362; Match(NULL);
 				 _localctx.exp.setNull(); 
 				}
 				break;
 			case GENTEMP:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1354; Match(GENTEMP);
+				State = 1364; Match(GENTEMP);
 				 _localctx.exp.setGenTemp(); 
 				}
 				break;
 			case CURRENTDIR:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1356; Match(CURRENTDIR);
+				State = 1366; Match(CURRENTDIR);
 				 _localctx.exp.setCurrentDir(); 
 				}
 				break;
 			case TODAY:
 				EnterOuterAlt(_localctx, 11);
 				{
-				State = 1358; Match(TODAY);
+				State = 1368; Match(TODAY);
 				 _localctx.exp.setToday(); 
 				}
 				break;
 			case NOW:
 				EnterOuterAlt(_localctx, 12);
 				{
-				State = 1360; Match(NOW);
+				State = 1370; Match(NOW);
 				 _localctx.exp.setNow(); 
 				}
 				break;
 			case UTCNOW:
 				EnterOuterAlt(_localctx, 13);
 				{
-				State = 1362; Match(UTCNOW);
+				State = 1372; Match(UTCNOW);
 				 _localctx.exp.setUTCNow(); 
 				}
 				break;
@@ -7911,15 +7932,15 @@ public partial class irdbimport4Parser : Parser {
 		PredicateContext _localctx = new PredicateContext(_ctx, State);
 		EnterRule(_localctx, 158, RULE_predicate);
 		try {
-			State = 1374;
+			State = 1384;
 			_errHandler.Sync(this);
-			switch ( Interpreter.AdaptivePredict(_input,86,_ctx) ) {
+			switch ( Interpreter.AdaptivePredict(_input,87,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1366; _localctx.a = impExpression();
-				State = 1367; _localctx.o = comparisonOperator();
-				State = 1368; _localctx.b = impExpression();
+				State = 1376; _localctx.a = impExpression();
+				State = 1377; _localctx.o = comparisonOperator();
+				State = 1378; _localctx.b = impExpression();
 				 _localctx.exp =  new ImpExpression(); _localctx.exp.setComp(_localctx.o.c, _localctx.a.exp, _localctx.b.exp); 
 				}
 				break;
@@ -7927,7 +7948,7 @@ public partial class irdbimport4Parser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1371; _localctx.a2 = impExpression();
+				State = 1381; _localctx.a2 = impExpression();
 				 _localctx.exp =  _localctx.a2.exp; 
 				}
 				break;
@@ -7988,35 +8009,35 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1376; Match(CASE);
-			State = 1380;
+			State = 1386; Match(CASE);
+			State = 1390;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			do {
 				{
 				{
-				State = 1377; _localctx.w = caseStatement1();
+				State = 1387; _localctx.w = caseStatement1();
 
 				          if (last == null) _localctx.exp =  _localctx.w.exp; else last.setCaseStatementAlt2(_localctx.w.exp);
 				          last = _localctx.w.exp;
 				        
 				}
 				}
-				State = 1382;
+				State = 1392;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			} while ( _la==WHEN );
-			State = 1387;
+			State = 1397;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==ELSE) {
 				{
-				State = 1384; _localctx.e = caseStatement2();
+				State = 1394; _localctx.e = caseStatement2();
 				 last.setCaseStatementAlt2(_localctx.e.exp); 
 				}
 			}
 
-			State = 1389; Match(END);
+			State = 1399; Match(END);
 
 			        if (last.p2 == null)
 			        {
@@ -8077,10 +8098,10 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1392; Match(WHEN);
-			State = 1393; _localctx.c = searchCondition();
-			State = 1394; Match(THEN);
-			State = 1395; _localctx.v = impExpression();
+			State = 1402; Match(WHEN);
+			State = 1403; _localctx.c = searchCondition();
+			State = 1404; Match(THEN);
+			State = 1405; _localctx.v = impExpression();
 			 _localctx.exp =  new ImpExpression(); _localctx.exp.setCaseStatement(_localctx.c.w, null, null); _localctx.exp.setCaseStatementAlt1(_localctx.v.exp); 
 			}
 		}
@@ -8129,8 +8150,8 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1398; Match(ELSE);
-			State = 1399; _localctx.v = impExpression();
+			State = 1408; Match(ELSE);
+			State = 1409; _localctx.v = impExpression();
 			 _localctx.exp =  _localctx.v.exp; 
 			}
 		}
@@ -8193,14 +8214,14 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1402; Match(IIF);
-			State = 1403; Match(LPAREN);
-			State = 1404; _localctx.c = searchCondition();
-			State = 1405; Match(COMMA);
-			State = 1406; _localctx.a = impExpression();
-			State = 1407; Match(COMMA);
-			State = 1408; _localctx.b = impExpression();
-			State = 1409; Match(RPAREN);
+			State = 1412; Match(IIF);
+			State = 1413; Match(LPAREN);
+			State = 1414; _localctx.c = searchCondition();
+			State = 1415; Match(COMMA);
+			State = 1416; _localctx.a = impExpression();
+			State = 1417; Match(COMMA);
+			State = 1418; _localctx.b = impExpression();
+			State = 1419; Match(RPAREN);
 			 _localctx.exp =  new ImpExpression(); _localctx.exp.setCaseStatement(_localctx.c.w, _localctx.a.exp, _localctx.b.exp); 
 			}
 		}
@@ -8282,286 +8303,286 @@ public partial class irdbimport4Parser : Parser {
 		FunctionOp_1pContext _localctx = new FunctionOp_1pContext(_ctx, State);
 		EnterRule(_localctx, 168, RULE_functionOp_1p);
 		try {
-			State = 1492;
+			State = 1502;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case DAY:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1412; Match(DAY);
+				State = 1422; Match(DAY);
 				 _localctx.f =  ImpFunc_1P.DAY; 
 				}
 				break;
 			case MONTH:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1414; Match(MONTH);
+				State = 1424; Match(MONTH);
 				 _localctx.f =  ImpFunc_1P.MONTH; 
 				}
 				break;
 			case YEAR:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1416; Match(YEAR);
+				State = 1426; Match(YEAR);
 				 _localctx.f =  ImpFunc_1P.YEAR; 
 				}
 				break;
 			case ABS:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1418; Match(ABS);
+				State = 1428; Match(ABS);
 				 _localctx.f =  ImpFunc_1P.ABS; 
 				}
 				break;
 			case FLOOR:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1420; Match(FLOOR);
+				State = 1430; Match(FLOOR);
 				 _localctx.f =  ImpFunc_1P.FLOOR; 
 				}
 				break;
 			case LEN:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1422; Match(LEN);
+				State = 1432; Match(LEN);
 				 _localctx.f =  ImpFunc_1P.LEN; 
 				}
 				break;
 			case LCASE:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1424; Match(LCASE);
+				State = 1434; Match(LCASE);
 				 _localctx.f =  ImpFunc_1P.LCASE; 
 				}
 				break;
 			case UCASE:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1426; Match(UCASE);
+				State = 1436; Match(UCASE);
 				 _localctx.f =  ImpFunc_1P.UCASE; 
 				}
 				break;
 			case SIGN:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1428; Match(SIGN);
+				State = 1438; Match(SIGN);
 				 _localctx.f =  ImpFunc_1P.SIGN; 
 				}
 				break;
 			case LTRIM:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1430; Match(LTRIM);
+				State = 1440; Match(LTRIM);
 				 _localctx.f =  ImpFunc_1P.LTRIM; 
 				}
 				break;
 			case RTRIM:
 				EnterOuterAlt(_localctx, 11);
 				{
-				State = 1432; Match(RTRIM);
+				State = 1442; Match(RTRIM);
 				 _localctx.f =  ImpFunc_1P.RTRIM; 
 				}
 				break;
 			case TRIM:
 				EnterOuterAlt(_localctx, 12);
 				{
-				State = 1434; Match(TRIM);
+				State = 1444; Match(TRIM);
 				 _localctx.f =  ImpFunc_1P.TRIM; 
 				}
 				break;
 			case WEEKDAY:
 				EnterOuterAlt(_localctx, 13);
 				{
-				State = 1436; Match(WEEKDAY);
+				State = 1446; Match(WEEKDAY);
 				 _localctx.f =  ImpFunc_1P.WEEKDAY; 
 				}
 				break;
 			case QUARTER:
 				EnterOuterAlt(_localctx, 14);
 				{
-				State = 1438; Match(QUARTER);
+				State = 1448; Match(QUARTER);
 				 _localctx.f =  ImpFunc_1P.QUARTER; 
 				}
 				break;
 			case HOUR:
 				EnterOuterAlt(_localctx, 15);
 				{
-				State = 1440; Match(HOUR);
+				State = 1450; Match(HOUR);
 				 _localctx.f =  ImpFunc_1P.HOUR; 
 				}
 				break;
 			case MINUTE:
 				EnterOuterAlt(_localctx, 16);
 				{
-				State = 1442; Match(MINUTE);
+				State = 1452; Match(MINUTE);
 				 _localctx.f =  ImpFunc_1P.MINUTE; 
 				}
 				break;
 			case SECOND:
 				EnterOuterAlt(_localctx, 17);
 				{
-				State = 1444; Match(SECOND);
+				State = 1454; Match(SECOND);
 				 _localctx.f =  ImpFunc_1P.SECOND; 
 				}
 				break;
 			case WEEK:
 				EnterOuterAlt(_localctx, 18);
 				{
-				State = 1446; Match(WEEK);
+				State = 1456; Match(WEEK);
 				 _localctx.f =  ImpFunc_1P.WEEK; 
 				}
 				break;
 			case DAYOFWEEK:
 				EnterOuterAlt(_localctx, 19);
 				{
-				State = 1448; Match(DAYOFWEEK);
+				State = 1458; Match(DAYOFWEEK);
 				 _localctx.f =  ImpFunc_1P.DAYOFWEEK; 
 				}
 				break;
 			case DAYOFYEAR:
 				EnterOuterAlt(_localctx, 20);
 				{
-				State = 1450; Match(DAYOFYEAR);
+				State = 1460; Match(DAYOFYEAR);
 				 _localctx.f =  ImpFunc_1P.DAYOFYEAR; 
 				}
 				break;
 			case EXP:
 				EnterOuterAlt(_localctx, 21);
 				{
-				State = 1452; Match(EXP);
+				State = 1462; Match(EXP);
 				 _localctx.f =  ImpFunc_1P.EXP; 
 				}
 				break;
 			case SQRT:
 				EnterOuterAlt(_localctx, 22);
 				{
-				State = 1454; Match(SQRT);
+				State = 1464; Match(SQRT);
 				 _localctx.f =  ImpFunc_1P.SQRT; 
 				}
 				break;
 			case LOG:
 				EnterOuterAlt(_localctx, 23);
 				{
-				State = 1456; Match(LOG);
+				State = 1466; Match(LOG);
 				 _localctx.f =  ImpFunc_1P.LOG; 
 				}
 				break;
 			case SIN:
 				EnterOuterAlt(_localctx, 24);
 				{
-				State = 1458; Match(SIN);
+				State = 1468; Match(SIN);
 				 _localctx.f =  ImpFunc_1P.SIN; 
 				}
 				break;
 			case COS:
 				EnterOuterAlt(_localctx, 25);
 				{
-				State = 1460; Match(COS);
+				State = 1470; Match(COS);
 				 _localctx.f =  ImpFunc_1P.COS; 
 				}
 				break;
 			case TAN:
 				EnterOuterAlt(_localctx, 26);
 				{
-				State = 1462; Match(TAN);
+				State = 1472; Match(TAN);
 				 _localctx.f =  ImpFunc_1P.TAN; 
 				}
 				break;
 			case SINH:
 				EnterOuterAlt(_localctx, 27);
 				{
-				State = 1464; Match(SINH);
+				State = 1474; Match(SINH);
 				 _localctx.f =  ImpFunc_1P.SINH; 
 				}
 				break;
 			case COSH:
 				EnterOuterAlt(_localctx, 28);
 				{
-				State = 1466; Match(COSH);
+				State = 1476; Match(COSH);
 				 _localctx.f =  ImpFunc_1P.COSH; 
 				}
 				break;
 			case TANH:
 				EnterOuterAlt(_localctx, 29);
 				{
-				State = 1468; Match(TANH);
+				State = 1478; Match(TANH);
 				 _localctx.f =  ImpFunc_1P.TANH; 
 				}
 				break;
 			case ASIN:
 				EnterOuterAlt(_localctx, 30);
 				{
-				State = 1470; Match(ASIN);
+				State = 1480; Match(ASIN);
 				 _localctx.f =  ImpFunc_1P.ASIN; 
 				}
 				break;
 			case ACOS:
 				EnterOuterAlt(_localctx, 31);
 				{
-				State = 1472; Match(ACOS);
+				State = 1482; Match(ACOS);
 				 _localctx.f =  ImpFunc_1P.ACOS; 
 				}
 				break;
 			case ATAN:
 				EnterOuterAlt(_localctx, 32);
 				{
-				State = 1474; Match(ATAN);
+				State = 1484; Match(ATAN);
 				 _localctx.f =  ImpFunc_1P.ATAN; 
 				}
 				break;
 			case CHAR:
 				EnterOuterAlt(_localctx, 33);
 				{
-				State = 1476; Match(CHAR);
+				State = 1486; Match(CHAR);
 				 _localctx.f =  ImpFunc_1P.CHAR; 
 				}
 				break;
 			case ASCII:
 				EnterOuterAlt(_localctx, 34);
 				{
-				State = 1478; Match(ASCII);
+				State = 1488; Match(ASCII);
 				 _localctx.f =  ImpFunc_1P.ASCII; 
 				}
 				break;
 			case TRUNC:
 				EnterOuterAlt(_localctx, 35);
 				{
-				State = 1480; Match(TRUNC);
+				State = 1490; Match(TRUNC);
 				 _localctx.f =  ImpFunc_1P.TRUNC; 
 				}
 				break;
 			case REVERSE:
 				EnterOuterAlt(_localctx, 36);
 				{
-				State = 1482; Match(REVERSE);
+				State = 1492; Match(REVERSE);
 				 _localctx.f =  ImpFunc_1P.REVERSE; 
 				}
 				break;
 			case FILEEXISTS:
 				EnterOuterAlt(_localctx, 37);
 				{
-				State = 1484; Match(FILEEXISTS);
+				State = 1494; Match(FILEEXISTS);
 				 _localctx.f =  ImpFunc_1P.FILEEXISTS; 
 				}
 				break;
 			case VAREXISTS:
 				EnterOuterAlt(_localctx, 38);
 				{
-				State = 1486; Match(VAREXISTS);
+				State = 1496; Match(VAREXISTS);
 				 _localctx.f =  ImpFunc_1P.VAREXISTS; 
 				}
 				break;
 			case TABLEEXISTS:
 				EnterOuterAlt(_localctx, 39);
 				{
-				State = 1488; Match(TABLEEXISTS);
+				State = 1498; Match(TABLEEXISTS);
 				 _localctx.f =  ImpFunc_1P.TABLEEXISTS; 
 				}
 				break;
 			case READFILECONTENTS:
 				EnterOuterAlt(_localctx, 40);
 				{
-				State = 1490; Match(READFILECONTENTS);
+				State = 1500; Match(READFILECONTENTS);
 				 _localctx.f =  ImpFunc_1P.READFILECONTENTS; 
 				}
 				break;
@@ -8629,41 +8650,41 @@ public partial class irdbimport4Parser : Parser {
 		EnterRule(_localctx, 170, RULE_functionOp_2p);
 		int _la;
 		try {
-			State = 1534;
+			State = 1544;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case LEFT:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1494; Match(LEFT);
+				State = 1504; Match(LEFT);
 				 _localctx.f =  ImpFunc_2P.LEFT; 
 				}
 				break;
 			case RIGHT:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1496; Match(RIGHT);
+				State = 1506; Match(RIGHT);
 				 _localctx.f =  ImpFunc_2P.RIGHT; 
 				}
 				break;
 			case CONCAT:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1498; Match(CONCAT);
+				State = 1508; Match(CONCAT);
 				 _localctx.f =  ImpFunc_2P.CONCAT; 
 				}
 				break;
 			case FORMAT:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1500; Match(FORMAT);
+				State = 1510; Match(FORMAT);
 				 _localctx.f =  ImpFunc_2P.FORMAT; 
 				}
 				break;
 			case DATEPART:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1502; Match(DATEPART);
+				State = 1512; Match(DATEPART);
 				 _localctx.f =  ImpFunc_2P.DATEPART; 
 				}
 				break;
@@ -8671,7 +8692,7 @@ public partial class irdbimport4Parser : Parser {
 			case TRUNCATE:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1504;
+				State = 1514;
 				_la = _input.La(1);
 				if ( !(_la==TRUNC || _la==TRUNCATE) ) {
 				_errHandler.RecoverInline(this);
@@ -8689,98 +8710,98 @@ public partial class irdbimport4Parser : Parser {
 			case CONTAINS:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1506; Match(CONTAINS);
+				State = 1516; Match(CONTAINS);
 				 _localctx.f =  ImpFunc_2P.CONTAINS; 
 				}
 				break;
 			case SUBSTRING:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1508; Match(SUBSTRING);
+				State = 1518; Match(SUBSTRING);
 				 _localctx.f =  ImpFunc_2P.SUBSTRING; 
 				}
 				break;
 			case CHARINDEX:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1510; Match(CHARINDEX);
+				State = 1520; Match(CHARINDEX);
 				 _localctx.f =  ImpFunc_2P.CHARINDEX; 
 				}
 				break;
 			case REMOVE:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1512; Match(REMOVE);
+				State = 1522; Match(REMOVE);
 				 _localctx.f =  ImpFunc_2P.REMOVE; 
 				}
 				break;
 			case LOG:
 				EnterOuterAlt(_localctx, 11);
 				{
-				State = 1514; Match(LOG);
+				State = 1524; Match(LOG);
 				 _localctx.f =  ImpFunc_2P.LOG; 
 				}
 				break;
 			case POW:
 				EnterOuterAlt(_localctx, 12);
 				{
-				State = 1516; Match(POW);
+				State = 1526; Match(POW);
 				 _localctx.f =  ImpFunc_2P.POW; 
 				}
 				break;
 			case MAX:
 				EnterOuterAlt(_localctx, 13);
 				{
-				State = 1518; Match(MAX);
+				State = 1528; Match(MAX);
 				 _localctx.f =  ImpFunc_2P.MAX; 
 				}
 				break;
 			case MIN:
 				EnterOuterAlt(_localctx, 14);
 				{
-				State = 1520; Match(MIN);
+				State = 1530; Match(MIN);
 				 _localctx.f =  ImpFunc_2P.MIN; 
 				}
 				break;
 			case ROUND:
 				EnterOuterAlt(_localctx, 15);
 				{
-				State = 1522; Match(ROUND);
+				State = 1532; Match(ROUND);
 				 _localctx.f =  ImpFunc_2P.ROUND; 
 				}
 				break;
 			case STARTSWITH:
 				EnterOuterAlt(_localctx, 16);
 				{
-				State = 1524; Match(STARTSWITH);
+				State = 1534; Match(STARTSWITH);
 				 _localctx.f =  ImpFunc_2P.STARTSWITH; 
 				}
 				break;
 			case ENDSWITH:
 				EnterOuterAlt(_localctx, 17);
 				{
-				State = 1526; Match(ENDSWITH);
+				State = 1536; Match(ENDSWITH);
 				 _localctx.f =  ImpFunc_2P.ENDSWITH; 
 				}
 				break;
 			case DATEDIFFMILLISECOND:
 				EnterOuterAlt(_localctx, 18);
 				{
-				State = 1528; Match(DATEDIFFMILLISECOND);
+				State = 1538; Match(DATEDIFFMILLISECOND);
 				 _localctx.f =  ImpFunc_2P.DATEDIFFMILLISECOND; 
 				}
 				break;
 			case DATEDIFFTICK:
 				EnterOuterAlt(_localctx, 19);
 				{
-				State = 1530; Match(DATEDIFFTICK);
+				State = 1540; Match(DATEDIFFTICK);
 				 _localctx.f =  ImpFunc_2P.DATEDIFFTICK; 
 				}
 				break;
 			case ATAN2:
 				EnterOuterAlt(_localctx, 20);
 				{
-				State = 1532; Match(ATAN2);
+				State = 1542; Match(ATAN2);
 				 _localctx.f =  ImpFunc_2P.ATAN2; 
 				}
 				break;
@@ -8834,62 +8855,62 @@ public partial class irdbimport4Parser : Parser {
 		FunctionOp_3pContext _localctx = new FunctionOp_3pContext(_ctx, State);
 		EnterRule(_localctx, 172, RULE_functionOp_3p);
 		try {
-			State = 1552;
+			State = 1562;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case DATESERIAL:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1536; Match(DATESERIAL);
+				State = 1546; Match(DATESERIAL);
 				 _localctx.f =  ImpFunc_3P.DATESERIAL; 
 				}
 				break;
 			case DATEADD:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1538; Match(DATEADD);
+				State = 1548; Match(DATEADD);
 				 _localctx.f =  ImpFunc_3P.DATEADD; 
 				}
 				break;
 			case DATEDIFF:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1540; Match(DATEDIFF);
+				State = 1550; Match(DATEDIFF);
 				 _localctx.f =  ImpFunc_3P.DATEDIFF; 
 				}
 				break;
 			case REPLACE:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1542; Match(REPLACE);
+				State = 1552; Match(REPLACE);
 				 _localctx.f =  ImpFunc_3P.REPLACE; 
 				}
 				break;
 			case SUBSTRING:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1544; Match(SUBSTRING);
+				State = 1554; Match(SUBSTRING);
 				 _localctx.f =  ImpFunc_3P.SUBSTRING; 
 				}
 				break;
 			case CHARINDEX:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1546; Match(CHARINDEX);
+				State = 1556; Match(CHARINDEX);
 				 _localctx.f =  ImpFunc_3P.CHARINDEX; 
 				}
 				break;
 			case INSERT:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1548; Match(INSERT);
+				State = 1558; Match(INSERT);
 				 _localctx.f =  ImpFunc_3P.INSERT; 
 				}
 				break;
 			case REMOVE:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1550; Match(REMOVE);
+				State = 1560; Match(REMOVE);
 				 _localctx.f =  ImpFunc_3P.REMOVE; 
 				}
 				break;
@@ -8938,7 +8959,7 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1554; Match(CONCAT);
+			State = 1564; Match(CONCAT);
 			 _localctx.f =  ImpFunc_NP.CONCAT; 
 			}
 		}
@@ -8988,13 +9009,13 @@ public partial class irdbimport4Parser : Parser {
 		EnterRule(_localctx, 176, RULE_comparisonOperator);
 		int _la;
 		try {
-			State = 1569;
+			State = 1579;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case EQ:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1557; Match(EQ);
+				State = 1567; Match(EQ);
 				 _localctx.c =  ExpComp.EQ; 
 				}
 				break;
@@ -9002,7 +9023,7 @@ public partial class irdbimport4Parser : Parser {
 			case NEQ2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1559;
+				State = 1569;
 				_la = _input.La(1);
 				if ( !(_la==NEQ1 || _la==NEQ2) ) {
 				_errHandler.RecoverInline(this);
@@ -9020,28 +9041,28 @@ public partial class irdbimport4Parser : Parser {
 			case LT:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1561; Match(LT);
+				State = 1571; Match(LT);
 				 _localctx.c =  ExpComp.LT; 
 				}
 				break;
 			case LTE:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1563; Match(LTE);
+				State = 1573; Match(LTE);
 				 _localctx.c =  ExpComp.LTE; 
 				}
 				break;
 			case GT:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1565; Match(GT);
+				State = 1575; Match(GT);
 				 _localctx.c =  ExpComp.GT; 
 				}
 				break;
 			case GTE:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1567; Match(GTE);
+				State = 1577; Match(GTE);
 				 _localctx.c =  ExpComp.GTE; 
 				}
 				break;
@@ -9093,27 +9114,27 @@ public partial class irdbimport4Parser : Parser {
 		IdContext _localctx = new IdContext(_ctx, State);
 		EnterRule(_localctx, 178, RULE_id);
 		try {
-			State = 1577;
+			State = 1587;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case TXT_LABEL:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1571; _localctx.t = Match(TXT_LABEL);
+				State = 1581; _localctx.t = Match(TXT_LABEL);
 				 _localctx.s =  (_localctx.t!=null?_localctx.t.Text:null); 
 				}
 				break;
 			case SB_LABEL:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1573; _localctx.b = Match(SB_LABEL);
+				State = 1583; _localctx.b = Match(SB_LABEL);
 				 _localctx.s =  (_localctx.b!=null?_localctx.b.Text:null); 
 				}
 				break;
 			case DQ_LABEL:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1575; _localctx.q = Match(DQ_LABEL);
+				State = 1585; _localctx.q = Match(DQ_LABEL);
 				 _localctx.s =  (_localctx.q!=null?_localctx.q.Text:null); 
 				}
 				break;
@@ -9165,9 +9186,9 @@ public partial class irdbimport4Parser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1579; Match(LPAREN);
-			State = 1580; _localctx.n = Match(INTEGER_LITERAL);
-			State = 1581; Match(RPAREN);
+			State = 1589; Match(LPAREN);
+			State = 1590; _localctx.n = Match(INTEGER_LITERAL);
+			State = 1591; Match(RPAREN);
 			 _localctx.len =  int.Parse((_localctx.n!=null?_localctx.n.Text:null), System.Globalization.CultureInfo.InvariantCulture); 
 			}
 		}
@@ -9183,7 +9204,7 @@ public partial class irdbimport4Parser : Parser {
 	}
 
 	public static readonly string _serializedATN =
-		"\x3\xAF6F\x8320\x479D\xB75C\x4880\x1605\x191C\xAB37\x3\xF2\x633\x4\x2"+
+		"\x3\xAF6F\x8320\x479D\xB75C\x4880\x1605\x191C\xAB37\x3\xF0\x63D\x4\x2"+
 		"\t\x2\x4\x3\t\x3\x4\x4\t\x4\x4\x5\t\x5\x4\x6\t\x6\x4\a\t\a\x4\b\t\b\x4"+
 		"\t\t\t\x4\n\t\n\x4\v\t\v\x4\f\t\f\x4\r\t\r\x4\xE\t\xE\x4\xF\t\xF\x4\x10"+
 		"\t\x10\x4\x11\t\x11\x4\x12\t\x12\x4\x13\t\x13\x4\x14\t\x14\x4\x15\t\x15"+
@@ -9229,85 +9250,86 @@ public partial class irdbimport4Parser : Parser {
 		"\x3\n\x3\n\x5\n\x212\n\n\x3\n\x3\n\x3\v\x3\v\x3\v\x3\v\x3\f\x3\f\x3\f"+
 		"\x3\r\x3\r\x3\r\x3\r\x3\r\x3\r\x3\r\x3\r\x5\r\x225\n\r\x3\r\x3\r\x3\xE"+
 		"\x3\xE\x3\xE\x3\xE\x3\xE\x3\xE\x3\xE\x3\xE\x3\xE\a\xE\x232\n\xE\f\xE\xE"+
-		"\xE\x235\v\xE\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3"+
-		"\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x5\xF\x249\n\xF\x3"+
-		"\x10\x3\x10\x3\x10\x3\x10\x3\x10\x5\x10\x250\n\x10\x3\x10\x3\x10\x5\x10"+
-		"\x254\n\x10\x3\x11\x3\x11\x3\x11\x3\x11\x3\x11\x5\x11\x25B\n\x11\x3\x11"+
-		"\x3\x11\x3\x11\x3\x11\x5\x11\x261\n\x11\x3\x12\x3\x12\x3\x12\x3\x12\x3"+
-		"\x12\x3\x12\x3\x12\x3\x12\x5\x12\x26B\n\x12\x3\x13\x3\x13\x3\x13\x3\x13"+
-		"\x3\x14\x3\x14\x3\x14\x3\x15\x3\x15\x5\x15\x276\n\x15\x3\x15\x3\x15\x3"+
-		"\x15\x5\x15\x27B\n\x15\x3\x15\x3\x15\x3\x15\x3\x15\x5\x15\x281\n\x15\x3"+
-		"\x15\x3\x15\x3\x15\x3\x15\x5\x15\x287\n\x15\x3\x16\x3\x16\x3\x16\x3\x16"+
-		"\x3\x16\x5\x16\x28E\n\x16\x3\x16\x5\x16\x291\n\x16\x3\x16\x3\x16\x3\x16"+
-		"\x3\x17\x3\x17\x5\x17\x298\n\x17\x3\x17\x3\x17\x5\x17\x29C\n\x17\x3\x17"+
-		"\x3\x17\x3\x17\x3\x18\x3\x18\x3\x18\x3\x18\x3\x18\x3\x18\x3\x18\x3\x18"+
-		"\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19"+
-		"\x3\x19\x5\x19\x2B4\n\x19\x3\x19\x3\x19\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3"+
-		"\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x5\x1A\x2C4\n\x1A"+
-		"\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x5\x1A\x2CE\n"+
-		"\x1A\x3\x1A\x3\x1A\a\x1A\x2D2\n\x1A\f\x1A\xE\x1A\x2D5\v\x1A\x3\x1B\x3"+
-		"\x1B\x3\x1B\x3\x1B\x3\x1B\x3\x1B\x3\x1B\x3\x1B\x5\x1B\x2DF\n\x1B\x3\x1B"+
-		"\x3\x1B\x3\x1B\x3\x1C\x3\x1C\x3\x1C\x3\x1C\x3\x1D\x3\x1D\x3\x1D\x3\x1D"+
-		"\x3\x1D\x5\x1D\x2ED\n\x1D\x3\x1E\x3\x1E\x3\x1E\x3\x1E\x3\x1F\x3\x1F\x3"+
-		"\x1F\x3\x1F\x3\x1F\x5\x1F\x2F8\n\x1F\x3 \x3 \x3 \x3 \x3!\x3!\x3!\x3!\x3"+
-		"!\x3!\x3\"\x3\"\x3\"\x3\"\x3\"\x3\"\x3\"\x5\"\x30B\n\"\x3#\x3#\x3#\x3"+
-		"#\x3#\x3#\x3#\x3#\x3#\x3#\x3#\x5#\x318\n#\x5#\x31A\n#\x3#\x3#\x3$\x3$"+
-		"\x3$\x3$\x3%\x3%\x3%\x3%\x3&\x3&\x3&\x3&\x3\'\x3\'\x3\'\x3\'\x3(\x3(\x3"+
-		"(\x3(\x3)\x3)\x3)\x3)\x3*\x3*\x3*\x3*\x3+\x3+\x3+\x3+\x3+\x5+\x33F\n+"+
-		"\x3,\x3,\x3,\x3,\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\a-\x350\n"+
-		"-\f-\xE-\x353\v-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\a-\x35E\n-\f-\xE"+
-		"-\x361\v-\x3-\x3-\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3."+
-		"\a.\x372\n.\f.\xE.\x375\v.\x3.\x3.\x3/\x3/\x5/\x37B\n/\x3/\x3/\x3/\x5"+
-		"/\x380\n/\x3/\x3/\x3/\x3/\x3/\x5/\x387\n/\x3/\x3/\x3/\x3/\x3/\x3/\x3/"+
-		"\x5/\x390\n/\x3/\x3/\a/\x394\n/\f/\xE/\x397\v/\x3\x30\x3\x30\x3\x30\x3"+
-		"\x30\x3\x30\x3\x30\x3\x30\x3\x31\x3\x31\x3\x31\x3\x31\x3\x32\x3\x32\x3"+
-		"\x32\x3\x32\x3\x33\x3\x33\x3\x33\x3\x33\x3\x34\x3\x34\x3\x34\x3\x34\x3"+
-		"\x34\x5\x34\x3B1\n\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34"+
-		"\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34"+
-		"\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x5\x34\x3CB\n\x34\x3"+
-		"\x35\x3\x35\x5\x35\x3CF\n\x35\x3\x35\x3\x35\x3\x35\x3\x36\x3\x36\x3\x36"+
-		"\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36"+
-		"\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36"+
-		"\x3\x36\x3\x36\x5\x36\x3ED\n\x36\x3\x37\x3\x37\x3\x37\x5\x37\x3F2\n\x37"+
-		"\x3\x37\x3\x37\x3\x37\x3\x38\x3\x38\x3\x38\x5\x38\x3FA\n\x38\x3\x38\x3"+
-		"\x38\x3\x38\x3\x39\x3\x39\x3\x39\x5\x39\x402\n\x39\x3\x39\x3\x39\x3\x39"+
-		"\x3:\x3:\x3:\x5:\x40A\n:\x3:\x3:\x3:\x3;\x3;\x3;\x5;\x412\n;\x3;\x3;\x3"+
-		";\x3<\x3<\x3<\x5<\x41A\n<\x3<\x3<\x3<\x3=\x3=\x3=\x5=\x422\n=\x3=\x3="+
-		"\x3=\x3>\x3>\x3>\x5>\x42A\n>\x3>\x3>\x3>\x3?\x3?\x3?\x5?\x432\n?\x3?\x3"+
-		"?\x3?\x3@\x3@\x3@\x5@\x43A\n@\x3@\x3@\x3@\x3\x41\x3\x41\x3\x41\x3\x41"+
-		"\x3\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x42\x3\x42\x3\x42\x5\x42"+
-		"\x44C\n\x42\x3\x42\x3\x42\x3\x42\x3\x42\x3\x42\x3\x42\x5\x42\x454\n\x42"+
-		"\x3\x43\x3\x43\x5\x43\x458\n\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3"+
-		"\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3"+
-		"\x43\x3\x43\x5\x43\x46B\n\x43\x3\x43\x5\x43\x46E\n\x43\x3\x44\x3\x44\x3"+
-		"\x44\x3\x44\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\a\x45\x47A\n\x45"+
-		"\f\x45\xE\x45\x47D\v\x45\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\a\x46"+
-		"\x485\n\x46\f\x46\xE\x46\x488\v\x46\x3G\x3G\x3G\x3G\x3G\x3G\x3G\x5G\x491"+
-		"\nG\x3H\x3H\x3H\x3H\x3H\x3H\x3H\x3H\x5H\x49B\nH\x3I\x3I\x3I\x3I\x3I\x3"+
-		"I\aI\x4A3\nI\fI\xEI\x4A6\vI\x3J\x3J\x3J\x3K\x3K\x3K\x3K\x3K\x3K\x5K\x4B1"+
-		"\nK\x3K\x3K\x3K\aK\x4B6\nK\fK\xEK\x4B9\vK\x3L\x3L\x3L\x3L\x3L\x3L\x3L"+
-		"\x3L\x5L\x4C3\nL\x3L\x3L\x3L\aL\x4C8\nL\fL\xEL\x4CB\vL\x3M\x3M\x3M\x3"+
-		"M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x5M\x4D8\nM\x3N\x3N\x3N\x3N\x3N\x3N\x3N"+
-		"\x3N\x5N\x4E2\nN\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3"+
-		"O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x5O\x4FE\nO\x3O\x3O"+
+		"\xE\x235\v\xE\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\a"+
+		"\xF\x240\n\xF\f\xF\xE\xF\x243\v\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF"+
+		"\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x3\xF\x5\xF\x253\n\xF\x3\x10"+
+		"\x3\x10\x3\x10\x3\x10\x3\x10\x5\x10\x25A\n\x10\x3\x10\x3\x10\x5\x10\x25E"+
+		"\n\x10\x3\x11\x3\x11\x3\x11\x3\x11\x3\x11\x5\x11\x265\n\x11\x3\x11\x3"+
+		"\x11\x3\x11\x3\x11\x5\x11\x26B\n\x11\x3\x12\x3\x12\x3\x12\x3\x12\x3\x12"+
+		"\x3\x12\x3\x12\x3\x12\x5\x12\x275\n\x12\x3\x13\x3\x13\x3\x13\x3\x13\x3"+
+		"\x14\x3\x14\x3\x14\x3\x15\x3\x15\x5\x15\x280\n\x15\x3\x15\x3\x15\x3\x15"+
+		"\x5\x15\x285\n\x15\x3\x15\x3\x15\x3\x15\x3\x15\x5\x15\x28B\n\x15\x3\x15"+
+		"\x3\x15\x3\x15\x3\x15\x5\x15\x291\n\x15\x3\x16\x3\x16\x3\x16\x3\x16\x3"+
+		"\x16\x5\x16\x298\n\x16\x3\x16\x5\x16\x29B\n\x16\x3\x16\x3\x16\x3\x16\x3"+
+		"\x17\x3\x17\x5\x17\x2A2\n\x17\x3\x17\x3\x17\x5\x17\x2A6\n\x17\x3\x17\x3"+
+		"\x17\x3\x17\x3\x18\x3\x18\x3\x18\x3\x18\x3\x18\x3\x18\x3\x18\x3\x18\x3"+
+		"\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3\x19\x3"+
+		"\x19\x5\x19\x2BE\n\x19\x3\x19\x3\x19\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A"+
+		"\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x5\x1A\x2CE\n\x1A\x3"+
+		"\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x3\x1A\x5\x1A\x2D8\n\x1A"+
+		"\x3\x1A\x3\x1A\a\x1A\x2DC\n\x1A\f\x1A\xE\x1A\x2DF\v\x1A\x3\x1B\x3\x1B"+
+		"\x3\x1B\x3\x1B\x3\x1B\x3\x1B\x3\x1B\x3\x1B\x5\x1B\x2E9\n\x1B\x3\x1B\x3"+
+		"\x1B\x3\x1B\x3\x1C\x3\x1C\x3\x1C\x3\x1C\x3\x1D\x3\x1D\x3\x1D\x3\x1D\x3"+
+		"\x1D\x5\x1D\x2F7\n\x1D\x3\x1E\x3\x1E\x3\x1E\x3\x1E\x3\x1F\x3\x1F\x3\x1F"+
+		"\x3\x1F\x3\x1F\x5\x1F\x302\n\x1F\x3 \x3 \x3 \x3 \x3!\x3!\x3!\x3!\x3!\x3"+
+		"!\x3\"\x3\"\x3\"\x3\"\x3\"\x3\"\x3\"\x5\"\x315\n\"\x3#\x3#\x3#\x3#\x3"+
+		"#\x3#\x3#\x3#\x3#\x3#\x3#\x5#\x322\n#\x5#\x324\n#\x3#\x3#\x3$\x3$\x3$"+
+		"\x3$\x3%\x3%\x3%\x3%\x3&\x3&\x3&\x3&\x3\'\x3\'\x3\'\x3\'\x3(\x3(\x3(\x3"+
+		"(\x3)\x3)\x3)\x3)\x3*\x3*\x3*\x3*\x3+\x3+\x3+\x3+\x3+\x5+\x349\n+\x3,"+
+		"\x3,\x3,\x3,\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\a-\x35A\n-\f"+
+		"-\xE-\x35D\v-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\a-\x368\n-\f-\xE-\x36B"+
+		"\v-\x3-\x3-\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\x3.\a.\x37C"+
+		"\n.\f.\xE.\x37F\v.\x3.\x3.\x3/\x3/\x5/\x385\n/\x3/\x3/\x3/\x5/\x38A\n"+
+		"/\x3/\x3/\x3/\x3/\x3/\x5/\x391\n/\x3/\x3/\x3/\x3/\x3/\x3/\x3/\x5/\x39A"+
+		"\n/\x3/\x3/\a/\x39E\n/\f/\xE/\x3A1\v/\x3\x30\x3\x30\x3\x30\x3\x30\x3\x30"+
+		"\x3\x30\x3\x30\x3\x31\x3\x31\x3\x31\x3\x31\x3\x32\x3\x32\x3\x32\x3\x32"+
+		"\x3\x33\x3\x33\x3\x33\x3\x33\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x5\x34"+
+		"\x3BB\n\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3"+
+		"\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3"+
+		"\x34\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34\x5\x34\x3D5\n\x34\x3\x35\x3\x35"+
+		"\x5\x35\x3D9\n\x35\x3\x35\x3\x35\x3\x35\x3\x36\x3\x36\x3\x36\x3\x36\x3"+
+		"\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3"+
+		"\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3"+
+		"\x36\x5\x36\x3F7\n\x36\x3\x37\x3\x37\x3\x37\x5\x37\x3FC\n\x37\x3\x37\x3"+
+		"\x37\x3\x37\x3\x38\x3\x38\x3\x38\x5\x38\x404\n\x38\x3\x38\x3\x38\x3\x38"+
+		"\x3\x39\x3\x39\x3\x39\x5\x39\x40C\n\x39\x3\x39\x3\x39\x3\x39\x3:\x3:\x3"+
+		":\x5:\x414\n:\x3:\x3:\x3:\x3;\x3;\x3;\x5;\x41C\n;\x3;\x3;\x3;\x3<\x3<"+
+		"\x3<\x5<\x424\n<\x3<\x3<\x3<\x3=\x3=\x3=\x5=\x42C\n=\x3=\x3=\x3=\x3>\x3"+
+		">\x3>\x5>\x434\n>\x3>\x3>\x3>\x3?\x3?\x3?\x5?\x43C\n?\x3?\x3?\x3?\x3@"+
+		"\x3@\x3@\x5@\x444\n@\x3@\x3@\x3@\x3\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3"+
+		"\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x42\x3\x42\x3\x42\x5\x42\x456\n\x42"+
+		"\x3\x42\x3\x42\x3\x42\x3\x42\x3\x42\x3\x42\x5\x42\x45E\n\x42\x3\x43\x3"+
+		"\x43\x5\x43\x462\n\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43"+
+		"\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43"+
+		"\x5\x43\x475\n\x43\x3\x43\x5\x43\x478\n\x43\x3\x44\x3\x44\x3\x44\x3\x44"+
+		"\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\a\x45\x484\n\x45\f\x45\xE\x45"+
+		"\x487\v\x45\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\a\x46\x48F\n\x46"+
+		"\f\x46\xE\x46\x492\v\x46\x3G\x3G\x3G\x3G\x3G\x3G\x3G\x5G\x49B\nG\x3H\x3"+
+		"H\x3H\x3H\x3H\x3H\x3H\x3H\x5H\x4A5\nH\x3I\x3I\x3I\x3I\x3I\x3I\aI\x4AD"+
+		"\nI\fI\xEI\x4B0\vI\x3J\x3J\x3J\x3K\x3K\x3K\x3K\x3K\x3K\x5K\x4BB\nK\x3"+
+		"K\x3K\x3K\aK\x4C0\nK\fK\xEK\x4C3\vK\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x5"+
+		"L\x4CD\nL\x3L\x3L\x3L\aL\x4D2\nL\fL\xEL\x4D5\vL\x3M\x3M\x3M\x3M\x3M\x3"+
+		"M\x3M\x3M\x3M\x3M\x3M\x5M\x4E2\nM\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x5N"+
+		"\x4EC\nN\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3"+
+		"O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x5O\x508\nO\x3O\x3O\x3O\x3O"+
 		"\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3"+
 		"O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O"+
 		"\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3"+
-		"O\x3O\x3O\x3O\x5O\x53A\nO\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P"+
-		"\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x5P\x557"+
-		"\nP\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x5Q\x561\nQ\x3R\x3R\x3R\x3R\x6R\x567"+
-		"\nR\rR\xER\x568\x3R\x3R\x3R\x5R\x56E\nR\x3R\x3R\x3R\x3S\x3S\x3S\x3S\x3"+
-		"S\x3S\x3T\x3T\x3T\x3T\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3V\x3V"+
+		"O\x3O\x5O\x544\nO\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P"+
+		"\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x5P\x561\nP\x3"+
+		"Q\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x5Q\x56B\nQ\x3R\x3R\x3R\x3R\x6R\x571\nR"+
+		"\rR\xER\x572\x3R\x3R\x3R\x5R\x578\nR\x3R\x3R\x3R\x3S\x3S\x3S\x3S\x3S\x3"+
+		"S\x3T\x3T\x3T\x3T\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3V\x3V\x3V"+
 		"\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3"+
 		"V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V"+
 		"\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3"+
 		"V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V"+
-		"\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x5V\x5D7\nV\x3W\x3W\x3W\x3W\x3W\x3W\x3"+
+		"\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x5V\x5E1\nV\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3"+
 		"W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W"+
-		"\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x5W\x601"+
+		"\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x5W\x60B"+
 		"\nW\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x5"+
-		"X\x613\nX\x3Y\x3Y\x3Y\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z"+
-		"\x5Z\x624\nZ\x3[\x3[\x3[\x3[\x3[\x3[\x5[\x62C\n[\x3\\\x3\\\x3\\\x3\\\x3"+
+		"X\x61D\nX\x3Y\x3Y\x3Y\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z"+
+		"\x5Z\x62E\nZ\x3[\x3[\x3[\x3[\x3[\x3[\x5[\x636\n[\x3\\\x3\\\x3\\\x3\\\x3"+
 		"\\\x3\\\x2\x2\x2]\x2\x2\x4\x2\x6\x2\b\x2\n\x2\f\x2\xE\x2\x10\x2\x12\x2"+
 		"\x14\x2\x16\x2\x18\x2\x1A\x2\x1C\x2\x1E\x2 \x2\"\x2$\x2&\x2(\x2*\x2,\x2"+
 		".\x2\x30\x2\x32\x2\x34\x2\x36\x2\x38\x2:\x2<\x2>\x2@\x2\x42\x2\x44\x2"+
@@ -9320,33 +9342,33 @@ public partial class irdbimport4Parser : Parser {
 		"mww\x4\x2\x18\x18\xBF\xBF\x4\x2\x46\x46WW\x4\x2\x11\x11\x13\x14\x4\x2"+
 		"\x32\x32\x39\x39\x4\x2\x61\x61\xC8\xC8\a\x2\x18\x18klnn\xAF\xAF\xBF\xBF"+
 		"\x5\x2\x46\x46WW\x97\x97\x3\x2MN\x4\x2~~\xDF\xDF\x3\x2\xC4\xC5\x3\x2\xD5"+
-		"\xD6\x6F1\x2\xBE\x3\x2\x2\x2\x4\x17D\x3\x2\x2\x2\x6\x182\x3\x2\x2\x2\b"+
+		"\xD6\x6FC\x2\xBE\x3\x2\x2\x2\x4\x17D\x3\x2\x2\x2\x6\x182\x3\x2\x2\x2\b"+
 		"\x19E\x3\x2\x2\x2\n\x1A7\x3\x2\x2\x2\f\x1BC\x3\x2\x2\x2\xE\x1CA\x3\x2"+
 		"\x2\x2\x10\x1E2\x3\x2\x2\x2\x12\x1EE\x3\x2\x2\x2\x14\x215\x3\x2\x2\x2"+
 		"\x16\x219\x3\x2\x2\x2\x18\x21C\x3\x2\x2\x2\x1A\x228\x3\x2\x2\x2\x1C\x236"+
-		"\x3\x2\x2\x2\x1E\x24A\x3\x2\x2\x2 \x255\x3\x2\x2\x2\"\x262\x3\x2\x2\x2"+
-		"$\x26C\x3\x2\x2\x2&\x270\x3\x2\x2\x2(\x273\x3\x2\x2\x2*\x288\x3\x2\x2"+
-		"\x2,\x295\x3\x2\x2\x2.\x2A0\x3\x2\x2\x2\x30\x2A8\x3\x2\x2\x2\x32\x2B7"+
-		"\x3\x2\x2\x2\x34\x2D6\x3\x2\x2\x2\x36\x2E3\x3\x2\x2\x2\x38\x2E7\x3\x2"+
-		"\x2\x2:\x2EE\x3\x2\x2\x2<\x2F2\x3\x2\x2\x2>\x2F9\x3\x2\x2\x2@\x2FD\x3"+
-		"\x2\x2\x2\x42\x303\x3\x2\x2\x2\x44\x30C\x3\x2\x2\x2\x46\x31D\x3\x2\x2"+
-		"\x2H\x321\x3\x2\x2\x2J\x325\x3\x2\x2\x2L\x329\x3\x2\x2\x2N\x32D\x3\x2"+
-		"\x2\x2P\x331\x3\x2\x2\x2R\x335\x3\x2\x2\x2T\x339\x3\x2\x2\x2V\x340\x3"+
-		"\x2\x2\x2X\x344\x3\x2\x2\x2Z\x364\x3\x2\x2\x2\\\x378\x3\x2\x2\x2^\x398"+
-		"\x3\x2\x2\x2`\x39F\x3\x2\x2\x2\x62\x3A3\x3\x2\x2\x2\x64\x3A7\x3\x2\x2"+
-		"\x2\x66\x3CA\x3\x2\x2\x2h\x3CC\x3\x2\x2\x2j\x3EC\x3\x2\x2\x2l\x3EE\x3"+
-		"\x2\x2\x2n\x3F6\x3\x2\x2\x2p\x3FE\x3\x2\x2\x2r\x406\x3\x2\x2\x2t\x40E"+
-		"\x3\x2\x2\x2v\x416\x3\x2\x2\x2x\x41E\x3\x2\x2\x2z\x426\x3\x2\x2\x2|\x42E"+
-		"\x3\x2\x2\x2~\x436\x3\x2\x2\x2\x80\x43E\x3\x2\x2\x2\x82\x448\x3\x2\x2"+
-		"\x2\x84\x46D\x3\x2\x2\x2\x86\x46F\x3\x2\x2\x2\x88\x473\x3\x2\x2\x2\x8A"+
-		"\x47E\x3\x2\x2\x2\x8C\x490\x3\x2\x2\x2\x8E\x49A\x3\x2\x2\x2\x90\x49C\x3"+
-		"\x2\x2\x2\x92\x4A7\x3\x2\x2\x2\x94\x4AA\x3\x2\x2\x2\x96\x4BA\x3\x2\x2"+
-		"\x2\x98\x4D7\x3\x2\x2\x2\x9A\x4E1\x3\x2\x2\x2\x9C\x539\x3\x2\x2\x2\x9E"+
-		"\x556\x3\x2\x2\x2\xA0\x560\x3\x2\x2\x2\xA2\x562\x3\x2\x2\x2\xA4\x572\x3"+
-		"\x2\x2\x2\xA6\x578\x3\x2\x2\x2\xA8\x57C\x3\x2\x2\x2\xAA\x5D6\x3\x2\x2"+
-		"\x2\xAC\x600\x3\x2\x2\x2\xAE\x612\x3\x2\x2\x2\xB0\x614\x3\x2\x2\x2\xB2"+
-		"\x623\x3\x2\x2\x2\xB4\x62B\x3\x2\x2\x2\xB6\x62D\x3\x2\x2\x2\xB8\xB9\x5"+
-		"\x4\x3\x2\xB9\xBA\b\x2\x1\x2\xBA\xBD\x3\x2\x2\x2\xBB\xBD\a\xE6\x2\x2\xBC"+
+		"\x3\x2\x2\x2\x1E\x254\x3\x2\x2\x2 \x25F\x3\x2\x2\x2\"\x26C\x3\x2\x2\x2"+
+		"$\x276\x3\x2\x2\x2&\x27A\x3\x2\x2\x2(\x27D\x3\x2\x2\x2*\x292\x3\x2\x2"+
+		"\x2,\x29F\x3\x2\x2\x2.\x2AA\x3\x2\x2\x2\x30\x2B2\x3\x2\x2\x2\x32\x2C1"+
+		"\x3\x2\x2\x2\x34\x2E0\x3\x2\x2\x2\x36\x2ED\x3\x2\x2\x2\x38\x2F1\x3\x2"+
+		"\x2\x2:\x2F8\x3\x2\x2\x2<\x2FC\x3\x2\x2\x2>\x303\x3\x2\x2\x2@\x307\x3"+
+		"\x2\x2\x2\x42\x30D\x3\x2\x2\x2\x44\x316\x3\x2\x2\x2\x46\x327\x3\x2\x2"+
+		"\x2H\x32B\x3\x2\x2\x2J\x32F\x3\x2\x2\x2L\x333\x3\x2\x2\x2N\x337\x3\x2"+
+		"\x2\x2P\x33B\x3\x2\x2\x2R\x33F\x3\x2\x2\x2T\x343\x3\x2\x2\x2V\x34A\x3"+
+		"\x2\x2\x2X\x34E\x3\x2\x2\x2Z\x36E\x3\x2\x2\x2\\\x382\x3\x2\x2\x2^\x3A2"+
+		"\x3\x2\x2\x2`\x3A9\x3\x2\x2\x2\x62\x3AD\x3\x2\x2\x2\x64\x3B1\x3\x2\x2"+
+		"\x2\x66\x3D4\x3\x2\x2\x2h\x3D6\x3\x2\x2\x2j\x3F6\x3\x2\x2\x2l\x3F8\x3"+
+		"\x2\x2\x2n\x400\x3\x2\x2\x2p\x408\x3\x2\x2\x2r\x410\x3\x2\x2\x2t\x418"+
+		"\x3\x2\x2\x2v\x420\x3\x2\x2\x2x\x428\x3\x2\x2\x2z\x430\x3\x2\x2\x2|\x438"+
+		"\x3\x2\x2\x2~\x440\x3\x2\x2\x2\x80\x448\x3\x2\x2\x2\x82\x452\x3\x2\x2"+
+		"\x2\x84\x477\x3\x2\x2\x2\x86\x479\x3\x2\x2\x2\x88\x47D\x3\x2\x2\x2\x8A"+
+		"\x488\x3\x2\x2\x2\x8C\x49A\x3\x2\x2\x2\x8E\x4A4\x3\x2\x2\x2\x90\x4A6\x3"+
+		"\x2\x2\x2\x92\x4B1\x3\x2\x2\x2\x94\x4B4\x3\x2\x2\x2\x96\x4C4\x3\x2\x2"+
+		"\x2\x98\x4E1\x3\x2\x2\x2\x9A\x4EB\x3\x2\x2\x2\x9C\x543\x3\x2\x2\x2\x9E"+
+		"\x560\x3\x2\x2\x2\xA0\x56A\x3\x2\x2\x2\xA2\x56C\x3\x2\x2\x2\xA4\x57C\x3"+
+		"\x2\x2\x2\xA6\x582\x3\x2\x2\x2\xA8\x586\x3\x2\x2\x2\xAA\x5E0\x3\x2\x2"+
+		"\x2\xAC\x60A\x3\x2\x2\x2\xAE\x61C\x3\x2\x2\x2\xB0\x61E\x3\x2\x2\x2\xB2"+
+		"\x62D\x3\x2\x2\x2\xB4\x635\x3\x2\x2\x2\xB6\x637\x3\x2\x2\x2\xB8\xB9\x5"+
+		"\x4\x3\x2\xB9\xBA\b\x2\x1\x2\xBA\xBD\x3\x2\x2\x2\xBB\xBD\a\xE4\x2\x2\xBC"+
 		"\xB8\x3\x2\x2\x2\xBC\xBB\x3\x2\x2\x2\xBD\xC0\x3\x2\x2\x2\xBE\xBC\x3\x2"+
 		"\x2\x2\xBE\xBF\x3\x2\x2\x2\xBF\xC1\x3\x2\x2\x2\xC0\xBE\x3\x2\x2\x2\xC1"+
 		"\xC2\a\x2\x2\x3\xC2\x3\x3\x2\x2\x2\xC3\xC4\x5\x6\x4\x2\xC4\xC5\b\x3\x1"+
@@ -9424,7 +9446,7 @@ public partial class irdbimport4Parser : Parser {
 		"\x2\x17D\x165\x3\x2\x2\x2\x17D\x168\x3\x2\x2\x2\x17D\x16B\x3\x2\x2\x2"+
 		"\x17D\x16E\x3\x2\x2\x2\x17D\x171\x3\x2\x2\x2\x17D\x174\x3\x2\x2\x2\x17D"+
 		"\x177\x3\x2\x2\x2\x17D\x17A\x3\x2\x2\x2\x17E\x180\x3\x2\x2\x2\x17F\x181"+
-		"\a\xE6\x2\x2\x180\x17F\x3\x2\x2\x2\x180\x181\x3\x2\x2\x2\x181\x5\x3\x2"+
+		"\a\xE4\x2\x2\x180\x17F\x3\x2\x2\x2\x180\x181\x3\x2\x2\x2\x181\x5\x3\x2"+
 		"\x2\x2\x182\x183\a\x63\x2\x2\x183\x184\x5\x88\x45\x2\x184\x186\b\x4\x1"+
 		"\x2\x185\x187\a\xBD\x2\x2\x186\x185\x3\x2\x2\x2\x186\x187\x3\x2\x2\x2"+
 		"\x187\x18D\x3\x2\x2\x2\x188\x189\x5\x4\x3\x2\x189\x18A\b\x4\x1\x2\x18A"+
@@ -9436,7 +9458,7 @@ public partial class irdbimport4Parser : Parser {
 		"\x3\x2\x2\x2\x199\x190\x3\x2\x2\x2\x199\x19A\x3\x2\x2\x2\x19A\x19B\x3"+
 		"\x2\x2\x2\x19B\x19C\aJ\x2\x2\x19C\x19D\a\x63\x2\x2\x19D\a\x3\x2\x2\x2"+
 		"\x19E\x19F\a\r\x2\x2\x19F\x1A0\x5\x88\x45\x2\x1A0\x1A5\b\x5\x1\x2\x1A1"+
-		"\x1A2\a\xE4\x2\x2\x1A2\x1A3\x5\x92J\x2\x1A3\x1A4\b\x5\x1\x2\x1A4\x1A6"+
+		"\x1A2\a\xE2\x2\x2\x1A2\x1A3\x5\x92J\x2\x1A3\x1A4\b\x5\x1\x2\x1A4\x1A6"+
 		"\x3\x2\x2\x2\x1A5\x1A1\x3\x2\x2\x2\x1A5\x1A6\x3\x2\x2\x2\x1A6\t\x3\x2"+
 		"\x2\x2\x1A7\x1AD\a\xC6\x2\x2\x1A8\x1A9\x5\x4\x3\x2\x1A9\x1AA\b\x6\x1\x2"+
 		"\x1AA\x1AC\x3\x2\x2\x2\x1AB\x1A8\x3\x2\x2\x2\x1AC\x1AF\x3\x2\x2\x2\x1AD"+
@@ -9450,7 +9472,7 @@ public partial class irdbimport4Parser : Parser {
 		"\x2\x1C2\x1BF\x3\x2\x2\x2\x1C3\x1C6\x3\x2\x2\x2\x1C4\x1C2\x3\x2\x2\x2"+
 		"\x1C4\x1C5\x3\x2\x2\x2\x1C5\x1C7\x3\x2\x2\x2\x1C6\x1C4\x3\x2\x2\x2\x1C7"+
 		"\x1C8\aJ\x2\x2\x1C8\x1C9\a\xD2\x2\x2\x1C9\r\x3\x2\x2\x2\x1CA\x1CB\aZ\x2"+
-		"\x2\x1CB\x1CC\a\xEC\x2\x2\x1CC\x1CD\a\xD4\x2\x2\x1CD\x1CE\x5\x92J\x2\x1CE"+
+		"\x2\x1CB\x1CC\a\xEA\x2\x2\x1CC\x1CD\a\xD4\x2\x2\x1CD\x1CE\x5\x92J\x2\x1CE"+
 		"\x1CF\a\xC0\x2\x2\x1CF\x1D0\x5\x92J\x2\x1D0\x1D5\b\b\x1\x2\x1D1\x1D2\a"+
 		"\xB5\x2\x2\x1D2\x1D3\x5\x92J\x2\x1D3\x1D4\b\b\x1\x2\x1D4\x1D6\x3\x2\x2"+
 		"\x2\x1D5\x1D1\x3\x2\x2\x2\x1D5\x1D6\x3\x2\x2\x2\x1D6\x1DC\x3\x2\x2\x2"+
@@ -9484,380 +9506,384 @@ public partial class irdbimport4Parser : Parser {
 		"\r\x1\x2\x223\x225\x3\x2\x2\x2\x224\x220\x3\x2\x2\x2\x224\x225\x3\x2\x2"+
 		"\x2\x225\x226\x3\x2\x2\x2\x226\x227\b\r\x1\x2\x227\x19\x3\x2\x2\x2\x228"+
 		"\x229\a\x65\x2\x2\x229\x22A\x5\xB4[\x2\x22A\x22B\b\xE\x1\x2\x22B\x22C"+
-		"\x5\x1C\xF\x2\x22C\x233\b\xE\x1\x2\x22D\x22E\a\xE4\x2\x2\x22E\x22F\x5"+
+		"\x5\x1C\xF\x2\x22C\x233\b\xE\x1\x2\x22D\x22E\a\xE2\x2\x2\x22E\x22F\x5"+
 		"\x1C\xF\x2\x22F\x230\b\xE\x1\x2\x230\x232\x3\x2\x2\x2\x231\x22D\x3\x2"+
 		"\x2\x2\x232\x235\x3\x2\x2\x2\x233\x231\x3\x2\x2\x2\x233\x234\x3\x2\x2"+
 		"\x2\x234\x1B\x3\x2\x2\x2\x235\x233\x3\x2\x2\x2\x236\x237\a]\x2\x2\x237"+
-		"\x248\x5\xB4[\x2\x238\x239\a\xB8\x2\x2\x239\x23A\x5\xB4[\x2\x23A\x23B"+
-		"\b\xF\x1\x2\x23B\x249\x3\x2\x2\x2\x23C\x23D\a\xB8\x2\x2\x23D\x23E\a\xE8"+
-		"\x2\x2\x23E\x249\b\xF\x1\x2\x23F\x240\a\xB0\x2\x2\x240\x241\a\xE7\x2\x2"+
-		"\x241\x249\b\xF\x1\x2\x242\x243\a\xB0\x2\x2\x243\x244\a\xE8\x2\x2\x244"+
-		"\x249\b\xF\x1\x2\x245\x246\aU\x2\x2\x246\x247\a\xE8\x2\x2\x247\x249\b"+
-		"\xF\x1\x2\x248\x238\x3\x2\x2\x2\x248\x23C\x3\x2\x2\x2\x248\x23F\x3\x2"+
-		"\x2\x2\x248\x242\x3\x2\x2\x2\x248\x245\x3\x2\x2\x2\x249\x1D\x3\x2\x2\x2"+
-		"\x24A\x24F\a\xA4\x2\x2\x24B\x24C\a\xC0\x2\x2\x24C\x24D\x5\x92J\x2\x24D"+
-		"\x24E\b\x10\x1\x2\x24E\x250\x3\x2\x2\x2\x24F\x24B\x3\x2\x2\x2\x24F\x250"+
-		"\x3\x2\x2\x2\x250\x253\x3\x2\x2\x2\x251\x252\a\xCE\x2\x2\x252\x254\b\x10"+
-		"\x1\x2\x253\x251\x3\x2\x2\x2\x253\x254\x3\x2\x2\x2\x254\x1F\x3\x2\x2\x2"+
-		"\x255\x25A\aY\x2\x2\x256\x257\a\xB8\x2\x2\x257\x258\x5\xB4[\x2\x258\x259"+
-		"\b\x11\x1\x2\x259\x25B\x3\x2\x2\x2\x25A\x256\x3\x2\x2\x2\x25A\x25B\x3"+
-		"\x2\x2\x2\x25B\x260\x3\x2\x2\x2\x25C\x25D\a\xC0\x2\x2\x25D\x25E\x5\x92"+
-		"J\x2\x25E\x25F\b\x11\x1\x2\x25F\x261\x3\x2\x2\x2\x260\x25C\x3\x2\x2\x2"+
-		"\x260\x261\x3\x2\x2\x2\x261!\x3\x2\x2\x2\x262\x26A\a=\x2\x2\x263\x264"+
-		"\a\x8D\x2\x2\x264\x26B\b\x12\x1\x2\x265\x266\a\x8B\x2\x2\x266\x26B\b\x12"+
-		"\x1\x2\x267\x268\x5\x92J\x2\x268\x269\b\x12\x1\x2\x269\x26B\x3\x2\x2\x2"+
-		"\x26A\x263\x3\x2\x2\x2\x26A\x265\x3\x2\x2\x2\x26A\x267\x3\x2\x2\x2\x26B"+
-		"#\x3\x2\x2\x2\x26C\x26D\a\x83\x2\x2\x26D\x26E\a\x8F\x2\x2\x26E\x26F\b"+
-		"\x13\x1\x2\x26F%\x3\x2\x2\x2\x270\x271\a\xBE\x2\x2\x271\x272\b\x14\x1"+
-		"\x2\x272\'\x3\x2\x2\x2\x273\x275\aG\x2\x2\x274\x276\a\xB8\x2\x2\x275\x274"+
-		"\x3\x2\x2\x2\x275\x276\x3\x2\x2\x2\x276\x27A\x3\x2\x2\x2\x277\x278\a\x63"+
-		"\x2\x2\x278\x279\aO\x2\x2\x279\x27B\b\x15\x1\x2\x27A\x277\x3\x2\x2\x2"+
-		"\x27A\x27B\x3\x2\x2\x2\x27B\x27C\x3\x2\x2\x2\x27C\x27D\x5\xB4[\x2\x27D"+
-		"\x280\b\x15\x1\x2\x27E\x27F\a\xA9\x2\x2\x27F\x281\b\x15\x1\x2\x280\x27E"+
-		"\x3\x2\x2\x2\x280\x281\x3\x2\x2\x2\x281\x286\x3\x2\x2\x2\x282\x283\ag"+
-		"\x2\x2\x283\x284\x5\xB4[\x2\x284\x285\b\x15\x1\x2\x285\x287\x3\x2\x2\x2"+
-		"\x286\x282\x3\x2\x2\x2\x286\x287\x3\x2\x2\x2\x287)\x3\x2\x2\x2\x288\x28D"+
-		"\a\x6\x2\x2\x289\x28A\aG\x2\x2\x28A\x28E\b\x16\x1\x2\x28B\x28C\a\xC5\x2"+
-		"\x2\x28C\x28E\b\x16\x1\x2\x28D\x289\x3\x2\x2\x2\x28D\x28B\x3\x2\x2\x2"+
-		"\x28E\x290\x3\x2\x2\x2\x28F\x291\a\x8D\x2\x2\x290\x28F\x3\x2\x2\x2\x290"+
-		"\x291\x3\x2\x2\x2\x291\x292\x3\x2\x2\x2\x292\x293\x5\xB4[\x2\x293\x294"+
-		"\b\x16\x1\x2\x294+\x3\x2\x2\x2\x295\x297\a\x9B\x2\x2\x296\x298\a\xB8\x2"+
-		"\x2\x297\x296\x3\x2\x2\x2\x297\x298\x3\x2\x2\x2\x298\x299\x3\x2\x2\x2"+
-		"\x299\x29B\x5\xB4[\x2\x29A\x29C\a\xC0\x2\x2\x29B\x29A\x3\x2\x2\x2\x29B"+
-		"\x29C\x3\x2\x2\x2\x29C\x29D\x3\x2\x2\x2\x29D\x29E\x5\xB4[\x2\x29E\x29F"+
-		"\b\x17\x1\x2\x29F-\x3\x2\x2\x2\x2A0\x2A1\a\x5\x2\x2\x2A1\x2A2\a(\x2\x2"+
-		"\x2A2\x2A3\a\"\x2\x2\x2A3\x2A4\x5\xB4[\x2\x2A4\x2A5\a\xD4\x2\x2\x2A5\x2A6"+
-		"\x5\x92J\x2\x2A6\x2A7\b\x18\x1\x2\x2A7/\x3\x2\x2\x2\x2A8\x2A9\a\a\x2\x2"+
-		"\x2A9\x2AA\a\xB8\x2\x2\x2AA\x2AB\x5\xB4[\x2\x2AB\x2AC\a\x5\x2\x2\x2AC"+
-		"\x2AD\a\"\x2\x2\x2AD\x2AE\x5\xB4[\x2\x2AE\x2B3\a\t\x2\x2\x2AF\x2B0\a\xE7"+
-		"\x2\x2\x2B0\x2B4\b\x19\x1\x2\x2B1\x2B2\a\xE8\x2\x2\x2B2\x2B4\b\x19\x1"+
-		"\x2\x2B3\x2AF\x3\x2\x2\x2\x2B3\x2B1\x3\x2\x2\x2\x2B4\x2B5\x3\x2\x2\x2"+
-		"\x2B5\x2B6\b\x19\x1\x2\x2B6\x31\x3\x2\x2\x2\x2B7\x2B8\a\a\x2\x2\x2B8\x2B9"+
-		"\a\xB8\x2\x2\x2B9\x2BA\x5\xB4[\x2\x2BA\x2BB\a\x5\x2\x2\x2BB\x2BC\a$\x2"+
-		"\x2\x2BC\x2BD\b\x1A\x1\x2\x2BD\x2BE\x5\xB4[\x2\x2BE\x2C3\a\t\x2\x2\x2BF"+
-		"\x2C0\a\xE7\x2\x2\x2C0\x2C4\b\x1A\x1\x2\x2C1\x2C2\a\xE8\x2\x2\x2C2\x2C4"+
-		"\b\x1A\x1\x2\x2C3\x2BF\x3\x2\x2\x2\x2C3\x2C1\x3\x2\x2\x2\x2C4\x2C5\x3"+
-		"\x2\x2\x2\x2C5\x2D3\b\x1A\x1\x2\x2C6\x2C7\a\xE4\x2\x2\x2C7\x2C8\x5\xB4"+
-		"[\x2\x2C8\x2CD\a\t\x2\x2\x2C9\x2CA\a\xE7\x2\x2\x2CA\x2CE\b\x1A\x1\x2\x2CB"+
-		"\x2CC\a\xE8\x2\x2\x2CC\x2CE\b\x1A\x1\x2\x2CD\x2C9\x3\x2\x2\x2\x2CD\x2CB"+
-		"\x3\x2\x2\x2\x2CE\x2CF\x3\x2\x2\x2\x2CF\x2D0\b\x1A\x1\x2\x2D0\x2D2\x3"+
-		"\x2\x2\x2\x2D1\x2C6\x3\x2\x2\x2\x2D2\x2D5\x3\x2\x2\x2\x2D3\x2D1\x3\x2"+
-		"\x2\x2\x2D3\x2D4\x3\x2\x2\x2\x2D4\x33\x3\x2\x2\x2\x2D5\x2D3\x3\x2\x2\x2"+
-		"\x2D6\x2D7\a\a\x2\x2\x2D7\x2D8\a\xB8\x2\x2\x2D8\x2D9\x5\xB4[\x2\x2D9\x2DA"+
-		"\a\x9A\x2\x2\x2DA\x2DE\a\"\x2\x2\x2DB\x2DC\a\x63\x2\x2\x2DC\x2DD\aO\x2"+
-		"\x2\x2DD\x2DF\b\x1B\x1\x2\x2DE\x2DB\x3\x2\x2\x2\x2DE\x2DF\x3\x2\x2\x2"+
-		"\x2DF\x2E0\x3\x2\x2\x2\x2E0\x2E1\x5\xB4[\x2\x2E1\x2E2\b\x1B\x1\x2\x2E2"+
-		"\x35\x3\x2\x2\x2\x2E3\x2E4\a\xAE\x2\x2\x2E4\x2E5\x5\xB4[\x2\x2E5\x2E6"+
-		"\b\x1C\x1\x2\x2E6\x37\x3\x2\x2\x2\x2E7\x2EC\a\xB0\x2\x2\x2E8\x2E9\a\xE7"+
-		"\x2\x2\x2E9\x2ED\b\x1D\x1\x2\x2EA\x2EB\a\xE8\x2\x2\x2EB\x2ED\b\x1D\x1"+
-		"\x2\x2EC\x2E8\x3\x2\x2\x2\x2EC\x2EA\x3\x2\x2\x2\x2ED\x39\x3\x2\x2\x2\x2EE"+
-		"\x2EF\a\xB1\x2\x2\x2EF\x2F0\x5\x92J\x2\x2F0\x2F1\b\x1E\x1\x2\x2F1;\x3"+
-		"\x2\x2\x2\x2F2\x2F3\aP\x2\x2\x2F3\x2F7\b\x1F\x1\x2\x2F4\x2F5\x5\x92J\x2"+
-		"\x2F5\x2F6\b\x1F\x1\x2\x2F6\x2F8\x3\x2\x2\x2\x2F7\x2F4\x3\x2\x2\x2\x2F7"+
-		"\x2F8\x3\x2\x2\x2\x2F8=\x3\x2\x2\x2\x2F9\x2FA\a\x94\x2\x2\x2FA\x2FB\x5"+
-		"\x92J\x2\x2FB\x2FC\b \x1\x2\x2FC?\x3\x2\x2\x2\x2FD\x2FE\a\x30\x2\x2\x2FE"+
-		"\x2FF\x5\x92J\x2\x2FF\x300\a\xE4\x2\x2\x300\x301\x5\x92J\x2\x301\x302"+
-		"\b!\x1\x2\x302\x41\x3\x2\x2\x2\x303\x304\a \x2\x2\x304\x305\x5\x92J\x2"+
-		"\x305\x30A\b\"\x1\x2\x306\x307\a\xE4\x2\x2\x307\x308\x5\x92J\x2\x308\x309"+
-		"\b\"\x1\x2\x309\x30B\x3\x2\x2\x2\x30A\x306\x3\x2\x2\x2\x30A\x30B\x3\x2"+
-		"\x2\x2\x30B\x43\x3\x2\x2\x2\x30C\x30D\a\xA5\x2\x2\x30D\x30E\x5\x92J\x2"+
-		"\x30E\x30F\a\xE4\x2\x2\x30F\x319\x5\x92J\x2\x310\x317\a\xE4\x2\x2\x311"+
-		"\x312\a-\x2\x2\x312\x318\b#\x1\x2\x313\x314\a\x90\x2\x2\x314\x318\b#\x1"+
-		"\x2\x315\x316\ai\x2\x2\x316\x318\b#\x1\x2\x317\x311\x3\x2\x2\x2\x317\x313"+
-		"\x3\x2\x2\x2\x317\x315\x3\x2\x2\x2\x318\x31A\x3\x2\x2\x2\x319\x310\x3"+
-		"\x2\x2\x2\x319\x31A\x3\x2\x2\x2\x31A\x31B\x3\x2\x2\x2\x31B\x31C\b#\x1"+
-		"\x2\x31C\x45\x3\x2\x2\x2\x31D\x31E\a\xA6\x2\x2\x31E\x31F\x5\x92J\x2\x31F"+
-		"\x320\b$\x1\x2\x320G\x3\x2\x2\x2\x321\x322\a\x81\x2\x2\x322\x323\x5\xB4"+
-		"[\x2\x323\x324\b%\x1\x2\x324I\x3\x2\x2\x2\x325\x326\a\x80\x2\x2\x326\x327"+
-		"\x5\xB4[\x2\x327\x328\b&\x1\x2\x328K\x3\x2\x2\x2\x329\x32A\a\x16\x2\x2"+
-		"\x32A\x32B\x5\x92J\x2\x32B\x32C\b\'\x1\x2\x32CM\x3\x2\x2\x2\x32D\x32E"+
-		"\a\x66\x2\x2\x32E\x32F\x5\x92J\x2\x32F\x330\b(\x1\x2\x330O\x3\x2\x2\x2"+
-		"\x331\x332\aS\x2\x2\x332\x333\x5\x92J\x2\x333\x334\b)\x1\x2\x334Q\x3\x2"+
-		"\x2\x2\x335\x336\a\xAD\x2\x2\x336\x337\x5\x92J\x2\x337\x338\b*\x1\x2\x338"+
-		"S\x3\x2\x2\x2\x339\x33A\a[\x2\x2\x33A\x33E\b+\x1\x2\x33B\x33C\x5\x92J"+
-		"\x2\x33C\x33D\b+\x1\x2\x33D\x33F\x3\x2\x2\x2\x33E\x33B\x3\x2\x2\x2\x33E"+
-		"\x33F\x3\x2\x2\x2\x33FU\x3\x2\x2\x2\x340\x341\at\x2\x2\x341\x342\x5\x92"+
-		"J\x2\x342\x343\b,\x1\x2\x343W\x3\x2\x2\x2\x344\x345\aj\x2\x2\x345\x346"+
-		"\ao\x2\x2\x346\x347\x5\xB4[\x2\x347\x348\b-\x1\x2\x348\x349\a\xE0\x2\x2"+
-		"\x349\x34A\x5\xB4[\x2\x34A\x351\b-\x1\x2\x34B\x34C\a\xE4\x2\x2\x34C\x34D"+
-		"\x5\xB4[\x2\x34D\x34E\b-\x1\x2\x34E\x350\x3\x2\x2\x2\x34F\x34B\x3\x2\x2"+
-		"\x2\x350\x353\x3\x2\x2\x2\x351\x34F\x3\x2\x2\x2\x351\x352\x3\x2\x2\x2"+
-		"\x352\x354\x3\x2\x2\x2\x353\x351\x3\x2\x2\x2\x354\x355\a\xE1\x2\x2\x355"+
-		"\x356\a\xCA\x2\x2\x356\x357\a\xE0\x2\x2\x357\x358\x5\x92J\x2\x358\x35F"+
-		"\b-\x1\x2\x359\x35A\a\xE4\x2\x2\x35A\x35B\x5\x92J\x2\x35B\x35C\b-\x1\x2"+
-		"\x35C\x35E\x3\x2\x2\x2\x35D\x359\x3\x2\x2\x2\x35E\x361\x3\x2\x2\x2\x35F"+
-		"\x35D\x3\x2\x2\x2\x35F\x360\x3\x2\x2\x2\x360\x362\x3\x2\x2\x2\x361\x35F"+
-		"\x3\x2\x2\x2\x362\x363\a\xE1\x2\x2\x363Y\x3\x2\x2\x2\x364\x365\a,\x2\x2"+
-		"\x365\x366\a\xB8\x2\x2\x366\x367\x5\xB4[\x2\x367\x368\b.\x1\x2\x368\x369"+
-		"\a\xE0\x2\x2\x369\x36A\x5\xB4[\x2\x36A\x36B\x5\x66\x34\x2\x36B\x373\b"+
-		".\x1\x2\x36C\x36D\a\xE4\x2\x2\x36D\x36E\x5\xB4[\x2\x36E\x36F\x5\x66\x34"+
-		"\x2\x36F\x370\b.\x1\x2\x370\x372\x3\x2\x2\x2\x371\x36C\x3\x2\x2\x2\x372"+
-		"\x375\x3\x2\x2\x2\x373\x371\x3\x2\x2\x2\x373\x374\x3\x2\x2\x2\x374\x376"+
-		"\x3\x2\x2\x2\x375\x373\x3\x2\x2\x2\x376\x377\a\xE1\x2\x2\x377[\x3\x2\x2"+
-		"\x2\x378\x37A\a\x9C\x2\x2\x379\x37B\a\xB8\x2\x2\x37A\x379\x3\x2\x2\x2"+
-		"\x37A\x37B\x3\x2\x2\x2\x37B\x37C\x3\x2\x2\x2\x37C\x37D\x5\xB4[\x2\x37D"+
-		"\x37F\b/\x1\x2\x37E\x380\a\x17\x2\x2\x37F\x37E\x3\x2\x2\x2\x37F\x380\x3"+
-		"\x2\x2\x2\x380\x381\x3\x2\x2\x2\x381\x382\x5\xB4[\x2\x382\x386\b/\x1\x2"+
-		"\x383\x387\a\n\x2\x2\x384\x385\a\x42\x2\x2\x385\x387\b/\x1\x2\x386\x383"+
-		"\x3\x2\x2\x2\x386\x384\x3\x2\x2\x2\x386\x387\x3\x2\x2\x2\x387\x388\x3"+
-		"\x2\x2\x2\x388\x395\b/\x1\x2\x389\x38A\a\xE4\x2\x2\x38A\x38B\x5\xB4[\x2"+
-		"\x38B\x38F\b/\x1\x2\x38C\x390\a\n\x2\x2\x38D\x38E\a\x42\x2\x2\x38E\x390"+
-		"\b/\x1\x2\x38F\x38C\x3\x2\x2\x2\x38F\x38D\x3\x2\x2\x2\x38F\x390\x3\x2"+
-		"\x2\x2\x390\x391\x3\x2\x2\x2\x391\x392\b/\x1\x2\x392\x394\x3\x2\x2\x2"+
-		"\x393\x389\x3\x2\x2\x2\x394\x397\x3\x2\x2\x2\x395\x393\x3\x2\x2\x2\x395"+
-		"\x396\x3\x2\x2\x2\x396]\x3\x2\x2\x2\x397\x395\x3\x2\x2\x2\x398\x399\a"+
-		",\x2\x2\x399\x39A\aH\x2\x2\x39A\x39B\a\xB8\x2\x2\x39B\x39C\x5\xB4[\x2"+
-		"\x39C\x39D\x5\x1C\xF\x2\x39D\x39E\b\x30\x1\x2\x39E_\x3\x2\x2\x2\x39F\x3A0"+
-		"\a\x9E\x2\x2\x3A0\x3A1\x5\x92J\x2\x3A1\x3A2\b\x31\x1\x2\x3A2\x61\x3\x2"+
-		"\x2\x2\x3A3\x3A4\a#\x2\x2\x3A4\x3A5\x5\xB4[\x2\x3A5\x3A6\b\x32\x1\x2\x3A6"+
-		"\x63\x3\x2\x2\x2\x3A7\x3A8\a\x41\x2\x2\x3A8\x3A9\x5\xB4[\x2\x3A9\x3AA"+
-		"\b\x33\x1\x2\x3AA\x65\x3\x2\x2\x2\x3AB\x3AC\t\x2\x2\x2\x3AC\x3B0\b\x34"+
-		"\x1\x2\x3AD\x3AE\x5\xB6\\\x2\x3AE\x3AF\b\x34\x1\x2\x3AF\x3B1\x3\x2\x2"+
-		"\x2\x3B0\x3AD\x3\x2\x2\x2\x3B0\x3B1\x3\x2\x2\x2\x3B1\x3CB\x3\x2\x2\x2"+
-		"\x3B2\x3B3\t\x3\x2\x2\x3B3\x3CB\b\x34\x1\x2\x3B4\x3B5\t\x4\x2\x2\x3B5"+
-		"\x3CB\b\x34\x1\x2\x3B6\x3B7\a\xAF\x2\x2\x3B7\x3CB\b\x34\x1\x2\x3B8\x3B9"+
-		"\t\x5\x2\x2\x3B9\x3CB\b\x34\x1\x2\x3BA\x3BB\t\x6\x2\x2\x3BB\x3CB\b\x34"+
-		"\x1\x2\x3BC\x3BD\a\x97\x2\x2\x3BD\x3CB\b\x34\x1\x2\x3BE\x3BF\t\a\x2\x2"+
-		"\x3BF\x3CB\b\x34\x1\x2\x3C0\x3C1\t\b\x2\x2\x3C1\x3CB\b\x34\x1\x2\x3C2"+
-		"\x3C3\a?\x2\x2\x3C3\x3CB\b\x34\x1\x2\x3C4\x3C5\t\t\x2\x2\x3C5\x3CB\b\x34"+
-		"\x1\x2\x3C6\x3C7\a\xCD\x2\x2\x3C7\x3C8\x5\xB6\\\x2\x3C8\x3C9\b\x34\x1"+
-		"\x2\x3C9\x3CB\x3\x2\x2\x2\x3CA\x3AB\x3\x2\x2\x2\x3CA\x3B2\x3\x2\x2\x2"+
-		"\x3CA\x3B4\x3\x2\x2\x2\x3CA\x3B6\x3\x2\x2\x2\x3CA\x3B8\x3\x2\x2\x2\x3CA"+
-		"\x3BA\x3\x2\x2\x2\x3CA\x3BC\x3\x2\x2\x2\x3CA\x3BE\x3\x2\x2\x2\x3CA\x3C0"+
-		"\x3\x2\x2\x2\x3CA\x3C2\x3\x2\x2\x2\x3CA\x3C4\x3\x2\x2\x2\x3CA\x3C6\x3"+
-		"\x2\x2\x2\x3CBg\x3\x2\x2\x2\x3CC\x3CE\az\x2\x2\x3CD\x3CF\a\xD4\x2\x2\x3CE"+
-		"\x3CD\x3\x2\x2\x2\x3CE\x3CF\x3\x2\x2\x2\x3CF\x3D0\x3\x2\x2\x2\x3D0\x3D1"+
-		"\x5\x92J\x2\x3D1\x3D2\b\x35\x1\x2\x3D2i\x3\x2\x2\x2\x3D3\x3D4\a\xA8\x2"+
-		"\x2\x3D4\x3D5\a\xEC\x2\x2\x3D5\x3D6\a\xD4\x2\x2\x3D6\x3D7\x5\x92J\x2\x3D7"+
-		"\x3D8\b\x36\x1\x2\x3D8\x3ED\x3\x2\x2\x2\x3D9\x3DA\a\xA8\x2\x2\x3DA\x3DB"+
-		"\x5\xB4[\x2\x3DB\x3DC\a\xE5\x2\x2\x3DC\x3DD\x5\xB4[\x2\x3DD\x3DE\a\xD4"+
-		"\x2\x2\x3DE\x3DF\x5\x92J\x2\x3DF\x3E0\b\x36\x1\x2\x3E0\x3ED\x3\x2\x2\x2"+
-		"\x3E1\x3E2\a\xA8\x2\x2\x3E2\x3E3\x5\xB4[\x2\x3E3\x3E4\a\xE5\x2\x2\x3E4"+
-		"\x3E5\x5\xB4[\x2\x3E5\x3E6\a\xE2\x2\x2\x3E6\x3E7\x5\x92J\x2\x3E7\x3E8"+
-		"\a\xE3\x2\x2\x3E8\x3E9\a\xD4\x2\x2\x3E9\x3EA\x5\x92J\x2\x3EA\x3EB\b\x36"+
-		"\x1\x2\x3EB\x3ED\x3\x2\x2\x2\x3EC\x3D3\x3\x2\x2\x2\x3EC\x3D9\x3\x2\x2"+
-		"\x2\x3EC\x3E1\x3\x2\x2\x2\x3EDk\x3\x2\x2\x2\x3EE\x3EF\a\xA8\x2\x2\x3EF"+
-		"\x3F1\a.\x2\x2\x3F0\x3F2\a\xD4\x2\x2\x3F1\x3F0\x3\x2\x2\x2\x3F1\x3F2\x3"+
-		"\x2\x2\x2\x3F2\x3F3\x3\x2\x2\x2\x3F3\x3F4\x5\x92J\x2\x3F4\x3F5\b\x37\x1"+
-		"\x2\x3F5m\x3\x2\x2\x2\x3F6\x3F7\a\xA8\x2\x2\x3F7\x3F9\a>\x2\x2\x3F8\x3FA"+
-		"\a\xD4\x2\x2\x3F9\x3F8\x3\x2\x2\x2\x3F9\x3FA\x3\x2\x2\x2\x3FA\x3FB\x3"+
-		"\x2\x2\x2\x3FB\x3FC\x5\x92J\x2\x3FC\x3FD\b\x38\x1\x2\x3FDo\x3\x2\x2\x2"+
-		"\x3FE\x3FF\a\xA8\x2\x2\x3FF\x401\a!\x2\x2\x400\x402\a\xD4\x2\x2\x401\x400"+
-		"\x3\x2\x2\x2\x401\x402\x3\x2\x2\x2\x402\x403\x3\x2\x2\x2\x403\x404\x5"+
-		"\x92J\x2\x404\x405\b\x39\x1\x2\x405q\x3\x2\x2\x2\x406\x407\a\xA8\x2\x2"+
-		"\x407\x409\a\x92\x2\x2\x408\x40A\a\xD4\x2\x2\x409\x408\x3\x2\x2\x2\x409"+
-		"\x40A\x3\x2\x2\x2\x40A\x40B\x3\x2\x2\x2\x40B\x40C\x5\x92J\x2\x40C\x40D"+
-		"\b:\x1\x2\x40Ds\x3\x2\x2\x2\x40E\x40F\a\xA8\x2\x2\x40F\x411\a\x12\x2\x2"+
-		"\x410\x412\a\xD4\x2\x2\x411\x410\x3\x2\x2\x2\x411\x412\x3\x2\x2\x2\x412"+
-		"\x413\x3\x2\x2\x2\x413\x414\x5\x92J\x2\x414\x415\b;\x1\x2\x415u\x3\x2"+
-		"\x2\x2\x416\x417\a\xA8\x2\x2\x417\x419\a%\x2\x2\x418\x41A\a\xD4\x2\x2"+
-		"\x419\x418\x3\x2\x2\x2\x419\x41A\x3\x2\x2\x2\x41A\x41B\x3\x2\x2\x2\x41B"+
-		"\x41C\x5\x92J\x2\x41C\x41D\b<\x1\x2\x41Dw\x3\x2\x2\x2\x41E\x41F\a\xA8"+
-		"\x2\x2\x41F\x421\a\'\x2\x2\x420\x422\a\xD4\x2\x2\x421\x420\x3\x2\x2\x2"+
-		"\x421\x422\x3\x2\x2\x2\x422\x423\x3\x2\x2\x2\x423\x424\x5\x92J\x2\x424"+
-		"\x425\b=\x1\x2\x425y\x3\x2\x2\x2\x426\x427\a\xA8\x2\x2\x427\x429\a|\x2"+
-		"\x2\x428\x42A\a\xD4\x2\x2\x429\x428\x3\x2\x2\x2\x429\x42A\x3\x2\x2\x2"+
-		"\x42A\x42B\x3\x2\x2\x2\x42B\x42C\x5\x92J\x2\x42C\x42D\b>\x1\x2\x42D{\x3"+
-		"\x2\x2\x2\x42E\x42F\a\xA8\x2\x2\x42F\x431\a\x43\x2\x2\x430\x432\a\xD4"+
-		"\x2\x2\x431\x430\x3\x2\x2\x2\x431\x432\x3\x2\x2\x2\x432\x433\x3\x2\x2"+
-		"\x2\x433\x434\x5\x92J\x2\x434\x435\b?\x1\x2\x435}\x3\x2\x2\x2\x436\x437"+
-		"\a\xA8\x2\x2\x437\x439\a\x93\x2\x2\x438\x43A\a\xD4\x2\x2\x439\x438\x3"+
-		"\x2\x2\x2\x439\x43A\x3\x2\x2\x2\x43A\x43B\x3\x2\x2\x2\x43B\x43C\x5\x92"+
-		"J\x2\x43C\x43D\b@\x1\x2\x43D\x7F\x3\x2\x2\x2\x43E\x43F\a,\x2\x2\x43F\x440"+
-		"\a\x1F\x2\x2\x440\x441\ah\x2\x2\x441\x442\a\x8D\x2\x2\x442\x443\x5\xB4"+
-		"[\x2\x443\x444\a\xE0\x2\x2\x444\x445\x5\xB4[\x2\x445\x446\a\xE1\x2\x2"+
-		"\x446\x447\b\x41\x1\x2\x447\x81\x3\x2\x2\x2\x448\x449\a@\x2\x2\x449\x44B"+
-		"\a\xEC\x2\x2\x44A\x44C\a\t\x2\x2\x44B\x44A\x3\x2\x2\x2\x44B\x44C\x3\x2"+
-		"\x2\x2\x44C\x44D\x3\x2\x2\x2\x44D\x44E\x5\x84\x43\x2\x44E\x453\b\x42\x1"+
-		"\x2\x44F\x450\a\xD4\x2\x2\x450\x451\x5\x92J\x2\x451\x452\b\x42\x1\x2\x452"+
-		"\x454\x3\x2\x2\x2\x453\x44F\x3\x2\x2\x2\x453\x454\x3\x2\x2\x2\x454\x83"+
-		"\x3\x2\x2\x2\x455\x457\t\x2\x2\x2\x456\x458\x5\xB6\\\x2\x457\x456\x3\x2"+
-		"\x2\x2\x457\x458\x3\x2\x2\x2\x458\x459\x3\x2\x2\x2\x459\x46E\b\x43\x1"+
-		"\x2\x45A\x45B\t\n\x2\x2\x45B\x46E\b\x43\x1\x2\x45C\x45D\t\x4\x2\x2\x45D"+
-		"\x46E\b\x43\x1\x2\x45E\x45F\t\v\x2\x2\x45F\x46E\b\x43\x1\x2\x460\x461"+
-		"\t\a\x2\x2\x461\x46E\b\x43\x1\x2\x462\x463\t\b\x2\x2\x463\x46E\b\x43\x1"+
-		"\x2\x464\x465\a?\x2\x2\x465\x46E\b\x43\x1\x2\x466\x467\t\t\x2\x2\x467"+
-		"\x46E\b\x43\x1\x2\x468\x46A\a\xCD\x2\x2\x469\x46B\x5\xB6\\\x2\x46A\x469"+
-		"\x3\x2\x2\x2\x46A\x46B\x3\x2\x2\x2\x46B\x46C\x3\x2\x2\x2\x46C\x46E\b\x43"+
-		"\x1\x2\x46D\x455\x3\x2\x2\x2\x46D\x45A\x3\x2\x2\x2\x46D\x45C\x3\x2\x2"+
-		"\x2\x46D\x45E\x3\x2\x2\x2\x46D\x460\x3\x2\x2\x2\x46D\x462\x3\x2\x2\x2"+
-		"\x46D\x464\x3\x2\x2\x2\x46D\x466\x3\x2\x2\x2\x46D\x468\x3\x2\x2\x2\x46E"+
-		"\x85\x3\x2\x2\x2\x46F\x470\t\f\x2\x2\x470\x471\x5\x92J\x2\x471\x472\b"+
-		"\x44\x1\x2\x472\x87\x3\x2\x2\x2\x473\x474\x5\x8A\x46\x2\x474\x47B\b\x45"+
-		"\x1\x2\x475\x476\a\x8E\x2\x2\x476\x477\x5\x8A\x46\x2\x477\x478\b\x45\x1"+
-		"\x2\x478\x47A\x3\x2\x2\x2\x479\x475\x3\x2\x2\x2\x47A\x47D\x3\x2\x2\x2"+
-		"\x47B\x479\x3\x2\x2\x2\x47B\x47C\x3\x2\x2\x2\x47C\x89\x3\x2\x2\x2\x47D"+
-		"\x47B\x3\x2\x2\x2\x47E\x47F\x5\x8CG\x2\x47F\x486\b\x46\x1\x2\x480\x481"+
-		"\a\b\x2\x2\x481\x482\x5\x8CG\x2\x482\x483\b\x46\x1\x2\x483\x485\x3\x2"+
-		"\x2\x2\x484\x480\x3\x2\x2\x2\x485\x488\x3\x2\x2\x2\x486\x484\x3\x2\x2"+
-		"\x2\x486\x487\x3\x2\x2\x2\x487\x8B\x3\x2\x2\x2\x488\x486\x3\x2\x2\x2\x489"+
-		"\x48A\a\x85\x2\x2\x48A\x48B\x5\x8CG\x2\x48B\x48C\bG\x1\x2\x48C\x491\x3"+
-		"\x2\x2\x2\x48D\x48E\x5\x8EH\x2\x48E\x48F\bG\x1\x2\x48F\x491\x3\x2\x2\x2"+
-		"\x490\x489\x3\x2\x2\x2\x490\x48D\x3\x2\x2\x2\x491\x8D\x3\x2\x2\x2\x492"+
-		"\x493\x5\xA0Q\x2\x493\x494\bH\x1\x2\x494\x49B\x3\x2\x2\x2\x495\x496\a"+
-		"\xE0\x2\x2\x496\x497\x5\x88\x45\x2\x497\x498\a\xE1\x2\x2\x498\x499\bH"+
-		"\x1\x2\x499\x49B\x3\x2\x2\x2\x49A\x492\x3\x2\x2\x2\x49A\x495\x3\x2\x2"+
-		"\x2\x49B\x8F\x3\x2\x2\x2\x49C\x49D\x5\x92J\x2\x49D\x4A4\bI\x1\x2\x49E"+
-		"\x49F\a\xE4\x2\x2\x49F\x4A0\x5\x92J\x2\x4A0\x4A1\bI\x1\x2\x4A1\x4A3\x3"+
-		"\x2\x2\x2\x4A2\x49E\x3\x2\x2\x2\x4A3\x4A6\x3\x2\x2\x2\x4A4\x4A2\x3\x2"+
-		"\x2\x2\x4A4\x4A5\x3\x2\x2\x2\x4A5\x91\x3\x2\x2\x2\x4A6\x4A4\x3\x2\x2\x2"+
-		"\x4A7\x4A8\x5\x94K\x2\x4A8\x4A9\bJ\x1\x2\x4A9\x93\x3\x2\x2\x2\x4AA\x4AB"+
-		"\x5\x96L\x2\x4AB\x4B7\bK\x1\x2\x4AC\x4AD\a\xDB\x2\x2\x4AD\x4B1\bK\x1\x2"+
-		"\x4AE\x4AF\a\xDC\x2\x2\x4AF\x4B1\bK\x1\x2\x4B0\x4AC\x3\x2\x2\x2\x4B0\x4AE"+
-		"\x3\x2\x2\x2\x4B1\x4B2\x3\x2\x2\x2\x4B2\x4B3\x5\x96L\x2\x4B3\x4B4\bK\x1"+
-		"\x2\x4B4\x4B6\x3\x2\x2\x2\x4B5\x4B0\x3\x2\x2\x2\x4B6\x4B9\x3\x2\x2\x2"+
-		"\x4B7\x4B5\x3\x2\x2\x2\x4B7\x4B8\x3\x2\x2\x2\x4B8\x95\x3\x2\x2\x2\x4B9"+
-		"\x4B7\x3\x2\x2\x2\x4BA\x4BB\x5\x98M\x2\x4BB\x4C9\bL\x1\x2\x4BC\x4BD\a"+
-		"\xDD\x2\x2\x4BD\x4C3\bL\x1\x2\x4BE\x4BF\a\xDE\x2\x2\x4BF\x4C3\bL\x1\x2"+
-		"\x4C0\x4C1\t\r\x2\x2\x4C1\x4C3\bL\x1\x2\x4C2\x4BC\x3\x2\x2\x2\x4C2\x4BE"+
-		"\x3\x2\x2\x2\x4C2\x4C0\x3\x2\x2\x2\x4C3\x4C4\x3\x2\x2\x2\x4C4\x4C5\x5"+
-		"\x98M\x2\x4C5\x4C6\bL\x1\x2\x4C6\x4C8\x3\x2\x2\x2\x4C7\x4C2\x3\x2\x2\x2"+
-		"\x4C8\x4CB\x3\x2\x2\x2\x4C9\x4C7\x3\x2\x2\x2\x4C9\x4CA\x3\x2\x2\x2\x4CA"+
-		"\x97\x3\x2\x2\x2\x4CB\x4C9\x3\x2\x2\x2\x4CC\x4CD\a\xDC\x2\x2\x4CD\x4CE"+
-		"\x5\x98M\x2\x4CE\x4CF\bM\x1\x2\x4CF\x4D8\x3\x2\x2\x2\x4D0\x4D1\a\xDB\x2"+
-		"\x2\x4D1\x4D2\x5\x98M\x2\x4D2\x4D3\bM\x1\x2\x4D3\x4D8\x3\x2\x2\x2\x4D4"+
-		"\x4D5\x5\x9AN\x2\x4D5\x4D6\bM\x1\x2\x4D6\x4D8\x3\x2\x2\x2\x4D7\x4CC\x3"+
-		"\x2\x2\x2\x4D7\x4D0\x3\x2\x2\x2\x4D7\x4D4\x3\x2\x2\x2\x4D8\x99\x3\x2\x2"+
-		"\x2\x4D9\x4DA\x5\x9CO\x2\x4DA\x4DB\bN\x1\x2\x4DB\x4E2\x3\x2\x2\x2\x4DC"+
-		"\x4DD\a\xE0\x2\x2\x4DD\x4DE\x5\x92J\x2\x4DE\x4DF\a\xE1\x2\x2\x4DF\x4E0"+
-		"\bN\x1\x2\x4E0\x4E2\x3\x2\x2\x2\x4E1\x4D9\x3\x2\x2\x2\x4E1\x4DC\x3\x2"+
-		"\x2\x2\x4E2\x9B\x3\x2\x2\x2\x4E3\x4E4\x5\x9EP\x2\x4E4\x4E5\bO\x1\x2\x4E5"+
-		"\x53A\x3\x2\x2\x2\x4E6\x4E7\a\xEC\x2\x2\x4E7\x53A\bO\x1\x2\x4E8\x4E9\x5"+
-		"\xA2R\x2\x4E9\x4EA\bO\x1\x2\x4EA\x53A\x3\x2\x2\x2\x4EB\x4EC\x5\xA8U\x2"+
-		"\x4EC\x4ED\bO\x1\x2\x4ED\x53A\x3\x2\x2\x2\x4EE\x4EF\a\xB0\x2\x2\x4EF\x4F0"+
-		"\a\xE7\x2\x2\x4F0\x53A\bO\x1\x2\x4F1\x4F2\a\x32\x2\x2\x4F2\x4F3\a\xE0"+
-		"\x2\x2\x4F3\x4F4\a\xE1\x2\x2\x4F4\x4FE\bO\x1\x2\x4F5\x4F6\a_\x2\x2\x4F6"+
-		"\x4F7\a\xE0\x2\x2\x4F7\x4F8\a\xE1\x2\x2\x4F8\x4FE\bO\x1\x2\x4F9\x4FA\a"+
-		"`\x2\x2\x4FA\x4FB\a\xE0\x2\x2\x4FB\x4FC\a\xE1\x2\x2\x4FC\x4FE\bO\x1\x2"+
-		"\x4FD\x4F1\x3\x2\x2\x2\x4FD\x4F5\x3\x2\x2\x2\x4FD\x4F9\x3\x2\x2\x2\x4FE"+
-		"\x53A\x3\x2\x2\x2\x4FF\x500\x5\xAAV\x2\x500\x501\a\xE0\x2\x2\x501\x502"+
-		"\x5\x92J\x2\x502\x503\a\xE1\x2\x2\x503\x504\bO\x1\x2\x504\x53A\x3\x2\x2"+
-		"\x2\x505\x506\x5\xACW\x2\x506\x507\a\xE0\x2\x2\x507\x508\x5\x92J\x2\x508"+
-		"\x509\a\xE4\x2\x2\x509\x50A\x5\x92J\x2\x50A\x50B\a\xE1\x2\x2\x50B\x50C"+
-		"\bO\x1\x2\x50C\x53A\x3\x2\x2\x2\x50D\x50E\x5\xAEX\x2\x50E\x50F\a\xE0\x2"+
-		"\x2\x50F\x510\x5\x92J\x2\x510\x511\a\xE4\x2\x2\x511\x512\x5\x92J\x2\x512"+
-		"\x513\a\xE4\x2\x2\x513\x514\x5\x92J\x2\x514\x515\a\xE1\x2\x2\x515\x516"+
-		"\bO\x1\x2\x516\x53A\x3\x2\x2\x2\x517\x518\x5\xB0Y\x2\x518\x519\a\xE0\x2"+
-		"\x2\x519\x51A\x5\x90I\x2\x51A\x51B\a\xE1\x2\x2\x51B\x51C\bO\x1\x2\x51C"+
-		"\x53A\x3\x2\x2\x2\x51D\x51E\x5\xB4[\x2\x51E\x51F\a\xE5\x2\x2\x51F\x520"+
-		"\aL\x2\x2\x520\x521\bO\x1\x2\x521\x53A\x3\x2\x2\x2\x522\x523\x5\xB4[\x2"+
-		"\x523\x524\a\xE5\x2\x2\x524\x525\a\xA2\x2\x2\x525\x526\bO\x1\x2\x526\x53A"+
-		"\x3\x2\x2\x2\x527\x528\x5\xB4[\x2\x528\x529\a\xE5\x2\x2\x529\x52A\aO\x2"+
-		"\x2\x52A\x52B\bO\x1\x2\x52B\x53A\x3\x2\x2\x2\x52C\x52D\x5\xB4[\x2\x52D"+
-		"\x52E\a\xE5\x2\x2\x52E\x52F\x5\xB4[\x2\x52F\x530\bO\x1\x2\x530\x53A\x3"+
-		"\x2\x2\x2\x531\x532\x5\xB4[\x2\x532\x533\a\xE5\x2\x2\x533\x534\x5\xB4"+
-		"[\x2\x534\x535\a\xE2\x2\x2\x535\x536\x5\x92J\x2\x536\x537\a\xE3\x2\x2"+
-		"\x537\x538\bO\x1\x2\x538\x53A\x3\x2\x2\x2\x539\x4E3\x3\x2\x2\x2\x539\x4E6"+
-		"\x3\x2\x2\x2\x539\x4E8\x3\x2\x2\x2\x539\x4EB\x3\x2\x2\x2\x539\x4EE\x3"+
-		"\x2\x2\x2\x539\x4FD\x3\x2\x2\x2\x539\x4FF\x3\x2\x2\x2\x539\x505\x3\x2"+
-		"\x2\x2\x539\x50D\x3\x2\x2\x2\x539\x517\x3\x2\x2\x2\x539\x51D\x3\x2\x2"+
-		"\x2\x539\x522\x3\x2\x2\x2\x539\x527\x3\x2\x2\x2\x539\x52C\x3\x2\x2\x2"+
-		"\x539\x531\x3\x2\x2\x2\x53A\x9D\x3\x2\x2\x2\x53B\x53C\a\xE8\x2\x2\x53C"+
-		"\x557\bP\x1\x2\x53D\x53E\a\xEB\x2\x2\x53E\x557\bP\x1\x2\x53F\x540\a\xEA"+
-		"\x2\x2\x540\x557\bP\x1\x2\x541\x542\a\xE9\x2\x2\x542\x557\bP\x1\x2\x543"+
-		"\x544\a\x61\x2\x2\x544\x545\a\xE8\x2\x2\x545\x557\bP\x1\x2\x546\x547\a"+
-		"\xC3\x2\x2\x547\x557\bP\x1\x2\x548\x549\aT\x2\x2\x549\x557\bP\x1\x2\x54A"+
-		"\x54B\a\x88\x2\x2\x54B\x557\bP\x1\x2\x54C\x54D\a^\x2\x2\x54D\x557\bP\x1"+
-		"\x2\x54E\x54F\a/\x2\x2\x54F\x557\bP\x1\x2\x550\x551\a\xC1\x2\x2\x551\x557"+
-		"\bP\x1\x2\x552\x553\a\x86\x2\x2\x553\x557\bP\x1\x2\x554\x555\a\xC9\x2"+
-		"\x2\x555\x557\bP\x1\x2\x556\x53B\x3\x2\x2\x2\x556\x53D\x3\x2\x2\x2\x556"+
-		"\x53F\x3\x2\x2\x2\x556\x541\x3\x2\x2\x2\x556\x543\x3\x2\x2\x2\x556\x546"+
-		"\x3\x2\x2\x2\x556\x548\x3\x2\x2\x2\x556\x54A\x3\x2\x2\x2\x556\x54C\x3"+
-		"\x2\x2\x2\x556\x54E\x3\x2\x2\x2\x556\x550\x3\x2\x2\x2\x556\x552\x3\x2"+
-		"\x2\x2\x556\x554\x3\x2\x2\x2\x557\x9F\x3\x2\x2\x2\x558\x559\x5\x92J\x2"+
-		"\x559\x55A\x5\xB2Z\x2\x55A\x55B\x5\x92J\x2\x55B\x55C\bQ\x1\x2\x55C\x561"+
-		"\x3\x2\x2\x2\x55D\x55E\x5\x92J\x2\x55E\x55F\bQ\x1\x2\x55F\x561\x3\x2\x2"+
-		"\x2\x560\x558\x3\x2\x2\x2\x560\x55D\x3\x2\x2\x2\x561\xA1\x3\x2\x2\x2\x562"+
-		"\x566\a\x19\x2\x2\x563\x564\x5\xA4S\x2\x564\x565\bR\x1\x2\x565\x567\x3"+
-		"\x2\x2\x2\x566\x563\x3\x2\x2\x2\x567\x568\x3\x2\x2\x2\x568\x566\x3\x2"+
-		"\x2\x2\x568\x569\x3\x2\x2\x2\x569\x56D\x3\x2\x2\x2\x56A\x56B\x5\xA6T\x2"+
-		"\x56B\x56C\bR\x1\x2\x56C\x56E\x3\x2\x2\x2\x56D\x56A\x3\x2\x2\x2\x56D\x56E"+
-		"\x3\x2\x2\x2\x56E\x56F\x3\x2\x2\x2\x56F\x570\aJ\x2\x2\x570\x571\bR\x1"+
-		"\x2\x571\xA3\x3\x2\x2\x2\x572\x573\a\xD1\x2\x2\x573\x574\x5\x88\x45\x2"+
-		"\x574\x575\a\xBD\x2\x2\x575\x576\x5\x92J\x2\x576\x577\bS\x1\x2\x577\xA5"+
-		"\x3\x2\x2\x2\x578\x579\aI\x2\x2\x579\x57A\x5\x92J\x2\x57A\x57B\bT\x1\x2"+
-		"\x57B\xA7\x3\x2\x2\x2\x57C\x57D\a\x64\x2\x2\x57D\x57E\a\xE0\x2\x2\x57E"+
-		"\x57F\x5\x88\x45\x2\x57F\x580\a\xE4\x2\x2\x580\x581\x5\x92J\x2\x581\x582"+
-		"\a\xE4\x2\x2\x582\x583\x5\x92J\x2\x583\x584\a\xE1\x2\x2\x584\x585\bU\x1"+
-		"\x2\x585\xA9\x3\x2\x2\x2\x586\x587\a:\x2\x2\x587\x5D7\bV\x1\x2\x588\x589"+
-		"\a\x7F\x2\x2\x589\x5D7\bV\x1\x2\x58A\x58B\a\xD3\x2\x2\x58B\x5D7\bV\x1"+
-		"\x2\x58C\x58D\a\x3\x2\x2\x58D\x5D7\bV\x1\x2\x58E\x58F\aX\x2\x2\x58F\x5D7"+
-		"\bV\x1\x2\x590\x591\as\x2\x2\x591\x5D7\bV\x1\x2\x592\x593\aq\x2\x2\x593"+
-		"\x5D7\bV\x1\x2\x594\x595\a\xC7\x2\x2\x595\x5D7\bV\x1\x2\x596\x597\a\xAA"+
-		"\x2\x2\x597\x5D7\bV\x1\x2\x598\x599\ax\x2\x2\x599\x5D7\bV\x1\x2\x59A\x59B"+
-		"\a\xA3\x2\x2\x59B\x5D7\bV\x1\x2\x59C\x59D\a\xC2\x2\x2\x59D\x5D7\bV\x1"+
-		"\x2\x59E\x59F\a\xD0\x2\x2\x59F\x5D7\bV\x1\x2\x5A0\x5A1\a\x95\x2\x2\x5A1"+
-		"\x5D7\bV\x1\x2\x5A2\x5A3\a\x62\x2\x2\x5A3\x5D7\bV\x1\x2\x5A4\x5A5\a}\x2"+
-		"\x2\x5A5\x5D7\bV\x1\x2\x5A6\x5A7\a\xA7\x2\x2\x5A7\x5D7\bV\x1\x2\x5A8\x5A9"+
-		"\a\xCF\x2\x2\x5A9\x5D7\bV\x1\x2\x5AA\x5AB\a;\x2\x2\x5AB\x5D7\bV\x1\x2"+
-		"\x5AC\x5AD\a<\x2\x2\x5AD\x5D7\bV\x1\x2\x5AE\x5AF\aQ\x2\x2\x5AF\x5D7\b"+
-		"V\x1\x2\x5B0\x5B1\a\xB3\x2\x2\x5B1\x5D7\bV\x1\x2\x5B2\x5B3\av\x2\x2\x5B3"+
-		"\x5D7\bV\x1\x2\x5B4\x5B5\a\xAB\x2\x2\x5B5\x5D7\bV\x1\x2\x5B6\x5B7\a*\x2"+
-		"\x2\x5B7\x5D7\bV\x1\x2\x5B8\x5B9\a\xBA\x2\x2\x5B9\x5D7\bV\x1\x2\x5BA\x5BB"+
-		"\a\xAC\x2\x2\x5BB\x5D7\bV\x1\x2\x5BC\x5BD\a+\x2\x2\x5BD\x5D7\bV\x1\x2"+
-		"\x5BE\x5BF\a\xBB\x2\x2\x5BF\x5D7\bV\x1\x2\x5C0\x5C1\a\f\x2\x2\x5C1\x5D7"+
-		"\bV\x1\x2\x5C2\x5C3\a\x4\x2\x2\x5C3\x5D7\bV\x1\x2\x5C4\x5C5\a\xE\x2\x2"+
-		"\x5C5\x5D7\bV\x1\x2\x5C6\x5C7\a\x1B\x2\x2\x5C7\x5D7\bV\x1\x2\x5C8\x5C9"+
-		"\a\v\x2\x2\x5C9\x5D7\bV\x1\x2\x5CA\x5CB\a\xC4\x2\x2\x5CB\x5D7\bV\x1\x2"+
-		"\x5CC\x5CD\a\x9F\x2\x2\x5CD\x5D7\bV\x1\x2\x5CE\x5CF\aV\x2\x2\x5CF\x5D7"+
-		"\bV\x1\x2\x5D0\x5D1\a\xCC\x2\x2\x5D1\x5D7\bV\x1\x2\x5D2\x5D3\a\xB9\x2"+
-		"\x2\x5D3\x5D7\bV\x1\x2\x5D4\x5D5\a\x96\x2\x2\x5D5\x5D7\bV\x1\x2\x5D6\x586"+
-		"\x3\x2\x2\x2\x5D6\x588\x3\x2\x2\x2\x5D6\x58A\x3\x2\x2\x2\x5D6\x58C\x3"+
-		"\x2\x2\x2\x5D6\x58E\x3\x2\x2\x2\x5D6\x590\x3\x2\x2\x2\x5D6\x592\x3\x2"+
-		"\x2\x2\x5D6\x594\x3\x2\x2\x2\x5D6\x596\x3\x2\x2\x2\x5D6\x598\x3\x2\x2"+
-		"\x2\x5D6\x59A\x3\x2\x2\x2\x5D6\x59C\x3\x2\x2\x2\x5D6\x59E\x3\x2\x2\x2"+
-		"\x5D6\x5A0\x3\x2\x2\x2\x5D6\x5A2\x3\x2\x2\x2\x5D6\x5A4\x3\x2\x2\x2\x5D6"+
-		"\x5A6\x3\x2\x2\x2\x5D6\x5A8\x3\x2\x2\x2\x5D6\x5AA\x3\x2\x2\x2\x5D6\x5AC"+
-		"\x3\x2\x2\x2\x5D6\x5AE\x3\x2\x2\x2\x5D6\x5B0\x3\x2\x2\x2\x5D6\x5B2\x3"+
-		"\x2\x2\x2\x5D6\x5B4\x3\x2\x2\x2\x5D6\x5B6\x3\x2\x2\x2\x5D6\x5B8\x3\x2"+
-		"\x2\x2\x5D6\x5BA\x3\x2\x2\x2\x5D6\x5BC\x3\x2\x2\x2\x5D6\x5BE\x3\x2\x2"+
-		"\x2\x5D6\x5C0\x3\x2\x2\x2\x5D6\x5C2\x3\x2\x2\x2\x5D6\x5C4\x3\x2\x2\x2"+
-		"\x5D6\x5C6\x3\x2\x2\x2\x5D6\x5C8\x3\x2\x2\x2\x5D6\x5CA\x3\x2\x2\x2\x5D6"+
-		"\x5CC\x3\x2\x2\x2\x5D6\x5CE\x3\x2\x2\x2\x5D6\x5D0\x3\x2\x2\x2\x5D6\x5D2"+
-		"\x3\x2\x2\x2\x5D6\x5D4\x3\x2\x2\x2\x5D7\xAB\x3\x2\x2\x2\x5D8\x5D9\ar\x2"+
-		"\x2\x5D9\x601\bW\x1\x2\x5DA\x5DB\a\xA0\x2\x2\x5DB\x601\bW\x1\x2\x5DC\x5DD"+
-		"\a&\x2\x2\x5DD\x601\bW\x1\x2\x5DE\x5DF\a\\\x2\x2\x5DF\x601\bW\x1\x2\x5E0"+
-		"\x5E1\a\x37\x2\x2\x5E1\x601\bW\x1\x2\x5E2\x5E3\t\xE\x2\x2\x5E3\x601\b"+
-		"W\x1\x2\x5E4\x5E5\a)\x2\x2\x5E5\x601\bW\x1\x2\x5E6\x5E7\a\xB7\x2\x2\x5E7"+
-		"\x601\bW\x1\x2\x5E8\x5E9\a\x1C\x2\x2\x5E9\x601\bW\x1\x2\x5EA\x5EB\a\x9A"+
-		"\x2\x2\x5EB\x601\bW\x1\x2\x5EC\x5ED\av\x2\x2\x5ED\x601\bW\x1\x2\x5EE\x5EF"+
-		"\a\x91\x2\x2\x5EF\x601\bW\x1\x2\x5F0\x5F1\ay\x2\x2\x5F1\x601\bW\x1\x2"+
-		"\x5F2\x5F3\a{\x2\x2\x5F3\x601\bW\x1\x2\x5F4\x5F5\a\xA1\x2\x2\x5F5\x601"+
-		"\bW\x1\x2\x5F6\x5F7\a\xB4\x2\x2\x5F7\x601\bW\x1\x2\x5F8\x5F9\aK\x2\x2"+
-		"\x5F9\x601\bW\x1\x2\x5FA\x5FB\a\x35\x2\x2\x5FB\x601\bW\x1\x2\x5FC\x5FD"+
-		"\a\x36\x2\x2\x5FD\x601\bW\x1\x2\x5FE\x5FF\a\xF\x2\x2\x5FF\x601\bW\x1\x2"+
-		"\x600\x5D8\x3\x2\x2\x2\x600\x5DA\x3\x2\x2\x2\x600\x5DC\x3\x2\x2\x2\x600"+
-		"\x5DE\x3\x2\x2\x2\x600\x5E0\x3\x2\x2\x2\x600\x5E2\x3\x2\x2\x2\x600\x5E4"+
-		"\x3\x2\x2\x2\x600\x5E6\x3\x2\x2\x2\x600\x5E8\x3\x2\x2\x2\x600\x5EA\x3"+
-		"\x2\x2\x2\x600\x5EC\x3\x2\x2\x2\x600\x5EE\x3\x2\x2\x2\x600\x5F0\x3\x2"+
-		"\x2\x2\x600\x5F2\x3\x2\x2\x2\x600\x5F4\x3\x2\x2\x2\x600\x5F6\x3\x2\x2"+
-		"\x2\x600\x5F8\x3\x2\x2\x2\x600\x5FA\x3\x2\x2\x2\x600\x5FC\x3\x2\x2\x2"+
-		"\x600\x5FE\x3\x2\x2\x2\x601\xAD\x3\x2\x2\x2\x602\x603\a\x38\x2\x2\x603"+
-		"\x613\bX\x1\x2\x604\x605\a\x33\x2\x2\x605\x613\bX\x1\x2\x606\x607\a\x34"+
-		"\x2\x2\x607\x613\bX\x1\x2\x608\x609\a\x9D\x2\x2\x609\x613\bX\x1\x2\x60A"+
-		"\x60B\a\xB7\x2\x2\x60B\x613\bX\x1\x2\x60C\x60D\a\x1C\x2\x2\x60D\x613\b"+
-		"X\x1\x2\x60E\x60F\aj\x2\x2\x60F\x613\bX\x1\x2\x610\x611\a\x9A\x2\x2\x611"+
-		"\x613\bX\x1\x2\x612\x602\x3\x2\x2\x2\x612\x604\x3\x2\x2\x2\x612\x606\x3"+
-		"\x2\x2\x2\x612\x608\x3\x2\x2\x2\x612\x60A\x3\x2\x2\x2\x612\x60C\x3\x2"+
-		"\x2\x2\x612\x60E\x3\x2\x2\x2\x612\x610\x3\x2\x2\x2\x613\xAF\x3\x2\x2\x2"+
-		"\x614\x615\a&\x2\x2\x615\x616\bY\x1\x2\x616\xB1\x3\x2\x2\x2\x617\x618"+
-		"\a\xD4\x2\x2\x618\x624\bZ\x1\x2\x619\x61A\t\xF\x2\x2\x61A\x624\bZ\x1\x2"+
-		"\x61B\x61C\a\xD8\x2\x2\x61C\x624\bZ\x1\x2\x61D\x61E\a\xD7\x2\x2\x61E\x624"+
-		"\bZ\x1\x2\x61F\x620\a\xDA\x2\x2\x620\x624\bZ\x1\x2\x621\x622\a\xD9\x2"+
-		"\x2\x622\x624\bZ\x1\x2\x623\x617\x3\x2\x2\x2\x623\x619\x3\x2\x2\x2\x623"+
-		"\x61B\x3\x2\x2\x2\x623\x61D\x3\x2\x2\x2\x623\x61F\x3\x2\x2\x2\x623\x621"+
-		"\x3\x2\x2\x2\x624\xB3\x3\x2\x2\x2\x625\x626\a\xEF\x2\x2\x626\x62C\b[\x1"+
-		"\x2\x627\x628\a\xED\x2\x2\x628\x62C\b[\x1\x2\x629\x62A\a\xEE\x2\x2\x62A"+
-		"\x62C\b[\x1\x2\x62B\x625\x3\x2\x2\x2\x62B\x627\x3\x2\x2\x2\x62B\x629\x3"+
-		"\x2\x2\x2\x62C\xB5\x3\x2\x2\x2\x62D\x62E\a\xE0\x2\x2\x62E\x62F\a\xEB\x2"+
-		"\x2\x62F\x630\a\xE1\x2\x2\x630\x631\b\\\x1\x2\x631\xB7\x3\x2\x2\x2`\xBC"+
-		"\xBE\x17D\x180\x186\x18D\x196\x199\x1A5\x1AD\x1B6\x1C4\x1D5\x1DC\x1E8"+
-		"\x206\x20D\x211\x224\x233\x248\x24F\x253\x25A\x260\x26A\x275\x27A\x280"+
-		"\x286\x28D\x290\x297\x29B\x2B3\x2C3\x2CD\x2D3\x2DE\x2EC\x2F7\x30A\x317"+
-		"\x319\x33E\x351\x35F\x373\x37A\x37F\x386\x38F\x395\x3B0\x3CA\x3CE\x3EC"+
-		"\x3F1\x3F9\x401\x409\x411\x419\x421\x429\x431\x439\x44B\x453\x457\x46A"+
-		"\x46D\x47B\x486\x490\x49A\x4A4\x4B0\x4B7\x4C2\x4C9\x4D7\x4E1\x4FD\x539"+
-		"\x556\x560\x568\x56D\x5D6\x600\x612\x623\x62B";
+		"\x252\x5\xB4[\x2\x238\x239\a\xB8\x2\x2\x239\x23A\x5\xB4[\x2\x23A\x241"+
+		"\b\xF\x1\x2\x23B\x23C\a\xE3\x2\x2\x23C\x23D\x5\xB4[\x2\x23D\x23E\b\xF"+
+		"\x1\x2\x23E\x240\x3\x2\x2\x2\x23F\x23B\x3\x2\x2\x2\x240\x243\x3\x2\x2"+
+		"\x2\x241\x23F\x3\x2\x2\x2\x241\x242\x3\x2\x2\x2\x242\x244\x3\x2\x2\x2"+
+		"\x243\x241\x3\x2\x2\x2\x244\x245\b\xF\x1\x2\x245\x253\x3\x2\x2\x2\x246"+
+		"\x247\a\xB8\x2\x2\x247\x248\a\xE6\x2\x2\x248\x253\b\xF\x1\x2\x249\x24A"+
+		"\a\xB0\x2\x2\x24A\x24B\a\xE5\x2\x2\x24B\x253\b\xF\x1\x2\x24C\x24D\a\xB0"+
+		"\x2\x2\x24D\x24E\a\xE6\x2\x2\x24E\x253\b\xF\x1\x2\x24F\x250\aU\x2\x2\x250"+
+		"\x251\a\xE6\x2\x2\x251\x253\b\xF\x1\x2\x252\x238\x3\x2\x2\x2\x252\x246"+
+		"\x3\x2\x2\x2\x252\x249\x3\x2\x2\x2\x252\x24C\x3\x2\x2\x2\x252\x24F\x3"+
+		"\x2\x2\x2\x253\x1D\x3\x2\x2\x2\x254\x259\a\xA4\x2\x2\x255\x256\a\xC0\x2"+
+		"\x2\x256\x257\x5\x92J\x2\x257\x258\b\x10\x1\x2\x258\x25A\x3\x2\x2\x2\x259"+
+		"\x255\x3\x2\x2\x2\x259\x25A\x3\x2\x2\x2\x25A\x25D\x3\x2\x2\x2\x25B\x25C"+
+		"\a\xCE\x2\x2\x25C\x25E\b\x10\x1\x2\x25D\x25B\x3\x2\x2\x2\x25D\x25E\x3"+
+		"\x2\x2\x2\x25E\x1F\x3\x2\x2\x2\x25F\x264\aY\x2\x2\x260\x261\a\xB8\x2\x2"+
+		"\x261\x262\x5\xB4[\x2\x262\x263\b\x11\x1\x2\x263\x265\x3\x2\x2\x2\x264"+
+		"\x260\x3\x2\x2\x2\x264\x265\x3\x2\x2\x2\x265\x26A\x3\x2\x2\x2\x266\x267"+
+		"\a\xC0\x2\x2\x267\x268\x5\x92J\x2\x268\x269\b\x11\x1\x2\x269\x26B\x3\x2"+
+		"\x2\x2\x26A\x266\x3\x2\x2\x2\x26A\x26B\x3\x2\x2\x2\x26B!\x3\x2\x2\x2\x26C"+
+		"\x274\a=\x2\x2\x26D\x26E\a\x8D\x2\x2\x26E\x275\b\x12\x1\x2\x26F\x270\a"+
+		"\x8B\x2\x2\x270\x275\b\x12\x1\x2\x271\x272\x5\x92J\x2\x272\x273\b\x12"+
+		"\x1\x2\x273\x275\x3\x2\x2\x2\x274\x26D\x3\x2\x2\x2\x274\x26F\x3\x2\x2"+
+		"\x2\x274\x271\x3\x2\x2\x2\x275#\x3\x2\x2\x2\x276\x277\a\x83\x2\x2\x277"+
+		"\x278\a\x8F\x2\x2\x278\x279\b\x13\x1\x2\x279%\x3\x2\x2\x2\x27A\x27B\a"+
+		"\xBE\x2\x2\x27B\x27C\b\x14\x1\x2\x27C\'\x3\x2\x2\x2\x27D\x27F\aG\x2\x2"+
+		"\x27E\x280\a\xB8\x2\x2\x27F\x27E\x3\x2\x2\x2\x27F\x280\x3\x2\x2\x2\x280"+
+		"\x284\x3\x2\x2\x2\x281\x282\a\x63\x2\x2\x282\x283\aO\x2\x2\x283\x285\b"+
+		"\x15\x1\x2\x284\x281\x3\x2\x2\x2\x284\x285\x3\x2\x2\x2\x285\x286\x3\x2"+
+		"\x2\x2\x286\x287\x5\xB4[\x2\x287\x28A\b\x15\x1\x2\x288\x289\a\xA9\x2\x2"+
+		"\x289\x28B\b\x15\x1\x2\x28A\x288\x3\x2\x2\x2\x28A\x28B\x3\x2\x2\x2\x28B"+
+		"\x290\x3\x2\x2\x2\x28C\x28D\ag\x2\x2\x28D\x28E\x5\xB4[\x2\x28E\x28F\b"+
+		"\x15\x1\x2\x28F\x291\x3\x2\x2\x2\x290\x28C\x3\x2\x2\x2\x290\x291\x3\x2"+
+		"\x2\x2\x291)\x3\x2\x2\x2\x292\x297\a\x6\x2\x2\x293\x294\aG\x2\x2\x294"+
+		"\x298\b\x16\x1\x2\x295\x296\a\xC5\x2\x2\x296\x298\b\x16\x1\x2\x297\x293"+
+		"\x3\x2\x2\x2\x297\x295\x3\x2\x2\x2\x298\x29A\x3\x2\x2\x2\x299\x29B\a\x8D"+
+		"\x2\x2\x29A\x299\x3\x2\x2\x2\x29A\x29B\x3\x2\x2\x2\x29B\x29C\x3\x2\x2"+
+		"\x2\x29C\x29D\x5\xB4[\x2\x29D\x29E\b\x16\x1\x2\x29E+\x3\x2\x2\x2\x29F"+
+		"\x2A1\a\x9B\x2\x2\x2A0\x2A2\a\xB8\x2\x2\x2A1\x2A0\x3\x2\x2\x2\x2A1\x2A2"+
+		"\x3\x2\x2\x2\x2A2\x2A3\x3\x2\x2\x2\x2A3\x2A5\x5\xB4[\x2\x2A4\x2A6\a\xC0"+
+		"\x2\x2\x2A5\x2A4\x3\x2\x2\x2\x2A5\x2A6\x3\x2\x2\x2\x2A6\x2A7\x3\x2\x2"+
+		"\x2\x2A7\x2A8\x5\xB4[\x2\x2A8\x2A9\b\x17\x1\x2\x2A9-\x3\x2\x2\x2\x2AA"+
+		"\x2AB\a\x5\x2\x2\x2AB\x2AC\a(\x2\x2\x2AC\x2AD\a\"\x2\x2\x2AD\x2AE\x5\xB4"+
+		"[\x2\x2AE\x2AF\a\xD4\x2\x2\x2AF\x2B0\x5\x92J\x2\x2B0\x2B1\b\x18\x1\x2"+
+		"\x2B1/\x3\x2\x2\x2\x2B2\x2B3\a\a\x2\x2\x2B3\x2B4\a\xB8\x2\x2\x2B4\x2B5"+
+		"\x5\xB4[\x2\x2B5\x2B6\a\x5\x2\x2\x2B6\x2B7\a\"\x2\x2\x2B7\x2B8\x5\xB4"+
+		"[\x2\x2B8\x2BD\a\t\x2\x2\x2B9\x2BA\a\xE5\x2\x2\x2BA\x2BE\b\x19\x1\x2\x2BB"+
+		"\x2BC\a\xE6\x2\x2\x2BC\x2BE\b\x19\x1\x2\x2BD\x2B9\x3\x2\x2\x2\x2BD\x2BB"+
+		"\x3\x2\x2\x2\x2BE\x2BF\x3\x2\x2\x2\x2BF\x2C0\b\x19\x1\x2\x2C0\x31\x3\x2"+
+		"\x2\x2\x2C1\x2C2\a\a\x2\x2\x2C2\x2C3\a\xB8\x2\x2\x2C3\x2C4\x5\xB4[\x2"+
+		"\x2C4\x2C5\a\x5\x2\x2\x2C5\x2C6\a$\x2\x2\x2C6\x2C7\b\x1A\x1\x2\x2C7\x2C8"+
+		"\x5\xB4[\x2\x2C8\x2CD\a\t\x2\x2\x2C9\x2CA\a\xE5\x2\x2\x2CA\x2CE\b\x1A"+
+		"\x1\x2\x2CB\x2CC\a\xE6\x2\x2\x2CC\x2CE\b\x1A\x1\x2\x2CD\x2C9\x3\x2\x2"+
+		"\x2\x2CD\x2CB\x3\x2\x2\x2\x2CE\x2CF\x3\x2\x2\x2\x2CF\x2DD\b\x1A\x1\x2"+
+		"\x2D0\x2D1\a\xE2\x2\x2\x2D1\x2D2\x5\xB4[\x2\x2D2\x2D7\a\t\x2\x2\x2D3\x2D4"+
+		"\a\xE5\x2\x2\x2D4\x2D8\b\x1A\x1\x2\x2D5\x2D6\a\xE6\x2\x2\x2D6\x2D8\b\x1A"+
+		"\x1\x2\x2D7\x2D3\x3\x2\x2\x2\x2D7\x2D5\x3\x2\x2\x2\x2D8\x2D9\x3\x2\x2"+
+		"\x2\x2D9\x2DA\b\x1A\x1\x2\x2DA\x2DC\x3\x2\x2\x2\x2DB\x2D0\x3\x2\x2\x2"+
+		"\x2DC\x2DF\x3\x2\x2\x2\x2DD\x2DB\x3\x2\x2\x2\x2DD\x2DE\x3\x2\x2\x2\x2DE"+
+		"\x33\x3\x2\x2\x2\x2DF\x2DD\x3\x2\x2\x2\x2E0\x2E1\a\a\x2\x2\x2E1\x2E2\a"+
+		"\xB8\x2\x2\x2E2\x2E3\x5\xB4[\x2\x2E3\x2E4\a\x9A\x2\x2\x2E4\x2E8\a\"\x2"+
+		"\x2\x2E5\x2E6\a\x63\x2\x2\x2E6\x2E7\aO\x2\x2\x2E7\x2E9\b\x1B\x1\x2\x2E8"+
+		"\x2E5\x3\x2\x2\x2\x2E8\x2E9\x3\x2\x2\x2\x2E9\x2EA\x3\x2\x2\x2\x2EA\x2EB"+
+		"\x5\xB4[\x2\x2EB\x2EC\b\x1B\x1\x2\x2EC\x35\x3\x2\x2\x2\x2ED\x2EE\a\xAE"+
+		"\x2\x2\x2EE\x2EF\x5\xB4[\x2\x2EF\x2F0\b\x1C\x1\x2\x2F0\x37\x3\x2\x2\x2"+
+		"\x2F1\x2F6\a\xB0\x2\x2\x2F2\x2F3\a\xE5\x2\x2\x2F3\x2F7\b\x1D\x1\x2\x2F4"+
+		"\x2F5\a\xE6\x2\x2\x2F5\x2F7\b\x1D\x1\x2\x2F6\x2F2\x3\x2\x2\x2\x2F6\x2F4"+
+		"\x3\x2\x2\x2\x2F7\x39\x3\x2\x2\x2\x2F8\x2F9\a\xB1\x2\x2\x2F9\x2FA\x5\x92"+
+		"J\x2\x2FA\x2FB\b\x1E\x1\x2\x2FB;\x3\x2\x2\x2\x2FC\x2FD\aP\x2\x2\x2FD\x301"+
+		"\b\x1F\x1\x2\x2FE\x2FF\x5\x92J\x2\x2FF\x300\b\x1F\x1\x2\x300\x302\x3\x2"+
+		"\x2\x2\x301\x2FE\x3\x2\x2\x2\x301\x302\x3\x2\x2\x2\x302=\x3\x2\x2\x2\x303"+
+		"\x304\a\x94\x2\x2\x304\x305\x5\x92J\x2\x305\x306\b \x1\x2\x306?\x3\x2"+
+		"\x2\x2\x307\x308\a\x30\x2\x2\x308\x309\x5\x92J\x2\x309\x30A\a\xE2\x2\x2"+
+		"\x30A\x30B\x5\x92J\x2\x30B\x30C\b!\x1\x2\x30C\x41\x3\x2\x2\x2\x30D\x30E"+
+		"\a \x2\x2\x30E\x30F\x5\x92J\x2\x30F\x314\b\"\x1\x2\x310\x311\a\xE2\x2"+
+		"\x2\x311\x312\x5\x92J\x2\x312\x313\b\"\x1\x2\x313\x315\x3\x2\x2\x2\x314"+
+		"\x310\x3\x2\x2\x2\x314\x315\x3\x2\x2\x2\x315\x43\x3\x2\x2\x2\x316\x317"+
+		"\a\xA5\x2\x2\x317\x318\x5\x92J\x2\x318\x319\a\xE2\x2\x2\x319\x323\x5\x92"+
+		"J\x2\x31A\x321\a\xE2\x2\x2\x31B\x31C\a-\x2\x2\x31C\x322\b#\x1\x2\x31D"+
+		"\x31E\a\x90\x2\x2\x31E\x322\b#\x1\x2\x31F\x320\ai\x2\x2\x320\x322\b#\x1"+
+		"\x2\x321\x31B\x3\x2\x2\x2\x321\x31D\x3\x2\x2\x2\x321\x31F\x3\x2\x2\x2"+
+		"\x322\x324\x3\x2\x2\x2\x323\x31A\x3\x2\x2\x2\x323\x324\x3\x2\x2\x2\x324"+
+		"\x325\x3\x2\x2\x2\x325\x326\b#\x1\x2\x326\x45\x3\x2\x2\x2\x327\x328\a"+
+		"\xA6\x2\x2\x328\x329\x5\x92J\x2\x329\x32A\b$\x1\x2\x32AG\x3\x2\x2\x2\x32B"+
+		"\x32C\a\x81\x2\x2\x32C\x32D\x5\xB4[\x2\x32D\x32E\b%\x1\x2\x32EI\x3\x2"+
+		"\x2\x2\x32F\x330\a\x80\x2\x2\x330\x331\x5\xB4[\x2\x331\x332\b&\x1\x2\x332"+
+		"K\x3\x2\x2\x2\x333\x334\a\x16\x2\x2\x334\x335\x5\x92J\x2\x335\x336\b\'"+
+		"\x1\x2\x336M\x3\x2\x2\x2\x337\x338\a\x66\x2\x2\x338\x339\x5\x92J\x2\x339"+
+		"\x33A\b(\x1\x2\x33AO\x3\x2\x2\x2\x33B\x33C\aS\x2\x2\x33C\x33D\x5\x92J"+
+		"\x2\x33D\x33E\b)\x1\x2\x33EQ\x3\x2\x2\x2\x33F\x340\a\xAD\x2\x2\x340\x341"+
+		"\x5\x92J\x2\x341\x342\b*\x1\x2\x342S\x3\x2\x2\x2\x343\x344\a[\x2\x2\x344"+
+		"\x348\b+\x1\x2\x345\x346\x5\x92J\x2\x346\x347\b+\x1\x2\x347\x349\x3\x2"+
+		"\x2\x2\x348\x345\x3\x2\x2\x2\x348\x349\x3\x2\x2\x2\x349U\x3\x2\x2\x2\x34A"+
+		"\x34B\at\x2\x2\x34B\x34C\x5\x92J\x2\x34C\x34D\b,\x1\x2\x34DW\x3\x2\x2"+
+		"\x2\x34E\x34F\aj\x2\x2\x34F\x350\ao\x2\x2\x350\x351\x5\xB4[\x2\x351\x352"+
+		"\b-\x1\x2\x352\x353\a\xE0\x2\x2\x353\x354\x5\xB4[\x2\x354\x35B\b-\x1\x2"+
+		"\x355\x356\a\xE2\x2\x2\x356\x357\x5\xB4[\x2\x357\x358\b-\x1\x2\x358\x35A"+
+		"\x3\x2\x2\x2\x359\x355\x3\x2\x2\x2\x35A\x35D\x3\x2\x2\x2\x35B\x359\x3"+
+		"\x2\x2\x2\x35B\x35C\x3\x2\x2\x2\x35C\x35E\x3\x2\x2\x2\x35D\x35B\x3\x2"+
+		"\x2\x2\x35E\x35F\a\xE1\x2\x2\x35F\x360\a\xCA\x2\x2\x360\x361\a\xE0\x2"+
+		"\x2\x361\x362\x5\x92J\x2\x362\x369\b-\x1\x2\x363\x364\a\xE2\x2\x2\x364"+
+		"\x365\x5\x92J\x2\x365\x366\b-\x1\x2\x366\x368\x3\x2\x2\x2\x367\x363\x3"+
+		"\x2\x2\x2\x368\x36B\x3\x2\x2\x2\x369\x367\x3\x2\x2\x2\x369\x36A\x3\x2"+
+		"\x2\x2\x36A\x36C\x3\x2\x2\x2\x36B\x369\x3\x2\x2\x2\x36C\x36D\a\xE1\x2"+
+		"\x2\x36DY\x3\x2\x2\x2\x36E\x36F\a,\x2\x2\x36F\x370\a\xB8\x2\x2\x370\x371"+
+		"\x5\xB4[\x2\x371\x372\b.\x1\x2\x372\x373\a\xE0\x2\x2\x373\x374\x5\xB4"+
+		"[\x2\x374\x375\x5\x66\x34\x2\x375\x37D\b.\x1\x2\x376\x377\a\xE2\x2\x2"+
+		"\x377\x378\x5\xB4[\x2\x378\x379\x5\x66\x34\x2\x379\x37A\b.\x1\x2\x37A"+
+		"\x37C\x3\x2\x2\x2\x37B\x376\x3\x2\x2\x2\x37C\x37F\x3\x2\x2\x2\x37D\x37B"+
+		"\x3\x2\x2\x2\x37D\x37E\x3\x2\x2\x2\x37E\x380\x3\x2\x2\x2\x37F\x37D\x3"+
+		"\x2\x2\x2\x380\x381\a\xE1\x2\x2\x381[\x3\x2\x2\x2\x382\x384\a\x9C\x2\x2"+
+		"\x383\x385\a\xB8\x2\x2\x384\x383\x3\x2\x2\x2\x384\x385\x3\x2\x2\x2\x385"+
+		"\x386\x3\x2\x2\x2\x386\x387\x5\xB4[\x2\x387\x389\b/\x1\x2\x388\x38A\a"+
+		"\x17\x2\x2\x389\x388\x3\x2\x2\x2\x389\x38A\x3\x2\x2\x2\x38A\x38B\x3\x2"+
+		"\x2\x2\x38B\x38C\x5\xB4[\x2\x38C\x390\b/\x1\x2\x38D\x391\a\n\x2\x2\x38E"+
+		"\x38F\a\x42\x2\x2\x38F\x391\b/\x1\x2\x390\x38D\x3\x2\x2\x2\x390\x38E\x3"+
+		"\x2\x2\x2\x390\x391\x3\x2\x2\x2\x391\x392\x3\x2\x2\x2\x392\x39F\b/\x1"+
+		"\x2\x393\x394\a\xE2\x2\x2\x394\x395\x5\xB4[\x2\x395\x399\b/\x1\x2\x396"+
+		"\x39A\a\n\x2\x2\x397\x398\a\x42\x2\x2\x398\x39A\b/\x1\x2\x399\x396\x3"+
+		"\x2\x2\x2\x399\x397\x3\x2\x2\x2\x399\x39A\x3\x2\x2\x2\x39A\x39B\x3\x2"+
+		"\x2\x2\x39B\x39C\b/\x1\x2\x39C\x39E\x3\x2\x2\x2\x39D\x393\x3\x2\x2\x2"+
+		"\x39E\x3A1\x3\x2\x2\x2\x39F\x39D\x3\x2\x2\x2\x39F\x3A0\x3\x2\x2\x2\x3A0"+
+		"]\x3\x2\x2\x2\x3A1\x39F\x3\x2\x2\x2\x3A2\x3A3\a,\x2\x2\x3A3\x3A4\aH\x2"+
+		"\x2\x3A4\x3A5\a\xB8\x2\x2\x3A5\x3A6\x5\xB4[\x2\x3A6\x3A7\x5\x1C\xF\x2"+
+		"\x3A7\x3A8\b\x30\x1\x2\x3A8_\x3\x2\x2\x2\x3A9\x3AA\a\x9E\x2\x2\x3AA\x3AB"+
+		"\x5\x92J\x2\x3AB\x3AC\b\x31\x1\x2\x3AC\x61\x3\x2\x2\x2\x3AD\x3AE\a#\x2"+
+		"\x2\x3AE\x3AF\x5\xB4[\x2\x3AF\x3B0\b\x32\x1\x2\x3B0\x63\x3\x2\x2\x2\x3B1"+
+		"\x3B2\a\x41\x2\x2\x3B2\x3B3\x5\xB4[\x2\x3B3\x3B4\b\x33\x1\x2\x3B4\x65"+
+		"\x3\x2\x2\x2\x3B5\x3B6\t\x2\x2\x2\x3B6\x3BA\b\x34\x1\x2\x3B7\x3B8\x5\xB6"+
+		"\\\x2\x3B8\x3B9\b\x34\x1\x2\x3B9\x3BB\x3\x2\x2\x2\x3BA\x3B7\x3\x2\x2\x2"+
+		"\x3BA\x3BB\x3\x2\x2\x2\x3BB\x3D5\x3\x2\x2\x2\x3BC\x3BD\t\x3\x2\x2\x3BD"+
+		"\x3D5\b\x34\x1\x2\x3BE\x3BF\t\x4\x2\x2\x3BF\x3D5\b\x34\x1\x2\x3C0\x3C1"+
+		"\a\xAF\x2\x2\x3C1\x3D5\b\x34\x1\x2\x3C2\x3C3\t\x5\x2\x2\x3C3\x3D5\b\x34"+
+		"\x1\x2\x3C4\x3C5\t\x6\x2\x2\x3C5\x3D5\b\x34\x1\x2\x3C6\x3C7\a\x97\x2\x2"+
+		"\x3C7\x3D5\b\x34\x1\x2\x3C8\x3C9\t\a\x2\x2\x3C9\x3D5\b\x34\x1\x2\x3CA"+
+		"\x3CB\t\b\x2\x2\x3CB\x3D5\b\x34\x1\x2\x3CC\x3CD\a?\x2\x2\x3CD\x3D5\b\x34"+
+		"\x1\x2\x3CE\x3CF\t\t\x2\x2\x3CF\x3D5\b\x34\x1\x2\x3D0\x3D1\a\xCD\x2\x2"+
+		"\x3D1\x3D2\x5\xB6\\\x2\x3D2\x3D3\b\x34\x1\x2\x3D3\x3D5\x3\x2\x2\x2\x3D4"+
+		"\x3B5\x3\x2\x2\x2\x3D4\x3BC\x3\x2\x2\x2\x3D4\x3BE\x3\x2\x2\x2\x3D4\x3C0"+
+		"\x3\x2\x2\x2\x3D4\x3C2\x3\x2\x2\x2\x3D4\x3C4\x3\x2\x2\x2\x3D4\x3C6\x3"+
+		"\x2\x2\x2\x3D4\x3C8\x3\x2\x2\x2\x3D4\x3CA\x3\x2\x2\x2\x3D4\x3CC\x3\x2"+
+		"\x2\x2\x3D4\x3CE\x3\x2\x2\x2\x3D4\x3D0\x3\x2\x2\x2\x3D5g\x3\x2\x2\x2\x3D6"+
+		"\x3D8\az\x2\x2\x3D7\x3D9\a\xD4\x2\x2\x3D8\x3D7\x3\x2\x2\x2\x3D8\x3D9\x3"+
+		"\x2\x2\x2\x3D9\x3DA\x3\x2\x2\x2\x3DA\x3DB\x5\x92J\x2\x3DB\x3DC\b\x35\x1"+
+		"\x2\x3DCi\x3\x2\x2\x2\x3DD\x3DE\a\xA8\x2\x2\x3DE\x3DF\a\xEA\x2\x2\x3DF"+
+		"\x3E0\a\xD4\x2\x2\x3E0\x3E1\x5\x92J\x2\x3E1\x3E2\b\x36\x1\x2\x3E2\x3F7"+
+		"\x3\x2\x2\x2\x3E3\x3E4\a\xA8\x2\x2\x3E4\x3E5\x5\xB4[\x2\x3E5\x3E6\a\xE3"+
+		"\x2\x2\x3E6\x3E7\x5\xB4[\x2\x3E7\x3E8\a\xD4\x2\x2\x3E8\x3E9\x5\x92J\x2"+
+		"\x3E9\x3EA\b\x36\x1\x2\x3EA\x3F7\x3\x2\x2\x2\x3EB\x3EC\a\xA8\x2\x2\x3EC"+
+		"\x3ED\x5\xB4[\x2\x3ED\x3EE\a\xE3\x2\x2\x3EE\x3EF\x5\xB4[\x2\x3EF\x3F0"+
+		"\a\xE0\x2\x2\x3F0\x3F1\x5\x92J\x2\x3F1\x3F2\a\xE1\x2\x2\x3F2\x3F3\a\xD4"+
+		"\x2\x2\x3F3\x3F4\x5\x92J\x2\x3F4\x3F5\b\x36\x1\x2\x3F5\x3F7\x3\x2\x2\x2"+
+		"\x3F6\x3DD\x3\x2\x2\x2\x3F6\x3E3\x3\x2\x2\x2\x3F6\x3EB\x3\x2\x2\x2\x3F7"+
+		"k\x3\x2\x2\x2\x3F8\x3F9\a\xA8\x2\x2\x3F9\x3FB\a.\x2\x2\x3FA\x3FC\a\xD4"+
+		"\x2\x2\x3FB\x3FA\x3\x2\x2\x2\x3FB\x3FC\x3\x2\x2\x2\x3FC\x3FD\x3\x2\x2"+
+		"\x2\x3FD\x3FE\x5\x92J\x2\x3FE\x3FF\b\x37\x1\x2\x3FFm\x3\x2\x2\x2\x400"+
+		"\x401\a\xA8\x2\x2\x401\x403\a>\x2\x2\x402\x404\a\xD4\x2\x2\x403\x402\x3"+
+		"\x2\x2\x2\x403\x404\x3\x2\x2\x2\x404\x405\x3\x2\x2\x2\x405\x406\x5\x92"+
+		"J\x2\x406\x407\b\x38\x1\x2\x407o\x3\x2\x2\x2\x408\x409\a\xA8\x2\x2\x409"+
+		"\x40B\a!\x2\x2\x40A\x40C\a\xD4\x2\x2\x40B\x40A\x3\x2\x2\x2\x40B\x40C\x3"+
+		"\x2\x2\x2\x40C\x40D\x3\x2\x2\x2\x40D\x40E\x5\x92J\x2\x40E\x40F\b\x39\x1"+
+		"\x2\x40Fq\x3\x2\x2\x2\x410\x411\a\xA8\x2\x2\x411\x413\a\x92\x2\x2\x412"+
+		"\x414\a\xD4\x2\x2\x413\x412\x3\x2\x2\x2\x413\x414\x3\x2\x2\x2\x414\x415"+
+		"\x3\x2\x2\x2\x415\x416\x5\x92J\x2\x416\x417\b:\x1\x2\x417s\x3\x2\x2\x2"+
+		"\x418\x419\a\xA8\x2\x2\x419\x41B\a\x12\x2\x2\x41A\x41C\a\xD4\x2\x2\x41B"+
+		"\x41A\x3\x2\x2\x2\x41B\x41C\x3\x2\x2\x2\x41C\x41D\x3\x2\x2\x2\x41D\x41E"+
+		"\x5\x92J\x2\x41E\x41F\b;\x1\x2\x41Fu\x3\x2\x2\x2\x420\x421\a\xA8\x2\x2"+
+		"\x421\x423\a%\x2\x2\x422\x424\a\xD4\x2\x2\x423\x422\x3\x2\x2\x2\x423\x424"+
+		"\x3\x2\x2\x2\x424\x425\x3\x2\x2\x2\x425\x426\x5\x92J\x2\x426\x427\b<\x1"+
+		"\x2\x427w\x3\x2\x2\x2\x428\x429\a\xA8\x2\x2\x429\x42B\a\'\x2\x2\x42A\x42C"+
+		"\a\xD4\x2\x2\x42B\x42A\x3\x2\x2\x2\x42B\x42C\x3\x2\x2\x2\x42C\x42D\x3"+
+		"\x2\x2\x2\x42D\x42E\x5\x92J\x2\x42E\x42F\b=\x1\x2\x42Fy\x3\x2\x2\x2\x430"+
+		"\x431\a\xA8\x2\x2\x431\x433\a|\x2\x2\x432\x434\a\xD4\x2\x2\x433\x432\x3"+
+		"\x2\x2\x2\x433\x434\x3\x2\x2\x2\x434\x435\x3\x2\x2\x2\x435\x436\x5\x92"+
+		"J\x2\x436\x437\b>\x1\x2\x437{\x3\x2\x2\x2\x438\x439\a\xA8\x2\x2\x439\x43B"+
+		"\a\x43\x2\x2\x43A\x43C\a\xD4\x2\x2\x43B\x43A\x3\x2\x2\x2\x43B\x43C\x3"+
+		"\x2\x2\x2\x43C\x43D\x3\x2\x2\x2\x43D\x43E\x5\x92J\x2\x43E\x43F\b?\x1\x2"+
+		"\x43F}\x3\x2\x2\x2\x440\x441\a\xA8\x2\x2\x441\x443\a\x93\x2\x2\x442\x444"+
+		"\a\xD4\x2\x2\x443\x442\x3\x2\x2\x2\x443\x444\x3\x2\x2\x2\x444\x445\x3"+
+		"\x2\x2\x2\x445\x446\x5\x92J\x2\x446\x447\b@\x1\x2\x447\x7F\x3\x2\x2\x2"+
+		"\x448\x449\a,\x2\x2\x449\x44A\a\x1F\x2\x2\x44A\x44B\ah\x2\x2\x44B\x44C"+
+		"\a\x8D\x2\x2\x44C\x44D\x5\xB4[\x2\x44D\x44E\a\xE0\x2\x2\x44E\x44F\x5\xB4"+
+		"[\x2\x44F\x450\a\xE1\x2\x2\x450\x451\b\x41\x1\x2\x451\x81\x3\x2\x2\x2"+
+		"\x452\x453\a@\x2\x2\x453\x455\a\xEA\x2\x2\x454\x456\a\t\x2\x2\x455\x454"+
+		"\x3\x2\x2\x2\x455\x456\x3\x2\x2\x2\x456\x457\x3\x2\x2\x2\x457\x458\x5"+
+		"\x84\x43\x2\x458\x45D\b\x42\x1\x2\x459\x45A\a\xD4\x2\x2\x45A\x45B\x5\x92"+
+		"J\x2\x45B\x45C\b\x42\x1\x2\x45C\x45E\x3\x2\x2\x2\x45D\x459\x3\x2\x2\x2"+
+		"\x45D\x45E\x3\x2\x2\x2\x45E\x83\x3\x2\x2\x2\x45F\x461\t\x2\x2\x2\x460"+
+		"\x462\x5\xB6\\\x2\x461\x460\x3\x2\x2\x2\x461\x462\x3\x2\x2\x2\x462\x463"+
+		"\x3\x2\x2\x2\x463\x478\b\x43\x1\x2\x464\x465\t\n\x2\x2\x465\x478\b\x43"+
+		"\x1\x2\x466\x467\t\x4\x2\x2\x467\x478\b\x43\x1\x2\x468\x469\t\v\x2\x2"+
+		"\x469\x478\b\x43\x1\x2\x46A\x46B\t\a\x2\x2\x46B\x478\b\x43\x1\x2\x46C"+
+		"\x46D\t\b\x2\x2\x46D\x478\b\x43\x1\x2\x46E\x46F\a?\x2\x2\x46F\x478\b\x43"+
+		"\x1\x2\x470\x471\t\t\x2\x2\x471\x478\b\x43\x1\x2\x472\x474\a\xCD\x2\x2"+
+		"\x473\x475\x5\xB6\\\x2\x474\x473\x3\x2\x2\x2\x474\x475\x3\x2\x2\x2\x475"+
+		"\x476\x3\x2\x2\x2\x476\x478\b\x43\x1\x2\x477\x45F\x3\x2\x2\x2\x477\x464"+
+		"\x3\x2\x2\x2\x477\x466\x3\x2\x2\x2\x477\x468\x3\x2\x2\x2\x477\x46A\x3"+
+		"\x2\x2\x2\x477\x46C\x3\x2\x2\x2\x477\x46E\x3\x2\x2\x2\x477\x470\x3\x2"+
+		"\x2\x2\x477\x472\x3\x2\x2\x2\x478\x85\x3\x2\x2\x2\x479\x47A\t\f\x2\x2"+
+		"\x47A\x47B\x5\x92J\x2\x47B\x47C\b\x44\x1\x2\x47C\x87\x3\x2\x2\x2\x47D"+
+		"\x47E\x5\x8A\x46\x2\x47E\x485\b\x45\x1\x2\x47F\x480\a\x8E\x2\x2\x480\x481"+
+		"\x5\x8A\x46\x2\x481\x482\b\x45\x1\x2\x482\x484\x3\x2\x2\x2\x483\x47F\x3"+
+		"\x2\x2\x2\x484\x487\x3\x2\x2\x2\x485\x483\x3\x2\x2\x2\x485\x486\x3\x2"+
+		"\x2\x2\x486\x89\x3\x2\x2\x2\x487\x485\x3\x2\x2\x2\x488\x489\x5\x8CG\x2"+
+		"\x489\x490\b\x46\x1\x2\x48A\x48B\a\b\x2\x2\x48B\x48C\x5\x8CG\x2\x48C\x48D"+
+		"\b\x46\x1\x2\x48D\x48F\x3\x2\x2\x2\x48E\x48A\x3\x2\x2\x2\x48F\x492\x3"+
+		"\x2\x2\x2\x490\x48E\x3\x2\x2\x2\x490\x491\x3\x2\x2\x2\x491\x8B\x3\x2\x2"+
+		"\x2\x492\x490\x3\x2\x2\x2\x493\x494\a\x85\x2\x2\x494\x495\x5\x8CG\x2\x495"+
+		"\x496\bG\x1\x2\x496\x49B\x3\x2\x2\x2\x497\x498\x5\x8EH\x2\x498\x499\b"+
+		"G\x1\x2\x499\x49B\x3\x2\x2\x2\x49A\x493\x3\x2\x2\x2\x49A\x497\x3\x2\x2"+
+		"\x2\x49B\x8D\x3\x2\x2\x2\x49C\x49D\x5\xA0Q\x2\x49D\x49E\bH\x1\x2\x49E"+
+		"\x4A5\x3\x2\x2\x2\x49F\x4A0\a\xE0\x2\x2\x4A0\x4A1\x5\x88\x45\x2\x4A1\x4A2"+
+		"\a\xE1\x2\x2\x4A2\x4A3\bH\x1\x2\x4A3\x4A5\x3\x2\x2\x2\x4A4\x49C\x3\x2"+
+		"\x2\x2\x4A4\x49F\x3\x2\x2\x2\x4A5\x8F\x3\x2\x2\x2\x4A6\x4A7\x5\x92J\x2"+
+		"\x4A7\x4AE\bI\x1\x2\x4A8\x4A9\a\xE2\x2\x2\x4A9\x4AA\x5\x92J\x2\x4AA\x4AB"+
+		"\bI\x1\x2\x4AB\x4AD\x3\x2\x2\x2\x4AC\x4A8\x3\x2\x2\x2\x4AD\x4B0\x3\x2"+
+		"\x2\x2\x4AE\x4AC\x3\x2\x2\x2\x4AE\x4AF\x3\x2\x2\x2\x4AF\x91\x3\x2\x2\x2"+
+		"\x4B0\x4AE\x3\x2\x2\x2\x4B1\x4B2\x5\x94K\x2\x4B2\x4B3\bJ\x1\x2\x4B3\x93"+
+		"\x3\x2\x2\x2\x4B4\x4B5\x5\x96L\x2\x4B5\x4C1\bK\x1\x2\x4B6\x4B7\a\xDB\x2"+
+		"\x2\x4B7\x4BB\bK\x1\x2\x4B8\x4B9\a\xDC\x2\x2\x4B9\x4BB\bK\x1\x2\x4BA\x4B6"+
+		"\x3\x2\x2\x2\x4BA\x4B8\x3\x2\x2\x2\x4BB\x4BC\x3\x2\x2\x2\x4BC\x4BD\x5"+
+		"\x96L\x2\x4BD\x4BE\bK\x1\x2\x4BE\x4C0\x3\x2\x2\x2\x4BF\x4BA\x3\x2\x2\x2"+
+		"\x4C0\x4C3\x3\x2\x2\x2\x4C1\x4BF\x3\x2\x2\x2\x4C1\x4C2\x3\x2\x2\x2\x4C2"+
+		"\x95\x3\x2\x2\x2\x4C3\x4C1\x3\x2\x2\x2\x4C4\x4C5\x5\x98M\x2\x4C5\x4D3"+
+		"\bL\x1\x2\x4C6\x4C7\a\xDD\x2\x2\x4C7\x4CD\bL\x1\x2\x4C8\x4C9\a\xDE\x2"+
+		"\x2\x4C9\x4CD\bL\x1\x2\x4CA\x4CB\t\r\x2\x2\x4CB\x4CD\bL\x1\x2\x4CC\x4C6"+
+		"\x3\x2\x2\x2\x4CC\x4C8\x3\x2\x2\x2\x4CC\x4CA\x3\x2\x2\x2\x4CD\x4CE\x3"+
+		"\x2\x2\x2\x4CE\x4CF\x5\x98M\x2\x4CF\x4D0\bL\x1\x2\x4D0\x4D2\x3\x2\x2\x2"+
+		"\x4D1\x4CC\x3\x2\x2\x2\x4D2\x4D5\x3\x2\x2\x2\x4D3\x4D1\x3\x2\x2\x2\x4D3"+
+		"\x4D4\x3\x2\x2\x2\x4D4\x97\x3\x2\x2\x2\x4D5\x4D3\x3\x2\x2\x2\x4D6\x4D7"+
+		"\a\xDC\x2\x2\x4D7\x4D8\x5\x98M\x2\x4D8\x4D9\bM\x1\x2\x4D9\x4E2\x3\x2\x2"+
+		"\x2\x4DA\x4DB\a\xDB\x2\x2\x4DB\x4DC\x5\x98M\x2\x4DC\x4DD\bM\x1\x2\x4DD"+
+		"\x4E2\x3\x2\x2\x2\x4DE\x4DF\x5\x9AN\x2\x4DF\x4E0\bM\x1\x2\x4E0\x4E2\x3"+
+		"\x2\x2\x2\x4E1\x4D6\x3\x2\x2\x2\x4E1\x4DA\x3\x2\x2\x2\x4E1\x4DE\x3\x2"+
+		"\x2\x2\x4E2\x99\x3\x2\x2\x2\x4E3\x4E4\x5\x9CO\x2\x4E4\x4E5\bN\x1\x2\x4E5"+
+		"\x4EC\x3\x2\x2\x2\x4E6\x4E7\a\xE0\x2\x2\x4E7\x4E8\x5\x92J\x2\x4E8\x4E9"+
+		"\a\xE1\x2\x2\x4E9\x4EA\bN\x1\x2\x4EA\x4EC\x3\x2\x2\x2\x4EB\x4E3\x3\x2"+
+		"\x2\x2\x4EB\x4E6\x3\x2\x2\x2\x4EC\x9B\x3\x2\x2\x2\x4ED\x4EE\x5\x9EP\x2"+
+		"\x4EE\x4EF\bO\x1\x2\x4EF\x544\x3\x2\x2\x2\x4F0\x4F1\a\xEA\x2\x2\x4F1\x544"+
+		"\bO\x1\x2\x4F2\x4F3\x5\xA2R\x2\x4F3\x4F4\bO\x1\x2\x4F4\x544\x3\x2\x2\x2"+
+		"\x4F5\x4F6\x5\xA8U\x2\x4F6\x4F7\bO\x1\x2\x4F7\x544\x3\x2\x2\x2\x4F8\x4F9"+
+		"\a\xB0\x2\x2\x4F9\x4FA\a\xE5\x2\x2\x4FA\x544\bO\x1\x2\x4FB\x4FC\a\x32"+
+		"\x2\x2\x4FC\x4FD\a\xE0\x2\x2\x4FD\x4FE\a\xE1\x2\x2\x4FE\x508\bO\x1\x2"+
+		"\x4FF\x500\a_\x2\x2\x500\x501\a\xE0\x2\x2\x501\x502\a\xE1\x2\x2\x502\x508"+
+		"\bO\x1\x2\x503\x504\a`\x2\x2\x504\x505\a\xE0\x2\x2\x505\x506\a\xE1\x2"+
+		"\x2\x506\x508\bO\x1\x2\x507\x4FB\x3\x2\x2\x2\x507\x4FF\x3\x2\x2\x2\x507"+
+		"\x503\x3\x2\x2\x2\x508\x544\x3\x2\x2\x2\x509\x50A\x5\xAAV\x2\x50A\x50B"+
+		"\a\xE0\x2\x2\x50B\x50C\x5\x92J\x2\x50C\x50D\a\xE1\x2\x2\x50D\x50E\bO\x1"+
+		"\x2\x50E\x544\x3\x2\x2\x2\x50F\x510\x5\xACW\x2\x510\x511\a\xE0\x2\x2\x511"+
+		"\x512\x5\x92J\x2\x512\x513\a\xE2\x2\x2\x513\x514\x5\x92J\x2\x514\x515"+
+		"\a\xE1\x2\x2\x515\x516\bO\x1\x2\x516\x544\x3\x2\x2\x2\x517\x518\x5\xAE"+
+		"X\x2\x518\x519\a\xE0\x2\x2\x519\x51A\x5\x92J\x2\x51A\x51B\a\xE2\x2\x2"+
+		"\x51B\x51C\x5\x92J\x2\x51C\x51D\a\xE2\x2\x2\x51D\x51E\x5\x92J\x2\x51E"+
+		"\x51F\a\xE1\x2\x2\x51F\x520\bO\x1\x2\x520\x544\x3\x2\x2\x2\x521\x522\x5"+
+		"\xB0Y\x2\x522\x523\a\xE0\x2\x2\x523\x524\x5\x90I\x2\x524\x525\a\xE1\x2"+
+		"\x2\x525\x526\bO\x1\x2\x526\x544\x3\x2\x2\x2\x527\x528\x5\xB4[\x2\x528"+
+		"\x529\a\xE3\x2\x2\x529\x52A\aL\x2\x2\x52A\x52B\bO\x1\x2\x52B\x544\x3\x2"+
+		"\x2\x2\x52C\x52D\x5\xB4[\x2\x52D\x52E\a\xE3\x2\x2\x52E\x52F\a\xA2\x2\x2"+
+		"\x52F\x530\bO\x1\x2\x530\x544\x3\x2\x2\x2\x531\x532\x5\xB4[\x2\x532\x533"+
+		"\a\xE3\x2\x2\x533\x534\aO\x2\x2\x534\x535\bO\x1\x2\x535\x544\x3\x2\x2"+
+		"\x2\x536\x537\x5\xB4[\x2\x537\x538\a\xE3\x2\x2\x538\x539\x5\xB4[\x2\x539"+
+		"\x53A\bO\x1\x2\x53A\x544\x3\x2\x2\x2\x53B\x53C\x5\xB4[\x2\x53C\x53D\a"+
+		"\xE3\x2\x2\x53D\x53E\x5\xB4[\x2\x53E\x53F\a\xE0\x2\x2\x53F\x540\x5\x92"+
+		"J\x2\x540\x541\a\xE1\x2\x2\x541\x542\bO\x1\x2\x542\x544\x3\x2\x2\x2\x543"+
+		"\x4ED\x3\x2\x2\x2\x543\x4F0\x3\x2\x2\x2\x543\x4F2\x3\x2\x2\x2\x543\x4F5"+
+		"\x3\x2\x2\x2\x543\x4F8\x3\x2\x2\x2\x543\x507\x3\x2\x2\x2\x543\x509\x3"+
+		"\x2\x2\x2\x543\x50F\x3\x2\x2\x2\x543\x517\x3\x2\x2\x2\x543\x521\x3\x2"+
+		"\x2\x2\x543\x527\x3\x2\x2\x2\x543\x52C\x3\x2\x2\x2\x543\x531\x3\x2\x2"+
+		"\x2\x543\x536\x3\x2\x2\x2\x543\x53B\x3\x2\x2\x2\x544\x9D\x3\x2\x2\x2\x545"+
+		"\x546\a\xE6\x2\x2\x546\x561\bP\x1\x2\x547\x548\a\xE9\x2\x2\x548\x561\b"+
+		"P\x1\x2\x549\x54A\a\xE8\x2\x2\x54A\x561\bP\x1\x2\x54B\x54C\a\xE7\x2\x2"+
+		"\x54C\x561\bP\x1\x2\x54D\x54E\a\x61\x2\x2\x54E\x54F\a\xE6\x2\x2\x54F\x561"+
+		"\bP\x1\x2\x550\x551\a\xC3\x2\x2\x551\x561\bP\x1\x2\x552\x553\aT\x2\x2"+
+		"\x553\x561\bP\x1\x2\x554\x555\a\x88\x2\x2\x555\x561\bP\x1\x2\x556\x557"+
+		"\a^\x2\x2\x557\x561\bP\x1\x2\x558\x559\a/\x2\x2\x559\x561\bP\x1\x2\x55A"+
+		"\x55B\a\xC1\x2\x2\x55B\x561\bP\x1\x2\x55C\x55D\a\x86\x2\x2\x55D\x561\b"+
+		"P\x1\x2\x55E\x55F\a\xC9\x2\x2\x55F\x561\bP\x1\x2\x560\x545\x3\x2\x2\x2"+
+		"\x560\x547\x3\x2\x2\x2\x560\x549\x3\x2\x2\x2\x560\x54B\x3\x2\x2\x2\x560"+
+		"\x54D\x3\x2\x2\x2\x560\x550\x3\x2\x2\x2\x560\x552\x3\x2\x2\x2\x560\x554"+
+		"\x3\x2\x2\x2\x560\x556\x3\x2\x2\x2\x560\x558\x3\x2\x2\x2\x560\x55A\x3"+
+		"\x2\x2\x2\x560\x55C\x3\x2\x2\x2\x560\x55E\x3\x2\x2\x2\x561\x9F\x3\x2\x2"+
+		"\x2\x562\x563\x5\x92J\x2\x563\x564\x5\xB2Z\x2\x564\x565\x5\x92J\x2\x565"+
+		"\x566\bQ\x1\x2\x566\x56B\x3\x2\x2\x2\x567\x568\x5\x92J\x2\x568\x569\b"+
+		"Q\x1\x2\x569\x56B\x3\x2\x2\x2\x56A\x562\x3\x2\x2\x2\x56A\x567\x3\x2\x2"+
+		"\x2\x56B\xA1\x3\x2\x2\x2\x56C\x570\a\x19\x2\x2\x56D\x56E\x5\xA4S\x2\x56E"+
+		"\x56F\bR\x1\x2\x56F\x571\x3\x2\x2\x2\x570\x56D\x3\x2\x2\x2\x571\x572\x3"+
+		"\x2\x2\x2\x572\x570\x3\x2\x2\x2\x572\x573\x3\x2\x2\x2\x573\x577\x3\x2"+
+		"\x2\x2\x574\x575\x5\xA6T\x2\x575\x576\bR\x1\x2\x576\x578\x3\x2\x2\x2\x577"+
+		"\x574\x3\x2\x2\x2\x577\x578\x3\x2\x2\x2\x578\x579\x3\x2\x2\x2\x579\x57A"+
+		"\aJ\x2\x2\x57A\x57B\bR\x1\x2\x57B\xA3\x3\x2\x2\x2\x57C\x57D\a\xD1\x2\x2"+
+		"\x57D\x57E\x5\x88\x45\x2\x57E\x57F\a\xBD\x2\x2\x57F\x580\x5\x92J\x2\x580"+
+		"\x581\bS\x1\x2\x581\xA5\x3\x2\x2\x2\x582\x583\aI\x2\x2\x583\x584\x5\x92"+
+		"J\x2\x584\x585\bT\x1\x2\x585\xA7\x3\x2\x2\x2\x586\x587\a\x64\x2\x2\x587"+
+		"\x588\a\xE0\x2\x2\x588\x589\x5\x88\x45\x2\x589\x58A\a\xE2\x2\x2\x58A\x58B"+
+		"\x5\x92J\x2\x58B\x58C\a\xE2\x2\x2\x58C\x58D\x5\x92J\x2\x58D\x58E\a\xE1"+
+		"\x2\x2\x58E\x58F\bU\x1\x2\x58F\xA9\x3\x2\x2\x2\x590\x591\a:\x2\x2\x591"+
+		"\x5E1\bV\x1\x2\x592\x593\a\x7F\x2\x2\x593\x5E1\bV\x1\x2\x594\x595\a\xD3"+
+		"\x2\x2\x595\x5E1\bV\x1\x2\x596\x597\a\x3\x2\x2\x597\x5E1\bV\x1\x2\x598"+
+		"\x599\aX\x2\x2\x599\x5E1\bV\x1\x2\x59A\x59B\as\x2\x2\x59B\x5E1\bV\x1\x2"+
+		"\x59C\x59D\aq\x2\x2\x59D\x5E1\bV\x1\x2\x59E\x59F\a\xC7\x2\x2\x59F\x5E1"+
+		"\bV\x1\x2\x5A0\x5A1\a\xAA\x2\x2\x5A1\x5E1\bV\x1\x2\x5A2\x5A3\ax\x2\x2"+
+		"\x5A3\x5E1\bV\x1\x2\x5A4\x5A5\a\xA3\x2\x2\x5A5\x5E1\bV\x1\x2\x5A6\x5A7"+
+		"\a\xC2\x2\x2\x5A7\x5E1\bV\x1\x2\x5A8\x5A9\a\xD0\x2\x2\x5A9\x5E1\bV\x1"+
+		"\x2\x5AA\x5AB\a\x95\x2\x2\x5AB\x5E1\bV\x1\x2\x5AC\x5AD\a\x62\x2\x2\x5AD"+
+		"\x5E1\bV\x1\x2\x5AE\x5AF\a}\x2\x2\x5AF\x5E1\bV\x1\x2\x5B0\x5B1\a\xA7\x2"+
+		"\x2\x5B1\x5E1\bV\x1\x2\x5B2\x5B3\a\xCF\x2\x2\x5B3\x5E1\bV\x1\x2\x5B4\x5B5"+
+		"\a;\x2\x2\x5B5\x5E1\bV\x1\x2\x5B6\x5B7\a<\x2\x2\x5B7\x5E1\bV\x1\x2\x5B8"+
+		"\x5B9\aQ\x2\x2\x5B9\x5E1\bV\x1\x2\x5BA\x5BB\a\xB3\x2\x2\x5BB\x5E1\bV\x1"+
+		"\x2\x5BC\x5BD\av\x2\x2\x5BD\x5E1\bV\x1\x2\x5BE\x5BF\a\xAB\x2\x2\x5BF\x5E1"+
+		"\bV\x1\x2\x5C0\x5C1\a*\x2\x2\x5C1\x5E1\bV\x1\x2\x5C2\x5C3\a\xBA\x2\x2"+
+		"\x5C3\x5E1\bV\x1\x2\x5C4\x5C5\a\xAC\x2\x2\x5C5\x5E1\bV\x1\x2\x5C6\x5C7"+
+		"\a+\x2\x2\x5C7\x5E1\bV\x1\x2\x5C8\x5C9\a\xBB\x2\x2\x5C9\x5E1\bV\x1\x2"+
+		"\x5CA\x5CB\a\f\x2\x2\x5CB\x5E1\bV\x1\x2\x5CC\x5CD\a\x4\x2\x2\x5CD\x5E1"+
+		"\bV\x1\x2\x5CE\x5CF\a\xE\x2\x2\x5CF\x5E1\bV\x1\x2\x5D0\x5D1\a\x1B\x2\x2"+
+		"\x5D1\x5E1\bV\x1\x2\x5D2\x5D3\a\v\x2\x2\x5D3\x5E1\bV\x1\x2\x5D4\x5D5\a"+
+		"\xC4\x2\x2\x5D5\x5E1\bV\x1\x2\x5D6\x5D7\a\x9F\x2\x2\x5D7\x5E1\bV\x1\x2"+
+		"\x5D8\x5D9\aV\x2\x2\x5D9\x5E1\bV\x1\x2\x5DA\x5DB\a\xCC\x2\x2\x5DB\x5E1"+
+		"\bV\x1\x2\x5DC\x5DD\a\xB9\x2\x2\x5DD\x5E1\bV\x1\x2\x5DE\x5DF\a\x96\x2"+
+		"\x2\x5DF\x5E1\bV\x1\x2\x5E0\x590\x3\x2\x2\x2\x5E0\x592\x3\x2\x2\x2\x5E0"+
+		"\x594\x3\x2\x2\x2\x5E0\x596\x3\x2\x2\x2\x5E0\x598\x3\x2\x2\x2\x5E0\x59A"+
+		"\x3\x2\x2\x2\x5E0\x59C\x3\x2\x2\x2\x5E0\x59E\x3\x2\x2\x2\x5E0\x5A0\x3"+
+		"\x2\x2\x2\x5E0\x5A2\x3\x2\x2\x2\x5E0\x5A4\x3\x2\x2\x2\x5E0\x5A6\x3\x2"+
+		"\x2\x2\x5E0\x5A8\x3\x2\x2\x2\x5E0\x5AA\x3\x2\x2\x2\x5E0\x5AC\x3\x2\x2"+
+		"\x2\x5E0\x5AE\x3\x2\x2\x2\x5E0\x5B0\x3\x2\x2\x2\x5E0\x5B2\x3\x2\x2\x2"+
+		"\x5E0\x5B4\x3\x2\x2\x2\x5E0\x5B6\x3\x2\x2\x2\x5E0\x5B8\x3\x2\x2\x2\x5E0"+
+		"\x5BA\x3\x2\x2\x2\x5E0\x5BC\x3\x2\x2\x2\x5E0\x5BE\x3\x2\x2\x2\x5E0\x5C0"+
+		"\x3\x2\x2\x2\x5E0\x5C2\x3\x2\x2\x2\x5E0\x5C4\x3\x2\x2\x2\x5E0\x5C6\x3"+
+		"\x2\x2\x2\x5E0\x5C8\x3\x2\x2\x2\x5E0\x5CA\x3\x2\x2\x2\x5E0\x5CC\x3\x2"+
+		"\x2\x2\x5E0\x5CE\x3\x2\x2\x2\x5E0\x5D0\x3\x2\x2\x2\x5E0\x5D2\x3\x2\x2"+
+		"\x2\x5E0\x5D4\x3\x2\x2\x2\x5E0\x5D6\x3\x2\x2\x2\x5E0\x5D8\x3\x2\x2\x2"+
+		"\x5E0\x5DA\x3\x2\x2\x2\x5E0\x5DC\x3\x2\x2\x2\x5E0\x5DE\x3\x2\x2\x2\x5E1"+
+		"\xAB\x3\x2\x2\x2\x5E2\x5E3\ar\x2\x2\x5E3\x60B\bW\x1\x2\x5E4\x5E5\a\xA0"+
+		"\x2\x2\x5E5\x60B\bW\x1\x2\x5E6\x5E7\a&\x2\x2\x5E7\x60B\bW\x1\x2\x5E8\x5E9"+
+		"\a\\\x2\x2\x5E9\x60B\bW\x1\x2\x5EA\x5EB\a\x37\x2\x2\x5EB\x60B\bW\x1\x2"+
+		"\x5EC\x5ED\t\xE\x2\x2\x5ED\x60B\bW\x1\x2\x5EE\x5EF\a)\x2\x2\x5EF\x60B"+
+		"\bW\x1\x2\x5F0\x5F1\a\xB7\x2\x2\x5F1\x60B\bW\x1\x2\x5F2\x5F3\a\x1C\x2"+
+		"\x2\x5F3\x60B\bW\x1\x2\x5F4\x5F5\a\x9A\x2\x2\x5F5\x60B\bW\x1\x2\x5F6\x5F7"+
+		"\av\x2\x2\x5F7\x60B\bW\x1\x2\x5F8\x5F9\a\x91\x2\x2\x5F9\x60B\bW\x1\x2"+
+		"\x5FA\x5FB\ay\x2\x2\x5FB\x60B\bW\x1\x2\x5FC\x5FD\a{\x2\x2\x5FD\x60B\b"+
+		"W\x1\x2\x5FE\x5FF\a\xA1\x2\x2\x5FF\x60B\bW\x1\x2\x600\x601\a\xB4\x2\x2"+
+		"\x601\x60B\bW\x1\x2\x602\x603\aK\x2\x2\x603\x60B\bW\x1\x2\x604\x605\a"+
+		"\x35\x2\x2\x605\x60B\bW\x1\x2\x606\x607\a\x36\x2\x2\x607\x60B\bW\x1\x2"+
+		"\x608\x609\a\xF\x2\x2\x609\x60B\bW\x1\x2\x60A\x5E2\x3\x2\x2\x2\x60A\x5E4"+
+		"\x3\x2\x2\x2\x60A\x5E6\x3\x2\x2\x2\x60A\x5E8\x3\x2\x2\x2\x60A\x5EA\x3"+
+		"\x2\x2\x2\x60A\x5EC\x3\x2\x2\x2\x60A\x5EE\x3\x2\x2\x2\x60A\x5F0\x3\x2"+
+		"\x2\x2\x60A\x5F2\x3\x2\x2\x2\x60A\x5F4\x3\x2\x2\x2\x60A\x5F6\x3\x2\x2"+
+		"\x2\x60A\x5F8\x3\x2\x2\x2\x60A\x5FA\x3\x2\x2\x2\x60A\x5FC\x3\x2\x2\x2"+
+		"\x60A\x5FE\x3\x2\x2\x2\x60A\x600\x3\x2\x2\x2\x60A\x602\x3\x2\x2\x2\x60A"+
+		"\x604\x3\x2\x2\x2\x60A\x606\x3\x2\x2\x2\x60A\x608\x3\x2\x2\x2\x60B\xAD"+
+		"\x3\x2\x2\x2\x60C\x60D\a\x38\x2\x2\x60D\x61D\bX\x1\x2\x60E\x60F\a\x33"+
+		"\x2\x2\x60F\x61D\bX\x1\x2\x610\x611\a\x34\x2\x2\x611\x61D\bX\x1\x2\x612"+
+		"\x613\a\x9D\x2\x2\x613\x61D\bX\x1\x2\x614\x615\a\xB7\x2\x2\x615\x61D\b"+
+		"X\x1\x2\x616\x617\a\x1C\x2\x2\x617\x61D\bX\x1\x2\x618\x619\aj\x2\x2\x619"+
+		"\x61D\bX\x1\x2\x61A\x61B\a\x9A\x2\x2\x61B\x61D\bX\x1\x2\x61C\x60C\x3\x2"+
+		"\x2\x2\x61C\x60E\x3\x2\x2\x2\x61C\x610\x3\x2\x2\x2\x61C\x612\x3\x2\x2"+
+		"\x2\x61C\x614\x3\x2\x2\x2\x61C\x616\x3\x2\x2\x2\x61C\x618\x3\x2\x2\x2"+
+		"\x61C\x61A\x3\x2\x2\x2\x61D\xAF\x3\x2\x2\x2\x61E\x61F\a&\x2\x2\x61F\x620"+
+		"\bY\x1\x2\x620\xB1\x3\x2\x2\x2\x621\x622\a\xD4\x2\x2\x622\x62E\bZ\x1\x2"+
+		"\x623\x624\t\xF\x2\x2\x624\x62E\bZ\x1\x2\x625\x626\a\xD8\x2\x2\x626\x62E"+
+		"\bZ\x1\x2\x627\x628\a\xD7\x2\x2\x628\x62E\bZ\x1\x2\x629\x62A\a\xDA\x2"+
+		"\x2\x62A\x62E\bZ\x1\x2\x62B\x62C\a\xD9\x2\x2\x62C\x62E\bZ\x1\x2\x62D\x621"+
+		"\x3\x2\x2\x2\x62D\x623\x3\x2\x2\x2\x62D\x625\x3\x2\x2\x2\x62D\x627\x3"+
+		"\x2\x2\x2\x62D\x629\x3\x2\x2\x2\x62D\x62B\x3\x2\x2\x2\x62E\xB3\x3\x2\x2"+
+		"\x2\x62F\x630\a\xED\x2\x2\x630\x636\b[\x1\x2\x631\x632\a\xEB\x2\x2\x632"+
+		"\x636\b[\x1\x2\x633\x634\a\xEC\x2\x2\x634\x636\b[\x1\x2\x635\x62F\x3\x2"+
+		"\x2\x2\x635\x631\x3\x2\x2\x2\x635\x633\x3\x2\x2\x2\x636\xB5\x3\x2\x2\x2"+
+		"\x637\x638\a\xE0\x2\x2\x638\x639\a\xE9\x2\x2\x639\x63A\a\xE1\x2\x2\x63A"+
+		"\x63B\b\\\x1\x2\x63B\xB7\x3\x2\x2\x2\x61\xBC\xBE\x17D\x180\x186\x18D\x196"+
+		"\x199\x1A5\x1AD\x1B6\x1C4\x1D5\x1DC\x1E8\x206\x20D\x211\x224\x233\x241"+
+		"\x252\x259\x25D\x264\x26A\x274\x27F\x284\x28A\x290\x297\x29A\x2A1\x2A5"+
+		"\x2BD\x2CD\x2D7\x2DD\x2E8\x2F6\x301\x314\x321\x323\x348\x35B\x369\x37D"+
+		"\x384\x389\x390\x399\x39F\x3BA\x3D4\x3D8\x3F6\x3FB\x403\x40B\x413\x41B"+
+		"\x423\x42B\x433\x43B\x443\x455\x45D\x461\x474\x477\x485\x490\x49A\x4A4"+
+		"\x4AE\x4BA\x4C1\x4CC\x4D3\x4E1\x4EB\x507\x543\x560\x56A\x572\x577\x5E0"+
+		"\x60A\x61C\x62D\x635";
 	public static readonly ATN _ATN =
 		new ATNDeserializer().Deserialize(_serializedATN.ToCharArray());
 }

@@ -42,7 +42,7 @@ namespace irdb.import
                             ret = context.db.saveTableCSV(tableNameObj.getValue().ToString(), 
                                 outFileName, context.cancellationToken);                                
                         }
-                        else if (this.saveTableMove == SaveTableMode.ROS)
+                        else if (this.saveTableMove == SaveTableMode.INMEMORY)
                         {
                             ret = context.db.saveTable(tableNameObj.getValue().ToString(), 
                                 outFileName, context.cancellationToken);                                

@@ -120,6 +120,7 @@ namespace irdb
                 case ExpComp.LTE: return "<=";
                 case ExpComp.GT: return ">";
                 case ExpComp.GTE: return ">=";
+                case ExpComp.LIKE: return "LIKE";
             }
             return "=";
         }

@@ -71,10 +71,6 @@ namespace irdb
         public int groupIndex;
         public bool groupSkipable;
 
-        // nested where fields read by the optimizer
-        public ExpLogic logic = ExpLogic.NONE;
-        public Expression predicate;
-
         public Expression()
         {
         }
@@ -130,8 +126,6 @@ namespace irdb
             constIndex = source.constIndex;
             groupIndex = source.groupIndex;
             groupSkipable = source.groupSkipable;
-            logic = source.logic;
-            predicate = Clone(source.predicate);
         }
 
         private static List<Expression> cloneList(List<Expression> source)
@@ -297,8 +291,13 @@ namespace irdb
             queryField = qf;
         }
 
+        /// <summary>
+        /// Turns the node (e.g. a GROUP BY expression computed into a column) into the field qf,
+        /// keeping its grouping information.
+        /// </summary>
         public void resetDBField(QueryField qf)
         {
+            resetNode(ExpOp.DBFIELD, ExpData.UNDEF);
             queryField = qf;
         }
 

@@ -78,7 +78,7 @@ namespace irdb
     }
 
     /// <summary>
-    /// Comparison operator of a COMP expression.
+    /// Comparison operator of a COMP expression (LIKE: SQL pattern match of strings).
     /// </summary>
     public enum ExpComp
     {
@@ -87,7 +87,8 @@ namespace irdb
         LT,
         LTE,
         GT,
-        GTE
+        GTE,
+        LIKE
     }
 
     /// <summary>

@@ -60,7 +60,7 @@ namespace irdb.parquet
 
 
 
-                using (ParquetReader reader = await ParquetReader.CreateAsync(stream, options))
+                await using (ParquetReader reader = await ParquetReader.CreateAsync(stream, options))
                 {
                     if(debug)
                     {
@@ -485,7 +485,7 @@ namespace irdb.parquet
                                         if(mapping[fieldPos]== DataTypeMapping.DOUBLE )
                                         {
                                             readTimer.start();
-                                            Parquet.Data.DataColumn pqDoubleColumn = await rowGroupReader.ReadColumnAsync(df);
+                                            DataColumn pqDoubleColumn = await rowGroupReader.ReadColumnAsync(df);
                                             readTimer.stop();
 
                                             InMemoryColumn<double>    irdbDoubleColumn = (InMemoryColumn<double>) columns[fieldPos];
@@ -529,7 +529,7 @@ namespace irdb.parquet
                                         } else if(mapping[fieldPos]== DataTypeMapping.INTERVAL_TO_STRING )
                                         {
                                             readTimer.start();
-                                            Parquet.Data.DataColumn pqIntervalColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                            DataColumn pqIntervalColumn   = await rowGroupReader.ReadColumnAsync(df);
                                             readTimer.stop();
 
                                             InMemoryColumn<string>    irdbStringColumn = (InMemoryColumn<string>) columns[fieldPos];
@@ -566,7 +566,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos]== DataTypeMapping.STRING )
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn pqStringColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn pqStringColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<string>    irdbStringColumn = (InMemoryColumn<string>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -588,7 +588,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos]== DataTypeMapping.INT   )
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn pqIntColumn = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn pqIntColumn = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<int>    irdbIntColumn = (InMemoryColumn<int>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -629,7 +629,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos]== DataTypeMapping.UINT_TO_LONG )
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqLongColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqLongColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<long>     irdbLongColumn = (InMemoryColumn<long>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -662,7 +662,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos]== DataTypeMapping.LONG)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqLongColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqLongColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<long>     irdbLongColumn = (InMemoryColumn<long>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -702,7 +702,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos] == DataTypeMapping.INT_TO_SHORT)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqShortColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqShortColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<short>     irdbShortColumn = (InMemoryColumn<short>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -743,7 +743,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos] == DataTypeMapping.INT_TO_UINT16)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqIntColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqIntColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<int>     irdbIntColumn = (InMemoryColumn<int>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -776,7 +776,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos] == DataTypeMapping.INT_TO_INT8)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqShortColumn = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqShortColumn = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<short>     irdbShortColumn = (InMemoryColumn<short>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -809,7 +809,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos] == DataTypeMapping.INT_TO_BYTE)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqByteColumn  = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqByteColumn  = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<byte>     irdbByteColumn = (InMemoryColumn<byte>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -852,7 +852,7 @@ namespace irdb.parquet
                                        mapping[fieldPos] == DataTypeMapping.INT96)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqDateTimeColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqDateTimeColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<double>     irdbDateTimeColumn = (InMemoryColumn<double>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -912,7 +912,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos]== DataTypeMapping.TIMESPAN_TO_DATE)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqDateTimeColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqDateTimeColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<double>     irdbDateTimeColumn = (InMemoryColumn<double>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -947,7 +947,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos]== DataTypeMapping.BOOLEAN)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqBoolColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqBoolColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<Boolean>     irdbBoolColumn = (InMemoryColumn<Boolean>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -989,7 +989,7 @@ namespace irdb.parquet
                                      if(mapping[fieldPos]== DataTypeMapping.FLOAT)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqFloatColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqFloatColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<float>     irdbFloatColumn = (InMemoryColumn<float>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -1029,7 +1029,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos]== DataTypeMapping.GUID)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn  pqGuidColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn  pqGuidColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<Guid>     irdbGuidColumn = (InMemoryColumn<Guid>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -1072,7 +1072,7 @@ namespace irdb.parquet
 
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn pqDecimalColumn     = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn pqDecimalColumn     = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<decimal> irdbDecimalColumn   = (InMemoryColumn<decimal>) columns[fieldPos];                            
                                         if(rgPos <= 1 & debug)
@@ -1112,7 +1112,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos] == DataTypeMapping.ULONG_TO_DECIMAL)
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn pqULongColumn   = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn pqULongColumn   = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<decimal>   irdbDecimalColumn = (InMemoryColumn<decimal>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)
@@ -1145,7 +1145,7 @@ namespace irdb.parquet
                                     if(mapping[fieldPos] == DataTypeMapping.BYTE_ARRAY) 
                                     {
                                         readTimer.start();
-                                        Parquet.Data.DataColumn    pqByteArrayColumn = await rowGroupReader.ReadColumnAsync(df);
+                                        DataColumn    pqByteArrayColumn = await rowGroupReader.ReadColumnAsync(df);
                                         readTimer.stop();
                                         InMemoryColumn<ByteArray>  irdbByteArrayColumn = (InMemoryColumn<ByteArray>) columns[fieldPos];
                                         if(rgPos <= 1 & debug)

@@ -20,12 +20,8 @@ namespace irdb
 
 		public BitPack(int valueCount, int rows)
 		{
-			// bits needed to hold every compiled value 0..valueCount
-			noBits = 1;
-			while (noBits < 32 && ((long)valueCount >> noBits) != 0)
-			{
-				noBits++;
-			}
+			// bits needed to hold every compiled value 0..valueCount (as the column is written to disk), at least 1
+			noBits = Math.Max(1, Util.noBits(valueCount + 1L));
 
 			int plainBits;
 			if (valueCount < 255)

@@ -6,7 +6,7 @@ namespace irdb.DictionarySlim
 {
 	// Small dictionary that hands out a reference to the value of a key (GetOrAddValueRef), so a new key's value
 	// is set in place without a second lookup. Enumerates its keys and pairs in the order the keys were added.
-	// Inside namespace irdb the name DictionarySlim is the namespace, so it is named DictionarySlim.DictionarySlim there.
+	// (InMemoryColumn<T> uses it as DictionarySlim<int,int> to renumber the values of a column part.)
 	public class DictionarySlim<TKey, TValue> : IEnumerable<KeyValuePair<TKey, TValue>> where TKey : IEquatable<TKey>
 	{
 		private struct Entry

@@ -1,4 +1,3 @@
-using com.irdb.math;
 namespace irdb
 {
     public static class FuncOp_2p_Extensions

@@ -229,9 +229,8 @@ public class SaveInMemoryAsParquet
 
         var schema = new ParquetSchema(fields.ToArray());
         using Stream fileStream = File.OpenWrite(fileName);
-        using ParquetWriter parquetWriter = await ParquetWriter.CreateAsync(schema, fileStream);
-        parquetWriter.CompressionMethod = CompressionMethod.Gzip;
-        parquetWriter.CompressionLevel = System.IO.Compression.CompressionLevel.Optimal;
+        await using ParquetWriter parquetWriter = await ParquetWriter.CreateAsync(schema, fileStream,
+            new ParquetOptions { CompressionMethod = CompressionMethod.Gzip, CompressionLevel = System.IO.Compression.CompressionLevel.Optimal });
        
       
 

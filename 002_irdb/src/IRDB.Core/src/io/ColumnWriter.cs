@@ -1,5 +1,4 @@
 using System;
-using irdb.binners;
 using LumenWorks.Framework.IO.Csv;
 
 namespace irdb.io;

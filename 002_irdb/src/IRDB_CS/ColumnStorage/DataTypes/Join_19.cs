@@ -1,4 +1,3 @@
-using irdb.linq.Queryable;
 using irdb.sort;
 using irdb.DictionarySlim;
 using System;

@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 
 namespace irdb
 {
-	public class InMemoryColumn<T> : InMemoryColumnBase where T:IComparable<T>, IEquatable<T>
+	public partial class InMemoryColumn<T> : InMemoryColumnBase where T:IComparable<T>, IEquatable<T>
 	{
 		#region run from disk variables not saved in checkpoint
 		long fileStart = -1;
@@ -1889,7 +1889,7 @@ namespace irdb
 		}
 
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
-		public void Add(T item, bool isItemNull)
+		public void Add(T item, bool isItemNull = false)
 		{
 			int refValue = 0;
 			if (rows == 0)

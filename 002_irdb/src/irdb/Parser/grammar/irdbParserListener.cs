@@ -1,7 +1,7 @@
 namespace irdb
 {
   using Antlr4.Runtime.Misc;
-  using ParseTreeListener = Antlr4.Runtime.Tree.IParseTreeListener;
+  using IParseTreeListener = Antlr4.Runtime.Tree.IParseTreeListener;
   using IToken = Antlr4.Runtime.IToken;
 
   /// <summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using csLib.Irdb.ParserExcepts;
 
 namespace irdb
 {

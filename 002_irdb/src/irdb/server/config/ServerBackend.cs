@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 namespace irdb.server;
-using SQLMemory;
 
 public interface ServerBackend
 {

@@ -766,7 +766,7 @@ namespace irdb
             return (int)str[0];
         }
 
-        public static string IRDB_CHAR(int charValue)
+        public static string IRDB_CHAR(this int charValue)
         {
             return new string(new char[] { (char)charValue });
         }

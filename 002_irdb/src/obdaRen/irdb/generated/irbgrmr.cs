@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using System.Data.Odbc;
 using Antlr4.Runtime.Misc;
 using irdb;
-using IRB = irdb.irbgrmrLexer;
 
 
 namespace irdb {

@@ -1348,7 +1348,7 @@ namespace irdb.import
                     }
                     switch(fn)
                     {
-                        case ImpFunc_NP.Concat:
+                        case ImpFunc_NP.CONCAT:
                             string[] strArr = new string[pn.Count];
                             cnt = 0;
                             while(cnt<strArr.Length)

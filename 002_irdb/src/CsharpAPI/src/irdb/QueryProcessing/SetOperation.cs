@@ -6,5 +6,6 @@ public enum SetOperation
 	UNION,
 	INTERSECT,
 	EXCEPT,
-	UNION_ALL_NOLASTNULL
+	UNION_ALL_NOLASTNULL,
+	NONE = UNION_ALL // a single query: its rows as they are, like UNION ALL
 }

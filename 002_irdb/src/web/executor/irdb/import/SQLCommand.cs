@@ -1,5 +1,3 @@
-using irdb.parse;
-using irdb.wizard;
 
 
 namespace irdb.import

@@ -1,14 +1,8 @@
 using System.Data.Common;
-using irdb.calc.funcs;
 using Antlr4.Runtime;
 using Antlr4.Runtime.Misc;
-using irdb.import.mapping;
 using System;
 using System.Text.Encodings.Web;
-using irdb.dbgen2;
-using irdb.parse;
-using irdb.wizard;
-using irdb.wizard.mapping;
 using System.Net.Security;
 using Parquet;
 using LumenWorks.Framework.IO.Csv;

@@ -2,10 +2,6 @@ using System.Data;
 using System.Data.Common;
 using System.Data.Odbc;
 using System.Data.SqlClient;
-using irdb.calc.funcs;
-using irdb.NPOI.SS.Util;
-using irdb.parse;
-using irdb.wizard;
 
 namespace irdb.import
 {
@@ -147,7 +143,7 @@ namespace irdb.import
 			}
 			else if (uniConn.isLocalIRDB())
 			{
-				List<String> tableNames = irdb.getTableNames();
+				List<String> tableNames = new List<String>(irdb.getTableNames());
 				foreach (String tableName in tableNames)
 				{
 					// if we already have one with this name, use that one 

@@ -1,0 +1,78 @@
+using System;
+namespace irdb {
+
+public struct group14f : IEquatable<group14f>, IComparable<group14f> {
+	public long n1;
+	public long n2;
+	public long n3;
+	public long n4;
+	public long n5;
+	public long n6;
+	public long n7;
+	public long n8;
+	public long n9;
+	public long n10;
+	public long n11;
+	public long n12;
+	public long n13;
+	public long n14;
+	public group14f(long p1,long p2,long p3,long p4,long p5,long p6,long p7,long p8,long p9,long p10,long p11,long p12,long p13,long p14) {
+	n1=p1;
+	n2=p2;
+	n3=p3;
+	n4=p4;
+	n5=p5;
+	n6=p6;
+	n7=p7;
+	n8=p8;
+	n9=p9;
+	n10=p10;
+	n11=p11;
+	n12=p12;
+	n13=p13;
+	n14=p14;
+	}
+	public override bool Equals(object that) {
+		if (that == null) {return false;}
+		return Equals((group14f)that);
+	}
+	public bool Equals(group14f that) {
+		return this.n1 == that.n1 && this.n2 == that.n2 && this.n3 == that.n3 && this.n4 == that.n4 && this.n5 == that.n5 && this.n6 == that.n6 && this.n7 == that.n7 && this.n8 == that.n8 && this.n9 == that.n9 && this.n10 == that.n10 && this.n11 == that.n11 && this.n12 == that.n12 && this.n13 == that.n13 && this.n14 == that.n14;
+	}
+	public static bool operator ==(group14f lhs, group14f rhs) { return lhs.Equals(rhs); }
+	public static bool operator !=(group14f lhs, group14f rhs) { return !lhs.Equals(rhs); }
+	public override int GetHashCode() {
+		return n1.GetHashCode() + (n2.GetHashCode()*37) + (n3.GetHashCode()*59) + (n4.GetHashCode()*79) + (n5.GetHashCode()*103) + (n6.GetHashCode()*131) + (n7.GetHashCode()*157) + (n8.GetHashCode()*181) + (n9.GetHashCode()*211) + (n10.GetHashCode()*239) + (n11.GetHashCode()*269) + (n12.GetHashCode()*293) + (n13.GetHashCode()*331) + (n14.GetHashCode()*359);
+	}
+	public int CompareTo(group14f other) {
+		var result = n1.CompareTo(other.n1);
+		if (result == 0) {
+		result = n2.CompareTo(other.n2);
+		if (result == 0) {
+		result = n3.CompareTo(other.n3);
+		if (result == 0) {
+		result = n4.CompareTo(other.n4);
+		if (result == 0) {
+		result = n5.CompareTo(other.n5);
+		if (result == 0) {
+		result = n6.CompareTo(other.n6);
+		if (result == 0) {
+		result = n7.CompareTo(other.n7);
+		if (result == 0) {
+		result = n8.CompareTo(other.n8);
+		if (result == 0) {
+		result = n9.CompareTo(other.n9);
+		if (result == 0) {
+		result = n10.CompareTo(other.n10);
+		if (result == 0) {
+		result = n11.CompareTo(other.n11);
+		if (result == 0) {
+		result = n12.CompareTo(other.n12);
+		if (result == 0) {
+		result = n13.CompareTo(other.n13);
+		if (result == 0) {
+		result = n14.CompareTo(other.n14);
+		}}}}}}}}}}}}}
+		return result;
+	}
+}}
