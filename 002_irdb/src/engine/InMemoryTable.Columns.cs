@@ -157,6 +157,29 @@ namespace irdb
             addColumnFromQuery(outputName, newCol.getDataType(), newCol, colPos);
         }
 
+        /// <summary>Single row output of a nullable aggregate (e.g. SUM over nullable values): null is NULL.</summary>
+        public void processOutputGen<T>(String outputName, T? value, string outputDatatype, int colPos, bool isNull, bool compileResult, bool hasRow) where T : struct, IComparable<T>, IEquatable<T>
+        {
+            processOutputGen<T>(outputName, value.GetValueOrDefault(), outputDatatype, colPos, isNull || !value.HasValue, compileResult, hasRow);
+        }
+
+        /// <summary>Output column from the first records values of a nullable aggregate array (null is NULL).</summary>
+        public void processOutputGen<T>(String outputName, T?[] results, int records, string outputDatatype, int colPos, bool compileResult) where T : struct, IComparable<T>, IEquatable<T>
+        {
+            InMemoryColumn<T> newCol = new InMemoryColumn<T>();
+            newCol.setDataType(outputDatatype);
+            for (int i = 0; i < records; i++)
+            {
+                newCol.Add(results[i].GetValueOrDefault(), !results[i].HasValue);
+            }
+            newCol.setName(getTableName(), outputName);
+            if (compileResult)
+            {
+                newCol.compile();
+            }
+            addColumnFromQuery(outputName, newCol.getDataType(), newCol, colPos);
+        }
+
         /// <summary>Output column with one row per value of the list.</summary>
         public void processOutputGen<T>(String outputName, List<T> results, string outputDatatype, int colPos, bool compileResult) where T : IComparable<T>, IEquatable<T>
         {
@@ -221,6 +244,44 @@ namespace irdb
                     for (int rl = 0; rl < s; rl++)
                     {
                         newCol.Add(block[rl], false);
+                    }
+                }
+            }
+            newCol.setName(getTableName(), outputName);
+            if (compileResult)
+            {
+                newCol.compile();
+            }
+            addColumnFromQuery(outputName, newCol.getDataType(), newCol, colPos);
+        }
+
+        /// <summary>As processOutputGen2D for a nullable aggregate (null is NULL).</summary>
+        public void processOutputGen2D<T>(String outputName, T?[][] results, int records, string outputDatatype, int colPos, int[] blockSizes, int blockNumber, bool compileResult, bool isDuplicate) where T : struct, IComparable<T>, IEquatable<T>
+        {
+            InMemoryColumn<T> newCol = new InMemoryColumn<T>();
+            newCol.setDataType(outputDatatype);
+            if (blockSizes == null)
+            {
+                T?[] block = null;
+                for (int i = 0; i < records; i++)
+                {
+                    int offset = i & 0b11111111111111; // 16383
+                    if (offset == 0)
+                    {
+                        block = results[i >> 14];
+                    }
+                    newCol.Add(block[offset].GetValueOrDefault(), !block[offset].HasValue);
+                }
+            }
+            else
+            {
+                for (int node = 0; node < blockNumber; node++)
+                {
+                    T?[] block = results[node];
+                    int s = blockSizes[node];
+                    for (int rl = 0; rl < s; rl++)
+                    {
+                        newCol.Add(block[rl].GetValueOrDefault(), !block[rl].HasValue);
                     }
                 }
             }

@@ -845,7 +845,7 @@ orderclause[InMemoryQuery query]
 	: ORDER BY orderbyfield[$query] (COMMA orderbyfield[$query])*
 	;
 
-// e [COLLATE 'name'] [ASC|DESC]
+// e [COLLATE 'name'] [ASC|DESC]; ORDER BY n (a whole number) orders by the n-th select column
 orderbyfield[InMemoryQuery query]
 @init {
 	OrderDir dir = OrderDir.ASC;
@@ -853,7 +853,17 @@ orderbyfield[InMemoryQuery query]
 }
 	: field2 (COLLATE asciiStringLiteral2 { collation = $asciiStringLiteral2.text2; })?
 	  (ASC | DESC { dir = OrderDir.DESC; })?
-	  { $query.addOrderField($field2.col, dir, collation); }
+	  {
+		SelectColumn column = $field2.col;
+		Expression exp = column.getExpression();
+		if (exp != null && exp.getExpOp() == ExpOp.INTCONST) {
+			List<SelectColumn> columns = $query.getColumns();
+			int position = exp.getIntConst();
+			if (position >= 1 && position <= columns.Count && !columns[position - 1].isSelectAll())
+				column = SelectColumn.Clone(columns[position - 1]);
+		}
+		$query.addOrderField(column, dir, collation);
+	  }
 	;
 
 fieldclause[InMemoryQuery query]

@@ -5837,7 +5837,17 @@ public partial class irdbParserParser : Parser {
 			default:
 				break;
 			}
-			 _localctx.query.addOrderField(_localctx._field2.col, dir, collation); 
+
+					SelectColumn column = _localctx._field2.col;
+					Expression exp = column.getExpression();
+					if (exp != null && exp.getExpOp() == ExpOp.INTCONST) {
+						List<SelectColumn> columns = _localctx.query.getColumns();
+						int position = exp.getIntConst();
+						if (position >= 1 && position <= columns.Count && !columns[position - 1].isSelectAll())
+							column = SelectColumn.Clone(columns[position - 1]);
+					}
+					_localctx.query.addOrderField(column, dir, collation);
+				  
 			}
 		}
 		catch (RecognitionException re) {

@@ -690,7 +690,7 @@ namespace irdb
                 else if (groupFieldCountL > 1)
                 {
                     code.Append("rowIndex=");
-                    int prev = -1;
+                    int prev = 0;
                     long radix = 1;
                     var t_groupIndexCount = groupIndexCount;
                     if (groupIndexCount >= 2)

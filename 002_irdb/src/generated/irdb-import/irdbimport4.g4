@@ -15,10 +15,13 @@
  *   - variables are @name (the same dictionary is visible to the embedded SQL)
  *   - a table field is table.field (current row of MOVEFIRST/MOVENEXT) or
  *     table.field(row); also table.EOF, table.ROWCOUNT, table.EXISTS
- *   - identifiers: name, [name] or "name"
+ *   - identifiers: name, [name] or "name"; a name that is a keyword of this
+ *     language (date, text, file, when ...) must be written [date]
  *   - strings: 'text' ('' for a quote); decimals end in M (12.50M)
  *   - SQL text is written between braces: SQL { select ... into t from ... }
  *     (braces inside may nest one level, or stand in quoted strings)
+ *   - EXIT and FORCEGC take an optional value: end them with ';' when
+ *     the next statement is SQL { }, which would otherwise be read as that value
  *   - script parameters: $(0) is the script path, $(1).. the arguments after
  *     it; they are replaced as text in SQL text, SQL files and table names,
  *     and are also declared as the string variables @ARG0, @ARG1, ..

@@ -140,11 +140,26 @@ namespace irdb
 
         // ---------------------------------------------------------------- setters
 
+        // a setter gives the node a new kind: what the old kind held is dropped
         private void resetNode(ExpOp newOp, ExpData newData)
         {
             op = newOp;
             expData = newData;
             constIndex = -1;
+            queryField = null;
+            p1 = null;
+            p2 = null;
+            p3 = null;
+            p2_list = null;
+            where = null;
+            conditionCD = null;
+            aggExpression = null;
+            subquery = null;
+            inSubquery = null;
+            inSubqueryIndex = -1;
+            functionCall = null;
+            variableName = null;
+            selectAllAlias = null;
         }
 
         public void setNull()

@@ -520,7 +520,9 @@ namespace irdb
         }
 
         /// <summary>
-        /// Collects the aggregates of a HAVING clause (key = the aggregate as printed).
+        /// Collects the aggregates of a HAVING clause (key = the aggregate as printed). The fields
+        /// written without their table get it first, so that SUM ( b ) prints like the select list's
+        /// SUM ( [t].[b] ).
         /// </summary>
         public void compileAggExpressions(InMemoryDatabase db, InMemoryQuery q,
             Dictionary<string, AggExpression> aggExps, out string errors)
@@ -529,6 +531,10 @@ namespace irdb
             Expression exp = getLeafPredicate();
             if (exp != null)
             {
+                // names that are no table column (an output column of the select list) stay as they are
+                string ignored;
+                exp.compileExpFields(db, q, new Dictionary<string, QueryField>(StringComparer.OrdinalIgnoreCase), out ignored, false, false);
+
                 exp.compileAggExpressions(db, q, aggExps, out errors);
                 if (errors.Length > 0)
                     return;
