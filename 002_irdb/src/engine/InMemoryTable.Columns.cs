@@ -152,7 +152,7 @@ namespace irdb
         {
             InMemoryColumn<T> newCol = new InMemoryColumn<T>();
             newCol.setDataType(outputDatatype);
-            newCol.configureConstantColumn(value, isNull, hasRow ? 1 : 0, compileResult);
+            newCol.configureConstantColumn(value, isNull || value == null, hasRow ? 1 : 0, compileResult);
             newCol.setName(getTableName(), outputName);
             addColumnFromQuery(outputName, newCol.getDataType(), newCol, colPos);
         }
@@ -187,7 +187,7 @@ namespace irdb
             newCol.setDataType(outputDatatype);
             for (int i = 0; i < results.Count; i++)
             {
-                newCol.Add(results[i], false);
+                newCol.Add(results[i], results[i] == null);
             }
             newCol.setName(getTableName(), outputName);
             if (compileResult)
@@ -204,7 +204,7 @@ namespace irdb
             newCol.setDataType(outputDatatype);
             for (int i = 0; i < records; i++)
             {
-                newCol.Add(results[i], false);
+                newCol.Add(results[i], results[i] == null);
             }
             newCol.setName(getTableName(), outputName);
             if (compileResult)
@@ -232,7 +232,7 @@ namespace irdb
                     {
                         block = results[i >> 14];
                     }
-                    newCol.Add(block[offset], false);
+                    newCol.Add(block[offset], block[offset] == null);
                 }
             }
             else
@@ -243,7 +243,7 @@ namespace irdb
                     int s = blockSizes[node];
                     for (int rl = 0; rl < s; rl++)
                     {
-                        newCol.Add(block[rl], false);
+                        newCol.Add(block[rl], block[rl] == null);
                     }
                 }
             }
@@ -298,7 +298,7 @@ namespace irdb
         {
             InMemoryColumn<T> newCol = new InMemoryColumn<T>();
             newCol.setDataType(outputDatatype);
-            newCol.configureConstantColumn(value, isNull, records, compileResult);
+            newCol.configureConstantColumn(value, isNull || value == null, records, compileResult);
             newCol.setName(getTableName(), outputName);
             addColumnFromQuery(outputName, newCol.getDataType(), newCol, colPos);
         }
