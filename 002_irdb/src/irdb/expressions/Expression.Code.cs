@@ -730,17 +730,15 @@ namespace irdb
                     code = "0";
                     break;
                 case FuncOp_1P.ROWCOUNTER:
-                    // the row number inside the driving table
-                    {
-                        List<string> aliases = p1.getDependentTableAliases();
-                        if (aliases.Count > 0)
-                            code = "(1 + " + q.genTableCounter(aliases[0]) + ")";
-                        else if (q.getTables().Count > 0)
-                            code = "(1 + " + q.genTableCounter(q.getTables()[0].getAliasName()) + ")";
-                        else
-                            code = "1";
-                        break;
-                    }
+                    // the row number (from 0) inside table N of the query: ROWCOUNTER ( N );
+                    // UPDATE and DELETE read the rows to change with ROWCOUNTER ( 1 )
+                    if (p1.op == ExpOp.INTCONST)
+                        code = "tab" + p1.intConst.ToString() + "_counter";
+                    else if (q.getTables().Count > 0)
+                        code = q.genTableCounter(q.getTables()[0].getAliasName());
+                    else
+                        code = "0";
+                    break;
                 case FuncOp_1P.CSTR:
                 case FuncOp_1P.SAFECAST_AS_STR:
                     return stringCode(p1, db, q);

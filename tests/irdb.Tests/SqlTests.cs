@@ -1,0 +1,88 @@
+using System.Collections.Concurrent;
+using System.Data;
+using irdb;
+using Xunit;
+
+namespace irdb.Tests
+{
+    // SQL jobs through InMemoryDatabase.execute: parse, generate C#, compile at run time, run
+    public class SqlTests
+    {
+        internal static object[][] Rows(InMemoryDatabase db, string sql)
+        {
+            string err;
+            InMemoryTable t = db.execute(sql, new ConcurrentDictionary<string, ImpVar>(), out err);
+            Assert.True(string.IsNullOrEmpty(err), err);
+            return t.toDataTable().Rows.Cast<DataRow>().Select(r => r.ItemArray).ToArray();
+        }
+
+        internal static InMemoryDatabase Sample()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table t (a int, b varchar(20), c float)");
+            Rows(db, "insert into t (a,b,c) values (1,'one',1.5)");
+            Rows(db, "insert into t (a,b,c) values (2,'two',2.5)");
+            Rows(db, "insert into t (a,b,c) values (3,'three',3.5)");
+            return db;
+        }
+
+        [Fact]
+        public void SelectConstant_ReturnsOneRow()
+        {
+            var rows = Rows(new InMemoryDatabase(), "select 1 as x");
+            Assert.Single(rows);
+            Assert.Equal(1, Convert.ToInt32(rows[0][0]));
+        }
+
+        [Fact]
+        public void SelectWhereOrderBy()
+        {
+            var rows = Rows(Sample(), "select a, b from t where a >= 2 and b like 't%' order by a desc");
+            Assert.Equal(new[] { 3, 2 }, rows.Select(r => Convert.ToInt32(r[0])));
+            Assert.Equal("three", rows[0][1]);
+        }
+
+        [Fact]
+        public void UpdateAndDelete_ChangeTheMatchingRowsOnly()
+        {
+            var db = Sample();
+            Rows(db, "update t set c = 9 where a = 1");
+            Rows(db, "delete from t where a = 3");
+            var rows = Rows(db, "select a, c from t order by a");
+            Assert.Equal(2, rows.Length);
+            Assert.Equal(9.0, Convert.ToDouble(rows[0][1]));
+            Assert.Equal(2.5, Convert.ToDouble(rows[1][1]));
+        }
+
+        [Fact]
+        public void GroupByAggregates()
+        {
+            var db = Sample();
+            Rows(db, "insert into t (a,b,c) values (4,'two',4.5)");
+            var rows = Rows(db, "select b, count(*) as n, sum(c) as s from t group by b order by b");
+            Assert.Equal(new[] { "one", "three", "two" }, rows.Select(r => (string)r[0]));
+            Assert.Equal(2, Convert.ToInt32(rows[2][1]));
+            Assert.Equal(7.0, Convert.ToDouble(rows[2][2]));
+        }
+
+        [Fact]
+        public void JoinAndUnion()
+        {
+            var db = Sample();
+            Rows(db, "create table u (a int, d varchar(10))");
+            Rows(db, "insert into u (a,d) values (2,'x')");
+            var joined = Rows(db, "select t.b, u.d from t inner join u on t.a = u.a");
+            Assert.Single(joined);
+            Assert.Equal("two", joined[0][0]);
+            Assert.Equal(4, Rows(db, "select a from t union all select a from u").Length);
+        }
+
+        [Fact]
+        public void ParseError_IsReportedNotThrown()
+        {
+            string err;
+            new InMemoryDatabase().execute("select from where", new ConcurrentDictionary<string, ImpVar>(), out err);
+            Assert.False(string.IsNullOrEmpty(err));
+        }
+    }
+}
