@@ -740,8 +740,6 @@ whileStatement[InMemoryProgram program]
 		statement.setWhere($searchCondition.where);
 		statement.setProgram($parseProgram3w.program);
 		$program.addWhileStatement(statement);
-		// InMemoryProgram.addWhileStatement adds the WHILE statement without its loop: hand it over here
-		$program.statements[$program.statements.Count - 1].whileStatement = statement;
 	  }
 	;
 

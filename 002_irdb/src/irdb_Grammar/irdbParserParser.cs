@@ -4360,8 +4360,6 @@ public partial class irdbParserParser : Parser {
 					statement.setWhere(_localctx._searchCondition.where);
 					statement.setProgram(_localctx._parseProgram3w.program);
 					_localctx.program.addWhileStatement(statement);
-					// InMemoryProgram.addWhileStatement adds the WHILE statement without its loop: hand it over here
-					_localctx.program.statements[_localctx.program.statements.Count - 1].whileStatement = statement;
 				  
 			}
 		}

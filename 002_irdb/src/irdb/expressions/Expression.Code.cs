@@ -27,6 +27,8 @@ namespace irdb
         /// </summary>
         public string getCodeFragment(InMemoryDatabase db, InMemoryQuery q, bool isInNot)
         {
+            if (constExpName != null)
+                return constExpName;
             switch (op)
             {
                 case ExpOp.NULL:
@@ -79,6 +81,9 @@ namespace irdb
                         return sb.ToString();
                     }
                 case ExpOp.AGG_EXP:
+                    // AggOp.NONE only wraps a rewritten expression
+                    if (aggExpression != null && aggExpression.op == AggOp.NONE && aggExpression.expression != null)
+                        return castFragment(aggExpression.expression.getCodeFragment(db, q, isInNot), aggExpression.expression.expData, expData);
                     throw new Exception("The aggregate " + ToString() + " can not be computed inside this expression.");
                 case ExpOp.SUBQUERY:
                     throw new Exception("The subquery " + ToString() + " has not been evaluated.");
@@ -244,44 +249,76 @@ namespace irdb
         }
 
         /// <summary>
-        /// True when the expression does not depend on the row and can not be NULL (it is
-        /// computed once, the select column becomes a constant column).
+        /// True when the expression does not depend on the row and can not be NULL (the select
+        /// column becomes a constant column, written with processOutputConst). Constant sub
+        /// expressions are registered in constExp and computed once before the main loop.
         /// </summary>
         public bool compileConstExp(DictionaryList constExp)
         {
-            // a constant column is written with a non nullable value (processOutputConst<T>)
-            if (expData.isNullableType() || expData == ExpData.NULL)
+            bool rowIndependent = hoistConstants(constExp);
+            if (expData.isNullableType() || expData == ExpData.NULL || expData == ExpData.UNDEF)
                 return false;
+            return rowIndependent;
+        }
+
+        // true when the value does not depend on the row; registers the constant sub expressions
+        private bool hoistConstants(DictionaryList constExp)
+        {
+            // a name from an earlier compilation belongs to another DictionaryList
+            constExpName = null;
+            bool constant = true;
             switch (op)
             {
-                case ExpOp.DBFIELD:
                 case ExpOp.AGG_EXP:
+                    if (aggExpression != null && aggExpression.op == AggOp.NONE && aggExpression.expression != null)
+                        return aggExpression.expression.hoistConstants(constExp);
+                    constant = false;
+                    break;
+                case ExpOp.DBFIELD:
                 case ExpOp.SUBQUERY:
                 case ExpOp.IN_SUBQUERY:
                 case ExpOp.SELECT_ALL:
                 case ExpOp.VARIABLE:
                 case ExpOp.SCALAR_FUNCTION:
                 case ExpOp.LIST:
-                    return false;
+                    constant = false;
+                    break;
                 case ExpOp.FUNC_1P:
                     if (f1 == FuncOp_1P.ROWCOUNTER || f1 == FuncOp_1P._INDEX || f1 == FuncOp_1P.GROUPING)
-                        return false;
+                        constant = false;
                     break;
                 case ExpOp.FUNC_3P:
                     if (f3 == FuncOp_3P.BALANCE || f3 == FuncOp_3P.BALORIG || f3 == FuncOp_3P.BALANCEWITHZEROES
                         || f3 == FuncOp_3P.OPENBAL || f3 == FuncOp_3P.OPENBALWITHZEROES || f3 == FuncOp_3P.TIMESHIFT)
-                        return false;
+                        constant = false;
                     break;
                 case ExpOp.CASE:
-                    // the condition may read fields; only constant branches with a constant
-                    // condition are constant, which the where expression does not tell
-                    return false;
+                    // the condition may read fields (the where expression does not tell)
+                    constant = false;
+                    break;
             }
-            bool constant = true;
             foreach (Expression e in children())
             {
-                if (!e.compileConstExp(constExp))
+                if (!e.hoistConstants(constExp))
                     constant = false;
+            }
+            if (constant && constExp != null && !isConstant() && expData != ExpData.NULL && expData != ExpData.UNDEF)
+            {
+                switch (op)
+                {
+                    case ExpOp.FUNC_1P:
+                    case ExpOp.FUNC_2P:
+                    case ExpOp.FUNC_3P:
+                    case ExpOp.FUNC_NP:
+                    case ExpOp.PLUS:
+                    case ExpOp.MINUS:
+                    case ExpOp.MULT:
+                    case ExpOp.DIV:
+                    case ExpOp.MOD:
+                        // computed once before the main loop instead of once per row
+                        constExpName = constExp.add(ToString() + ":" + expData.ToString(), this);
+                        break;
+                }
             }
             return constant;
         }

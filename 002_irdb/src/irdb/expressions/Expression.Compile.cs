@@ -103,7 +103,7 @@ namespace irdb
                     if (err.Length > 0)
                         return err;
                     expData = aggExpression.expdata;
-                    if (aggExpression.op == AggOp.NONE || aggExpression.op == AggOp.SUM || aggExpression.op == AggOp.MIN || aggExpression.op == AggOp.MAX)
+                    if (aggExpression.op == AggOp.SUM || aggExpression.op == AggOp.MIN || aggExpression.op == AggOp.MAX)
                     {
                         // an empty group gives NULL
                         expData = expData.constructDatatype(true);
@@ -805,6 +805,9 @@ namespace irdb
                 case ExpOp.DBFIELD:
                     return false;
                 case ExpOp.AGG_EXP:
+                    if (aggExpression != null && aggExpression.op == AggOp.NONE && aggExpression.expression != null)
+                        return aggExpression.expression.containedInGroupBy(db, q);
+                    return true;
                 case ExpOp.SUBQUERY:
                     return true;
             }
@@ -1061,6 +1064,7 @@ namespace irdb
         public void resetIndexes()
         {
             constIndex = -1;
+            constExpName = null;
             inSubqueryIndex = -1;
             foreach (Expression e in children())
                 e.resetIndexes();
@@ -1148,7 +1152,12 @@ namespace irdb
         public bool ContainsComplexAgg()
         {
             if (op == ExpOp.AGG_EXP)
+            {
+                // AggOp.NONE only wraps a rewritten expression (COUNT, AVG ...): look inside
+                if (aggExpression != null && aggExpression.op == AggOp.NONE && aggExpression.expression != null)
+                    return aggExpression.expression.ContainsComplexAgg();
                 return true;
+            }
             foreach (Expression e in children())
             {
                 if (e.ContainsComplexAgg())

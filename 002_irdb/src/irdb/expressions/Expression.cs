@@ -66,6 +66,8 @@ namespace irdb
 
         // position in the constants list handed to the compiled query (-1 = inline literal)
         private int constIndex = -1;
+        // variable computing this constant sub expression once before the main loop (DictionaryList)
+        private string constExpName;
 
         // grouping information set by the query compiler (InMemoryDatabase/AggFields)
         public int groupIndex;
@@ -124,6 +126,7 @@ namespace irdb
             variableName = source.variableName;
             functionCall = FunctionCall.Clone(source.functionCall);
             constIndex = source.constIndex;
+            constExpName = source.constExpName;
             groupIndex = source.groupIndex;
             groupSkipable = source.groupSkipable;
         }
@@ -146,6 +149,7 @@ namespace irdb
             op = newOp;
             expData = newData;
             constIndex = -1;
+            constExpName = null;
             queryField = null;
             p1 = null;
             p2 = null;

@@ -1,0 +1,36 @@
+using System.Threading;
+using irdb;
+using Xunit;
+
+namespace irdb.Tests
+{
+    // irdbImport <script>: the README's example script, then the saved file loads back
+    public class ImportTests
+    {
+        [Fact]
+        public void ExampleScript_BuildsAndSavesTheDatabase()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "irdbimp" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string example = Path.Combine(AppContext.BaseDirectory, "../../../../../002_irdb/src/generated/irdb-import/example");
+            foreach (var f in Directory.GetFiles(example))
+                File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+
+            irdbImport.Program.Main(new[] { Path.Combine(dir, "example.imp") });
+
+            Assert.Equal(0, Environment.ExitCode);
+            var db = new InMemoryDatabase(Path.Combine(dir, "example" + DBConfig.FileExt), CancellationToken.None);
+            Assert.Equal(5, SqlTests.Rows(db, "select name from products").Length);
+            var rows = SqlTests.Rows(db, "select name, stock_value from instock order by qty");
+            Assert.Equal(new[] { "Widget, large", "Bolt", "Nut" }, rows.Select(r => (string)r[0]));
+        }
+
+        [Fact]
+        public void MissingScript_ExitsWithMinus2()
+        {
+            irdb.import.Program.Main(new[] { "/no/such/script.imp" });
+            Assert.Equal(-2, Environment.ExitCode);
+            Environment.ExitCode = 0;
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using irdb;
+using irdb.server;
+using Xunit;
+
+namespace irdb.Tests
+{
+    // The server console's job on loopback: ini -> ServerConfig -> ServerClient.start, used through IPClient
+    public class ServerTests
+    {
+        [Fact]
+        public void Server_LoadsListsAndRefusesQueriesWithoutALicence()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "irdbsrv" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var db = SqlTests.Sample();
+            Assert.True(db.save(Path.Combine(dir, "sample" + DBConfig.FileExt)));
+
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string ini = Path.Combine(dir, DBConfig.IniFile);
+            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=secret\n");
+            var server = new ServerClient(new ServerConfig(ini));
+            new Thread(server.start) { IsBackground = true }.Start();
+
+            try
+            {
+                IPClient client = null;
+                bool ok = false;
+                for (int i = 0; i < 50 && !ok; i++)
+                {
+                    Thread.Sleep(100);
+                    client = new IPClient("host=localhost;port=" + port + ";pwd=secret", out ok);
+                }
+                Assert.True(ok);
+                Assert.False(new IPClient("host=localhost;port=" + port + ";pwd=wrong", out ok) != null && ok);
+
+                string err;
+                Assert.Equal(new object[] { "sample" }, client.listDatabases());
+                Assert.True(client.load("sample", out err), err);
+                Assert.Equal(new object[] { "t" }, client.listTables("sample"));
+
+                // the licence check refuses every query
+                Assert.Null(client.execute("sample", "select a from t", out err));
+                Assert.Contains("invalid license", err);
+            }
+            finally
+            {
+                server.closeSocket();
+            }
+        }
+    }
+}
