@@ -43,6 +43,14 @@ namespace irdb.Tests
         }
 
         [Fact]
+        public void Limit_SkipsTheStartRows()
+        {
+            var db = Sample();
+            Assert.Equal(new[] { 1, 2 }, Rows(db, "select a from t order by a limit 2").Select(r => Convert.ToInt32(r[0])));
+            Assert.Equal(new[] { 3 }, Rows(db, "select a from t order by a limit 2,3").Select(r => Convert.ToInt32(r[0])));
+        }
+
+        [Fact]
         public void UpdateAndDelete_ChangeTheMatchingRowsOnly()
         {
             var db = Sample();

@@ -821,12 +821,12 @@ groupingsetList returns [List<Expression> list]
 	| expression { $list.Add($expression.exp); }
 	;
 
-// LIMIT end | LIMIT start, end
+// LIMIT end | LIMIT start, end: start rows are skipped (as the cursor fetch's start row), end is the last row
 limitclause[InMemoryQuery query]
 	: LIMIT a=INTEGER (COMMA b=INTEGER)?
 	  {
 		if ($b != null) {
-			$query.setStartLimit(int.Parse($a.text, CultureInfo.InvariantCulture));
+			$query.setStartLimit(int.Parse($a.text, CultureInfo.InvariantCulture) + 1);
 			$query.setEndLimit(int.Parse($b.text, CultureInfo.InvariantCulture));
 		} else {
 			$query.setEndLimit(int.Parse($a.text, CultureInfo.InvariantCulture));

@@ -5565,7 +5565,7 @@ public partial class irdbParserParser : Parser {
 
 
 					if (_localctx.b != null) {
-						_localctx.query.setStartLimit(int.Parse((_localctx.a!=null?_localctx.a.Text:null), CultureInfo.InvariantCulture));
+						_localctx.query.setStartLimit(int.Parse((_localctx.a!=null?_localctx.a.Text:null), CultureInfo.InvariantCulture) + 1);
 						_localctx.query.setEndLimit(int.Parse((_localctx.b!=null?_localctx.b.Text:null), CultureInfo.InvariantCulture));
 					} else {
 						_localctx.query.setEndLimit(int.Parse((_localctx.a!=null?_localctx.a.Text:null), CultureInfo.InvariantCulture));

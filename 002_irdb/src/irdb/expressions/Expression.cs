@@ -231,9 +231,33 @@ namespace irdb
         /// </summary>
         public void setAtConst(ImpVar value)
         {
-            if (value == null || value.isNull())
+            if (value == null)
             {
                 setNull();
+                return;
+            }
+            if (value.isNull())
+            {
+                // a NULL of the variable's type
+                ExpData nullType = ExpData.NULL;
+                switch (value.getDataType())
+                {
+                    case ImpDataTypes.STRING: nullType = ExpData.STRING; break;
+                    case ImpDataTypes.INT32: nullType = ExpData.INT; break;
+                    case ImpDataTypes.INT64: nullType = ExpData.LONG; break;
+                    case ImpDataTypes.DOUBLE: nullType = ExpData.DOUBLE; break;
+                    case ImpDataTypes.DECIMAL: nullType = ExpData.DECIMAL; break;
+                    case ImpDataTypes.BOOLEAN: nullType = ExpData.BOOLEAN; break;
+                    case ImpDataTypes.DATETIME: nullType = ExpData.DATE; break;
+                    case ImpDataTypes.GUID: nullType = ExpData.GUID; break;
+                    case ImpDataTypes.VECTOR: nullType = ExpData.VECTOR_FLOAT; break;
+                }
+                Expression nullValue = new Expression();
+                nullValue.setNull();
+                if (nullType == ExpData.NULL)
+                    setNull();
+                else
+                    setFuncOp_1P(nullType.getConversionFunction(), nullValue);
                 return;
             }
             object v = value.getValue();

@@ -942,7 +942,7 @@ namespace irdb
                     limitStr.Append(" LIMIT ");
                     if (this.getStartLimit() > 1 && this.getEndLimit() > 0)
                     {
-                        limitStr.Append(this.getStartLimit());
+                        limitStr.Append(this.getStartLimit() - 1);
                         limitStr.Append(",");
                         limitStr.Append(this.getEndLimit());
                     }
