@@ -366,6 +366,9 @@ namespace irdb
                 return true;
             if (t1.IsDate() && t2.IsDate())
                 return true;
+            // dates are OLE dates: they compare with numbers
+            if ((t1.IsDate() && t2.IsNumeric()) || (t1.IsNumeric() && t2.IsDate()))
+                return true;
             if (t1.isBooleanType() && t2.isBooleanType())
                 return true;
             if (t1.IsGuid() && t2.IsGuid())
@@ -383,6 +386,12 @@ namespace irdb
         /// </summary>
         private static string convertConstantForComparison(Expression field, Expression constant)
         {
+            // flag = 1 / flag = 0
+            if (field.expData.isBooleanType() && (constant.op == ExpOp.INTCONST || constant.op == ExpOp.LONGCONST))
+            {
+                constant.setBoolConst((constant.op == ExpOp.INTCONST ? constant.intConst : constant.longConst) != 0);
+                return "";
+            }
             if (constant.op != ExpOp.STRINGCONST || constant.stringConst == null)
                 return "";
             ExpData target = field.expData.removeNullableType();
