@@ -65,7 +65,7 @@ namespace irdb
                 case ExpOp.COMP:
                     return getCompCode(db, q, isInNot);
                 case ExpOp.CASE:
-                    return "((" + where.getCodeFragment(db, q) + ") == true ? "
+                    return "((" + (where == null ? "false" : where.getCodeFragment(db, q)) + ") == true ? "
                         + castCode(p1, expData, db, q) + " : " + castCode(p2, expData, db, q) + ")";
                 case ExpOp.IN_SUBQUERY:
                     return getInSubqueryCode(db, q);
@@ -555,7 +555,7 @@ namespace irdb
                 if (t1.IsNumeric() && t2.IsNumeric())
                     common = t1.combineNumericType(t2);
                 else if (t1.IsDate() || t2.IsDate())
-                    common = t1.combineDateType(t2);
+                    common = ExpData.DATE.constructDatatype(t1.isNullableType() || t2.isNullableType());
                 else
                     common = t1.combine(t2);
                 if (common == ExpData.UNDEF)
@@ -602,7 +602,8 @@ namespace irdb
             }
             else if (p1.expData == ExpData.NULL)
             {
-                return inNot ? "false" : "false";
+                // NULL [NOT] IN ( ... ) is unknown
+                return "false";
             }
             else if (valueType == "VectorFloat")
             {

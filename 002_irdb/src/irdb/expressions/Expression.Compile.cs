@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
-using irdb.import;
 
 namespace irdb
 {
@@ -28,6 +27,13 @@ namespace irdb
         public string compileExpData(InMemoryDatabase db, InMemoryQuery q, bool isInNot)
         {
             string err;
+            if (op != ExpOp.CASE && where != null)
+            {
+                // the WHERE of an aggregate's expression ( COUNT ( DISTINCT x WHERE cond ) )
+                err = where.compileExpData(db, q, false);
+                if (err.Length > 0)
+                    return err;
+            }
             switch (op)
             {
                 case ExpOp.NULL:
