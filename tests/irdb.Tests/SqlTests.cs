@@ -63,6 +63,16 @@ namespace irdb.Tests
         }
 
         [Fact]
+        public void Null_InsertsAndIsUnknownUnderNot()
+        {
+            var db = Sample();
+            Rows(db, "insert into t (a,b,c) values (4,null,null)");
+            Assert.Equal(new[] { 4 }, Rows(db, "select a from t where c is null").Select(r => Convert.ToInt32(r[0])));
+            // NOT (NULL = 1.5) is unknown: row 4 is not returned
+            Assert.Equal(new[] { 2, 3 }, Rows(db, "select a from t where not (c = 1.5) order by a").Select(r => Convert.ToInt32(r[0])));
+        }
+
+        [Fact]
         public void GroupByAggregates()
         {
             var db = Sample();

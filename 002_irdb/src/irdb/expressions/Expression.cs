@@ -637,11 +637,12 @@ namespace irdb
         }
 
         /// <summary>
-        /// A literal value that is not a query parameter.
+        /// A literal value that is not a query parameter, nor NULL (SetStatement, the insert defaults and
+        /// constructOneRoWSimpleColumn handle NULL apart).
         /// </summary>
         public bool isSimpleConstant()
         {
-            return isConstant() && op != ExpOp.QUERY_PARAM_CONST;
+            return isConstant() && op != ExpOp.QUERY_PARAM_CONST && op != ExpOp.NULL;
         }
 
         public bool isSimpleNonNullConstant()

@@ -383,7 +383,8 @@ namespace irdb
             }
             foreach (WhereExpression child in children())
             {
-                errors += child.compileExpData(db, q, flag);
+                // under NOT a comparison with NULL is unknown, not false: its children compile three-valued
+                errors += child.compileExpData(db, q, flag || logic == ExpLogic.NOT);
                 if (errors.Length > 0)
                     return errors;
             }
