@@ -23,7 +23,10 @@ namespace irdb.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             string ini = Path.Combine(dir, DBConfig.IniFile);
-            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=secret\n");
+            // the password as irdbTest PwdHash prints it for the ini
+            var (code, hash) = HarnessTests.IrdbTest("PwdHash", "secret");
+            Assert.Equal(0, code);
+            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=" + hash.Trim() + "\n");
             var server = new ServerClient(new ServerConfig(ini));
             new Thread(server.start) { IsBackground = true }.Start();
 
@@ -43,6 +46,9 @@ namespace irdb.Tests
                 Assert.Equal(new object[] { "sample" }, client.listDatabases());
                 Assert.True(client.load("sample", out err), err);
                 Assert.Equal(new object[] { "t" }, client.listTables("sample"));
+                string cursor;
+                client.createCursor("sample", "select a from t order by a", out cursor, out err);
+                Assert.Equal(3, client.fetchFromCursor("sample", cursor, 0, 10).rowCount);
 
                 // the licence check refuses every query
                 Assert.Null(client.execute("sample", "select a from t", out err));

@@ -22,7 +22,8 @@ namespace irdb
 
         /// <summary>
         /// Adds a column to the table. position -1 appends after the last column; otherwise the column
-        /// is put in that slot. The column can be found by name at once.
+        /// is put in that slot. The column can be found by name at once. A table without rows yet takes
+        /// its row count from the column (callers that fill the columns later set rowCount themselves).
         /// </summary>
         public void addColumn(string columnName, string dataType, InMemoryColumnBase column, int position = -1)
         {
@@ -52,6 +53,10 @@ namespace irdb
                 if (position >= columnCount)
                 {
                     columnCount = position + 1;
+                }
+                if (rowCount == 0)
+                {
+                    rowCount = column.getRowCount();
                 }
             }
         }
