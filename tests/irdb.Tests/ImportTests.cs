@@ -7,15 +7,21 @@ namespace irdb.Tests
     // irdbImport <script>: the README's example script, then the saved file loads back
     public class ImportTests
     {
-        [Fact]
-        public void ExampleScript_BuildsAndSavesTheDatabase()
+        static string CopyExample()
         {
+            Environment.ExitCode = 0;
             string dir = Path.Combine(Path.GetTempPath(), "irdbimp" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             string example = Path.Combine(AppContext.BaseDirectory, "../../../../../002_irdb/src/generated/irdb-import/example");
             foreach (var f in Directory.GetFiles(example))
                 File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+            return dir;
+        }
 
+        [Fact]
+        public void ExampleScript_BuildsAndSavesTheDatabase()
+        {
+            string dir = CopyExample();
             irdbImport.Program.Main(new[] { Path.Combine(dir, "example.imp") });
 
             Assert.Equal(0, Environment.ExitCode);
@@ -23,6 +29,26 @@ namespace irdb.Tests
             Assert.Equal(5, SqlTests.Rows(db, "select name from products").Length);
             var rows = SqlTests.Rows(db, "select name, stock_value from instock order by qty");
             Assert.Equal(new[] { "Widget, large", "Bolt", "Nut" }, rows.Select(r => (string)r[0]));
+        }
+
+        [Fact]
+        public void ParquetSaveTableAndImport_KeepTheRows()
+        {
+            string dir = CopyExample();
+            File.WriteAllText(Path.Combine(dir, "roundtrip.imp"), @"DATASOURCE files CSV 'path=' + CURRENTDIR
+IMPORT products FROM files TABLE products
+SAVETABLE 'products', CURRENTDIR + 'products.parquet', PARQUET
+DATASOURCE pq PARQUET 'path=' + CURRENTDIR
+IMPORT products2 FROM pq TABLE 'products.parquet'
+SQL {
+    select a.name into same
+    from products a join products2 b on a.name = b.name
+    where a.category = b.category and a.qty = b.qty and a.price = b.price
+}
+ASSERT same.ROWCOUNT = 5, 'parquet round trip changed rows'
+");
+            irdbImport.Program.Main(new[] { Path.Combine(dir, "roundtrip.imp") });
+            Assert.Equal(0, Environment.ExitCode);
         }
 
         [Fact]

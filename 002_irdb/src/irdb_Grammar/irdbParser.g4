@@ -574,7 +574,7 @@ createFunction[InMemoryProgram program]
 	  ( RETURNS TABLE AS RETURN? ( LPAREN s1=select[vars, ctx] RPAREN { function.setFunction($label.text2, $s1.queryList); }
 	                             | s2=select[vars, ctx] { function.setFunction($label.text2, $s2.queryList); }
 	                             )
-	    { function.setFunctionType(StoredFunctionType.SQL_QUERY); }
+	    { function.setFunctionType(StoredFunctionType.INLINE_TABLE_VALUE); }
 	  | createFunction2[function]
 	  )
 	  {

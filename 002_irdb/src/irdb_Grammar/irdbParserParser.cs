@@ -2948,7 +2948,7 @@ public partial class irdbParserParser : Parser {
 				default:
 					throw new NoViableAltException(this);
 				}
-				 function.setFunctionType(StoredFunctionType.SQL_QUERY); 
+				 function.setFunctionType(StoredFunctionType.INLINE_TABLE_VALUE); 
 				}
 				break;
 

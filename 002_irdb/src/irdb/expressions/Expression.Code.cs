@@ -69,6 +69,8 @@ namespace irdb
                         + castCode(p1, expData, db, q) + " : " + castCode(p2, expData, db, q) + ")";
                 case ExpOp.IN_SUBQUERY:
                     return getInSubqueryCode(db, q);
+                case ExpOp.SCALAR_FUNCTION:
+                    return getScalarFunctionCode(db, q);
                 case ExpOp.LIST:
                     {
                         StringBuilder sb = new StringBuilder();
@@ -189,18 +191,21 @@ namespace irdb
         /// </summary>
         public void compileConstFields(ConstantDictionaryList constants)
         {
-            if (isConstant() && op != ExpOp.NULL)
+            if ((isConstant() && op != ExpOp.NULL) || op == ExpOp.SCALAR_FUNCTION)
             {
                 if (op == ExpOp.VECTOR_FLOAT_CONST && vectorFloatConst == null)
                     return;
                 if (op == ExpOp.STRINGCONST && stringConst == null)
                     return;
                 List<Expression> items = constants.getItems();
-                if (constIndex >= 0 && constIndex < items.Count && items[constIndex] == this)
+                if (constIndex < 0 || constIndex >= items.Count || items[constIndex] != this)
+                {
+                    items.Add(this);
+                    constIndex = items.Count - 1;
+                }
+                // a user function is reached through the list (callScalarFunction); its arguments go on
+                if (op != ExpOp.SCALAR_FUNCTION)
                     return;
-                items.Add(this);
-                constIndex = items.Count - 1;
-                return;
             }
             foreach (Expression e in children())
                 e.compileConstFields(constants);
@@ -237,6 +242,8 @@ namespace irdb
                     return "Guid " + name + " = " + item + ".getGuidConst();";
                 case ExpOp.VECTOR_FLOAT_CONST:
                     return "VectorFloat " + name + " = " + item + ".getVectorFloatConst();";
+                case ExpOp.SCALAR_FUNCTION:
+                    return "Expression " + name + " = " + item + ";";
                 case ExpOp.QUERY_PARAM_CONST:
                     {
                         ExpData t = expData.removeNullableType();
@@ -321,6 +328,66 @@ namespace irdb
                 }
             }
             return constant;
+        }
+
+        // ---------------------------------------------------------------- user functions
+
+        // the compiled query calls the function for the row's argument values through const_N
+        private string getScalarFunctionCode(InMemoryDatabase db, InMemoryQuery q)
+        {
+            if (constIndex < 0)
+                throw new Exception("Function " + functionCall.functionName + " can not be used here.");
+            StringBuilder sb = new StringBuilder();
+            if (functionCall.functionParameters != null)
+            {
+                foreach (Expression e in functionCall.functionParameters)
+                    sb.Append((sb.Length > 0 ? ", " : "") + "(object)" + e.getCodeFragment(db, q, false));
+            }
+            return "((" + expData.getDataTypeCS() + ")const_" + constIndex.ToString() + ".callScalarFunction(new object[] { " + sb.ToString() + " }))";
+        }
+
+        /// <summary>
+        /// Called by the compiled query per row: the function's value for the argument values (boxed as
+        /// the fragment's C# type; null = NULL). Each distinct set of values runs the function once.
+        /// </summary>
+        public object callScalarFunction(object[] values)
+        {
+            List<Expression> args = new List<Expression>();
+            for (int i = 0; i < values.Length; i++)
+            {
+                Expression arg = new Expression();
+                object v = values[i];
+                if (v == null)
+                    arg.setNull();
+                else if (functionCall.functionParameters[i].expData.removeNullableType() == ExpData.DATE)
+                    arg.setDateConst(DateTime.FromOADate(Convert.ToDouble(v)));
+                else if (v is string)
+                    arg.setStringConst((string)v);
+                else if (v is long)
+                    arg.setLongConst((long)v);
+                else if (v is double || v is float)
+                    arg.setRealConst(Convert.ToDouble(v));
+                else if (v is decimal)
+                    arg.setDecimalConst((decimal)v);
+                else if (v is bool)
+                    arg.setBoolConst((bool)v);
+                else if (v is Guid)
+                    arg.setGuidConst((Guid)v);
+                else if (v is VectorFloat)
+                    arg.setVectorFloatConst((VectorFloat)v);
+                else
+                    arg.setIntConst(Convert.ToInt32(v));
+                args.Add(arg);
+            }
+            ImpVar result;
+            string error;
+            if (!runScalarFunction(functionDb, System.Threading.CancellationToken.None, args, out result, out error))
+                throw new Exception(error);
+            if (result == null || result.isNull())
+                return null;
+            if (result.getValue() is DateTime)
+                return ((DateTime)result.getValue()).ToOADate();
+            return result.getValue();
         }
 
         // ---------------------------------------------------------------- fields

@@ -76,7 +76,7 @@ namespace irdb
                 case ExpOp.SELECT_ALL:
                     return "* can not be used in an expression.";
                 case ExpOp.SCALAR_FUNCTION:
-                    return "Function " + (functionCall == null ? "" : functionCall.functionName) + " can not be used in an expression.";
+                    return compileScalarFunctionExpData(db, q, isInNot);
                 case ExpOp.DBFIELD:
                     return compileDBFieldExpData(db, q, isInNot);
                 case ExpOp.PLUS:
@@ -917,7 +917,76 @@ namespace irdb
                         return false;
                 }
             }
+            if (op == ExpOp.SCALAR_FUNCTION)
+            {
+                // constant arguments: the function runs now and its value replaces the call (SetStatement
+                // relies on it); arguments reading fields run it per row (callScalarFunction)
+                List<Expression> args = functionCall.functionParameters ?? new List<Expression>();
+                if (args.TrueForAll(e => e.isConstant() && e.op != ExpOp.QUERY_PARAM_CONST))
+                {
+                    ImpVar result;
+                    if (!runScalarFunction(db, context == null ? CancellationToken.None : context.token, args, out result, out error))
+                        return false;
+                    setAtConst(result);
+                }
+                else
+                    functionDb = db;
+            }
             return true;
+        }
+
+        // runs the user function of this node for constant arguments, as QueryTable runs a table function;
+        // result null = NULL.  A call per row looks its arguments up in functionResults first.
+        private bool runScalarFunction(InMemoryDatabase db, CancellationToken token, List<Expression> args, out ImpVar result, out string error)
+        {
+            result = null;
+            StoredFunction function = db.getFunction(functionCall.functionName);
+            if (function == null || function.sft != StoredFunctionType.SCALAR)
+            {
+                error = "Could not find scalar function " + functionCall.functionName;
+                return false;
+            }
+            ConcurrentDictionary<string, ImpVar> functionVars;
+            if (!function.substituteVars(db, new ConcurrentDictionary<string, ImpVar>(StringComparer.OrdinalIgnoreCase), args, out error, out functionVars, token))
+                return false;
+            CacheableFunctionRun run = function.getCacheableFunctionRun(functionVars);
+            if (functionResults != null && functionResults.TryGetValue(run, out result))
+                return true;
+            InMemoryProgramContext functionContext = new InMemoryProgramContext(db, token);
+            functionContext.returnType = function.returnType;
+            string debugText;
+            db.execute(function.bodyText, functionVars, out error, out debugText, true, functionContext, token);
+            functionContext.dropTempTables(db);
+            if (string.Compare(error, "RETURN", StringComparison.OrdinalIgnoreCase) == 0)
+                error = "";
+            if (error.Length > 0)
+                return false;
+            result = functionContext.returnValue;
+            if (functionResults != null)
+                functionResults.TryAdd(run, result);
+            return true;
+        }
+
+        // a call per row: typed by the function's RETURNS type, NULL allowed.  It runs in the database
+        // of the statement (substituteVars), also when the query runs in a temporary one (refactorGroupByWith1P)
+        private string compileScalarFunctionExpData(InMemoryDatabase db, InMemoryQuery q, bool isInNot)
+        {
+            if (functionDb == null)
+                functionDb = db;
+            StoredFunction function = (functionDb == null) ? null : functionDb.getFunction(functionCall.functionName);
+            if (function == null || function.sft != StoredFunctionType.SCALAR)
+                return "Could not find scalar function " + functionCall.functionName;
+            foreach (Expression e in children())
+            {
+                string err = e.compileExpData(db, q, isInNot);
+                if (err.Length > 0)
+                    return err;
+                if (e.expData == ExpData.PARAM_CONST)
+                    e.resolveParam(ExpData.STRING);
+            }
+            functionResults = new ConcurrentDictionary<CacheableFunctionRun, ImpVar>();
+            expData = getExpData(function.returnType).constructDatatype(true);
+            return "";
         }
 
         public void substituteWithTables(InMemoryProgramContext context)

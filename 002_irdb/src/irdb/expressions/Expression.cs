@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 
 namespace irdb
@@ -62,6 +63,9 @@ namespace irdb
         private string selectAllAlias;
         private string variableName;
         private FunctionCall functionCall;
+        // SCALAR_FUNCTION called per row: the database it runs in and its values by arguments (compileExpData)
+        private InMemoryDatabase functionDb;
+        private ConcurrentDictionary<CacheableFunctionRun, ImpVar> functionResults;
 
         // position in the constants list handed to the compiled query (-1 = inline literal)
         private int constIndex = -1;
@@ -124,6 +128,8 @@ namespace irdb
             selectAllAlias = source.selectAllAlias;
             variableName = source.variableName;
             functionCall = FunctionCall.Clone(source.functionCall);
+            functionDb = source.functionDb;
+            functionResults = source.functionResults;
             constIndex = source.constIndex;
             constExpName = source.constExpName;
             groupIndex = source.groupIndex;
@@ -238,19 +244,7 @@ namespace irdb
             if (value.isNull())
             {
                 // a NULL of the variable's type
-                ExpData nullType = ExpData.NULL;
-                switch (value.getDataType())
-                {
-                    case ImpDataTypes.STRING: nullType = ExpData.STRING; break;
-                    case ImpDataTypes.INT32: nullType = ExpData.INT; break;
-                    case ImpDataTypes.INT64: nullType = ExpData.LONG; break;
-                    case ImpDataTypes.DOUBLE: nullType = ExpData.DOUBLE; break;
-                    case ImpDataTypes.DECIMAL: nullType = ExpData.DECIMAL; break;
-                    case ImpDataTypes.BOOLEAN: nullType = ExpData.BOOLEAN; break;
-                    case ImpDataTypes.DATETIME: nullType = ExpData.DATE; break;
-                    case ImpDataTypes.GUID: nullType = ExpData.GUID; break;
-                    case ImpDataTypes.VECTOR: nullType = ExpData.VECTOR_FLOAT; break;
-                }
+                ExpData nullType = getExpData(value.getDataType());
                 Expression nullValue = new Expression();
                 nullValue.setNull();
                 if (nullType == ExpData.NULL)
@@ -307,6 +301,24 @@ namespace irdb
                     setNull();
                     break;
             }
+        }
+
+        // the datatype of a variable's values
+        private static ExpData getExpData(ImpDataTypes type)
+        {
+            switch (type)
+            {
+                case ImpDataTypes.STRING: return ExpData.STRING;
+                case ImpDataTypes.INT32: return ExpData.INT;
+                case ImpDataTypes.INT64: return ExpData.LONG;
+                case ImpDataTypes.DOUBLE: return ExpData.DOUBLE;
+                case ImpDataTypes.DECIMAL: return ExpData.DECIMAL;
+                case ImpDataTypes.BOOLEAN: return ExpData.BOOLEAN;
+                case ImpDataTypes.DATETIME: return ExpData.DATE;
+                case ImpDataTypes.GUID: return ExpData.GUID;
+                case ImpDataTypes.VECTOR: return ExpData.VECTOR_FLOAT;
+            }
+            return ExpData.NULL;
         }
 
         /// <summary>

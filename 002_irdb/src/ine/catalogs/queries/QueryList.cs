@@ -109,7 +109,7 @@ namespace irdb
 
             switch (setOp)
             {
-                case SetOperation.UNION_ALL:
+                case SetOperation.NONE:
                 case SetOperation.UNION:
                 case SetOperation.UNION_ALL_NOLASTNULL:
                     int count1 = 0;
