@@ -83,7 +83,6 @@ namespace ADODB
         /// <summary>The value of this field in the current row (the one AddNew added last).</summary>
         public object Value
         {
-            get { return recordset.currentRow()[index]; }
             set { recordset.currentRow()[index] = value ?? DBNull.Value; }
         }
     }

@@ -30,11 +30,6 @@ namespace irdb.csv
         {
         }
 
-        public CsvConnection(string connectionString)
-        {
-            ConnectionString = connectionString;
-        }
-
         public override string ConnectionString
         {
             get { return connectionString; }
@@ -55,20 +50,15 @@ namespace irdb.csv
                 switch (key.ToLowerInvariant())
                 {
                     case "path":
-                    case "data source":
-                    case "datasource":
-                    case "folder":
                         path = value;
                         break;
                     case "delimiter":
                         delimiter = parseChar(value, key);
                         break;
                     case "comment":
-                    case "commentprefix":
                         commentPrexfix = parseChar(value, key);
                         break;
                     case "trimspace":
-                    case "trim":
                         trimSpace = bool.Parse(value);
                         break;
                     case "encoding":
@@ -179,11 +169,6 @@ namespace irdb.csv
                 tables.Rows.Add(Path.GetFileNameWithoutExtension(file), "TABLE");
             }
             return tables;
-        }
-
-        public override DataTable GetSchema()
-        {
-            return GetSchema("Tables");
         }
     }
 

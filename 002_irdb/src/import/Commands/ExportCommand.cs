@@ -60,10 +60,9 @@ namespace irdb.import
             }
         }
 
-        private static void nonQuery(DbConnection conn, DbTransaction transaction, string sql)
+        private static void nonQuery(DbConnection conn, string sql)
         {
             DbCommand cmd = conn.CreateCommand();
-            cmd.Transaction = transaction;
             cmd.CommandText = sql;
             cmd.CommandTimeout = InMemoryDatabase.ExportTimeout;
             cmd.ExecuteNonQuery();
@@ -136,7 +135,7 @@ namespace irdb.import
                     step = "drop";
                     try
                     {
-                        nonQuery(conn, null, "DROP TABLE " + target);
+                        nonQuery(conn, "DROP TABLE " + target);
                     }
                     catch (Exception)
                     {
@@ -149,12 +148,12 @@ namespace irdb.import
                         int col = columnIndexes[c];
                         create += (c > 0 ? ", " : "") + names[col] + " " + sqlType(datatypes[col], table.getColumn(col).getColumnWidth());
                     }
-                    nonQuery(conn, null, create + ")");
+                    nonQuery(conn, create + ")");
                 }
                 else if (uniConn.allowTruncate)
                 {
                     step = "truncate";
-                    nonQuery(conn, null, "DELETE FROM " + target);
+                    nonQuery(conn, "DELETE FROM " + target);
                 }
 
                 step = "insert";

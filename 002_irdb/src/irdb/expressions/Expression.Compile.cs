@@ -253,24 +253,6 @@ namespace irdb
             return "";
         }
 
-        private static string constString(Expression e)
-        {
-            if (e == null)
-                return null;
-            switch (e.op)
-            {
-                case ExpOp.STRINGCONST:
-                case ExpOp.QUERY_PARAM_CONST:
-                    return e.stringConst;
-                case ExpOp.INTCONST:
-                case ExpOp.LONGCONST:
-                case ExpOp.REALCONST:
-                case ExpOp.DECIMALCONST:
-                    return e.ToString();
-            }
-            return null;
-        }
-
         private string compileFunc1PExpData(InMemoryDatabase db, InMemoryQuery q, bool isInNot)
         {
             if (p1 == null)

@@ -128,6 +128,8 @@ namespace irdb
             selectAllAlias = source.selectAllAlias;
             variableName = source.variableName;
             functionCall = FunctionCall.Clone(source.functionCall);
+            if (functionCall != null)
+                functionCall.functionParameters = cloneList(functionCall.functionParameters);   // Clone shares them
             functionDb = source.functionDb;
             functionResults = source.functionResults;
             constIndex = source.constIndex;
@@ -461,6 +463,9 @@ namespace irdb
         {
             resetNode(ExpOp.SCALAR_FUNCTION, ExpData.UNDEF);
             functionCall = call;
+            // FunctionCall.Clone reads the list: a call without arguments has an empty one
+            if (call.functionParameters == null)
+                call.functionParameters = new List<Expression>();
         }
 
         public void setDistinct(bool distinct)

@@ -44,15 +44,6 @@ namespace irdb.DictionarySlim
 
 		public TValue this[TKey key]
 		{
-			get
-			{
-				int pos = find(key);
-				if (pos < 0)
-				{
-					throw new KeyNotFoundException("Key " + key + " not found.");
-				}
-				return entries[pos].value;
-			}
 			set
 			{
 				bool addedKey;

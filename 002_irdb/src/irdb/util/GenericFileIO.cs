@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 
 namespace irdb
@@ -12,14 +11,10 @@ namespace irdb
 
         GenericFileInfo getFileInfo(string fileName);
 
-        bool copyLazyLoadedFiles();
-
         string getFileNameWithoutExtension(string fullName);
 
         bool directoryExists(string data_dir);
 
         string[] getDatabaseFiles(string data_dir);
-
-        int getMaxSimultaneousStreams();
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace irdb
 {
     /// <summary>
@@ -8,7 +6,6 @@ namespace irdb
     /// </summary>
     public class TableTimers
     {
-        private string name;
         public Timer total;
         public Timer xref;
         public Timer values;
@@ -16,7 +13,6 @@ namespace irdb
 
         public TableTimers(string name)
         {
-            this.name = name;
             total = new Timer(name + " Total");
             xref = new Timer(name + " Xref");
             values = new Timer(name + " Values");
