@@ -84,6 +84,14 @@ namespace irdb.Tests
         }
 
         [Fact]
+        public void MinMax_SkipNulls()
+        {
+            var rows = Rows(Sample(), "select max(case when a < 3 then a else null end) as m, min(case when a > 1 then b else null end) as s from t");
+            Assert.Equal(2, Convert.ToInt32(rows[0][0]));
+            Assert.Equal("three", rows[0][1]);
+        }
+
+        [Fact]
         public void JoinAndUnion()
         {
             var db = Sample();

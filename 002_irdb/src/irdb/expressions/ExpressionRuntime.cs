@@ -43,6 +43,28 @@ namespace irdb
             return a.Value.CompareTo(b.Value);
         }
 
+        // MIN / MAX aggregation of nullable values (SelectColumn's generated code): whether the
+        // candidate replaces the running value; NULL never does, and any value replaces NULL
+        public static bool IRDB_Min<T>(this T? candidate, T? current) where T : struct, IComparable<T>
+        {
+            return candidate.HasValue && (!current.HasValue || candidate.Value.CompareTo(current.Value) < 0);
+        }
+
+        public static bool IRDB_Max<T>(this T? candidate, T? current) where T : struct, IComparable<T>
+        {
+            return candidate.HasValue && (!current.HasValue || candidate.Value.CompareTo(current.Value) > 0);
+        }
+
+        public static bool IRDB_MinS(this string candidate, string current)
+        {
+            return candidate != null && (current == null || string.Compare(candidate, current, InMemoryDatabase.sComparison) < 0);
+        }
+
+        public static bool IRDB_MaxS(this string candidate, string current)
+        {
+            return candidate != null && (current == null || string.Compare(candidate, current, InMemoryDatabase.sComparison) > 0);
+        }
+
         public static int? CompareStrings(string a, string b)
         {
             if (a == null || b == null)
