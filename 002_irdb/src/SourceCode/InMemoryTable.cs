@@ -136,7 +136,7 @@ namespace irdb
 
                 case ExpData.SINGLE:
                     InMemoryColumn<Single> tvSingle = (InMemoryColumn<Single>)column;
-                    float newFloatValue = (float)(value.getValue());
+                    float newFloatValue = Convert.ToSingle(value.getValue());
                     tvSingle.setValueToInsert(newFloatValue, false);
                     break;
 
@@ -148,13 +148,13 @@ namespace irdb
 
                 case ExpData.BYTE:
                     InMemoryColumn<Byte> tvByte = (InMemoryColumn<Byte>)column;
-                    byte newByteValue = (byte)(value.getValue());
+                    byte newByteValue = Convert.ToByte(value.getValue());
                     tvByte.setValueToInsert(newByteValue, false);
                     break;
 
                 case ExpData.SHORT:
                     InMemoryColumn<Int16> tvShort = (InMemoryColumn<Int16>)column;
-                    Int16 newShortValue = (Int16)(value.getValue());
+                    Int16 newShortValue = Convert.ToInt16(value.getValue());
                     tvShort.setValueToInsert(newShortValue, false);
                     break;
 

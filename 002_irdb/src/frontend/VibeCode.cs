@@ -106,7 +106,7 @@ this FuncOp_NP func, InMemoryDatabase db, InMemoryQuery q, Expression funcExpres
                     {
                         codeFragment = codeFragment + ",";
                     }
-                    codeFragment = codeFragment + p.getCodeFragment(db, q, false);
+                    codeFragment = codeFragment + "(" + expData.getDataTypeCS() + ")(" + p.getCodeFragment(db, q, false) + ")";
 
                     i++;
                 }
@@ -209,6 +209,52 @@ public static int? MinList(params int?[] inputList)
 {
     int? minValueInArray = inputList[0];
     int? elementValue;
+    elementValue = null;
+    for (int index = 1; index < inputList.Length; index++)
+    {
+        elementValue = inputList[index];
+        if (minValueInArray == null)
+        {
+            minValueInArray = elementValue;
+        }
+        if (elementValue != null)
+        {
+            if (elementValue < minValueInArray)
+            {
+                minValueInArray = elementValue;
+            }
+        }
+    }
+    return minValueInArray;
+}
+
+public static long? MaxList(params long?[] inputList)
+{
+    long? maxValueInArray = inputList[0];
+    long? elementValue;
+    elementValue = null;
+    for (int index = 1; index < inputList.Length; index++)
+    {
+        elementValue = inputList[index];
+        if (maxValueInArray == null)
+        {
+            maxValueInArray = elementValue;
+        }
+        if (elementValue!=null)
+        {
+            if (elementValue > maxValueInArray)
+            {
+                maxValueInArray = elementValue;
+            }
+        }
+    }
+    return maxValueInArray;
+}
+
+public static long? MinList(params long?[] inputList)
+{
+    long? minValueInArray = inputList[0];
+    long? elementValue;
     elementValue = null;
     for (int index = 1; index < inputList.Length; index++)
     {
@@ -875,10 +921,7 @@ public static ExpData compileExpData(
                                 " datatypes. They need to be consistent.";
                             return ExpData.UNDEF;
                         }
-                        if ((int)exp.expData > (int)expDatatype)
-                        {
-                            expDatatype = exp.expData;
-                        }
+                        expDatatype = expDatatype.combineNumericType(exp.expData);
                     }
                     else if (exp.expData.removeNullableType() !=
                         expDatatype.removeNullableType())

@@ -930,7 +930,7 @@ field2 returns [SelectColumn col]
 	;
 
 // aggregates; they come back as an AGG_EXP expression (exp) and as the AggExpression itself (agg)
-//   SUM ( x [WHERE c] [GROUP BY ...] [HAVING c] ) [OVER (...)], COUNT ( DISTINCT a [, b] ... ), COUNT ( * ),
+//   SUM ( x [GROUP BY ...] [HAVING c] ) [OVER (...)], COUNT|SUM ( DISTINCT a [, b] ... [WHERE c] ), COUNT ( * ),
 //   PERCENTILE_DISC|PERCENTILE_CONT ( p ) WITHIN GROUP ( ORDER BY x ), MEDIAN ( x ),
 //   GROUP_CONCAT ( [DISTINCT] x [SEPARATOR s] ), SUM|MIN|MAX ( <aggregate> ) OVER (...), RANK () OVER (...)
 aggExpression returns [Expression exp, AggExpression agg]
@@ -951,10 +951,10 @@ aggExpression returns [Expression exp, AggExpression agg]
 		$agg.setOverClause(over);
 		$exp = aggExp($agg);
 	  }
-	| (RANK | DENSE_RANK) LPAREN RPAREN overClause
+	| rk=(RANK | DENSE_RANK) LPAREN RPAREN overClause
 	  {
 		over = $overClause.oc;
-		over.setOverOp($RANK != null ? OverOp.RANK : OverOp.DENSE_RANK);
+		over.setOverOp($rk.type == RANK ? OverOp.RANK : OverOp.DENSE_RANK);
 		Expression one = new Expression();
 		one.setIntConst(1);
 		$agg = new AggExpression(AggOp.NONE, one, over);
@@ -967,10 +967,10 @@ aggExpression returns [Expression exp, AggExpression agg]
 		$agg = new AggExpression(AggOp.COUNT, one, over);
 		$exp = aggExp($agg);
 	  }
-	| (PERCENTILE_DISC | PERCENTILE_CONT) LPAREN p=expression RPAREN WITHIN GROUP LPAREN ORDER BY e=expression (ASC | DESC)? RPAREN
+	| pc=(PERCENTILE_DISC | PERCENTILE_CONT) LPAREN p=expression RPAREN WITHIN GROUP LPAREN ORDER BY e=expression (ASC | DESC)? RPAREN
 	  (overClause { over = $overClause.oc; })?
 	  {
-		$agg = new AggExpression($PERCENTILE_DISC != null ? AggOp.PERCENTILE_DISC : AggOp.PERCENTILE_CONT, $e.exp, $p.exp, over);
+		$agg = new AggExpression($pc.type == PERCENTILE_DISC ? AggOp.PERCENTILE_DISC : AggOp.PERCENTILE_CONT, $e.exp, $p.exp, over);
 		$exp = aggExp($agg);
 	  }
 	| MEDIAN LPAREN m=expression RPAREN (overClause { over = $overClause.oc; })?
@@ -990,9 +990,9 @@ aggExpression returns [Expression exp, AggExpression agg]
 	| aggOp LPAREN
 	  ( DISTINCT { distinct = true; } x1=expression { inner = $x1.exp; }
 	    (COMMA x2=expression { if (items == null) { items = new List<Expression>(); items.Add(inner); } items.Add($x2.exp); })*
+	    (WHERE w=searchCondition { innerWhere = $w.where; })?    // the engine filters only COUNT/SUM ( DISTINCT x WHERE c )
 	  | ALL? x3=expression { inner = $x3.exp; }
 	  )
-	  (WHERE w=searchCondition { innerWhere = $w.where; })?
 	  (GROUP BY expression_list { innerGroupBy = $expression_list.list; })?
 	  (HAVING h=searchCondition { innerHaving = $h.where; })?
 	  RPAREN

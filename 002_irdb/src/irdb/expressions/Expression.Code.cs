@@ -61,6 +61,8 @@ namespace irdb
                 case ExpOp.FUNC_3P:
                     return getFunc3PCode(db, q);
                 case ExpOp.FUNC_NP:
+                    if (fn == FuncOp_NP.AGINGBUCKET)   // agingBucket computes in double or decimal; the column has the widest parameter type
+                        return "((" + expData.getDataTypeCS() + ")(" + fn.getCodeFragment(db, q, this) + "))";
                     return "(" + fn.getCodeFragment(db, q, this) + ")";
                 case ExpOp.COMP:
                     return getCompCode(db, q, isInNot);
@@ -68,7 +70,7 @@ namespace irdb
                     return "((" + (where == null ? "false" : where.getCodeFragment(db, q)) + ") == true ? "
                         + castCode(p1, expData, db, q) + " : " + castCode(p2, expData, db, q) + ")";
                 case ExpOp.IN_SUBQUERY:
-                    return getInSubqueryCode(db, q);
+                    return getInSubqueryCode(db, q, isInNot);
                 case ExpOp.SCALAR_FUNCTION:
                     return getScalarFunctionCode(db, q);
                 case ExpOp.LIST:
@@ -657,7 +659,7 @@ namespace irdb
             return "==";
         }
 
-        private string getInSubqueryCode(InMemoryDatabase db, InMemoryQuery q)
+        private string getInSubqueryCode(InMemoryDatabase db, InMemoryQuery q, bool isInNot)
         {
             if (inSubqueryIndex < 0)
                 throw new Exception("The subquery of " + ToString() + " has not been evaluated.");
@@ -685,6 +687,11 @@ namespace irdb
                 value = "((" + valueType + ")(" + p1.getCodeFragment(db, q, false) + "))";
             }
             string test = "ExpressionRuntime.InColumn<" + valueType + ">(insubs[" + inSubqueryIndex.ToString() + "], " + value + ")";
+            // NULL [NOT] IN ( ... ) is unknown: false, or NULL below a NOT (three-valued)
+            if (isInNot && expData == ExpData.BOOLEAN_NULL)
+                return "(" + value + " == null ? (bool?)null : (bool?)" + (inNot ? "!" : "") + test + ")";
+            if (inNot && (valueType == "String" || valueType == "VectorFloat" || p1.expData.isNullableType()))
+                return "(" + value + " != null && !" + test + ")";
             if (inNot)
                 return "(!" + test + ")";
             return test;
@@ -907,7 +914,7 @@ namespace irdb
                     if (t == ExpData.STRING)
                         code = "FuncOp_1p_Extensions." + parseFunction(expData, true) + "(" + v + ")";
                     else if (f1 == FuncOp_1P.SAFECAST_AS_BOOL)
-                        code = (t == ExpData.NULL) ? "null" : "((" + v + ") != 0)";
+                        code = (t == ExpData.NULL) ? "null" : applyCode(v, t, "(# != 0)", false);
                     else
                         return castFragment(v, t, expData);
                     break;
@@ -919,7 +926,7 @@ namespace irdb
                     else if (t == ExpData.NULL)
                         code = "null";
                     else
-                        code = "((" + v + ") != 0)";
+                        code = applyCode(v, t, "(# != 0)", false);
                     break;
                 case FuncOp_1P.CAST_AS_UNIQUEIDENTIFIER:
                     if (t == ExpData.STRING)
@@ -1120,7 +1127,11 @@ namespace irdb
                     return "FuncOp_3p_Extensions.StringSplit(" + stringCode(p1, db, q) + ", " + stringCode(p2, db, q) + ", " + castCode(p3, ExpData.INT_NULL, db, q) + ")";
                 case FuncOp_3P.CHARINDEX:
                 case FuncOp_3P.CHARINDEXSTD:
-                    code = "FuncOp_3p_Extensions.CharIndexIRDB(" + stringCode(p1, db, q) + ", " + stringCode(p2, db, q) + ", " + castCode(p3, ExpData.INT_NULL, db, q) + ")";
+                    // CHARINDEX takes ( string, search ) unless the SQL standard order is configured (as the 2 parameter form)
+                    if (f3 == FuncOp_3P.CHARINDEX && !DBConfig.useSQLStandardForCharIndex)
+                        code = "FuncOp_3p_Extensions.CharIndexIRDB(" + stringCode(p2, db, q) + ", " + stringCode(p1, db, q) + ", " + castCode(p3, ExpData.INT_NULL, db, q) + ")";
+                    else
+                        code = "FuncOp_3p_Extensions.CharIndexIRDB(" + stringCode(p1, db, q) + ", " + stringCode(p2, db, q) + ", " + castCode(p3, ExpData.INT_NULL, db, q) + ")";
                     break;
                 case FuncOp_3P.CONTAINS_SEQ:
                     code = "FuncOp_3p_Extensions.Contains_SeqIRDB(" + stringCode(p1, db, q) + ", " + stringCode(p2, db, q) + ", " + stringCode(p3, db, q) + ")";

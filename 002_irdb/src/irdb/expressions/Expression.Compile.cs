@@ -166,7 +166,17 @@ namespace irdb
             if (q == null)
                 return "Field " + queryField.ToString() + " can not be used here.";
             QueryTable qt;
-            InMemoryColumnBase column = q.getColumn(queryField, out qt, true);
+            InMemoryColumnBase column;
+            if (q.queryDB.Count == 0)
+            {
+                // a query not run yet (the source query of a PIVOT): the column of the database table it reads
+                qt = queryField.table_alias != null ? q.getQueryTableFromAlias(queryField.table_alias)
+                    : (q.getTables().Count == 1 ? q.getTables()[0] : null);
+                InMemoryTable table = (qt != null && qt.getQueryTableType() == QueryTableType.TABLE) ? db.getTable(qt.getTableName()) : null;
+                column = table?.getColumn(queryField.field);
+            }
+            else
+                column = q.getColumn(queryField, out qt, true);
             if (column == null)
                 return "Could not find column " + queryField.ToString();
             expData = column.compileExpData(qt);

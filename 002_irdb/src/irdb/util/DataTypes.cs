@@ -44,7 +44,7 @@ namespace irdb
             switch (dataType)
             {
                 case DataTypes.STRING:
-                    return "varchar";
+                    return "String";    // InMemoryDatabase.getMaxChar selects the string columns with Data_type='String'
                 case DataTypes.INT16:
                 case DataTypes.SBYTE_TO_INT16:
                     return "smallint";
