@@ -1735,7 +1735,7 @@ namespace irdb {
                 ConLogger.WriteLine("");
             }
             bool compileResults = ultimateCompileResults;
-            if (query.containLimit() || query.getHaving() != null)
+            if (query.containLimit() || query.getHaving() != null || query.getOrderBy().Count > 0)   // sortTable reads the compiled columns
                 compileResults = true;
             Timer setupTimer = new Timer();
             if (!DisableTimers)

@@ -1205,10 +1205,32 @@ namespace irdb
             }
             foreach (WhereExpression w in whereChildren())
             {
-                w.compileAggExpressions(db, q, aggExps, out errors);
+                w.compileAggExpressions(db, q, aggExps, out errors, false);
                 if (errors.Length > 0)
                     return;
             }
+        }
+
+        /// <summary>
+        /// The columns a HAVING clause reads outside of any aggregate (the group by columns): each one as an
+        /// AggExpression without aggregate, so that it gets an output column of the aggregated result too.
+        /// </summary>
+        public void compileHavingGroupFields(Dictionary<string, AggExpression> aggExps)
+        {
+            if (op == ExpOp.AGG_EXP || op == ExpOp.SUBQUERY)
+                return;
+            if (op == ExpOp.DBFIELD)
+            {
+                // only table columns (an output column of the aggregated result has no table)
+                if (queryField == null || queryField.exp != null || queryField.table_alias == null)
+                    return;
+                string key = ToString();
+                if (!aggExps.ContainsKey(key))
+                    aggExps.Add(key, new AggExpression(AggOp.NONE, Clone(this)));
+                return;
+            }
+            foreach (Expression e in children())
+                e.compileHavingGroupFields(aggExps);
         }
 
         public void compileOverAggExpressions(Dictionary<string, AggExpression> aggExps)

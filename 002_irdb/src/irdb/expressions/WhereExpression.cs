@@ -528,6 +528,14 @@ namespace irdb
         public void compileAggExpressions(InMemoryDatabase db, InMemoryQuery q,
             Dictionary<string, AggExpression> aggExps, out string errors)
         {
+            compileAggExpressions(db, q, aggExps, out errors, true);
+        }
+
+        // groupFields: also the columns read outside of the aggregates (a HAVING clause; not a condition
+        // inside an expression, e.g. of a CASE in the select list)
+        internal void compileAggExpressions(InMemoryDatabase db, InMemoryQuery q,
+            Dictionary<string, AggExpression> aggExps, out string errors, bool groupFields)
+        {
             errors = "";
             Expression exp = getLeafPredicate();
             if (exp != null)
@@ -539,10 +547,12 @@ namespace irdb
                 exp.compileAggExpressions(db, q, aggExps, out errors);
                 if (errors.Length > 0)
                     return;
+                if (groupFields)
+                    exp.compileHavingGroupFields(aggExps);
             }
             foreach (WhereExpression child in children())
             {
-                child.compileAggExpressions(db, q, aggExps, out errors);
+                child.compileAggExpressions(db, q, aggExps, out errors, groupFields);
                 if (errors.Length > 0)
                     return;
             }

@@ -36,6 +36,8 @@ namespace irdb
             bool outOfRange = false;
 
             int lastWildcard = -1;
+            int lastWildcardStr = -1;   // the character where the text after the last % began to match
+            int charsetStart = 0;
             int idx = 0;
 
             List<char> charsList = new List<char>();
@@ -63,13 +65,16 @@ namespace irdb
                         else
                             p = pattern[idx];
                     }
-                    else if (p == '_')
+
+                    // right after a % the _ or [set] is matched by the wildcard code below
+                    if (!enableWildcard && p == '_')
                     {
                         strMatch = true;
                         ++idx;
                     }
                     else if (p == '[')
                     {
+                        charsetStart = idx;
                         if (pattern[++idx] == '^')
                         {
                             negateCharSet = true;
@@ -101,12 +106,26 @@ namespace irdb
                         ++idx;
                     }
                 }
+                else
+                    p = '\0';  // the pattern is used up: no character matches any more
 
                 if (enableWildcard)
                 {
-                    if (Char.ToUpper(strChar) == Char.ToUpper(p))
+                    if (enableCharset || negateCharSet)
+                    {
+                        if (charsList.Contains(Char.ToUpper(strChar)) == enableCharset)
+                        {
+                            enableWildcard = false;
+                            lastWildcardStr = strIndex;
+                        }
+                        else
+                            idx = charsetStart;  // read the set again at the next character
+                        negateCharSet = enableCharset = false;
+                    }
+                    else if (p == '_' || Char.ToUpper(strChar) == Char.ToUpper(p))
                     {
                         enableWildcard = false;
+                        lastWildcardStr = strIndex;
                         ++idx;
                     }
                 }
@@ -121,7 +140,10 @@ namespace irdb
                     if (((negateCharSet && found) || (enableCharset && !found)))
                     {
                         if (lastWildcard >= 0)
+                        {
                             idx = lastWildcard;
+                            strIndex = lastWildcardStr;  // try again one character after where the match began
+                        }
                         else
                         {
                             isTrueLike = false;
@@ -137,6 +159,7 @@ namespace irdb
                 else if (lastWildcard >= 0)
                 {
                     idx = lastWildcard;
+                    strIndex = lastWildcardStr;  // try again one character after where the match began
                 }
                 else
                 {
