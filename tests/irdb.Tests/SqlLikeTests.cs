@@ -17,6 +17,9 @@ namespace irdb.Tests
         [InlineData("[xyz]1", "Y1", true)]         // set
         [InlineData("%", "", true)]                // only percent signs match anything
         [InlineData("abc", "ab", false)]           // pattern left over
+        [InlineData("ab", "abb", false)]           // text left over
+        [InlineData("%ab", "xabab", true)]         // retry after a partial match
+        [InlineData("%[0-9]", "abc", false)]       // set right after %
         public void SqlLike_MatchesPatterns(string pattern, string str, bool expected)
         {
             Assert.Equal(expected, SqlLikeStringUtilities.SqlLike(pattern, str));

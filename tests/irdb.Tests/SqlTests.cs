@@ -91,6 +91,44 @@ namespace irdb.Tests
             Assert.Equal("three", rows[0][1]);
         }
 
+        static InMemoryDatabase Groups()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table r (g varchar(5), h int, v int)");
+            Rows(db, "insert into r (g,h,v) values ('a',1,10)");
+            Rows(db, "insert into r (g,h,v) values ('a',2,20)");
+            Rows(db, "insert into r (g,h) values ('b',1)");
+            Rows(db, "insert into r (g,h,v) values ('b',2,5)");
+            return db;
+        }
+
+        [Fact]
+        public void RankHavingAndPivot()
+        {
+            var db = Groups();
+            var ranks = Rows(db, "select g, h, rank() over (order by g) as rk, dense_rank() over (order by g) as drk from r group by g, h order by g, h");
+            Assert.Equal(new[] { "1,1", "1,1", "3,2", "3,2" }, ranks.Select(r => r[2] + "," + r[3]));
+            Assert.Equal("b", Rows(db, "select g, count(*) as n from r group by g having g > 'a'").Single()[0]);
+            var pivot = Rows(db, "select * from (select g, h, v from r) as src pivot (sum(v) for h in ([1],[2])) as p order by g");
+            Assert.Equal(new[] { "a|10|20", "b||5" }, pivot.Select(r => string.Join("|", r)));
+        }
+
+        [Fact]
+        public void NotInSubquery_LeavesNullsOut()
+        {
+            var db = Groups();
+            Assert.Equal(new[] { 10, 20 }, Rows(db, "select v from r where v not in (select v from r where v = 5) order by v").Select(r => Convert.ToInt32(r[0])));
+        }
+
+        [Fact]
+        public void SmallIntegerAndRealColumns_TakeInserts()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table n (a smallint, b tinyint, c real)");
+            Rows(db, "insert into n (a,b,c) values (-3, 200, 1.5)");
+            Assert.Equal("-3|200|1.5", string.Join("|", Rows(db, "select a, b, c from n").Single()));
+        }
+
         [Fact]
         public void JoinAndUnion()
         {
