@@ -52,6 +52,16 @@ ASSERT same.ROWCOUNT = 5, 'parquet round trip changed rows'
         }
 
         [Fact]
+        public void SyntaxError_ExitsWithMinus3()
+        {
+            string dir = CopyExample();
+            File.WriteAllText(Path.Combine(dir, "bad.imp"), "DECLARE @x INT = \nIMPORT FROM\n");
+            irdb.import.Program.Main(new[] { Path.Combine(dir, "bad.imp") });
+            Assert.Equal(-3, Environment.ExitCode);
+            Environment.ExitCode = 0;
+        }
+
+        [Fact]
         public void MissingScript_ExitsWithMinus2()
         {
             irdb.import.Program.Main(new[] { "/no/such/script.imp" });

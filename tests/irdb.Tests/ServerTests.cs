@@ -50,6 +50,13 @@ namespace irdb.Tests
                 client.createCursor("sample", "select a from t order by a", out cursor, out err);
                 Assert.Equal(3, client.fetchFromCursor("sample", cursor, 0, 10).rowCount);
 
+                // irdbTest Push uploads a database file and loads it
+                string pushed = Path.Combine(Path.GetTempPath(), "irdbpush" + Guid.NewGuid().ToString("N") + DBConfig.FileExt);
+                Assert.True(SqlTests.Sample().save(pushed));
+                var (pushCode, _) = HarnessTests.IrdbTest("Push", "host=localhost;port=" + port + ";pwd=secret;database=pushed", pushed);
+                Assert.Equal(0, pushCode);
+                Assert.Contains("pushed", client.listDatabases());
+
                 // the licence check refuses every query
                 Assert.Null(client.execute("sample", "select a from t", out err));
                 Assert.Contains("invalid license", err);
