@@ -52,6 +52,21 @@ ASSERT same.ROWCOUNT = 5, 'parquet round trip changed rows'
         }
 
         [Fact]
+        public void VariablesAndFieldWrites_ConvertToTheColumnType()
+        {
+            string dir = CopyExample();
+            File.WriteAllText(Path.Combine(dir, "set.imp"), @"DECLARE @b BIT = TRUE
+CREATE TABLE t (d DATETIME, r REAL)
+INSERT INTO t (r) VALUES (1.5)
+SET t.d(0) = '2024-01-05'
+SET t.r(0) = 2.5
+ASSERT @b = TRUE AND t.r(0) = 2.5 AND YEAR(t.d(0)) = 2024, 'set failed'
+");
+            irdb.import.Program.Main(new[] { Path.Combine(dir, "set.imp") });
+            Assert.Equal(0, Environment.ExitCode);
+        }
+
+        [Fact]
         public void SyntaxError_ExitsWithMinus3()
         {
             string dir = CopyExample();

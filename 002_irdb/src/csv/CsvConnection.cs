@@ -62,6 +62,8 @@ namespace irdb.csv
                         trimSpace = bool.Parse(value);
                         break;
                     case "encoding":
+                        // code pages such as windows-1252, which .NET Core only knows through this provider
+                        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
                         encoding = Encoding.GetEncoding(value);
                         break;
                     case "skiprows":
@@ -175,7 +177,7 @@ namespace irdb.csv
     // The command of a CsvConnection: SELECT * FROM <file> (the name plain, in [] or in "")
     public class CsvCommand : DbCommand
     {
-        private static readonly Regex selectAll = new Regex(@"^\s*select\s+\*\s+from\s+(\[(?<name>(?:[^\]]|\]\])+)\]|""(?<name>(?:[^""]|"""")+)""|(?<name>\S+))\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex selectAll = new Regex(@"^\s*select\s+\*\s+from\s+(\[(?<name>(?:[^\]]|\]\])+)\]|""(?<name>(?:[^""]|"""")+)""|(?<name>[^\s\[""].*?))\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
         private CsvConnection connection;
 

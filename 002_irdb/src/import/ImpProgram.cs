@@ -50,6 +50,8 @@ namespace irdb.import
         private int stepCount = 0;
         // EXIT or RETURN asked this program to stop
         private bool stopRequested = false;
+        // the program a PARALLEL lane was cloned from (cloneContext): a stop reaches it too
+        private ImpProgram parentProgram = null;
 
         public ImpProgram()
         {
@@ -95,6 +97,8 @@ namespace irdb.import
             catch (ObjectDisposedException)
             {
             }
+            if (parentProgram != null)
+                parentProgram.stop();
         }
 
         // The arguments after irdbImport's script name; args[0] is the script itself.
@@ -145,6 +149,7 @@ namespace irdb.import
             clone.debug = debug;
             clone.commandParameters = commandParameters;
             clone.stats = stats;
+            clone.parentProgram = this;
             return clone;
         }
 

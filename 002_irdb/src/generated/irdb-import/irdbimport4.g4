@@ -43,9 +43,12 @@ using System.Collections.Generic;
 @lexer::members {
     // a character the lexer cannot match stops the parse, like a parser error
     // (MyBailErrorStrategy) does
+    // (reported where the token that cannot be matched starts, e.g. a string or
+    // SQL block that is not closed)
     public override void Recover(LexerNoViableAltException e)
     {
-        irdb.ConLogger.WriteLine("An error occurred parsing the import file at Line " + Line + " char " + Column + " at input '" + (char)InputStream.La(1) + "'");
+        string input = _tokenStartCharIndex < InputStream.Size ? ((Antlr4.Runtime.ICharStream)InputStream).GetText(Antlr4.Runtime.Misc.Interval.Of(_tokenStartCharIndex, _tokenStartCharIndex)) : "<EOF>";
+        irdb.ConLogger.WriteLine("An error occurred parsing the import file at Line " + _tokenStartLine + " char " + _tokenStartCharPositionInLine + " at input '" + input + "'");
         throw new Antlr4.Runtime.Misc.ParseCanceledException(e.ToString());
     }
 }
@@ -135,9 +138,16 @@ ifStatement returns [Command cmd]
     ;
 
 // ASSERT cond [, message]
+// (the condition's text is kept for the message: ImpExpression.ToString does not print comparisons)
 assertStatement returns [Command cmd]
-    : ASSERT c=searchCondition { $cmd = new AssertCommand($c.w, null); }
-      ( COMMA m=impExpression { $cmd = new AssertCommand($c.w, $m.exp); } )?
+@init { AssertCommand assertCmd = null; }
+    : ASSERT c=searchCondition
+      {
+        assertCmd = new AssertCommand($c.w, null);
+        assertCmd.conditionText = $c.start.InputStream.GetText(Antlr4.Runtime.Misc.Interval.Of($c.start.StartIndex, $c.stop.StopIndex));
+        $cmd = assertCmd;
+      }
+      ( COMMA m=impExpression { assertCmd.message = $m.exp; } )?
     ;
 
 // TRY ... CATCH ... END TRY
@@ -640,7 +650,15 @@ subImpExpression returns [ImpExpression exp]
 constant returns [ImpExpression exp]
 @init { $exp = new ImpExpression(); }
     : s=STRING_LITERAL { $exp.setStringConst(unquote($s.text)); }
-    | i=INTEGER_LITERAL { $exp.setIntLongConst(long.Parse($i.text, System.Globalization.CultureInfo.InvariantCulture)); }
+    | i=INTEGER_LITERAL
+      {
+        // too large for a long: a decimal, as the SQL grammar does
+        long l;
+        if (long.TryParse($i.text, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out l))
+            $exp.setIntLongConst(l);
+        else
+            $exp.setDecimalConst(decimal.Parse($i.text, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture));
+      }
     | r=REAL_LITERAL { $exp.setRealConst(double.Parse($r.text, System.Globalization.CultureInfo.InvariantCulture)); }
     | d=DECIMAL_LITERAL { $exp.setDecimalConst(decimal.Parse($d.text.Substring(0, $d.text.Length - 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture)); }
     | GUID g=STRING_LITERAL { $exp.setGuidConst(System.Guid.Parse(unquote($g.text))); }

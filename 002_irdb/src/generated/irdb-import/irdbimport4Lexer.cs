@@ -114,9 +114,12 @@ public partial class irdbimport4Lexer : Lexer {
 
 	    // a character the lexer cannot match stops the parse, like a parser error
 	    // (MyBailErrorStrategy) does
+	    // (reported where the token that cannot be matched starts, e.g. a string or
+	    // SQL block that is not closed)
 	    public override void Recover(LexerNoViableAltException e)
 	    {
-	        irdb.ConLogger.WriteLine("An error occurred parsing the import file at Line " + Line + " char " + Column + " at input '" + (char)InputStream.La(1) + "'");
+	        string input = _tokenStartCharIndex < InputStream.Size ? ((Antlr4.Runtime.ICharStream)InputStream).GetText(Antlr4.Runtime.Misc.Interval.Of(_tokenStartCharIndex, _tokenStartCharIndex)) : "<EOF>";
+	        irdb.ConLogger.WriteLine("An error occurred parsing the import file at Line " + _tokenStartLine + " char " + _tokenStartCharPositionInLine + " at input '" + input + "'");
 	        throw new Antlr4.Runtime.Misc.ParseCanceledException(e.ToString());
 	    }
 

@@ -1265,13 +1265,18 @@ public partial class irdbimport4Parser : Parser {
 	public AssertStatementContext assertStatement() {
 		AssertStatementContext _localctx = new AssertStatementContext(_ctx, State);
 		EnterRule(_localctx, 6, RULE_assertStatement);
+		 AssertCommand assertCmd = null; 
 		int _la;
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
 			State = 412; Match(ASSERT);
 			State = 413; _localctx.c = searchCondition();
-			 _localctx.cmd =  new AssertCommand(_localctx.c.w, null); 
+
+			        assertCmd = new AssertCommand(_localctx.c.w, null);
+			        assertCmd.conditionText = (_localctx.c!=null?(_localctx.c.start):null).InputStream.GetText(Antlr4.Runtime.Misc.Interval.Of((_localctx.c!=null?(_localctx.c.start):null).StartIndex, (_localctx.c!=null?(_localctx.c.stop):null).StopIndex));
+			        _localctx.cmd =  assertCmd;
+			      
 			State = 419;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
@@ -1279,7 +1284,7 @@ public partial class irdbimport4Parser : Parser {
 				{
 				State = 415; Match(COMMA);
 				State = 416; _localctx.m = impExpression();
-				 _localctx.cmd =  new AssertCommand(_localctx.c.w, _localctx.m.exp); 
+				 assertCmd.message = _localctx.m.exp; 
 				}
 			}
 
@@ -7796,7 +7801,14 @@ public partial class irdbimport4Parser : Parser {
 				EnterOuterAlt(_localctx, 2);
 				{
 				State = 1349; _localctx.i = Match(INTEGER_LITERAL);
-				 _localctx.exp.setIntLongConst(long.Parse((_localctx.i!=null?_localctx.i.Text:null), System.Globalization.CultureInfo.InvariantCulture)); 
+
+				        // too large for a long: a decimal, as the SQL grammar does
+				        long l;
+				        if (long.TryParse((_localctx.i!=null?_localctx.i.Text:null), System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out l))
+				            _localctx.exp.setIntLongConst(l);
+				        else
+				            _localctx.exp.setDecimalConst(decimal.Parse((_localctx.i!=null?_localctx.i.Text:null), System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture));
+				      
 				}
 				break;
 			case REAL_LITERAL:

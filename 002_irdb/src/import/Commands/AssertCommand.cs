@@ -5,6 +5,8 @@ namespace irdb.import
     {
         public ImpWhereExpression wexp;
         public ImpExpression message;
+        // the condition as written in the script (set by the parser), for the messages
+        public string conditionText = null;
 
         public AssertCommand(ImpWhereExpression wexp, ImpExpression message)
         {
@@ -14,7 +16,7 @@ namespace irdb.import
 
         public override string getCommandDescription(ImpProgram context)
         {
-            return "Assert " + wexp.ToString();
+            return "Assert " + (conditionText ?? wexp.ToString());
         }
 
         public override bool execute(ImpProgram context, out string output)
@@ -35,7 +37,7 @@ namespace irdb.import
                 output = messageVar.isNull() ? "" : messageVar.getValue().ToString();
             }
             if (output.Length == 0)
-                output = "Assertion failed: " + wexp.ToString();
+                output = "Assertion failed: " + (conditionText ?? wexp.ToString());
             return false;
         }
     }

@@ -13,6 +13,8 @@ namespace irdb.import
 
         public override string getCommandDescription(ImpProgram context)
         {
+            if (expression.type == ImpExpType.BOOL_CONST)
+                return "DEBUG " + (expression.boolconst ? "ON" : "OFF");
             return "DEBUG " + expression.ToString();
         }
 

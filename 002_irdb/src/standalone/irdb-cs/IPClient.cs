@@ -1022,7 +1022,7 @@ namespace irdb
             }
             else if (readNum == InMemoryProtocol.ERR)
             {
-                errors = reader.ReadString();
+                errors = "Error Dropping Statement"; // the server sends no text with this ERR
                 return (false);
             }
 
@@ -1194,7 +1194,7 @@ namespace irdb
             }
             else if (readNum == InMemoryProtocol.ERR)
             {
-                errors = reader.ReadString();
+                errors = "Error Closing Cursor"; // the server sends no text with this ERR
                 return (false);
             }
 

@@ -300,6 +300,15 @@ namespace irdb.import
                             break;
                     }
                     break;
+                case ImpDataTypes.BOOLEAN:
+                    if (srcType == ImpDataTypes.BOOLEAN)
+                        destValue.setValue(srcValue.getValue());
+                    else
+                    {
+                        worked = false;
+                        output = "Could not convert " + srcValue.getValue() + " to a bool.";
+                    }
+                    break;
                 }
                 }
             }
@@ -331,7 +340,13 @@ namespace irdb.import
                     }
                     InMemoryColumnBase destColumn = table.getColumn(fieldName);
 
-		            destColumn.setValue(rowNumber, destValue.getValue(), destValue.isNull());
+		            // the column keeps a date as its OADate, and BYTE/SMALLINT/REAL in their own type
+		            object fieldValue = destValue.getValue();
+		            if (fieldValue is System.DateTime)
+		                fieldValue = ((System.DateTime)fieldValue).ToOADate();
+		            if (fieldValue is System.IConvertible && fieldValue.GetType() != destColumn.getBaseType())
+		                fieldValue = System.Convert.ChangeType(fieldValue, destColumn.getBaseType());
+		            destColumn.setValue(rowNumber, fieldValue, destValue.isNull());
                 }
             }
             return worked;
