@@ -49,6 +49,8 @@ namespace irdb.Tests
                 string cursor;
                 client.createCursor("sample", "select a from t order by a", out cursor, out err);
                 Assert.Equal(3, client.fetchFromCursor("sample", cursor, 0, 10).rowCount);
+                Assert.True(client.closeCursor("sample", cursor, out err), err);
+                Assert.False(client.closeCursor("sample", cursor, out err));   // an ERR reply, and the connection goes on
 
                 // irdbTest Push uploads a database file and loads it
                 string pushed = Path.Combine(Path.GetTempPath(), "irdbpush" + Guid.NewGuid().ToString("N") + DBConfig.FileExt);

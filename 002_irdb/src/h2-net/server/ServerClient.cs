@@ -1639,6 +1639,7 @@ namespace irdb.server
                                                 if (InMemoryDBHost.readOnly)
                                                 {
                                                     // In lockdown mode, can't actually create the table
+                                                    br.ReadString(); // the tempdb name is still in the request
                                                     bw.Write(InMemoryDBHost.MAGIC_NUM);
                                                     bw.Write((byte)InMemoryProtocol.ERR);
                                                     bw.Write("Cannot remove tempdb, as the database is read only.");

@@ -2106,7 +2106,7 @@ namespace irdb
             }
             else if (readNum == InMemoryProtocol.ERR)
             {
-                error = "Error Unloading Database";
+                error = reader.ReadString();
                 return (false);
             }
 
