@@ -68,5 +68,61 @@ namespace irdb.Tests
                 server.closeSocket();
             }
         }
+
+        [Fact]
+        public void Server_ServesHttpClientWhenHttpIsEnabled()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "irdbhttp" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Assert.True(SqlTests.Sample().save(Path.Combine(dir, "sample" + DBConfig.FileExt)));
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            var probe2 = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            probe2.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port, httpPort = ((IPEndPoint)probe2.LocalEndpoint).Port;
+            probe.Stop();
+            probe2.Stop();
+            string ini = Path.Combine(dir, DBConfig.IniFile);
+            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=secret\nenable_http=true\nhttp_port=" + httpPort + "\n");
+            var server = new ServerClient(new ServerConfig(ini));
+            new Thread(server.start) { IsBackground = true }.Start();
+
+            try
+            {
+                bool ok = false;
+                for (int i = 0; i < 50 && !ok; i++)
+                {
+                    Thread.Sleep(100);
+                    new IPClient("host=localhost;port=" + port + ";pwd=secret", out ok);   // the http listener starts before the tcp one
+                }
+                string url = "http://localhost:" + httpPort;
+                IPClient.createCommonClient("host=" + url + ";pwd=wrong", out ok);
+                Assert.False(ok);
+                Assert.Equal(HttpStatusCode.Unauthorized, new HttpClient().GetAsync(url + "/list_databases_binary").Result.StatusCode);
+                var client = (HTTPClient)IPClient.createCommonClient("host=" + url + ";pwd=secret", out ok);
+                Assert.True(ok);
+
+                string err;
+                Assert.Equal(new object[] { "sample" }, client.listDatabases());
+                Assert.True(client.load("sample", out err), err);
+                Assert.Equal((int)LoadStatus.LOADED, client.isLoading("sample"));
+                Assert.Equal(new object[] { "t" }, client.listTables("sample"));
+                var types = new List<DataTypes>();
+                Assert.Equal(new object[] { "a", "b", "c" }, client.listFields("sample", "t", types));
+                Assert.Equal(new[] { DataTypes.INT32, DataTypes.STRING, DataTypes.DOUBLE }, types);
+                Assert.Equal(LoadStatus.LOADED, client.listDatabasesDetailed().Single().loadStatus);
+                Assert.Null(client.execute("sample", "select a from t", out err));
+                Assert.Equal("Cannot run query because of an invalid license.", err);
+                Assert.True(client.markActivity(new List<string> { "sample" }));
+                Assert.False(client.killConnectionByTag("no such tag", out err));
+                Assert.True(client.unload("sample", out err), err);
+                Assert.Equal((int)LoadStatus.NOT_LOADED, client.isLoading("sample"));
+                client.close();
+            }
+            finally
+            {
+                server.closeSocket();
+            }
+        }
     }
 }

@@ -27,6 +27,7 @@ public class ServerConfig {
   public int lazyLoadColumnUnloadTimer = 0;
   public bool encrypt = false;
   public bool enable_http = false;
+  public int http_port;
   public bool disableThreeValueLogic = false;
   public string encrypt_cert;
   public string encrypt_password;
@@ -304,6 +305,15 @@ public class ServerConfig {
     var s_http = BlankDictionaryUtil.getValue(generalSection,"enable_http");
     if (s_http.Length > 0 && string.Compare(s_http,"true",StringComparison.OrdinalIgnoreCase)==0) {
       enable_http = true;
+    }
+
+    var s_http_port = BlankDictionaryUtil.getValue(generalSection,"http_port");
+    if (s_http_port.Length > 0) {
+      try {
+        http_port = int.Parse(s_http_port);
+      } catch (Exception) {
+        ConLogger.WriteLine("Could not parse http_port.");
+      }
     }
 
     var s_ro = BlankDictionaryUtil.getValue(generalSection,"readonly");

@@ -15,6 +15,7 @@ using System.Security.Principal;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.Emit;
 using System.Data;
+using System.Net;
 
 namespace irdb.server
 {
@@ -25,6 +26,21 @@ namespace irdb.server
         public InMemoryDBHost dbs = new InMemoryDBHost();
 
         private TcpListener tcpListener;
+
+        private HttpListener httpListener;
+
+        // the bearer tokens handed out by /login, each to the connection it opened
+        private ConcurrentDictionary<string, long> httpTokens = new ConcurrentDictionary<string, long>();
+
+        private static Dictionary<string, InMemoryProtocol> httpCommands = new Dictionary<string, InMemoryProtocol>()
+        {
+            { "load", InMemoryProtocol.LOAD }, { "reload", InMemoryProtocol.RELOAD }, { "unload", InMemoryProtocol.UNLOAD },
+            { "isloading", InMemoryProtocol.ISLOADINGV2 }, { "list_tables_binary", InMemoryProtocol.LIST_TABLES },
+            { "list_fields_binary", InMemoryProtocol.LIST_FIELDS }, { "list_databases_binary", InMemoryProtocol.LIST_DBS },
+            { "list_dbs_detailed_binary", InMemoryProtocol.LIST_DBS_DETAILED }, { "execute", InMemoryProtocol.EXECUTE },
+            { "mark_activity_binary", InMemoryProtocol.MARK_ACTIVITY }, { "killconnectionbytag", InMemoryProtocol.KILL_CONNECTION_BY_TAG },
+            { "close", InMemoryProtocol.QUIT }
+        };
 
         private ConcurrentDictionary<long, ServerConnection> connections = new ConcurrentDictionary<long, ServerConnection>();
 
@@ -221,6 +237,10 @@ namespace irdb.server
             try
             {
                 stopped = true;
+                if (httpListener != null)
+                {
+                    httpListener.Stop();
+                }
                 tcpListener.Stop();
             }
             catch (Exception e)
@@ -445,6 +465,47 @@ namespace irdb.server
 
             ConLogger.WriteLine("ServerClient:Enter Loop");
 
+            if (config.enable_http)
+            {
+                ConLogger.WriteLine(DateTime.Now.ToString() + " Starting http listener on port " + config.http_port);
+                try
+                {
+                    httpListener = new HttpListener();
+                    httpListener.Prefixes.Add("http://+:" + config.http_port + "/");
+                    httpListener.Start();
+                }
+                catch (Exception e)
+                {
+                    ConLogger.WriteLine("Could not bind to http port " + config.http_port);
+                    ConLogger.WriteLine(e.Message);
+                    finished = true;
+                    return;
+                }
+                Thread ht = new Thread(() => {
+                    while (!stopped)
+                    {
+                        try
+                        {
+                            HttpListenerContext context = httpListener.GetContext();
+                            Thread t = new Thread(() => handleHttp(context));
+                            t.IsBackground = true;
+                            t.Start();
+                        }
+                        catch (Exception e)
+                        {
+                            if (!stopped)
+                            {
+                                ConLogger.WriteLine("Exception Generated in Accepting Http Request and Launching new Thread");
+                                ConLogger.WriteLine(e.ToString());
+                                Thread.Sleep((int)1);
+                            }
+                        }
+                    }
+                });
+                ht.IsBackground = true;
+                ht.Start();
+            }
+
             tcpListener = TcpListener.Create(config.port);
 
             ConLogger.WriteLine(DateTime.Now.ToString() + " Starting listening on port " + config.port);
@@ -500,6 +561,296 @@ namespace irdb.server
             finished = true;
 
             ConLogger.WriteLine("ServerClient:Finished");
+        }
+
+        /// <summary>
+        /// Serves one request of HTTPClient (enable_http). /login authenticates like AUTH and hands out a bearer
+        /// token for a connection; every other path is the TCP command of the same name, made with the same calls,
+        /// on the connection of its token. Path segments are URL encoded: /command/db[/table].
+        /// </summary>
+        private void handleHttp(HttpListenerContext context)
+        {
+            HttpListenerRequest request = context.Request;
+            HttpListenerResponse response = context.Response;
+            void writeText(string text)
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(text);
+                response.OutputStream.Write(bytes, 0, bytes.Length);
+            }
+            void writeError(string text)
+            {
+                response.StatusCode = (int)HttpStatusCode.BadRequest;
+                writeText(text);
+            }
+            ServerConnection? connection = null;
+            try
+            {
+                string[] path = request.RawUrl.Split('?')[0].Split('/');
+                for (int i = 0; i < path.Length; i++)
+                {
+                    path[i] = WebUtility.UrlDecode(path[i]);
+                }
+                DateTime now = DateTime.Now;
+                if (path.Length == 2 && path[1] == "login")
+                {
+                    var form = System.Web.HttpUtility.ParseQueryString(new StreamReader(request.InputStream).ReadToEnd());
+                    string loginUser = form["username"] ?? "";
+                    if (config.verifyPassword(loginUser, form["password"] ?? ""))
+                    {
+                        response.StatusCode = (int)HttpStatusCode.Unauthorized;
+                        return;
+                    }
+                    connection = new ServerConnection(true);
+                    connection.connectionID = getNextConnectionID();
+                    connection.username = loginUser;
+                    connection.isBlocked = true;
+                    addConnection(connection);
+                    string token = Convert.ToHexString(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32));
+                    httpTokens[token] = connection.connectionID;
+                    writeText(token);
+                    return;
+                }
+                string authorization = request.Headers["Authorization"] ?? "";
+                long connectionID;
+                InMemoryProtocol type;
+                if (!authorization.StartsWith("Bearer ") || !httpTokens.TryGetValue(authorization.Substring(7), out connectionID) || !connections.TryGetValue(connectionID, out connection))
+                {
+                    response.StatusCode = (int)HttpStatusCode.Unauthorized;
+                    return;
+                }
+                if (path.Length < 2 || !httpCommands.TryGetValue(path[1], out type))
+                {
+                    response.StatusCode = (int)HttpStatusCode.NotFound;
+                    return;
+                }
+                string username = connection.username;
+                string db = "";
+                string dbFileName = "";
+                connection.isBlocked = false;
+                connection.commandStart = DateTime.UtcNow;
+                connection.lastDatabaseIdentifier = -1;
+                var sqlForm = type == InMemoryProtocol.EXECUTE ? System.Web.HttpUtility.ParseQueryString(new StreamReader(request.InputStream).ReadToEnd()) : null;
+                if (sqlForm != null && sqlForm["tag"] != null)
+                {
+                    type = InMemoryProtocol.EXECUTE_WITH_TAG;
+                }
+                connection.lastProtocol = type;
+                if (path.Length > 2 && type != InMemoryProtocol.KILL_CONNECTION_BY_TAG)
+                {
+                    db = cleanDBName(path[2]);
+                    connection.lastDatabase = db;
+                    db = config.getDBFileLocation(db, username, out dbFileName);
+                }
+                switch (type)
+                {
+                    case InMemoryProtocol.LOAD:
+                    case InMemoryProtocol.RELOAD:
+                        try
+                        {
+                            if (type == InMemoryProtocol.RELOAD || (InMemoryDBHost.LogServer && !dbs.isLoaded(db)))
+                            {
+                                ConLogger.WriteLine(now.ToString() + (type == InMemoryProtocol.LOAD ? " Loading db " : " Reloading db ") + db);
+                            }
+                            bool reShredded = true;
+                            bool loaded = type == InMemoryProtocol.LOAD ? dbs.load(db, connection.cts.Token) : dbs.reload(db, connection.cts.Token, out reShredded, countActiveConnections, config.minSizeToLoadBeforeGC);
+                            writeText(((int)InMemoryProtocol.OK).ToString());
+                            response.Close();
+                            // load and reload also try to trigger garbage collection whenever the total exceeds the configured minimum size
+                            long fileSize = loaded ? getFileSize(db) : -1;
+                            if (fileSize > 0 && reShredded)
+                            {
+                                dbs.loadedFileSizeTally += fileSize;
+                                if (dbs.loadedFileSizeTally > config.minSizeToLoadBeforeGC * 1000000)
+                                {
+                                    dbs.loadedFileSizeTally = 0;
+                                    this.dbs.gcCollect();
+                                }
+                            }
+                        }
+                        catch (IRDBPendingLoadException e)
+                        {
+                            ConLogger.WriteLine(now.ToString() + " Pending Load :" + e.Message);
+                            writeText(((int)InMemoryProtocol.PENDING_LOAD).ToString());
+                        }
+                        catch (Exception e)
+                        {
+                            ConLogger.WriteLine(now.ToString() + " Load Failed :" + e.Message);
+                            writeText(((int)InMemoryProtocol.ERR).ToString());
+                        }
+                        break;
+                    case InMemoryProtocol.ISLOADINGV2:
+                        writeText(((int)dbs.getLoadStatus(db, true, false)).ToString());
+                        break;
+                    case InMemoryProtocol.UNLOAD:
+                        if (InMemoryDBHost.readOnly)
+                        {
+                            writeText(((int)InMemoryProtocol.ERR).ToString());
+                            break;
+                        }
+                        ConLogger.WriteLine(now.ToString() + " Unload " + db);
+                        dbs.unload(db, true);
+                        writeText(((int)InMemoryProtocol.OK).ToString());
+                        response.Close();
+                        this.dbs.gcCollect();
+                        break;
+                    case InMemoryProtocol.EXECUTE:
+                    case InMemoryProtocol.EXECUTE_WITH_TAG:
+                        {
+                            string sql = sqlForm["sql"] ?? "";
+                            string errorMessage = "";
+                            if (InMemoryDBHost.LogSql)
+                            {
+                                ConLogger.WriteLine(now.ToString() + " " + dbFileName + " Execute SQL " + sql);
+                                if (type == InMemoryProtocol.EXECUTE_WITH_TAG)
+                                {
+                                    ConLogger.WriteLine("tag=" + sqlForm["tag"]);
+                                }
+                            }
+                            connection.lastSQL = sql;
+                            connection.lastTag = sqlForm["tag"] ?? "";
+                            if (!config.checkCachedCheck())
+                            {
+                                writeError("Cannot run query because of an invalid license.");
+                                break;
+                            }
+                            InMemoryTable result;
+                            try
+                            {
+                                result = dbs.execute(db, sql, out errorMessage, connection.cts.Token, ref connection.lastDatabaseIdentifier);
+                            }
+                            catch (Exception e)
+                            {
+                                ConLogger.WriteLine(e.ToString());
+                                writeError("Server Side Exception trying to run Query. " + e.Message);
+                                break;
+                            }
+                            if (result == null || errorMessage.Length > 0)
+                            {
+                                writeError(errorMessage);
+                                break;
+                            }
+                            using (BinaryWriterArray bw = new BinaryWriterArray(new BufferedStream(response.OutputStream, 0x186a0)))
+                            {
+                                result.save(bw);
+                                bw.Flush();
+                            }
+                        }
+                        break;
+                    case InMemoryProtocol.LIST_TABLES:
+                    case InMemoryProtocol.LIST_FIELDS:
+                    case InMemoryProtocol.LIST_DBS:
+                        {
+                            List<DataTypes> types = new List<DataTypes>();
+                            List<int> precisions = new List<int>();
+                            List<int> scales = new List<int>();
+                            string[]? names = type == InMemoryProtocol.LIST_TABLES ? dbs.listTables(db, ref connection.lastDatabaseIdentifier)
+                                : type == InMemoryProtocol.LIST_DBS ? dbs.listDatabases(config.getUserDataDir(username))
+                                : dbs.listFields(db, path.Length > 3 ? path[3] : "", types, precisions, scales, connection.cts.Token, ref connection.lastDatabaseIdentifier);
+                            if (names == null)
+                            {
+                                response.StatusCode = (int)HttpStatusCode.BadRequest;
+                                break;
+                            }
+                            using (BinaryWriter bw = new BinaryWriter(response.OutputStream))
+                            {
+                                bw.Write(names.Length);
+                                for (int i = 0; i < names.Length; i++)
+                                {
+                                    bw.Write(names[i]);
+                                    if (type == InMemoryProtocol.LIST_FIELDS)
+                                    {
+                                        bw.Write((byte)types[i]);
+                                        bw.Write(precisions[i]);
+                                        bw.Write(scales[i]);
+                                    }
+                                }
+                            }
+                        }
+                        break;
+                    case InMemoryProtocol.LIST_DBS_DETAILED:
+                        {
+                            DBStats[]? DBStats = dbs.listDatabasesDetailed(config.getUserDataDir(username));
+                            if (DBStats == null)
+                            {
+                                response.StatusCode = (int)HttpStatusCode.BadRequest;
+                                break;
+                            }
+                            using (BinaryWriter bw = new BinaryWriter(response.OutputStream))
+                            {
+                                bw.Write(DBStats.Length);
+                                foreach (DBStats ds in DBStats)
+                                {
+                                    bw.Write(ds.dbName);
+                                    bw.Write((int)ds.loadStatus);
+                                    bw.Write(ds.loadedFileCreated.ToBinary());
+                                    bw.Write(ds.loadedTime.ToBinary());
+                                    bw.Write(ds.loadedFileSize);
+                                    bw.Write(ds.estimatedSize);
+                                    bw.Write(ds.currentFileCreated.ToBinary());
+                                    bw.Write(ds.currentFileSize);
+                                }
+                            }
+                        }
+                        break;
+                    case InMemoryProtocol.MARK_ACTIVITY:
+                        {
+                            BinaryReader br = new BinaryReader(request.InputStream);
+                            int noDbNames = br.ReadInt32();
+                            for (int i = 0; i < noDbNames; i++)
+                            {
+                                string cleanedDBName = cleanDBName(br.ReadString());
+                                if (cleanedDBName.Length > 0)
+                                {
+                                    // This sets the db activity timer
+                                    dbs.getDB(config.getDBFileLocation(cleanedDBName, username, out dbFileName));
+                                }
+                            }
+                        }
+                        break;
+                    case InMemoryProtocol.KILL_CONNECTION_BY_TAG:
+                        {
+                            string killMessage = "";
+                            writeText(killConnection(now, type, path.Length > 2 ? path[2] : "", out killMessage) ? "Success" : "Error: " + killMessage);
+                        }
+                        break;
+                    case InMemoryProtocol.QUIT:
+                        httpTokens.TryRemove(authorization.Substring(7), out connectionID);
+                        removeConnection(connection, connection.connectionID);
+                        if (InMemoryDBHost.LogServer)
+                        {
+                            ConLogger.WriteLine(now.ToString() + " Client Disconnected ");
+                        }
+                        break;
+                }
+            }
+            catch (Exception e)
+            {
+                ConLogger.WriteLine(e.ToString());
+                try
+                {
+                    writeError(e.Message);
+                }
+                catch (Exception e2)
+                {
+                    // the reply has already started; closing it is all that is left
+                }
+            }
+            finally
+            {
+                if (connection != null)
+                {
+                    connection.isBlocked = true;
+                    connection.commandEnd = DateTime.UtcNow;
+                }
+                try
+                {
+                    response.Close();
+                }
+                catch (Exception e)
+                {
+                    // the reply was already closed
+                }
+            }
         }
 
         /// <summary>
