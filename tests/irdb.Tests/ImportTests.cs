@@ -52,6 +52,35 @@ ASSERT same.ROWCOUNT = 5, 'parquet round trip changed rows'
         }
 
         [Fact]
+        public void SqlServerSources_ImportTheirRows()
+        {
+            var (listener, cs) = HarnessTests.SqlServer();
+            try
+            {
+                string dir = CopyExample();
+                File.WriteAllText(Path.Combine(dir, "sqlsrv.imp"), "DATASOURCE sq SQLSERVER '" + cs + @"'
+IMPORT emp FROM sq TABLE emp
+DATASOURCE dn DOTNET_PROVIDER '" + cs + @"' CLASS 'System.Data.SqlClient'
+IMPORT depts FROM dn SQL { select dname from dept where did < 30 }
+SAVE
+");
+                irdbImport.Program.Main(new[] { Path.Combine(dir, "sqlsrv.imp") });
+
+                Assert.Equal(0, Environment.ExitCode);
+                var db = new InMemoryDatabase(Path.Combine(dir, "sqlsrv" + DBConfig.FileExt), CancellationToken.None);
+                var rows = SqlTests.Rows(db, "select id, name, sal from emp order by id");
+                Assert.Equal(new object[] { 1L, "ann", 10.5 }, rows[0]);
+                Assert.Equal(new object[] { 2L, "bob", DBNull.Value }, rows[1]);
+                Assert.Equal(4, rows.Length);
+                Assert.Equal(new[] { "ops", "sales" }, SqlTests.Rows(db, "select dname from depts order by dname").Select(r => (string)r[0]));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void VariablesAndFieldWrites_ConvertToTheColumnType()
         {
             string dir = CopyExample();

@@ -11,6 +11,27 @@ namespace irdb.Tests
     public class ServerTests
     {
         [Fact]
+        public void Irdbcom_AddsASqlServerTable()
+        {
+            var (listener, cs) = HarnessTests.SqlServer();
+            try
+            {
+                var com = new irdbcom();
+                com.addSqlServerTable(cs, "select e.name, d.dname from emp e join assign a on e.id = a.id join dept d on d.did = a.did", "staff");
+                Assert.Equal(new[] { "staff" }, com.listTables(""));
+                string file = Path.Combine(Path.GetTempPath(), "irdbcom" + Guid.NewGuid().ToString("N") + DBConfig.FileExt);
+                Assert.True(com.save(file));
+                var rows = SqlTests.Rows(new InMemoryDatabase(file, CancellationToken.None), "select name, dname from staff order by dname");
+                Assert.Equal(new[] { "bob", "ann" }, rows.Select(r => (string)r[0]));
+                Assert.Equal(new[] { "ops", "sales" }, rows.Select(r => (string)r[1]));
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void Server_LoadsListsAndRefusesQueriesWithoutALicence()
         {
             string dir = Path.Combine(Path.GetTempPath(), "irdbsrv" + Guid.NewGuid().ToString("N"));
