@@ -1,7 +1,9 @@
 // Stand-in for the ADODB COM interop assembly (Microsoft ActiveX Data Objects), which is Windows-only and
 // not on NuGet. It holds only what InMemoryTable.ConvertToRecordset/TranslateType and irdbcom use: a
 // disconnected, client-side Recordset whose Fields are defined with Fields.Append before Open, and whose
-// rows are added with AddNew and filled through Fields[i].Value (the current row). Enum values are ADO's.
+// rows are added with AddNew and filled through Fields[i].Value (the current row); and the reading side a
+// caller of irdbcom uses: Fields.Count, Fields[i].Name/Value, RecordCount, MoveFirst, MoveNext, EOF.
+// Enum values are ADO's.
 using System;
 using System.Collections.Generic;
 
@@ -62,13 +64,20 @@ namespace ADODB
     {
         private readonly Recordset recordset;
         private readonly int index;
+        private readonly string name;
         private readonly DataTypeEnum type;
 
-        internal Field(Recordset recordset, int index, DataTypeEnum type)
+        internal Field(Recordset recordset, int index, string name, DataTypeEnum type)
         {
             this.recordset = recordset;
             this.index = index;
+            this.name = name;
             this.type = type;
+        }
+
+        public string Name
+        {
+            get { return name; }
         }
 
         public DataTypeEnum Type
@@ -80,9 +89,10 @@ namespace ADODB
 
         public byte NumericScale { get; set; }
 
-        /// <summary>The value of this field in the current row (the one AddNew added last).</summary>
+        /// <summary>The value of this field in the current row (the one AddNew added last, or the one moved to).</summary>
         public object Value
         {
+            get { return recordset.currentRow()[index]; }
             set { recordset.currentRow()[index] = value ?? DBNull.Value; }
         }
     }
@@ -98,7 +108,7 @@ namespace ADODB
             this.recordset = recordset;
         }
 
-        internal int Count
+        public int Count
         {
             get { return fields.Count; }
         }
@@ -119,7 +129,7 @@ namespace ADODB
                 throw new ArgumentException("The Recordset already has a field named " + Name + ".");
             }
             names.Add(Name);
-            fields.Add(new Field(recordset, fields.Count, Type));
+            fields.Add(new Field(recordset, fields.Count, Name, Type));
         }
     }
 
@@ -172,9 +182,34 @@ namespace ADODB
             current = rows.Count - 1;
         }
 
+        public int RecordCount
+        {
+            get { return rows.Count; }
+        }
+
+        /// <summary>True when the current position is past the last row (or the Recordset has no rows).</summary>
+        public bool EOF
+        {
+            get { return current < 0 || current >= rows.Count; }
+        }
+
+        public void MoveFirst()
+        {
+            current = 0;
+        }
+
+        public void MoveNext()
+        {
+            if (EOF)
+            {
+                throw new InvalidOperationException("The Recordset has no current row.");
+            }
+            current++;
+        }
+
         internal object[] currentRow()
         {
-            if (current < 0)
+            if (EOF)
             {
                 throw new InvalidOperationException("The Recordset has no current row.");
             }

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -67,6 +68,143 @@ namespace irdb.Tests
             {
                 server.closeSocket();
             }
+        }
+
+        // the server console's start on a free loopback port (password secret), data_dir holding sample.irdb
+        static ServerClient StartServer(out int port)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "irdbsrv" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Assert.True(SqlTests.Sample().save(Path.Combine(dir, "sample" + DBConfig.FileExt)));
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string ini = Path.Combine(dir, DBConfig.IniFile);
+            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=secret\n");
+            var server = new ServerClient(new ServerConfig(ini));
+            new Thread(server.start) { IsBackground = true }.Start();
+            bool ok = false;
+            for (int i = 0; i < 50 && !ok; i++)
+            {
+                Thread.Sleep(100);
+                try { new IPClient("host=localhost;port=" + port + ";pwd=secret", out ok).close(); } catch (SocketException) { }
+            }
+            Assert.True(ok);
+            return server;
+        }
+
+        [Fact]
+        public void Irdbload_LoadsTheDatabaseOfItsConnectionString()
+        {
+            var server = StartServer(out int port);
+            try
+            {
+                var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+                psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "irdbload.dll"));
+                psi.ArgumentList.Add("host=localhost;port=" + port + ";pwd=secret;database=sample");
+                using var p = Process.Start(psi);
+                string output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                Assert.Equal(0, p.ExitCode);
+                Assert.Contains("File Loaded.", output);
+            }
+            finally
+            {
+                server.closeSocket();
+            }
+        }
+
+        [Fact]
+        public void KillConnection_RefusesAnIdleConnection()
+        {
+            var server = StartServer(out int port);
+            try
+            {
+                string err;
+                var idle = new IPClient("host=localhost;port=" + port + ";pwd=secret", out bool ok);
+                var killer = new IPClient("host=localhost;port=" + port + ";pwd=secret", out ok);
+                idle.execute("sample", "select a from t", out err);   // refused by the licence, but its last command is a killable EXECUTE
+                Thread.Sleep(200);   // now idle, waiting for its next command
+                var row = killer.listConnections(out err).toDataTable().Select("Last_Operation = 'EXECUTE'").Single();
+                Assert.True((bool)row["Waiting_For_Cmd"]);
+                Assert.False(killer.killConnection((long)row["Connection_ID"], out err));
+                Assert.Equal("Cannot kill that connection, because that is a connection, waiting for a new command.", err);
+                Assert.Equal(new object[] { "sample" }, idle.listDatabases());
+            }
+            finally
+            {
+                server.closeSocket();
+            }
+        }
+
+        [Fact]
+        public void KillConnectionByTag_RefusesAnEmptyTag()
+        {
+            var server = StartServer(out int port);
+            try
+            {
+                string err;
+                var client = new IPClient("host=localhost;port=" + port + ";pwd=secret", out bool ok);
+                Assert.False(client.killConnectionByTag("", out err));
+                Assert.Equal("Cannot kill a connection with an empty tag.", err);
+            }
+            finally
+            {
+                server.closeSocket();
+            }
+        }
+
+        [Fact]
+        public void IrdbcomRemoteReconnect_SwitchesToTheNextFailoverHost()
+        {
+            var server = StartServer(out int port);
+            try
+            {
+                var com = new irdbcom();
+                Assert.True(com.remoteConnect("host=localhost;failover_host=127.0.0.1;port=" + port + ";pwd=secret"));
+                Assert.Equal("localhost", com.getRemoteConnectedHost());
+                Assert.True(com.remoteReconnect("localhost"));
+                Assert.Equal("127.0.0.1", com.getRemoteConnectedHost());
+                Assert.Equal(new object[] { "sample" }, com.remoteListDatabases());
+            }
+            finally
+            {
+                server.closeSocket();
+            }
+        }
+
+        [Fact]
+        public void IPClientPool_WithAWrongPasswordGivesNoClient()
+        {
+            var server = StartServer(out int port);
+            try
+            {
+                var pool = new IPClientPool();
+                Assert.Null(pool.getConnInstance("host=localhost;port=" + port + ";pwd=wrong"));
+                Assert.Equal(new object[] { "sample" }, pool.getConnInstance("host=localhost;port=" + port + ";pwd=secret").listDatabases());
+            }
+            finally
+            {
+                server.closeSocket();
+            }
+        }
+
+        [Fact]
+        public void IrdbcomExecutesql_RecordsetReadsBack()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "irdbcom" + Guid.NewGuid().ToString("N") + DBConfig.FileExt);
+            Assert.True(SqlTests.Sample().save(file));
+            var com = new irdbcom();
+            com.load(file);
+            ADODB.Recordset rs = com.executesql("select a, b from t order by a");
+            Assert.Equal(2, rs.Fields.Count);
+            Assert.Equal("b", rs.Fields[1].Name);
+            Assert.Equal(3, rs.RecordCount);
+            var rows = new List<string>();
+            for (rs.MoveFirst(); !rs.EOF; rs.MoveNext())
+                rows.Add(rs.Fields[0].Value + " " + rs.Fields[1].Value);
+            Assert.Equal(new[] { "1 one", "2 two", "3 three" }, rows);
         }
     }
 }

@@ -807,7 +807,7 @@ namespace irdb
 
         public List<string> getFailedConnections()
         {
-            return null;
+            return new List<string>();
         }
         public void Dispose()
         {

@@ -40,7 +40,7 @@ namespace irdb
             try
             {
                 conn = new IPClient(connectionString, out authenticated);
-                if (conn == null) return null;
+                if (conn == null || !authenticated) return null;
             }
             catch (Exception e)
             {

@@ -1034,6 +1034,7 @@ namespace irdb
                     failoverCommaStr = failoverCommaStr + connList[i];
                 }
 
+                remoteDisconnect();
                 return remoteConnect(connList[0], conn_port, conn_username, conn_password, conn_autotimeout, windowsauth, failoverCommaStr);
             }
             return false;

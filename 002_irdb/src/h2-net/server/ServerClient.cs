@@ -152,7 +152,7 @@ namespace irdb.server
                         }
                     }
                 }
-                if (databaseConnectionID == -1)
+                if (databaseConnectionID == -1 && killMessage.Length == 0)
                 {
                     killMessage = "Could not find the connection with that tag";
                 }
@@ -860,7 +860,6 @@ namespace irdb.server
                                     while (socket.Connected)
                                     {
                                         // for each command
-                                        connection.isBlocked = false;
                                         bool typeNotFoundThrowException = false;
                                         DateTime now = DateTime.UtcNow;
                                         connection.commandEnd = now;
@@ -874,6 +873,7 @@ namespace irdb.server
                                             return;
                                         }
                                         byte command = br.ReadByte();
+                                        connection.isBlocked = false;
                                         Timer timer = new Timer("Command");
                                         if(!InMemoryDatabase.DisableTimers)
                                             timer.start();
