@@ -168,7 +168,7 @@ namespace irdb.server
                         }
                     }
                 }
-                if (databaseConnectionID == -1)
+                if (databaseConnectionID == -1 && killMessage.Length == 0)
                 {
                     killMessage = "Could not find the connection with that tag";
                 }
@@ -1211,7 +1211,6 @@ namespace irdb.server
                                     while (socket.Connected)
                                     {
                                         // for each command
-                                        connection.isBlocked = false;
                                         bool typeNotFoundThrowException = false;
                                         DateTime now = DateTime.UtcNow;
                                         connection.commandEnd = now;
@@ -1225,6 +1224,7 @@ namespace irdb.server
                                             return;
                                         }
                                         byte command = br.ReadByte();
+                                        connection.isBlocked = false;
                                         Timer timer = new Timer("Command");
                                         if(!InMemoryDatabase.DisableTimers)
                                             timer.start();
