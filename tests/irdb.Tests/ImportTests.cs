@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Threading;
 using irdb;
 using Xunit;
@@ -64,6 +65,93 @@ ASSERT @b = TRUE AND t.r(0) = 2.5 AND YEAR(t.d(0)) = 2024, 'set failed'
 ");
             irdb.import.Program.Main(new[] { Path.Combine(dir, "set.imp") });
             Assert.Equal(0, Environment.ExitCode);
+        }
+
+        static InMemoryDatabase RunAndLoad(string dir, string name, string script)
+        {
+            File.WriteAllText(Path.Combine(dir, name + ".imp"), script);
+            irdbImport.Program.Main(new[] { Path.Combine(dir, name + ".imp") });
+            Assert.Equal(0, Environment.ExitCode);
+            return new InMemoryDatabase(Path.Combine(dir, name + DBConfig.FileExt), CancellationToken.None);
+        }
+
+        // a SQLite file as a DOTNET_CONNECTION source; its AUTOINCREMENT makes the system table sqlite_sequence
+        static string SqliteSource(string dir)
+        {
+            string file = Path.Combine(dir, "shop.db");
+            using (var conn = new System.Data.SQLite.SQLiteConnection("Data Source=" + file))
+            {
+                conn.Open();
+                using var cmd = conn.CreateCommand();
+                cmd.CommandText = "create table items (id integer primary key autoincrement, name text, price real);"
+                    + "insert into items (name, price) values ('nut', 0.5), ('bolt', 1.25), ('gear', 7)";
+                cmd.ExecuteNonQuery();
+            }
+            return "DATASOURCE shop DOTNET_CONNECTION 'Data Source=" + file + "' CLASS 'System.Data.SQLite.SQLiteConnection'\n";
+        }
+
+        [Fact]
+        public void Insert_ConvertsOtherNumericTypes()
+        {
+            string dir = CopyExample();
+            var db = RunAndLoad(dir, "ins", @"CREATE TABLE t (f FLOAT, b BIGINT, d DECIMAL)
+INSERT INTO t (f, b, d) VALUES (5, 5, 5)
+INSERT INTO t (f, d) VALUES (2.5m, 1.5)
+SAVE
+");
+            Assert.Equal(new[] { "2.5||1.5", "5|5|5" }, SqlTests.Rows(db, "select f, b, d from t order by f").Select(r => string.Join("|", r)));
+        }
+
+        [Fact]
+        public void FlushThenSaveVerifyAndSaveAgain_KeepTheFlushedTable()
+        {
+            string dir = CopyExample();
+            var db = RunAndLoad(dir, "flush", @"CREATE TABLE t (a INT)
+INSERT INTO t (a) VALUES (1)
+CREATE TABLE u (b INT)
+INSERT INTO u (b) VALUES (2)
+FLUSH TABLE t
+SAVE VERIFY
+SAVE
+");
+            Assert.Equal(1, Convert.ToInt32(SqlTests.Rows(db, "select a from t").Single()[0]));
+            Assert.Equal(2, Convert.ToInt32(SqlTests.Rows(db, "select b from u").Single()[0]));
+            Assert.DoesNotContain(Directory.GetFiles(dir), f => f.EndsWith(".flush") || f.EndsWith(".tmp"));
+        }
+
+        [Fact]
+        public void Slurp_ImportsTheSourceTablesOnly()
+        {
+            string dir = CopyExample();
+            var db = RunAndLoad(dir, "slurp", SqliteSource(dir) + "SLURP shop\nSAVE\n");
+            Assert.Equal(new[] { "items" }, db.getTableNames());
+        }
+
+        [Fact]
+        public void DynamicTable_QueriedWithAWhere()
+        {
+            string dir = CopyExample();
+            var db = RunAndLoad(dir, "dyn", SqliteSource(dir) + @"CREATE DYNAMIC TABLE dyntable_items FROM shop SQL { select id, name, price from items }
+SQL { select name into pricey from dyntable_items where price > 1 }
+SAVE
+");
+            Assert.Equal(new[] { "bolt", "gear" }, SqlTests.Rows(db, "select name from pricey order by name").Select(r => (string)r[0]));
+        }
+
+        [Fact]
+        public void DotnetProvider_FindsTheOdbcFactoryByItsInvariantName()
+        {
+            string dir = CopyExample();
+            File.WriteAllText(Path.Combine(dir, "odbc.imp"), "DATASOURCE o DOTNET_PROVIDER 'Driver={no such driver}' CLASS 'System.Data.Odbc'\n");
+            var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "irdbImport.dll"));
+            psi.ArgumentList.Add(Path.Combine(dir, "odbc.imp"));
+            using var p = Process.Start(psi);
+            string output = p.StandardOutput.ReadToEnd();
+            p.WaitForExit();
+            // no ODBC driver here: the connection fails in ODBC's own code, not for want of a factory
+            Assert.DoesNotContain("Could not find dot net provider", output);
+            Assert.Contains("System.Data.Odbc.Odbc", output);
         }
 
         [Fact]

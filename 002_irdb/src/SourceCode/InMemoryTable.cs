@@ -66,13 +66,13 @@ namespace irdb
                     break;
                 case ExpData.INT:
                     InMemoryColumn<Int32> tvInt = (InMemoryColumn<Int32>)column;
-                    int newIntValue = (int)value.getValue();
+                    int newIntValue = Convert.ToInt32(value.getValue());
                     tvInt.setValueToInsert(newIntValue, false);
                     break;
 
                 case ExpData.LONG:
                     InMemoryColumn<Int64> tvLong = (InMemoryColumn<Int64>)column;
-                    Int64 newLongValue = (Int64)value.getValue();
+                    Int64 newLongValue = Convert.ToInt64(value.getValue());
                     tvLong.setValueToInsert(newLongValue, false);
                     break;
 
@@ -106,7 +106,7 @@ namespace irdb
 
                 case ExpData.DOUBLE:
                     InMemoryColumn<double> tvDouble = (InMemoryColumn<double>)column;
-                    double newDoubleValue = (double)(value.getValue());
+                    double newDoubleValue = Convert.ToDouble(value.getValue());
                     tvDouble.setValueToInsert(newDoubleValue, false);
                     break;
 
@@ -165,7 +165,7 @@ namespace irdb
 
                 case ExpData.DECIMAL:
                     InMemoryColumn<Decimal> tvDecimal = (InMemoryColumn<Decimal>)column;
-                    Decimal newDecimalValue = (Decimal)(value.getValue());
+                    Decimal newDecimalValue = Convert.ToDecimal(value.getValue());
                     tvDecimal.setValueToInsert(newDecimalValue, false);
                     break;
 

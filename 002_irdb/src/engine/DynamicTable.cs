@@ -149,9 +149,13 @@ namespace irdb
             all.setSelectAll();
             selectAll.setSimpleExpression(all);
             filter.addColumn(selectAll);
-            filter.handleSelectAllNodes(filterDB);
             filter.setWhere(WhereExpression.Clone(where));
             string debugText;
+            errors = filter.compileSubqueries(filterDB, out debugText, token);
+            if (errors.Length > 0)
+            {
+                return null;
+            }
             InMemoryTable result = filterDB.execute(filter, out errors, out debugText, filter.ToString(), true, token);
             if (result == null || errors.Length > 0)
             {

@@ -312,6 +312,7 @@ namespace irdb.import
                     InMemoryDatabase.DisplayTimings();
                     ConLogger.WriteLine("Script took " + watch.ElapsedMilliseconds.ToString() + " ms. Estimated Memory Size = " + db.getEstimatedSize().ToString());
                 }
+                db.Dispose();
             }
             return success;
         }

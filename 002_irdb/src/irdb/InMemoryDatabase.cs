@@ -2600,7 +2600,6 @@ namespace irdb {
                     using (FileStream flushedFile = File.OpenRead(flushed.fileName)) {
                         flushedFile.CopyTo(writer.BaseStream);
                     }
-                    flushed.deleteFile();
                 }
                 writer.Flush();
             }
@@ -2824,6 +2823,7 @@ namespace irdb {
                     }
                 }
                 tables.Clear();
+                tableCount = 0;
             } else {
                 dropTable(tableName);
             }
@@ -3426,7 +3426,7 @@ namespace irdb {
                 ConLogger.WriteLine("Database is null");
                 return false;
             }
-            if (tableCount != other.tableCount) {
+            if (tableCount + getFlushedTableCount() != other.tableCount + other.getFlushedTableCount()) {
                 ConLogger.WriteLine("Table Count is different");
                 return false;
             }

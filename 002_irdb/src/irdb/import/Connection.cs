@@ -23,6 +23,14 @@ namespace irdb
             public string sourceName = "";
             public bool reuseConnections = true;
 
+            // DOTNET_PROVIDER finds its factory with DbProviderFactories, where .NET lists only what the program registers
+            static UniConnection()
+            {
+                DbProviderFactories.RegisterFactory("System.Data.SqlClient", typeof(System.Data.SqlClient.SqlClientFactory).AssemblyQualifiedName);
+                DbProviderFactories.RegisterFactory("System.Data.Odbc", typeof(System.Data.Odbc.OdbcFactory).AssemblyQualifiedName);
+                DbProviderFactories.RegisterFactory("System.Data.OleDb", typeof(System.Data.OleDb.OleDbFactory).AssemblyQualifiedName);
+            }
+
             public UniConnection(InMemoryDatabase irdb, DatasourceType type)
             {
                 this.irdb = irdb;

@@ -90,7 +90,7 @@ namespace irdb.import
 				foreach (DataRow dr in tables.Rows)
 				{
 					string tableName = dr.Field<string>("TABLE_NAME");
-					string tableType = "table";
+					string tableType = dr.Field<string>("TABLE_TYPE");
 					if (context.isCancelled())
 					{
 						output = "Cancelled";
@@ -103,24 +103,24 @@ namespace irdb.import
 						{
 
 							tableSchema = dr.Field<string>("TABLE_SCHEMa");
-							tableType = dr.Field<string>("TABLE_TYPE");
 						}
 						else
 						// SQL Server (via ODBC) and others have different names for the columns..
 						{
 							String tableSchemaColName = "TABLE_SCHEM";
-							if (!dr.ItemArray.Contains(tableSchemaColName))
+							if (!tables.Columns.Contains(tableSchemaColName))
 								tableSchemaColName = "TABLE_SCHEMA";
 
 							tableSchema = dr.Field<string>(tableSchemaColName);
-							tableType = dr.Field<string>("TABLE_TYPE");
 						}
-						if (tableSchema == "sys" || tableType.ToLower() == "view" || tableType.ToLower() == "system view")
+						if (tableSchema == "sys")
 							continue;
 
 
 					}
 					if (dbType == "Access" && tableName.IndexOf("MSys") >= 0)
+						continue;
+					if (tableType.ToLower() != "table" && tableType.ToLower() != "base table")
 						continue;
 					ImportCommand impCommand = new ImportCommand(tableName);
 					string tableNameEscaped = tableName;
