@@ -51,7 +51,7 @@ namespace irdbTest
             InMemoryTable tab = db.execute( stat, vars, out errstr, out stepstr, true, context, context.token );
             if ( errstr.Length > 0 )
                ConLogger.WriteLine( errstr );
-            else if ( stepstr.Length > 0 )
+            else if ( tab == null && stepstr.Length > 0 )
                ConLogger.WriteLine( stepstr );
             else
                tab.displayCSV();

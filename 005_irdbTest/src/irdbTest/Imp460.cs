@@ -127,7 +127,7 @@ namespace irdbTest
             ConLogger.WriteLine(e.Message);
             Environment.Exit(-2);
          }
-         Environment.Exit( 0 );
+         Environment.Exit( Environment.ExitCode );
       }
    }
 }

@@ -49,9 +49,9 @@ namespace irdbTest
             StringBuilder queryBuilder = new StringBuilder();
 
             bool foundQuery = false;
-            while (!sr.EndOfStream)
+            while (!sr.EndOfStream || foundQuery)
             {
-               String readLine = sr.ReadLine();
+               String readLine = sr.EndOfStream ? "The End" : sr.ReadLine();
 
                if ( foundQuery )
                {
@@ -110,7 +110,7 @@ namespace irdbTest
                      if ( idx2 > 0   )
                      {
                         database = tmp.Substring( idx2+1 );
-                        date = tmp.Substring(0,idx2-1);
+                        date = tmp.Substring(0,idx2);
                      }
                   }
                }
