@@ -6,8 +6,381 @@ using System.Threading.Tasks;
 namespace irdb
   {
   public partial struct Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50>
+       : IComparable<Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50>>, IEquatable<Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50>> , JSMeasurer
        where P1 : System.IComparable<P1>, System.IEquatable<P1> where P2 : System.IComparable<P2>, System.IEquatable<P2> where P3 : System.IComparable<P3>, System.IEquatable<P3> where P4 : System.IComparable<P4>, System.IEquatable<P4> where P5 : System.IComparable<P5>, System.IEquatable<P5> where P6 : System.IComparable<P6>, System.IEquatable<P6> where P7 : System.IComparable<P7>, System.IEquatable<P7> where P8 : System.IComparable<P8>, System.IEquatable<P8> where P9 : System.IComparable<P9>, System.IEquatable<P9> where P10 : System.IComparable<P10>, System.IEquatable<P10> where P11 : System.IComparable<P11>, System.IEquatable<P11> where P12 : System.IComparable<P12>, System.IEquatable<P12> where P13 : System.IComparable<P13>, System.IEquatable<P13> where P14 : System.IComparable<P14>, System.IEquatable<P14> where P15 : System.IComparable<P15>, System.IEquatable<P15> where P16 : System.IComparable<P16>, System.IEquatable<P16> where P17 : System.IComparable<P17>, System.IEquatable<P17> where P18 : System.IComparable<P18>, System.IEquatable<P18> where P19 : System.IComparable<P19>, System.IEquatable<P19> where P20 : System.IComparable<P20>, System.IEquatable<P20> where P21 : System.IComparable<P21>, System.IEquatable<P21> where P22 : System.IComparable<P22>, System.IEquatable<P22> where P23 : System.IComparable<P23>, System.IEquatable<P23> where P24 : System.IComparable<P24>, System.IEquatable<P24> where P25 : System.IComparable<P25>, System.IEquatable<P25> where P26 : System.IComparable<P26>, System.IEquatable<P26> where P27 : System.IComparable<P27>, System.IEquatable<P27> where P28 : System.IComparable<P28>, System.IEquatable<P28> where P29 : System.IComparable<P29>, System.IEquatable<P29> where P30 : System.IComparable<P30>, System.IEquatable<P30> where P31 : System.IComparable<P31>, System.IEquatable<P31> where P32 : System.IComparable<P32>, System.IEquatable<P32> where P33 : System.IComparable<P33>, System.IEquatable<P33> where P34 : System.IComparable<P34>, System.IEquatable<P34> where P35 : System.IComparable<P35>, System.IEquatable<P35> where P36 : System.IComparable<P36>, System.IEquatable<P36> where P37 : System.IComparable<P37>, System.IEquatable<P37> where P38 : System.IComparable<P38>, System.IEquatable<P38> where P39 : System.IComparable<P39>, System.IEquatable<P39> where P40 : System.IComparable<P40>, System.IEquatable<P40> where P41 : System.IComparable<P41>, System.IEquatable<P41> where P42 : System.IComparable<P42>, System.IEquatable<P42> where P43 : System.IComparable<P43>, System.IEquatable<P43> where P44 : System.IComparable<P44>, System.IEquatable<P44> where P45 : System.IComparable<P45>, System.IEquatable<P45> where P46 : System.IComparable<P46>, System.IEquatable<P46> where P47 : System.IComparable<P47>, System.IEquatable<P47> where P48 : System.IComparable<P48>, System.IEquatable<P48> where P49 : System.IComparable<P49>, System.IEquatable<P49> where P50 : System.IComparable<P50>, System.IEquatable<P50>
   {
+public P1 p1;
+public P2 p2;
+public P3 p3;
+public P4 p4;
+public P5 p5;
+public P6 p6;
+public P7 p7;
+public P8 p8;
+public P9 p9;
+public P10 p10;
+public P11 p11;
+public P12 p12;
+public P13 p13;
+public P14 p14;
+public P15 p15;
+public P16 p16;
+public P17 p17;
+public P18 p18;
+public P19 p19;
+public P20 p20;
+public P21 p21;
+public P22 p22;
+public P23 p23;
+public P24 p24;
+public P25 p25;
+public P26 p26;
+public P27 p27;
+public P28 p28;
+public P29 p29;
+public P30 p30;
+public P31 p31;
+public P32 p32;
+public P33 p33;
+public P34 p34;
+public P35 p35;
+public P36 p36;
+public P37 p37;
+public P38 p38;
+public P39 p39;
+public P40 p40;
+public P41 p41;
+public P42 p42;
+public P43 p43;
+public P44 p44;
+public P45 p45;
+public P46 p46;
+public P47 p47;
+public P48 p48;
+public P49 p49;
+public P50 p50;
+private static IEqualityComparer<P1> p1Equality = Util.getDefaultEqualityComparer<P1>();
+private static IEqualityComparer<P2> p2Equality = Util.getDefaultEqualityComparer<P2>();
+private static IEqualityComparer<P3> p3Equality = Util.getDefaultEqualityComparer<P3>();
+private static IEqualityComparer<P4> p4Equality = Util.getDefaultEqualityComparer<P4>();
+private static IEqualityComparer<P5> p5Equality = Util.getDefaultEqualityComparer<P5>();
+private static IEqualityComparer<P6> p6Equality = Util.getDefaultEqualityComparer<P6>();
+private static IEqualityComparer<P7> p7Equality = Util.getDefaultEqualityComparer<P7>();
+private static IEqualityComparer<P8> p8Equality = Util.getDefaultEqualityComparer<P8>();
+private static IEqualityComparer<P9> p9Equality = Util.getDefaultEqualityComparer<P9>();
+private static IEqualityComparer<P10> p10Equality = Util.getDefaultEqualityComparer<P10>();
+private static IEqualityComparer<P11> p11Equality = Util.getDefaultEqualityComparer<P11>();
+private static IEqualityComparer<P12> p12Equality = Util.getDefaultEqualityComparer<P12>();
+private static IEqualityComparer<P13> p13Equality = Util.getDefaultEqualityComparer<P13>();
+private static IEqualityComparer<P14> p14Equality = Util.getDefaultEqualityComparer<P14>();
+private static IEqualityComparer<P15> p15Equality = Util.getDefaultEqualityComparer<P15>();
+private static IEqualityComparer<P16> p16Equality = Util.getDefaultEqualityComparer<P16>();
+private static IEqualityComparer<P17> p17Equality = Util.getDefaultEqualityComparer<P17>();
+private static IEqualityComparer<P18> p18Equality = Util.getDefaultEqualityComparer<P18>();
+private static IEqualityComparer<P19> p19Equality = Util.getDefaultEqualityComparer<P19>();
+private static IEqualityComparer<P20> p20Equality = Util.getDefaultEqualityComparer<P20>();
+private static IEqualityComparer<P21> p21Equality = Util.getDefaultEqualityComparer<P21>();
+private static IEqualityComparer<P22> p22Equality = Util.getDefaultEqualityComparer<P22>();
+private static IEqualityComparer<P23> p23Equality = Util.getDefaultEqualityComparer<P23>();
+private static IEqualityComparer<P24> p24Equality = Util.getDefaultEqualityComparer<P24>();
+private static IEqualityComparer<P25> p25Equality = Util.getDefaultEqualityComparer<P25>();
+private static IEqualityComparer<P26> p26Equality = Util.getDefaultEqualityComparer<P26>();
+private static IEqualityComparer<P27> p27Equality = Util.getDefaultEqualityComparer<P27>();
+private static IEqualityComparer<P28> p28Equality = Util.getDefaultEqualityComparer<P28>();
+private static IEqualityComparer<P29> p29Equality = Util.getDefaultEqualityComparer<P29>();
+private static IEqualityComparer<P30> p30Equality = Util.getDefaultEqualityComparer<P30>();
+private static IEqualityComparer<P31> p31Equality = Util.getDefaultEqualityComparer<P31>();
+private static IEqualityComparer<P32> p32Equality = Util.getDefaultEqualityComparer<P32>();
+private static IEqualityComparer<P33> p33Equality = Util.getDefaultEqualityComparer<P33>();
+private static IEqualityComparer<P34> p34Equality = Util.getDefaultEqualityComparer<P34>();
+private static IEqualityComparer<P35> p35Equality = Util.getDefaultEqualityComparer<P35>();
+private static IEqualityComparer<P36> p36Equality = Util.getDefaultEqualityComparer<P36>();
+private static IEqualityComparer<P37> p37Equality = Util.getDefaultEqualityComparer<P37>();
+private static IEqualityComparer<P38> p38Equality = Util.getDefaultEqualityComparer<P38>();
+private static IEqualityComparer<P39> p39Equality = Util.getDefaultEqualityComparer<P39>();
+private static IEqualityComparer<P40> p40Equality = Util.getDefaultEqualityComparer<P40>();
+private static IEqualityComparer<P41> p41Equality = Util.getDefaultEqualityComparer<P41>();
+private static IEqualityComparer<P42> p42Equality = Util.getDefaultEqualityComparer<P42>();
+private static IEqualityComparer<P43> p43Equality = Util.getDefaultEqualityComparer<P43>();
+private static IEqualityComparer<P44> p44Equality = Util.getDefaultEqualityComparer<P44>();
+private static IEqualityComparer<P45> p45Equality = Util.getDefaultEqualityComparer<P45>();
+private static IEqualityComparer<P46> p46Equality = Util.getDefaultEqualityComparer<P46>();
+private static IEqualityComparer<P47> p47Equality = Util.getDefaultEqualityComparer<P47>();
+private static IEqualityComparer<P48> p48Equality = Util.getDefaultEqualityComparer<P48>();
+private static IEqualityComparer<P49> p49Equality = Util.getDefaultEqualityComparer<P49>();
+private static IEqualityComparer<P50> p50Equality = Util.getDefaultEqualityComparer<P50>();
+private static IComparer<P1> p1Comp = Util.getDefaultComparer<P1>();
+private static IComparer<P2> p2Comp = Util.getDefaultComparer<P2>();
+private static IComparer<P3> p3Comp = Util.getDefaultComparer<P3>();
+private static IComparer<P4> p4Comp = Util.getDefaultComparer<P4>();
+private static IComparer<P5> p5Comp = Util.getDefaultComparer<P5>();
+private static IComparer<P6> p6Comp = Util.getDefaultComparer<P6>();
+private static IComparer<P7> p7Comp = Util.getDefaultComparer<P7>();
+private static IComparer<P8> p8Comp = Util.getDefaultComparer<P8>();
+private static IComparer<P9> p9Comp = Util.getDefaultComparer<P9>();
+private static IComparer<P10> p10Comp = Util.getDefaultComparer<P10>();
+private static IComparer<P11> p11Comp = Util.getDefaultComparer<P11>();
+private static IComparer<P12> p12Comp = Util.getDefaultComparer<P12>();
+private static IComparer<P13> p13Comp = Util.getDefaultComparer<P13>();
+private static IComparer<P14> p14Comp = Util.getDefaultComparer<P14>();
+private static IComparer<P15> p15Comp = Util.getDefaultComparer<P15>();
+private static IComparer<P16> p16Comp = Util.getDefaultComparer<P16>();
+private static IComparer<P17> p17Comp = Util.getDefaultComparer<P17>();
+private static IComparer<P18> p18Comp = Util.getDefaultComparer<P18>();
+private static IComparer<P19> p19Comp = Util.getDefaultComparer<P19>();
+private static IComparer<P20> p20Comp = Util.getDefaultComparer<P20>();
+private static IComparer<P21> p21Comp = Util.getDefaultComparer<P21>();
+private static IComparer<P22> p22Comp = Util.getDefaultComparer<P22>();
+private static IComparer<P23> p23Comp = Util.getDefaultComparer<P23>();
+private static IComparer<P24> p24Comp = Util.getDefaultComparer<P24>();
+private static IComparer<P25> p25Comp = Util.getDefaultComparer<P25>();
+private static IComparer<P26> p26Comp = Util.getDefaultComparer<P26>();
+private static IComparer<P27> p27Comp = Util.getDefaultComparer<P27>();
+private static IComparer<P28> p28Comp = Util.getDefaultComparer<P28>();
+private static IComparer<P29> p29Comp = Util.getDefaultComparer<P29>();
+private static IComparer<P30> p30Comp = Util.getDefaultComparer<P30>();
+private static IComparer<P31> p31Comp = Util.getDefaultComparer<P31>();
+private static IComparer<P32> p32Comp = Util.getDefaultComparer<P32>();
+private static IComparer<P33> p33Comp = Util.getDefaultComparer<P33>();
+private static IComparer<P34> p34Comp = Util.getDefaultComparer<P34>();
+private static IComparer<P35> p35Comp = Util.getDefaultComparer<P35>();
+private static IComparer<P36> p36Comp = Util.getDefaultComparer<P36>();
+private static IComparer<P37> p37Comp = Util.getDefaultComparer<P37>();
+private static IComparer<P38> p38Comp = Util.getDefaultComparer<P38>();
+private static IComparer<P39> p39Comp = Util.getDefaultComparer<P39>();
+private static IComparer<P40> p40Comp = Util.getDefaultComparer<P40>();
+private static IComparer<P41> p41Comp = Util.getDefaultComparer<P41>();
+private static IComparer<P42> p42Comp = Util.getDefaultComparer<P42>();
+private static IComparer<P43> p43Comp = Util.getDefaultComparer<P43>();
+private static IComparer<P44> p44Comp = Util.getDefaultComparer<P44>();
+private static IComparer<P45> p45Comp = Util.getDefaultComparer<P45>();
+private static IComparer<P46> p46Comp = Util.getDefaultComparer<P46>();
+private static IComparer<P47> p47Comp = Util.getDefaultComparer<P47>();
+private static IComparer<P48> p48Comp = Util.getDefaultComparer<P48>();
+private static IComparer<P49> p49Comp = Util.getDefaultComparer<P49>();
+private static IComparer<P50> p50Comp = Util.getDefaultComparer<P50>();
+ Join_50(P1 p1,P2 p2,P3 p3,P4 p4,P5 p5,P6 p6,P7 p7,P8 p8,P9 p9,P10 p10,P11 p11,P12 p12,P13 p13,P14 p14,P15 p15,P16 p16,P17 p17,P18 p18,P19 p19,P20 p20,P21 p21,P22 p22,P23 p23,P24 p24,P25 p25,P26 p26,P27 p27,P28 p28,P29 p29,P30 p30,P31 p31,P32 p32,P33 p33,P34 p34,P35 p35,P36 p36,P37 p37,P38 p38,P39 p39,P40 p40,P41 p41,P42 p42,P43 p43,P44 p44,P45 p45,P46 p46,P47 p47,P48 p48,P49 p49,P50 p50) 
+{this.p1=p1;
+this.p2=p2;
+this.p3=p3;
+this.p4=p4;
+this.p5=p5;
+this.p6=p6;
+this.p7=p7;
+this.p8=p8;
+this.p9=p9;
+this.p10=p10;
+this.p11=p11;
+this.p12=p12;
+this.p13=p13;
+this.p14=p14;
+this.p15=p15;
+this.p16=p16;
+this.p17=p17;
+this.p18=p18;
+this.p19=p19;
+this.p20=p20;
+this.p21=p21;
+this.p22=p22;
+this.p23=p23;
+this.p24=p24;
+this.p25=p25;
+this.p26=p26;
+this.p27=p27;
+this.p28=p28;
+this.p29=p29;
+this.p30=p30;
+this.p31=p31;
+this.p32=p32;
+this.p33=p33;
+this.p34=p34;
+this.p35=p35;
+this.p36=p36;
+this.p37=p37;
+this.p38=p38;
+this.p39=p39;
+this.p40=p40;
+this.p41=p41;
+this.p42=p42;
+this.p43=p43;
+this.p44=p44;
+this.p45=p45;
+this.p46=p46;
+this.p47=p47;
+this.p48=p48;
+this.p49=p49;
+this.p50=p50;
+}
+ public bool Equals(Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50> that)
+                    {
+                    return p1Equality.Equals(this.p1, that.p1) &&p2Equality.Equals(this.p2, that.p2) &&p3Equality.Equals(this.p3, that.p3) &&p4Equality.Equals(this.p4, that.p4) &&p5Equality.Equals(this.p5, that.p5) &&p6Equality.Equals(this.p6, that.p6) &&p7Equality.Equals(this.p7, that.p7) &&p8Equality.Equals(this.p8, that.p8) &&p9Equality.Equals(this.p9, that.p9) &&p10Equality.Equals(this.p10, that.p10) &&p11Equality.Equals(this.p11, that.p11) &&p12Equality.Equals(this.p12, that.p12) &&p13Equality.Equals(this.p13, that.p13) &&p14Equality.Equals(this.p14, that.p14) &&p15Equality.Equals(this.p15, that.p15) &&p16Equality.Equals(this.p16, that.p16) &&p17Equality.Equals(this.p17, that.p17) &&p18Equality.Equals(this.p18, that.p18) &&p19Equality.Equals(this.p19, that.p19) &&p20Equality.Equals(this.p20, that.p20) &&p21Equality.Equals(this.p21, that.p21) &&p22Equality.Equals(this.p22, that.p22) &&p23Equality.Equals(this.p23, that.p23) &&p24Equality.Equals(this.p24, that.p24) &&p25Equality.Equals(this.p25, that.p25) &&p26Equality.Equals(this.p26, that.p26) &&p27Equality.Equals(this.p27, that.p27) &&p28Equality.Equals(this.p28, that.p28) &&p29Equality.Equals(this.p29, that.p29) &&p30Equality.Equals(this.p30, that.p30) &&p31Equality.Equals(this.p31, that.p31) &&p32Equality.Equals(this.p32, that.p32) &&p33Equality.Equals(this.p33, that.p33) &&p34Equality.Equals(this.p34, that.p34) &&p35Equality.Equals(this.p35, that.p35) &&p36Equality.Equals(this.p36, that.p36) &&p37Equality.Equals(this.p37, that.p37) &&p38Equality.Equals(this.p38, that.p38) &&p39Equality.Equals(this.p39, that.p39) &&p40Equality.Equals(this.p40, that.p40) &&p41Equality.Equals(this.p41, that.p41) &&p42Equality.Equals(this.p42, that.p42) &&p43Equality.Equals(this.p43, that.p43) &&p44Equality.Equals(this.p44, that.p44) &&p45Equality.Equals(this.p45, that.p45) &&p46Equality.Equals(this.p46, that.p46) &&p47Equality.Equals(this.p47, that.p47) &&p48Equality.Equals(this.p48, that.p48) &&p49Equality.Equals(this.p49, that.p49) &&p50Equality.Equals(this.p50, that.p50) ;} public static bool operator ==(Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50> lhs, Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50> rhs)
+                {
+                    return lhs.Equals(rhs);
+                }
+            public static bool operator !=(Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50> lhs, Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50> rhs)
+                {
+                    return !lhs.Equals(rhs);
+                }
+               public int CompareTo(Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50> other)
+                {int result=p1Comp.Compare(this.p1, other.p1);
+if ( result==0 ){
+result=p2Comp.Compare(this.p2, other.p2);
+if ( result==0 ){
+result=p3Comp.Compare(this.p3, other.p3);
+if ( result==0 ){
+result=p4Comp.Compare(this.p4, other.p4);
+if ( result==0 ){
+result=p5Comp.Compare(this.p5, other.p5);
+if ( result==0 ){
+result=p6Comp.Compare(this.p6, other.p6);
+if ( result==0 ){
+result=p7Comp.Compare(this.p7, other.p7);
+if ( result==0 ){
+result=p8Comp.Compare(this.p8, other.p8);
+if ( result==0 ){
+result=p9Comp.Compare(this.p9, other.p9);
+if ( result==0 ){
+result=p10Comp.Compare(this.p10, other.p10);
+if ( result==0 ){
+result=p11Comp.Compare(this.p11, other.p11);
+if ( result==0 ){
+result=p12Comp.Compare(this.p12, other.p12);
+if ( result==0 ){
+result=p13Comp.Compare(this.p13, other.p13);
+if ( result==0 ){
+result=p14Comp.Compare(this.p14, other.p14);
+if ( result==0 ){
+result=p15Comp.Compare(this.p15, other.p15);
+if ( result==0 ){
+result=p16Comp.Compare(this.p16, other.p16);
+if ( result==0 ){
+result=p17Comp.Compare(this.p17, other.p17);
+if ( result==0 ){
+result=p18Comp.Compare(this.p18, other.p18);
+if ( result==0 ){
+result=p19Comp.Compare(this.p19, other.p19);
+if ( result==0 ){
+result=p20Comp.Compare(this.p20, other.p20);
+if ( result==0 ){
+result=p21Comp.Compare(this.p21, other.p21);
+if ( result==0 ){
+result=p22Comp.Compare(this.p22, other.p22);
+if ( result==0 ){
+result=p23Comp.Compare(this.p23, other.p23);
+if ( result==0 ){
+result=p24Comp.Compare(this.p24, other.p24);
+if ( result==0 ){
+result=p25Comp.Compare(this.p25, other.p25);
+if ( result==0 ){
+result=p26Comp.Compare(this.p26, other.p26);
+if ( result==0 ){
+result=p27Comp.Compare(this.p27, other.p27);
+if ( result==0 ){
+result=p28Comp.Compare(this.p28, other.p28);
+if ( result==0 ){
+result=p29Comp.Compare(this.p29, other.p29);
+if ( result==0 ){
+result=p30Comp.Compare(this.p30, other.p30);
+if ( result==0 ){
+result=p31Comp.Compare(this.p31, other.p31);
+if ( result==0 ){
+result=p32Comp.Compare(this.p32, other.p32);
+if ( result==0 ){
+result=p33Comp.Compare(this.p33, other.p33);
+if ( result==0 ){
+result=p34Comp.Compare(this.p34, other.p34);
+if ( result==0 ){
+result=p35Comp.Compare(this.p35, other.p35);
+if ( result==0 ){
+result=p36Comp.Compare(this.p36, other.p36);
+if ( result==0 ){
+result=p37Comp.Compare(this.p37, other.p37);
+if ( result==0 ){
+result=p38Comp.Compare(this.p38, other.p38);
+if ( result==0 ){
+result=p39Comp.Compare(this.p39, other.p39);
+if ( result==0 ){
+result=p40Comp.Compare(this.p40, other.p40);
+if ( result==0 ){
+result=p41Comp.Compare(this.p41, other.p41);
+if ( result==0 ){
+result=p42Comp.Compare(this.p42, other.p42);
+if ( result==0 ){
+result=p43Comp.Compare(this.p43, other.p43);
+if ( result==0 ){
+result=p44Comp.Compare(this.p44, other.p44);
+if ( result==0 ){
+result=p45Comp.Compare(this.p45, other.p45);
+if ( result==0 ){
+result=p46Comp.Compare(this.p46, other.p46);
+if ( result==0 ){
+result=p47Comp.Compare(this.p47, other.p47);
+if ( result==0 ){
+result=p48Comp.Compare(this.p48, other.p48);
+if ( result==0 ){
+result=p49Comp.Compare(this.p49, other.p49);
+if ( result==0 ){
+return p50Comp.Compare(this.p50, other.p50);
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+}
+return result;
+ 
+                } public override int GetHashCode()
+            {
+            int result;
+            unchecked
+            {
+                result = p1Equality.GetHashCode(p1)*40239131+p2Equality.GetHashCode(p2)*74293+p3Equality.GetHashCode(p3)*901+p4Equality.GetHashCode(p4)*39134129+p5Equality.GetHashCode(p5)*213449+p6Equality.GetHashCode(p6)*3812379+p7Equality.GetHashCode(p7)*1103+p8Equality.GetHashCode(p8)*1327+p9Equality.GetHashCode(p9)*1597+p10Equality.GetHashCode(p10)*1931+p11Equality.GetHashCode(p11)*2333+p12Equality.GetHashCode(p12)*2801+p13Equality.GetHashCode(p13)*3371+p14Equality.GetHashCode(p14)*4049+p15Equality.GetHashCode(p15)*4861+p16Equality.GetHashCode(p16)*5839+p17Equality.GetHashCode(p17)*7013+p18Equality.GetHashCode(p18)*8419+p19Equality.GetHashCode(p19)*10103+p20Equality.GetHashCode(p20)*12143+p21Equality.GetHashCode(p21)*14591+p22Equality.GetHashCode(p22)*17519+p23Equality.GetHashCode(p23)*21023+p24Equality.GetHashCode(p24)*25229+p25Equality.GetHashCode(p25)*30293+p26Equality.GetHashCode(p26)*36353+p27Equality.GetHashCode(p27)*43627+p28Equality.GetHashCode(p28)*52361+p29Equality.GetHashCode(p29)*62851+p30Equality.GetHashCode(p30)*75431+p31Equality.GetHashCode(p31)*90523+p32Equality.GetHashCode(p32)*108631+p33Equality.GetHashCode(p33)*130363+p34Equality.GetHashCode(p34)*156437+p35Equality.GetHashCode(p35)*187751+p36Equality.GetHashCode(p36)*225307+p37Equality.GetHashCode(p37)*270371+p38Equality.GetHashCode(p38)*324449+p39Equality.GetHashCode(p39)*389357+p40Equality.GetHashCode(p40)*467237+p41Equality.GetHashCode(p41)*560689+p42Equality.GetHashCode(p42)*672827+p43Equality.GetHashCode(p43)*807403+p44Equality.GetHashCode(p44)*968897+p45Equality.GetHashCode(p45)*1162687+p46Equality.GetHashCode(p46)*1395263+p47Equality.GetHashCode(p47)*1674319+p48Equality.GetHashCode(p48)*2009191+p49Equality.GetHashCode(p49)*2411033+p50Equality.GetHashCode(p50)*2893249;
+            }
+            return result;
+            }
      public static InMemoryColumn<Join_50<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16,P17,P18,P19,P20,P21,P22,P23,P24,P25,P26,P27,P28,P29,P30,P31,P32,P33,P34,P35,P36,P37,P38,P39,P40,P41,P42,P43,P44,P45,P46,P47,P48,P49,P50>> constructColumn(
 
           InMemoryColumnBase p_col1 , InMemoryColumnBase p_col2 , InMemoryColumnBase p_col3 , InMemoryColumnBase p_col4 , InMemoryColumnBase p_col5 , InMemoryColumnBase p_col6 , InMemoryColumnBase p_col7 , InMemoryColumnBase p_col8 , InMemoryColumnBase p_col9 , InMemoryColumnBase p_col10, InMemoryColumnBase p_col11, InMemoryColumnBase p_col12, InMemoryColumnBase p_col13, InMemoryColumnBase p_col14, InMemoryColumnBase p_col15, InMemoryColumnBase p_col16, InMemoryColumnBase p_col17, InMemoryColumnBase p_col18, InMemoryColumnBase p_col19, InMemoryColumnBase p_col20, InMemoryColumnBase p_col21, InMemoryColumnBase p_col22, InMemoryColumnBase p_col23, InMemoryColumnBase p_col24, InMemoryColumnBase p_col25, InMemoryColumnBase p_col26, InMemoryColumnBase p_col27, InMemoryColumnBase p_col28, InMemoryColumnBase p_col29, InMemoryColumnBase p_col30, InMemoryColumnBase p_col31, InMemoryColumnBase p_col32, InMemoryColumnBase p_col33, InMemoryColumnBase p_col34, InMemoryColumnBase p_col35, InMemoryColumnBase p_col36, InMemoryColumnBase p_col37, InMemoryColumnBase p_col38, InMemoryColumnBase p_col39, InMemoryColumnBase p_col40, InMemoryColumnBase p_col41, InMemoryColumnBase p_col42, InMemoryColumnBase p_col43, InMemoryColumnBase p_col44, InMemoryColumnBase p_col45, InMemoryColumnBase p_col46, InMemoryColumnBase p_col47, InMemoryColumnBase p_col48, InMemoryColumnBase p_col49, InMemoryColumnBase p_col50
@@ -2965,5 +3338,122 @@ int parallel_chunks=32;
       return combinedColumn;
 
     }
+ public static String getDataTypeCS()
+            {StringBuilder sb = new StringBuilder();
+sb.Append("Join_50<");sb.Append(typeof(P1).ToString());
+sb.Append(",");
+sb.Append(typeof(P2).ToString());
+sb.Append(",");
+sb.Append(typeof(P3).ToString());
+sb.Append(",");
+sb.Append(typeof(P4).ToString());
+sb.Append(",");
+sb.Append(typeof(P5).ToString());
+sb.Append(",");
+sb.Append(typeof(P6).ToString());
+sb.Append(",");
+sb.Append(typeof(P7).ToString());
+sb.Append(",");
+sb.Append(typeof(P8).ToString());
+sb.Append(",");
+sb.Append(typeof(P9).ToString());
+sb.Append(",");
+sb.Append(typeof(P10).ToString());
+sb.Append(",");
+sb.Append(typeof(P11).ToString());
+sb.Append(",");
+sb.Append(typeof(P12).ToString());
+sb.Append(",");
+sb.Append(typeof(P13).ToString());
+sb.Append(",");
+sb.Append(typeof(P14).ToString());
+sb.Append(",");
+sb.Append(typeof(P15).ToString());
+sb.Append(",");
+sb.Append(typeof(P16).ToString());
+sb.Append(",");
+sb.Append(typeof(P17).ToString());
+sb.Append(",");
+sb.Append(typeof(P18).ToString());
+sb.Append(",");
+sb.Append(typeof(P19).ToString());
+sb.Append(",");
+sb.Append(typeof(P20).ToString());
+sb.Append(",");
+sb.Append(typeof(P21).ToString());
+sb.Append(",");
+sb.Append(typeof(P22).ToString());
+sb.Append(",");
+sb.Append(typeof(P23).ToString());
+sb.Append(",");
+sb.Append(typeof(P24).ToString());
+sb.Append(",");
+sb.Append(typeof(P25).ToString());
+sb.Append(",");
+sb.Append(typeof(P26).ToString());
+sb.Append(",");
+sb.Append(typeof(P27).ToString());
+sb.Append(",");
+sb.Append(typeof(P28).ToString());
+sb.Append(",");
+sb.Append(typeof(P29).ToString());
+sb.Append(",");
+sb.Append(typeof(P30).ToString());
+sb.Append(",");
+sb.Append(typeof(P31).ToString());
+sb.Append(",");
+sb.Append(typeof(P32).ToString());
+sb.Append(",");
+sb.Append(typeof(P33).ToString());
+sb.Append(",");
+sb.Append(typeof(P34).ToString());
+sb.Append(",");
+sb.Append(typeof(P35).ToString());
+sb.Append(",");
+sb.Append(typeof(P36).ToString());
+sb.Append(",");
+sb.Append(typeof(P37).ToString());
+sb.Append(",");
+sb.Append(typeof(P38).ToString());
+sb.Append(",");
+sb.Append(typeof(P39).ToString());
+sb.Append(",");
+sb.Append(typeof(P40).ToString());
+sb.Append(",");
+sb.Append(typeof(P41).ToString());
+sb.Append(",");
+sb.Append(typeof(P42).ToString());
+sb.Append(",");
+sb.Append(typeof(P43).ToString());
+sb.Append(",");
+sb.Append(typeof(P44).ToString());
+sb.Append(",");
+sb.Append(typeof(P45).ToString());
+sb.Append(",");
+sb.Append(typeof(P46).ToString());
+sb.Append(",");
+sb.Append(typeof(P47).ToString());
+sb.Append(",");
+sb.Append(typeof(P48).ToString());
+sb.Append(",");
+sb.Append(typeof(P49).ToString());
+sb.Append(",");
+sb.Append(typeof(P50).ToString());
+sb.Append(">");
+return sb.ToString();
+ }
+
+            public int getStringLength()
+            {
+
+                return Util.getStringLength<P1>(p1)+Util.getStringLength<P2>(p2)+Util.getStringLength<P3>(p3)+Util.getStringLength<P4>(p4)+Util.getStringLength<P5>(p5)+Util.getStringLength<P6>(p6)+Util.getStringLength<P7>(p7)+Util.getStringLength<P8>(p8)+Util.getStringLength<P9>(p9)+Util.getStringLength<P10>(p10)+Util.getStringLength<P11>(p11)+Util.getStringLength<P12>(p12)+Util.getStringLength<P13>(p13)+Util.getStringLength<P14>(p14)+Util.getStringLength<P15>(p15)+Util.getStringLength<P16>(p16)+Util.getStringLength<P17>(p17)+Util.getStringLength<P18>(p18)+Util.getStringLength<P19>(p19)+Util.getStringLength<P20>(p20)+Util.getStringLength<P21>(p21)+Util.getStringLength<P22>(p22)+Util.getStringLength<P23>(p23)+Util.getStringLength<P24>(p24)+Util.getStringLength<P25>(p25)+Util.getStringLength<P26>(p26)+Util.getStringLength<P27>(p27)+Util.getStringLength<P28>(p28)+Util.getStringLength<P29>(p29)+Util.getStringLength<P30>(p30)+Util.getStringLength<P31>(p31)+Util.getStringLength<P32>(p32)+Util.getStringLength<P33>(p33)+Util.getStringLength<P34>(p34)+Util.getStringLength<P35>(p35)+Util.getStringLength<P36>(p36)+Util.getStringLength<P37>(p37)+Util.getStringLength<P38>(p38)+Util.getStringLength<P39>(p39)+Util.getStringLength<P40>(p40)+Util.getStringLength<P41>(p41)+Util.getStringLength<P42>(p42)+Util.getStringLength<P43>(p43)+Util.getStringLength<P44>(p44)+Util.getStringLength<P45>(p45)+Util.getStringLength<P46>(p46)+Util.getStringLength<P47>(p47)+Util.getStringLength<P48>(p48)+Util.getStringLength<P49>(p49)+Util.getStringLength<P50>(p50);}
+
+                public int getStructSize()
+                {
+                    return Util.getSize<P1>()+Util.getSize<P2>()+Util.getSize<P3>()+Util.getSize<P4>()+Util.getSize<P5>()+Util.getSize<P6>()+Util.getSize<P7>()+Util.getSize<P8>()+Util.getSize<P9>()+Util.getSize<P10>()+Util.getSize<P11>()+Util.getSize<P12>()+Util.getSize<P13>()+Util.getSize<P14>()+Util.getSize<P15>()+Util.getSize<P16>()+Util.getSize<P17>()+Util.getSize<P18>()+Util.getSize<P19>()+Util.getSize<P20>()+Util.getSize<P21>()+Util.getSize<P22>()+Util.getSize<P23>()+Util.getSize<P24>()+Util.getSize<P25>()+Util.getSize<P26>()+Util.getSize<P27>()+Util.getSize<P28>()+Util.getSize<P29>()+Util.getSize<P30>()+Util.getSize<P31>()+Util.getSize<P32>()+Util.getSize<P33>()+Util.getSize<P34>()+Util.getSize<P35>()+Util.getSize<P36>()+Util.getSize<P37>()+Util.getSize<P38>()+Util.getSize<P39>()+Util.getSize<P40>()+Util.getSize<P41>()+Util.getSize<P42>()+Util.getSize<P43>()+Util.getSize<P44>()+Util.getSize<P45>()+Util.getSize<P46>()+Util.getSize<P47>()+Util.getSize<P48>()+Util.getSize<P49>()+Util.getSize<P50>();}
+            public bool containsStrings()
+            {
+                return Util.isString<P1>()||Util.isString<P2>()||Util.isString<P3>()||Util.isString<P4>()||Util.isString<P5>()||Util.isString<P6>()||Util.isString<P7>()||Util.isString<P8>()||Util.isString<P9>()||Util.isString<P10>()||Util.isString<P11>()||Util.isString<P12>()||Util.isString<P13>()||Util.isString<P14>()||Util.isString<P15>()||Util.isString<P16>()||Util.isString<P17>()||Util.isString<P18>()||Util.isString<P19>()||Util.isString<P20>()||Util.isString<P21>()||Util.isString<P22>()||Util.isString<P23>()||Util.isString<P24>()||Util.isString<P25>()||Util.isString<P26>()||Util.isString<P27>()||Util.isString<P28>()||Util.isString<P29>()||Util.isString<P30>()||Util.isString<P31>()||Util.isString<P32>()||Util.isString<P33>()||Util.isString<P34>()||Util.isString<P35>()||Util.isString<P36>()||Util.isString<P37>()||Util.isString<P38>()||Util.isString<P39>()||Util.isString<P40>()||Util.isString<P41>()||Util.isString<P42>()||Util.isString<P43>()||Util.isString<P44>()||Util.isString<P45>()||Util.isString<P46>()||Util.isString<P47>()||Util.isString<P48>()||Util.isString<P49>()||Util.isString<P50>() ;
+                }
 }
 }
