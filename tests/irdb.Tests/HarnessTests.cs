@@ -7,13 +7,18 @@ namespace irdb.Tests
     // irdbTest subcommands, run as the program is run (they end with Environment.Exit)
     public class HarnessTests
     {
-        internal static (int code, string output) IrdbTest(params string[] args)
+        internal static (int code, string output) IrdbTest(params string[] args) => IrdbTestTyped("", args);
+
+        // input: what the user types at the program's prompts
+        static (int code, string output) IrdbTestTyped(string input, params string[] args)
         {
-            var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+            var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardInput = true, UseShellExecute = false };
             psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "irdbTest.dll"));
             foreach (var a in args)
                 psi.ArgumentList.Add(a);
             using var p = Process.Start(psi);
+            p.StandardInput.Write(input);
+            p.StandardInput.Close();
             string output = p.StandardOutput.ReadToEnd();
             p.WaitForExit();
             return (p.ExitCode, output);
@@ -32,6 +37,64 @@ namespace irdb.Tests
             var (code, output) = IrdbTest(args);
             Assert.Equal(0, code);
             Assert.Contains(expected, output);
+        }
+
+        static string TempFile(string name, string text)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "irdbh" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, name), text);
+            return Path.Combine(dir, name);
+        }
+
+        [Fact]
+        public void Debug_PromptShowsTheRowsOfATypedQuery()
+        {
+            string file = TempFile("d" + DBConfig.FileExt, "");
+            Assert.True(SqlTests.Sample().save(file));
+            string sql = TempFile("d.sql", "select a from t\nBREAKPOINT\nselect b from t where a = 1\n");
+            var (code, output) = IrdbTestTyped("select b from t where a = 2\nC\n", "Debug", file, sql);
+            Assert.Equal(0, code);
+            Assert.Contains("D>\"b\"\r\n\"two\"", output);
+            Assert.DoesNotContain("Classname=", output);
+        }
+
+        [Fact]
+        public void ImpDebug_ExitsWithTheScriptsExitCode()
+        {
+            var (code, output) = IrdbTest("ImpDebug", TempFile("fail.imp", "ASSERT 1 = 2, 'one is not two'\n"));
+            Assert.Contains("one is not two", output);
+            Assert.Equal(255, code);
+        }
+
+        [Fact]
+        public void LogQueryExtract_KeepsTheWholeDateAndTheQueryOnTheLastLines()
+        {
+            string log = TempFile("server.log", "12/10/2026 20:23:55 /data/s.irdb Execute SQL select a\nfrom t\nCommand Processed\n"
+                + "12/10/2026 20:24:07 /data/s.irdb Execute SQL select b\nfrom t\n");
+            var (code, _) = IrdbTest("LogQueryExtract", log, Path.GetDirectoryName(log), "12/10/2026");
+            Assert.Equal(0, code);
+            var db = new InMemoryDatabase(Path.Combine(Path.GetDirectoryName(log), "queries.irdb"), CancellationToken.None);
+            var rows = SqlTests.Rows(db, "select DateColumn, Query from queries");
+            Assert.Equal(new[] { "12/10/2026 20:23:55", "12/10/2026 20:24:07" }, rows.Select(r => (string)r[0]));
+            Assert.Equal(" select b\r\nfrom t", rows[1][1]);
+        }
+
+        [Fact]
+        public void ConstructRandomColumn_And50FieldJoin_CombineUpTo50Columns()
+        {
+            var cols = Enumerable.Range(1, 55).Select(i => "c" + i).ToArray();
+            var db = new InMemoryDatabase();
+            SqlTests.Rows(db, "create table w (" + string.Join(",", cols.Select(c => c + " int")) + ")");
+            for (int r = 0; r < 4; r++)
+                SqlTests.Rows(db, "insert into w (" + string.Join(",", cols) + ") values (" + string.Join(",", cols.Select((c, i) => (r * i) % 3)) + ")");
+            var on = string.Join(" and ", cols.Take(50).Select(c => "a." + c + " = b." + c));
+            Assert.Equal(6, Convert.ToInt32(SqlTests.Rows(db, "select count(*) from w a join w b on " + on)[0][0]));
+            string file = TempFile("w" + DBConfig.FileExt, "");
+            Assert.True(db.save(file));
+            var (code, output) = IrdbTest("ConstructRandomColumn", file, "w", "100");
+            Assert.Equal(0, code);
+            Assert.Contains("All combined columns constructed successfully", output);
         }
     }
 }
