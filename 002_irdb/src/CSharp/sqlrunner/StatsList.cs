@@ -94,7 +94,7 @@ namespace irdb {
 			byte[] arrayValues = values.ToArray();
 			Array.Sort(arrayValues);
 
-			int index = (int)Math.Round(fraction * (values.Count - 1));
+			int index = Math.Max(0, (int)Math.Ceiling(fraction * values.Count) - 1);
 
 			int value = arrayValues[index];
 			return xref[value];
@@ -109,7 +109,7 @@ namespace irdb {
 			ushort[] arrayValues = values.ToArray();
 			Array.Sort(arrayValues);
 
-			int index = (int)Math.Round(fraction * (values.Count - 1));
+			int index = Math.Max(0, (int)Math.Ceiling(fraction * values.Count) - 1);
 
 			int value = arrayValues[index];
 			return xref[value];
@@ -124,7 +124,7 @@ namespace irdb {
 			int[] arrayValues = values.ToArray();
 			Array.Sort(arrayValues);
 
-			int index = (int)Math.Round(fraction * (values.Count - 1));
+			int index = Math.Max(0, (int)Math.Ceiling(fraction * values.Count) - 1);
 
 			int value = arrayValues[index];
 			return xref[value];
@@ -139,7 +139,7 @@ namespace irdb {
 			T[] arrayValues = values.ToArray();
 			Array.Sort(arrayValues);
 
-			int index = (int)Math.Round(fraction * (values.Count - 1));
+			int index = Math.Max(0, (int)Math.Ceiling(fraction * values.Count) - 1);
 
 			return arrayValues[index];
 		}
@@ -153,7 +153,7 @@ namespace irdb {
 			string[] arrayValues = values.ToArray();
 			Array.Sort<string>(arrayValues, comparer);
 
-			int index = (int)Math.Round(fraction * (values.Count - 1));
+			int index = Math.Max(0, (int)Math.Ceiling(fraction * values.Count) - 1);
 
 			return arrayValues[index];
 		}
