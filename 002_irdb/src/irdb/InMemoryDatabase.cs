@@ -701,6 +701,8 @@ namespace irdb {
             if (vars == null)
                 vars = new ConcurrentDictionary<string, ImpVar>(StringComparer.OrdinalIgnoreCase);
             InMemoryTable result = execute(sql, program, vars, out errorsOutput, out debugText, compileResults);
+            if (string.Equals(errorsOutput, "RETURN"))
+                errorsOutput = "";
             if (originalContext == null)
                 program.context.dropTempTables(this);
             return result;
@@ -1228,6 +1230,10 @@ namespace irdb {
                     ReturnStatement returnStatement = statement.getReturnStatement();
                     if (returnStatement.expression == null) {
                         errorsOutput = "RETURN";
+                        if (result == null) {
+                            result = new InMemoryTable("return_processed", 1, true);
+                            result.cachable = false;
+                        }
                         break;
                     }
                     SetStatement setReturn = new SetStatement(null, returnStatement.expression);
@@ -1344,6 +1350,8 @@ namespace irdb {
                         errorsOutput = "Cannot find procedure " + execName + ". It doesn't exist.";
                         result = null;
                     }
+                    if (string.Equals(errorsOutput, "RETURN"))
+                        errorsOutput = "";
                 } else if (statement.statementType == StatementType.SET_QUERYLOG) {
                     if (isReadOnly()) {
                         errorsOutput = "Database is in read only mode. SET QUERYLOG command cannot be executed.";
@@ -2244,7 +2252,13 @@ namespace irdb {
                     columnsDone.Add(uniqueName, uniqueName);
                 }
             }
-            InSubqueryCodeGenerator inSubqueries = new InSubqueryCodeGenerator(this, query);
+            InSubqueryCodeGenerator inSubqueries;
+            try {
+                inSubqueries = new InSubqueryCodeGenerator(this, query);
+            } catch (Exception ex) {
+                errorsOutput = ex.Message;
+                return null;
+            }
             code.Append(inSubqueries.genSetupCode());
             foreach (Expression constant in constants.getItems())
                 code.Append(constant.genConstSetupCode());
@@ -2752,6 +2766,7 @@ namespace irdb {
             table = getTable(tableName);
             if (table == null)
                 throw new Exception("Table " + tableName + " is unexpectedly null, after purging deleted rows.");
+            table.compileTable();
             irdb.parquet.SaveInMemoryAsParquet.saveInMemoryTableAsParquetFile(tempFile, table, true);
             File.Delete(fileName);
             if (!File.Exists(fileName)) {
