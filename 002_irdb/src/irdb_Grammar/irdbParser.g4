@@ -173,22 +173,56 @@ using System.Globalization;
 		return where;
 	}
 
-	// EXISTS ( query ): ( SELECT COUNT ( * ) FROM ( query ) AS alias ) > 0
+	// EXISTS ( query ): ( SELECT COUNT ( * ) FROM ( query ) AS alias ) > 0. A single query that neither groups,
+	// aggregates, takes distinct rows nor limits them is counted over its own tables and WHERE instead
+	// ( SELECT COUNT ( * ) FROM its tables WHERE its condition ), so that a condition on the outer query's
+	// fields keeps it a correlated subquery of the outer query.
 	private static WhereExpression existsWhere(QueryList queryList) {
-		QueryTable source = new QueryTable();
-		source.setQueryList(queryList, "__exists_subquery");
 		Expression one = new Expression();
 		one.setIntConst(1);
 		SelectColumn count = new SelectColumn();
 		count.setAggExpression(new AggExpression(AggOp.COUNT, one));
-		InMemoryQuery countQuery = new InMemoryQuery();
+		InMemoryQuery countQuery = queryList.getQueryCount() == 1 ? queryList.getQuery0() : null;
+		if (countQuery != null && (countQuery.getGroupBy().Count > 0 || countQuery.getHaving() != null || countQuery.isCompoundAggregate()
+				|| countQuery.isDistinct() || countQuery.containLimit() || countQuery.getColumns().Exists(c => c.containsAgg())))
+			countQuery = null;
+		if (countQuery != null) {
+			countQuery.getColumns().Clear();
+			countQuery.clearOrderBy();
+		} else {
+			QueryTable source = new QueryTable();
+			source.setQueryList(queryList, "__exists_subquery");
+			countQuery = new InMemoryQuery();
+			countQuery.addTable(source);
+		}
 		countQuery.addColumn(count);
-		countQuery.addTable(source);
 		Expression rowCount = new Expression();
 		rowCount.setSubquery(countQuery);
 		Expression zero = new Expression();
 		zero.setIntConst(0);
 		return predicateWhere(comp(ExpComp.GT, rowCount, zero));
+	}
+
+	// the value an aggregate OVER (...) takes of each row when it is a plain window aggregate, by its
+	// over clause: x of SUM|MIN|MAX ( x ) OVER (...), 1 of COUNT ( * ) OVER (...)
+	private Dictionary<OverClause, Expression> windowValues = new Dictionary<OverClause, Expression>();
+
+	// In a query that is not an aggregate query (no GROUP BY, HAVING or grouping sets, no other aggregate
+	// column), a column SUM|MIN|MAX|COUNT(*) ... OVER (...) is a plain window aggregate of the rows: the
+	// column keeps the row's value (AggOp.NONE) and its over clause sums it or takes its min or max.
+	// SelectColumn prints it as SUM ( x) OVER (...), which comes back here the same.
+	private void plainWindowColumns(InMemoryQuery query) {
+		if (query.getGroupBy().Count > 0 || query.getHaving() != null || query.isCompoundAggregate())
+			return;
+		List<SelectColumn> windowColumns = new List<SelectColumn>();
+		foreach (SelectColumn column in query.getColumns()) {
+			if (column.overClause != null && windowValues.ContainsKey(column.overClause))
+				windowColumns.Add(column);
+			else if (column.containsAgg())
+				return;
+		}
+		foreach (SelectColumn column in windowColumns)
+			column.setAggExpression(new AggExpression(AggOp.NONE, windowValues[column.overClause], column.overClause));
 	}
 
 	// CASE WHEN exp IS NULL THEN ifNull ELSE exp END
@@ -790,6 +824,7 @@ mainquery returns [InMemoryQuery query]
 	  (havingclause { $query.setHaving($havingclause.where); })?
 	  orderclause[$query]?
 	  limitclause[$query]?
+	  { plainWindowColumns($query); }
 	;
 
 whereclause returns [WhereExpression where]
@@ -966,6 +1001,8 @@ aggExpression returns [Expression exp, AggExpression agg]
 		one.setIntConst(1);
 		$agg = new AggExpression(AggOp.COUNT, one, over);
 		$exp = aggExp($agg);
+		if (over != null)
+			windowValues[over] = intExp("1");
 	  }
 	| pc=(PERCENTILE_DISC | PERCENTILE_CONT) LPAREN p=expression RPAREN WITHIN GROUP LPAREN ORDER BY e=expression (ASC | DESC)? RPAREN
 	  (overClause { over = $overClause.oc; })?
@@ -1010,6 +1047,9 @@ aggExpression returns [Expression exp, AggExpression agg]
 				over.setOverOp(OverOp.MAX);
 			else
 				over.setOverOp(OverOp.SUM);
+			if (($aggOp.op == AggOp.SUM || $aggOp.op == AggOp.MIN || $aggOp.op == AggOp.MAX) && !distinct
+				&& innerGroupBy == null && innerHaving == null && !inner.ContainsComplexAgg())
+				windowValues[over] = inner;
 		}
 		$agg = new AggExpression($aggOp.op, inner, over);
 		$exp = aggExp($agg);

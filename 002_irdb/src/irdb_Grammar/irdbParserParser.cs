@@ -436,22 +436,56 @@ public partial class irdbParserParser : Parser {
 			return where;
 		}
 
-		// EXISTS ( query ): ( SELECT COUNT ( * ) FROM ( query ) AS alias ) > 0
+		// EXISTS ( query ): ( SELECT COUNT ( * ) FROM ( query ) AS alias ) > 0. A single query that neither groups,
+		// aggregates, takes distinct rows nor limits them is counted over its own tables and WHERE instead
+		// ( SELECT COUNT ( * ) FROM its tables WHERE its condition ), so that a condition on the outer query's
+		// fields keeps it a correlated subquery of the outer query.
 		private static WhereExpression existsWhere(QueryList queryList) {
-			QueryTable source = new QueryTable();
-			source.setQueryList(queryList, "__exists_subquery");
 			Expression one = new Expression();
 			one.setIntConst(1);
 			SelectColumn count = new SelectColumn();
 			count.setAggExpression(new AggExpression(AggOp.COUNT, one));
-			InMemoryQuery countQuery = new InMemoryQuery();
+			InMemoryQuery countQuery = queryList.getQueryCount() == 1 ? queryList.getQuery0() : null;
+			if (countQuery != null && (countQuery.getGroupBy().Count > 0 || countQuery.getHaving() != null || countQuery.isCompoundAggregate()
+					|| countQuery.isDistinct() || countQuery.containLimit() || countQuery.getColumns().Exists(c => c.containsAgg())))
+				countQuery = null;
+			if (countQuery != null) {
+				countQuery.getColumns().Clear();
+				countQuery.clearOrderBy();
+			} else {
+				QueryTable source = new QueryTable();
+				source.setQueryList(queryList, "__exists_subquery");
+				countQuery = new InMemoryQuery();
+				countQuery.addTable(source);
+			}
 			countQuery.addColumn(count);
-			countQuery.addTable(source);
 			Expression rowCount = new Expression();
 			rowCount.setSubquery(countQuery);
 			Expression zero = new Expression();
 			zero.setIntConst(0);
 			return predicateWhere(comp(ExpComp.GT, rowCount, zero));
+		}
+
+		// the value an aggregate OVER (...) takes of each row when it is a plain window aggregate, by its
+		// over clause: x of SUM|MIN|MAX ( x ) OVER (...), 1 of COUNT ( * ) OVER (...)
+		private Dictionary<OverClause, Expression> windowValues = new Dictionary<OverClause, Expression>();
+
+		// In a query that is not an aggregate query (no GROUP BY, HAVING or grouping sets, no other aggregate
+		// column), a column SUM|MIN|MAX|COUNT(*) ... OVER (...) is a plain window aggregate of the rows: the
+		// column keeps the row's value (AggOp.NONE) and its over clause sums it or takes its min or max.
+		// SelectColumn prints it as SUM ( x) OVER (...), which comes back here the same.
+		private void plainWindowColumns(InMemoryQuery query) {
+			if (query.getGroupBy().Count > 0 || query.getHaving() != null || query.isCompoundAggregate())
+				return;
+			List<SelectColumn> windowColumns = new List<SelectColumn>();
+			foreach (SelectColumn column in query.getColumns()) {
+				if (column.overClause != null && windowValues.ContainsKey(column.overClause))
+					windowColumns.Add(column);
+				else if (column.containsAgg())
+					return;
+			}
+			foreach (SelectColumn column in windowColumns)
+				column.setAggExpression(new AggExpression(AggOp.NONE, windowValues[column.overClause], column.overClause));
 		}
 
 		// CASE WHEN exp IS NULL THEN ifNull ELSE exp END
@@ -5063,6 +5097,7 @@ public partial class irdbParserParser : Parser {
 				}
 			}
 
+			 plainWindowColumns(_localctx.query); 
 			}
 		}
 		catch (RecognitionException re) {
@@ -5110,8 +5145,8 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 961; Match(WHERE);
-			State = 962; _localctx._searchCondition = searchCondition();
+			State = 963; Match(WHERE);
+			State = 964; _localctx._searchCondition = searchCondition();
 			 _localctx.where =  _localctx._searchCondition.where; 
 			}
 		}
@@ -5160,8 +5195,8 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 965; Match(HAVING);
-			State = 966; _localctx._searchCondition = searchCondition();
+			State = 967; Match(HAVING);
+			State = 968; _localctx._searchCondition = searchCondition();
 			 _localctx.where =  _localctx._searchCondition.where; 
 			}
 		}
@@ -5227,49 +5262,49 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 86, RULE_groupclause);
 		int _la;
 		try {
-			State = 992;
+			State = 994;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,77,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 969; Match(GROUP);
-				State = 970; Match(BY);
-				State = 971; Match(GROUPING);
-				State = 972; Match(SETS);
-				State = 973; Match(LPAREN);
-				State = 974; groupingsetLists(_localctx.query);
-				State = 975; Match(RPAREN);
+				State = 971; Match(GROUP);
+				State = 972; Match(BY);
+				State = 973; Match(GROUPING);
+				State = 974; Match(SETS);
+				State = 975; Match(LPAREN);
+				State = 976; groupingsetLists(_localctx.query);
+				State = 977; Match(RPAREN);
 				}
 				break;
 
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 977; Match(GROUP);
-				State = 978; Match(BY);
-				State = 979; groupbyfield(_localctx.query);
-				State = 984;
+				State = 979; Match(GROUP);
+				State = 980; Match(BY);
+				State = 981; groupbyfield(_localctx.query);
+				State = 986;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				while (_la==COMMA) {
 					{
 					{
-					State = 980; Match(COMMA);
-					State = 981; groupbyfield(_localctx.query);
+					State = 982; Match(COMMA);
+					State = 983; groupbyfield(_localctx.query);
 					}
 					}
-					State = 986;
+					State = 988;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 				}
-				State = 990;
+				State = 992;
 				_errHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(_input,76,_ctx) ) {
 				case 1:
 					{
-					State = 987; Match(WITH);
-					State = 988; Match(ROLLUP);
+					State = 989; Match(WITH);
+					State = 990; Match(ROLLUP);
 					 _localctx.query.setWithRollup(); 
 					}
 					break;
@@ -5324,7 +5359,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 994; _localctx._expression = expression();
+			State = 996; _localctx._expression = expression();
 			 _localctx.query.addGroupField(_localctx._expression.exp); 
 			}
 		}
@@ -5383,28 +5418,28 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 997; _localctx.g1 = groupingsetList();
+			State = 999; _localctx.g1 = groupingsetList();
 			 _localctx.query.addGroupingSet(_localctx.g1.list); 
-			State = 1007;
+			State = 1009;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << TRUE) | (1L << FALSE) | (1L << QUERY_PARAM) | (1L << COMMA) | (1L << AND) | (1L << LEFT) | (1L << OBJECT_ID) | (1L << CSTR) | (1L << TRIM) | (1L << LTRIM) | (1L << RTRIM) | (1L << REVERSE) | (1L << CDATE) | (1L << DATE_PARSE) | (1L << RIGHT) | (1L << CONCAT) | (1L << SUBSTRING) | (1L << STRINGSPLIT) | (1L << FORMAT) | (1L << LEN) | (1L << EXP) | (1L << UCASE) | (1L << LCASE) | (1L << OR) | (1L << GROUP_CONCAT) | (1L << GROUPING))) != 0) || ((((_la - 68)) & ~0x3f) == 0 && ((1L << (_la - 68)) & ((1L << (SUM - 68)) | (1L << (RANK - 68)) | (1L << (DENSE_RANK - 68)) | (1L << (MIN - 68)) | (1L << (MAX - 68)) | (1L << (AVG - 68)) | (1L << (VAR - 68)) | (1L << (VARP - 68)) | (1L << (STDEV - 68)) | (1L << (STDEVP - 68)) | (1L << (MODE - 68)) | (1L << (MEDIAN - 68)) | (1L << (PERCENTILE_DISC - 68)) | (1L << (PERCENTILE_CONT - 68)) | (1L << (VARIANCE - 68)) | (1L << (VARIANCE_P - 68)) | (1L << (STDDEV - 68)) | (1L << (STDDEV_P - 68)) | (1L << (BALANCE - 68)) | (1L << (BALANCEWITHZEROES - 68)) | (1L << (TIMESHIFT - 68)) | (1L << (BALORIG - 68)) | (1L << (OPENBAL - 68)) | (1L << (OPENBALWITHZEROES - 68)) | (1L << (LASTCHILD - 68)) | (1L << (LASTPRICE - 68)) | (1L << (LASTPRICEWITHZEROES - 68)) | (1L << (VECTOR_DISTANCE - 68)) | (1L << (COUNT - 68)) | (1L << (DAY - 68)) | (1L << (DAYOFWEEK - 68)) | (1L << (WEEKDAY - 68)) | (1L << (DAYOFYEAR - 68)) | (1L << (WEEK - 68)) | (1L << (QUARTER - 68)) | (1L << (ABS - 68)) | (1L << (IIF - 68)) | (1L << (IF - 68)) | (1L << (FLOOR - 68)) | (1L << (CEILING - 68)) | (1L << (TRUNC - 68)) | (1L << (TRUNCATE - 68)) | (1L << (CHARINDEX - 68)) | (1L << (CHARINDEXSTD - 68)) | (1L << (INDEX - 68)) | (1L << (INSERT - 68)) | (1L << (VALUES - 68)) | (1L << (REMOVE - 68)) | (1L << (ASCII - 68)) | (1L << (CONTAINS - 68)) | (1L << (CONTAINS_SEQ - 68)) | (1L << (STARTSWITH - 68)) | (1L << (ENDSWITH - 68)) | (1L << (MONTH - 68)) | (1L << (MONTHNAME - 68)))) != 0) || ((((_la - 134)) & ~0x3f) == 0 && ((1L << (_la - 134)) & ((1L << (YEAR - 134)) | (1L << (DATESERIAL - 134)) | (1L << (DATEADD - 134)) | (1L << (TIMESTAMPADD - 134)) | (1L << (DATEDIFFMILLISECOND - 134)) | (1L << (DATEDIFFTICK - 134)) | (1L << (DATEDIFF - 134)) | (1L << (COLUMNEXISTS - 134)) | (1L << (DATEPART - 134)) | (1L << (EXTRACT - 134)) | (1L << (COALESCE - 134)) | (1L << (REPLACE - 134)) | (1L << (REPLICATE - 134)) | (1L << (MAXLIST - 134)) | (1L << (MINLIST - 134)) | (1L << (AGINGBUCKET - 134)) | (1L << (CREATE_VECTOR - 134)) | (1L << (SIGN - 134)) | (1L << (CASE - 134)) | (1L << (CAST - 134)) | (1L << (SAFECAST - 134)) | (1L << (NULL - 134)) | (1L << (POW - 134)) | (1L << (POWER - 134)) | (1L << (ROUND - 134)) | (1L << (FIRST - 134)) | (1L << (LAST - 134)) | (1L << (SQRT - 134)) | (1L << (LOG - 134)) | (1L << (SIN - 134)) | (1L << (COS - 134)) | (1L << (TAN - 134)) | (1L << (ASIN - 134)) | (1L << (ACOS - 134)) | (1L << (ATAN - 134)) | (1L << (ATAN2 - 134)) | (1L << (AVGDIV - 134)) | (1L << (DATE - 134)) | (1L << (GETDATE - 134)) | (1L << (GETUTCDATE - 134)))) != 0) || ((((_la - 198)) & ~0x3f) == 0 && ((1L << (_la - 198)) & ((1L << (ROWCOUNTER - 198)) | (1L << (UNDERSCORE_INDEX - 198)) | (1L << (ISNULL - 198)) | (1L << (ISNULLOREMPTY - 198)) | (1L << (ISNUMERIC - 198)) | (1L << (CAST_NUM_AS_BYTE - 198)) | (1L << (CAST_NUM_AS_SHORT - 198)) | (1L << (CAST_NUM_AS_INT - 198)) | (1L << (CAST_NUM_AS_LONG - 198)) | (1L << (CAST_NUM_AS_SINGLE - 198)) | (1L << (CAST_NUM_AS_DOUBLE - 198)) | (1L << (CAST_NUM_AS_DECIMAL - 198)) | (1L << (CAST_AS_BYTE - 198)) | (1L << (CAST_AS_SHORT - 198)) | (1L << (CAST_AS_INT - 198)) | (1L << (CAST_AS_LONG - 198)) | (1L << (CAST_AS_BOOL - 198)) | (1L << (CAST_AS_SINGLE - 198)) | (1L << (CAST_AS_DOUBLE - 198)) | (1L << (CAST_AS_DECIMAL - 198)) | (1L << (CAST_AS_VECTOR - 198)) | (1L << (CAST_AS_UNIQUEIDENTIFIER - 198)) | (1L << (CAST_STR_AS_INT - 198)) | (1L << (CAST_STR_AS_LONG - 198)) | (1L << (CAST_STR_AS_DOUBLE - 198)) | (1L << (CAST_STR_AS_DECIMAL - 198)) | (1L << (CONVERT - 198)) | (1L << (CHAR - 198)) | (1L << (TEXT - 198)))) != 0) || ((((_la - 281)) & ~0x3f) == 0 && ((1L << (_la - 281)) & ((1L << (PROCEDURE - 281)) | (1L << (FUNCTION - 281)) | (1L << (VIEW - 281)) | (1L << (D - 281)) | (1L << (DD - 281)) | (1L << (WW - 281)) | (1L << (ISO_WEEK - 281)) | (1L << (W - 281)) | (1L << (M - 281)) | (1L << (MM - 281)) | (1L << (Q - 281)) | (1L << (Y - 281)) | (1L << (T - 281)) | (1L << (TS - 281)) | (1L << (YY - 281)) | (1L << (YYYY - 281)) | (1L << (HH - 281)) | (1L << (H - 281)) | (1L << (N - 281)) | (1L << (S - 281)) | (1L << (MINUTE - 281)) | (1L << (HOUR - 281)) | (1L << (SECOND - 281)) | (1L << (HASH_LABEL - 281)) | (1L << (TXT_LABEL - 281)) | (1L << (AT_LABEL - 281)) | (1L << (SB_LABEL - 281)) | (1L << (DQ_LABEL - 281)) | (1L << (INTEGER - 281)) | (1L << (REAL - 281)) | (1L << (PLUS - 281)) | (1L << (MINUS - 281)) | (1L << (LPAREN - 281)) | (1L << (LCURLY - 281)) | (1L << (ASCIIStringLiteral - 281)))) != 0)) {
 				{
 				{
-				State = 1000;
+				State = 1002;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==COMMA) {
 					{
-					State = 999; Match(COMMA);
+					State = 1001; Match(COMMA);
 					}
 				}
 
-				State = 1002; _localctx.g2 = groupingsetList();
+				State = 1004; _localctx.g2 = groupingsetList();
 				 _localctx.query.addGroupingSet(_localctx.g2.list); 
 				}
 				}
-				State = 1009;
+				State = 1011;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -5461,40 +5496,40 @@ public partial class irdbParserParser : Parser {
 		 _localctx.list =  new List<Expression>(); 
 		int _la;
 		try {
-			State = 1023;
+			State = 1025;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,82,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1010; Match(LPAREN);
-				State = 1012;
+				State = 1012; Match(LPAREN);
+				State = 1014;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==COMMA) {
 					{
-					State = 1011; Match(COMMA);
+					State = 1013; Match(COMMA);
 					}
 				}
 
-				State = 1017;
+				State = 1019;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << TRUE) | (1L << FALSE) | (1L << QUERY_PARAM) | (1L << AND) | (1L << LEFT) | (1L << OBJECT_ID) | (1L << CSTR) | (1L << TRIM) | (1L << LTRIM) | (1L << RTRIM) | (1L << REVERSE) | (1L << CDATE) | (1L << DATE_PARSE) | (1L << RIGHT) | (1L << CONCAT) | (1L << SUBSTRING) | (1L << STRINGSPLIT) | (1L << FORMAT) | (1L << LEN) | (1L << EXP) | (1L << UCASE) | (1L << LCASE) | (1L << OR) | (1L << GROUP_CONCAT) | (1L << GROUPING))) != 0) || ((((_la - 68)) & ~0x3f) == 0 && ((1L << (_la - 68)) & ((1L << (SUM - 68)) | (1L << (RANK - 68)) | (1L << (DENSE_RANK - 68)) | (1L << (MIN - 68)) | (1L << (MAX - 68)) | (1L << (AVG - 68)) | (1L << (VAR - 68)) | (1L << (VARP - 68)) | (1L << (STDEV - 68)) | (1L << (STDEVP - 68)) | (1L << (MODE - 68)) | (1L << (MEDIAN - 68)) | (1L << (PERCENTILE_DISC - 68)) | (1L << (PERCENTILE_CONT - 68)) | (1L << (VARIANCE - 68)) | (1L << (VARIANCE_P - 68)) | (1L << (STDDEV - 68)) | (1L << (STDDEV_P - 68)) | (1L << (BALANCE - 68)) | (1L << (BALANCEWITHZEROES - 68)) | (1L << (TIMESHIFT - 68)) | (1L << (BALORIG - 68)) | (1L << (OPENBAL - 68)) | (1L << (OPENBALWITHZEROES - 68)) | (1L << (LASTCHILD - 68)) | (1L << (LASTPRICE - 68)) | (1L << (LASTPRICEWITHZEROES - 68)) | (1L << (VECTOR_DISTANCE - 68)) | (1L << (COUNT - 68)) | (1L << (DAY - 68)) | (1L << (DAYOFWEEK - 68)) | (1L << (WEEKDAY - 68)) | (1L << (DAYOFYEAR - 68)) | (1L << (WEEK - 68)) | (1L << (QUARTER - 68)) | (1L << (ABS - 68)) | (1L << (IIF - 68)) | (1L << (IF - 68)) | (1L << (FLOOR - 68)) | (1L << (CEILING - 68)) | (1L << (TRUNC - 68)) | (1L << (TRUNCATE - 68)) | (1L << (CHARINDEX - 68)) | (1L << (CHARINDEXSTD - 68)) | (1L << (INDEX - 68)) | (1L << (INSERT - 68)) | (1L << (VALUES - 68)) | (1L << (REMOVE - 68)) | (1L << (ASCII - 68)) | (1L << (CONTAINS - 68)) | (1L << (CONTAINS_SEQ - 68)) | (1L << (STARTSWITH - 68)) | (1L << (ENDSWITH - 68)) | (1L << (MONTH - 68)) | (1L << (MONTHNAME - 68)))) != 0) || ((((_la - 134)) & ~0x3f) == 0 && ((1L << (_la - 134)) & ((1L << (YEAR - 134)) | (1L << (DATESERIAL - 134)) | (1L << (DATEADD - 134)) | (1L << (TIMESTAMPADD - 134)) | (1L << (DATEDIFFMILLISECOND - 134)) | (1L << (DATEDIFFTICK - 134)) | (1L << (DATEDIFF - 134)) | (1L << (COLUMNEXISTS - 134)) | (1L << (DATEPART - 134)) | (1L << (EXTRACT - 134)) | (1L << (COALESCE - 134)) | (1L << (REPLACE - 134)) | (1L << (REPLICATE - 134)) | (1L << (MAXLIST - 134)) | (1L << (MINLIST - 134)) | (1L << (AGINGBUCKET - 134)) | (1L << (CREATE_VECTOR - 134)) | (1L << (SIGN - 134)) | (1L << (CASE - 134)) | (1L << (CAST - 134)) | (1L << (SAFECAST - 134)) | (1L << (NULL - 134)) | (1L << (POW - 134)) | (1L << (POWER - 134)) | (1L << (ROUND - 134)) | (1L << (FIRST - 134)) | (1L << (LAST - 134)) | (1L << (SQRT - 134)) | (1L << (LOG - 134)) | (1L << (SIN - 134)) | (1L << (COS - 134)) | (1L << (TAN - 134)) | (1L << (ASIN - 134)) | (1L << (ACOS - 134)) | (1L << (ATAN - 134)) | (1L << (ATAN2 - 134)) | (1L << (AVGDIV - 134)) | (1L << (DATE - 134)) | (1L << (GETDATE - 134)) | (1L << (GETUTCDATE - 134)))) != 0) || ((((_la - 198)) & ~0x3f) == 0 && ((1L << (_la - 198)) & ((1L << (ROWCOUNTER - 198)) | (1L << (UNDERSCORE_INDEX - 198)) | (1L << (ISNULL - 198)) | (1L << (ISNULLOREMPTY - 198)) | (1L << (ISNUMERIC - 198)) | (1L << (CAST_NUM_AS_BYTE - 198)) | (1L << (CAST_NUM_AS_SHORT - 198)) | (1L << (CAST_NUM_AS_INT - 198)) | (1L << (CAST_NUM_AS_LONG - 198)) | (1L << (CAST_NUM_AS_SINGLE - 198)) | (1L << (CAST_NUM_AS_DOUBLE - 198)) | (1L << (CAST_NUM_AS_DECIMAL - 198)) | (1L << (CAST_AS_BYTE - 198)) | (1L << (CAST_AS_SHORT - 198)) | (1L << (CAST_AS_INT - 198)) | (1L << (CAST_AS_LONG - 198)) | (1L << (CAST_AS_BOOL - 198)) | (1L << (CAST_AS_SINGLE - 198)) | (1L << (CAST_AS_DOUBLE - 198)) | (1L << (CAST_AS_DECIMAL - 198)) | (1L << (CAST_AS_VECTOR - 198)) | (1L << (CAST_AS_UNIQUEIDENTIFIER - 198)) | (1L << (CAST_STR_AS_INT - 198)) | (1L << (CAST_STR_AS_LONG - 198)) | (1L << (CAST_STR_AS_DOUBLE - 198)) | (1L << (CAST_STR_AS_DECIMAL - 198)) | (1L << (CONVERT - 198)) | (1L << (CHAR - 198)) | (1L << (TEXT - 198)))) != 0) || ((((_la - 281)) & ~0x3f) == 0 && ((1L << (_la - 281)) & ((1L << (PROCEDURE - 281)) | (1L << (FUNCTION - 281)) | (1L << (VIEW - 281)) | (1L << (D - 281)) | (1L << (DD - 281)) | (1L << (WW - 281)) | (1L << (ISO_WEEK - 281)) | (1L << (W - 281)) | (1L << (M - 281)) | (1L << (MM - 281)) | (1L << (Q - 281)) | (1L << (Y - 281)) | (1L << (T - 281)) | (1L << (TS - 281)) | (1L << (YY - 281)) | (1L << (YYYY - 281)) | (1L << (HH - 281)) | (1L << (H - 281)) | (1L << (N - 281)) | (1L << (S - 281)) | (1L << (MINUTE - 281)) | (1L << (HOUR - 281)) | (1L << (SECOND - 281)) | (1L << (HASH_LABEL - 281)) | (1L << (TXT_LABEL - 281)) | (1L << (AT_LABEL - 281)) | (1L << (SB_LABEL - 281)) | (1L << (DQ_LABEL - 281)) | (1L << (INTEGER - 281)) | (1L << (REAL - 281)) | (1L << (PLUS - 281)) | (1L << (MINUS - 281)) | (1L << (LPAREN - 281)) | (1L << (LCURLY - 281)) | (1L << (ASCIIStringLiteral - 281)))) != 0)) {
 					{
-					State = 1014; _localctx._expression_list = expression_list();
+					State = 1016; _localctx._expression_list = expression_list();
 					 _localctx.list =  _localctx._expression_list.list; 
 					}
 				}
 
-				State = 1019; Match(RPAREN);
+				State = 1021; Match(RPAREN);
 				}
 				break;
 
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1020; _localctx._expression = expression();
+				State = 1022; _localctx._expression = expression();
 				 _localctx.list.Add(_localctx._expression.exp); 
 				}
 				break;
@@ -5551,15 +5586,15 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1025; Match(LIMIT);
-			State = 1026; _localctx.a = Match(INTEGER);
-			State = 1029;
+			State = 1027; Match(LIMIT);
+			State = 1028; _localctx.a = Match(INTEGER);
+			State = 1031;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==COMMA) {
 				{
-				State = 1027; Match(COMMA);
-				State = 1028; _localctx.b = Match(INTEGER);
+				State = 1029; Match(COMMA);
+				State = 1030; _localctx.b = Match(INTEGER);
 				}
 			}
 
@@ -5618,14 +5653,14 @@ public partial class irdbParserParser : Parser {
 		TopclauseContext _localctx = new TopclauseContext(_ctx, State, query);
 		EnterRule(_localctx, 96, RULE_topclause);
 		try {
-			State = 1041;
+			State = 1043;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,84,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1033; Match(TOP);
-				State = 1034; _localctx._INTEGER = Match(INTEGER);
+				State = 1035; Match(TOP);
+				State = 1036; _localctx._INTEGER = Match(INTEGER);
 				 _localctx.query.setEndLimit(int.Parse((_localctx._INTEGER!=null?_localctx._INTEGER.Text:null), CultureInfo.InvariantCulture)); 
 				}
 				break;
@@ -5633,10 +5668,10 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1036; Match(TOP);
-				State = 1037; Match(LPAREN);
-				State = 1038; _localctx._INTEGER = Match(INTEGER);
-				State = 1039; Match(RPAREN);
+				State = 1038; Match(TOP);
+				State = 1039; Match(LPAREN);
+				State = 1040; _localctx._INTEGER = Match(INTEGER);
+				State = 1041; Match(RPAREN);
 				 _localctx.query.setEndLimit(int.Parse((_localctx._INTEGER!=null?_localctx._INTEGER.Text:null), CultureInfo.InvariantCulture)); 
 				}
 				break;
@@ -5697,20 +5732,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1043; Match(ORDER);
-			State = 1044; Match(BY);
-			State = 1045; orderbyfield(_localctx.query);
-			State = 1050;
+			State = 1045; Match(ORDER);
+			State = 1046; Match(BY);
+			State = 1047; orderbyfield(_localctx.query);
+			State = 1052;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1046; Match(COMMA);
-				State = 1047; orderbyfield(_localctx.query);
+				State = 1048; Match(COMMA);
+				State = 1049; orderbyfield(_localctx.query);
 				}
 				}
-				State = 1052;
+				State = 1054;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -5774,29 +5809,29 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1053; _localctx._field2 = field2();
-			State = 1058;
+			State = 1055; _localctx._field2 = field2();
+			State = 1060;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==COLLATE) {
 				{
-				State = 1054; Match(COLLATE);
-				State = 1055; _localctx._asciiStringLiteral2 = asciiStringLiteral2();
+				State = 1056; Match(COLLATE);
+				State = 1057; _localctx._asciiStringLiteral2 = asciiStringLiteral2();
 				 collation = _localctx._asciiStringLiteral2.text2; 
 				}
 			}
 
-			State = 1063;
+			State = 1065;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case ASC:
 				{
-				State = 1060; Match(ASC);
+				State = 1062; Match(ASC);
 				}
 				break;
 			case DESC:
 				{
-				State = 1061; Match(DESC);
+				State = 1063; Match(DESC);
 				 dir = OrderDir.DESC; 
 				}
 				break;
@@ -5901,18 +5936,18 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1067; fieldSelect(_localctx.query);
-			State = 1072;
+			State = 1069; fieldSelect(_localctx.query);
+			State = 1074;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1068; Match(COMMA);
-				State = 1069; fieldSelect(_localctx.query);
+				State = 1070; Match(COMMA);
+				State = 1071; fieldSelect(_localctx.query);
 				}
 				}
-				State = 1074;
+				State = 1076;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -5979,13 +6014,13 @@ public partial class irdbParserParser : Parser {
 
 		int _la;
 		try {
-			State = 1095;
+			State = 1097;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,92,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1075; Match(STAR);
+				State = 1077; Match(STAR);
 
 						column = new SelectColumn();
 						column.setSimpleExpression(selectAllExp(null));
@@ -5997,9 +6032,9 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1077; _localctx._labelTr = labelTr();
-				State = 1078; Match(T__0);
-				State = 1079; Match(STAR);
+				State = 1079; _localctx._labelTr = labelTr();
+				State = 1080; Match(T__0);
+				State = 1081; Match(STAR);
 
 						column = new SelectColumn();
 						column.setSimpleExpression(selectAllExp(_localctx._labelTr.text2));
@@ -6011,32 +6046,32 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1084;
+				State = 1086;
 				_errHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(_input,89,_ctx) ) {
 				case 1:
 					{
-					State = 1082; _localctx._AT_LABEL = Match(AT_LABEL);
-					State = 1083; Match(EQ);
+					State = 1084; _localctx._AT_LABEL = Match(AT_LABEL);
+					State = 1085; Match(EQ);
 					}
 					break;
 				}
-				State = 1086; _localctx._field = field();
-				State = 1091;
+				State = 1088; _localctx._field = field();
+				State = 1093;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (((((_la - 69)) & ~0x3f) == 0 && ((1L << (_la - 69)) & ((1L << (RANK - 69)) | (1L << (MODE - 69)) | (1L << (MEDIAN - 69)) | (1L << (COUNT - 69)) | (1L << (DAY - 69)) | (1L << (WEEK - 69)) | (1L << (QUARTER - 69)) | (1L << (INDEX - 69)) | (1L << (VALUES - 69)) | (1L << (MONTH - 69)))) != 0) || ((((_la - 134)) & ~0x3f) == 0 && ((1L << (_la - 134)) & ((1L << (YEAR - 134)) | (1L << (AS - 134)) | (1L << (FIRST - 134)) | (1L << (LAST - 134)) | (1L << (DATE - 134)))) != 0) || ((((_la - 257)) & ~0x3f) == 0 && ((1L << (_la - 257)) & ((1L << (TEXT - 257)) | (1L << (PROCEDURE - 257)) | (1L << (FUNCTION - 257)) | (1L << (VIEW - 257)) | (1L << (D - 257)) | (1L << (DD - 257)) | (1L << (WW - 257)) | (1L << (ISO_WEEK - 257)) | (1L << (W - 257)) | (1L << (M - 257)) | (1L << (MM - 257)) | (1L << (Q - 257)) | (1L << (Y - 257)) | (1L << (T - 257)) | (1L << (TS - 257)) | (1L << (YY - 257)) | (1L << (YYYY - 257)) | (1L << (HH - 257)) | (1L << (H - 257)) | (1L << (N - 257)) | (1L << (S - 257)) | (1L << (MINUTE - 257)) | (1L << (HOUR - 257)) | (1L << (SECOND - 257)) | (1L << (TXT_LABEL - 257)) | (1L << (SB_LABEL - 257)) | (1L << (DQ_LABEL - 257)))) != 0)) {
 					{
-					State = 1088;
+					State = 1090;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 					if (_la==AS) {
 						{
-						State = 1087; Match(AS);
+						State = 1089; Match(AS);
 						}
 					}
 
-					State = 1090; _localctx._label = label();
+					State = 1092; _localctx._label = label();
 					}
 				}
 
@@ -6105,18 +6140,18 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1097; fieldUpdate(_localctx.query);
-			State = 1102;
+			State = 1099; fieldUpdate(_localctx.query);
+			State = 1104;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1098; Match(COMMA);
-				State = 1099; fieldUpdate(_localctx.query);
+				State = 1100; Match(COMMA);
+				State = 1101; fieldUpdate(_localctx.query);
 				}
 				}
-				State = 1104;
+				State = 1106;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -6173,9 +6208,9 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1105; _localctx._dbfield2 = dbfield2();
-			State = 1106; Match(EQ);
-			State = 1107; _localctx._expression = expression();
+			State = 1107; _localctx._dbfield2 = dbfield2();
+			State = 1108; Match(EQ);
+			State = 1109; _localctx._expression = expression();
 
 					SelectColumn column = new SelectColumn();
 					column.setSimpleExpression(_localctx._expression.exp);
@@ -6228,7 +6263,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1110; _localctx._expression = expression();
+			State = 1112; _localctx._expression = expression();
 
 					_localctx.col =  new SelectColumn();
 					_localctx.col.setSimpleExpression(_localctx._expression.exp);
@@ -6279,7 +6314,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1113; _localctx._expression = expression();
+			State = 1115; _localctx._expression = expression();
 
 					_localctx.col =  new SelectColumn();
 					_localctx.col.setSimpleExpression(_localctx._expression.exp);
@@ -6410,17 +6445,17 @@ public partial class irdbParserParser : Parser {
 
 		int _la;
 		try {
-			State = 1235;
+			State = 1237;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,107,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1116; _localctx._aggOpList = aggOpList();
-				State = 1117; Match(LPAREN);
-				State = 1118; _localctx.a1 = aggExpression();
-				State = 1119; Match(RPAREN);
-				State = 1120; _localctx._overClause = overClause();
+				State = 1118; _localctx._aggOpList = aggOpList();
+				State = 1119; Match(LPAREN);
+				State = 1120; _localctx.a1 = aggExpression();
+				State = 1121; Match(RPAREN);
+				State = 1122; _localctx._overClause = overClause();
 
 						_localctx.agg =  _localctx.a1.agg;
 						over = _localctx._overClause.oc;
@@ -6434,7 +6469,7 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1123;
+				State = 1125;
 				_localctx.rk = _input.Lt(1);
 				_la = _input.La(1);
 				if ( !(_la==RANK || _la==DENSE_RANK) ) {
@@ -6447,9 +6482,9 @@ public partial class irdbParserParser : Parser {
 					_errHandler.ReportMatch(this);
 					Consume();
 				}
-				State = 1124; Match(LPAREN);
-				State = 1125; Match(RPAREN);
-				State = 1126; _localctx._overClause = overClause();
+				State = 1126; Match(LPAREN);
+				State = 1127; Match(RPAREN);
+				State = 1128; _localctx._overClause = overClause();
 
 						over = _localctx._overClause.oc;
 						over.setOverOp((_localctx.rk!=null?_localctx.rk.Type:0) == RANK ? OverOp.RANK : OverOp.DENSE_RANK);
@@ -6464,16 +6499,16 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1129; Match(COUNT);
-				State = 1130; Match(LPAREN);
-				State = 1131; Match(STAR);
-				State = 1132; Match(RPAREN);
-				State = 1136;
+				State = 1131; Match(COUNT);
+				State = 1132; Match(LPAREN);
+				State = 1133; Match(STAR);
+				State = 1134; Match(RPAREN);
+				State = 1138;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==OVER) {
 					{
-					State = 1133; _localctx._overClause = overClause();
+					State = 1135; _localctx._overClause = overClause();
 					 over = _localctx._overClause.oc; 
 					}
 				}
@@ -6483,6 +6518,8 @@ public partial class irdbParserParser : Parser {
 						one.setIntConst(1);
 						_localctx.agg =  new AggExpression(AggOp.COUNT, one, over);
 						_localctx.exp =  aggExp(_localctx.agg);
+						if (over != null)
+							windowValues[over] = intExp("1");
 					  
 				}
 				break;
@@ -6490,7 +6527,7 @@ public partial class irdbParserParser : Parser {
 			case 4:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1139;
+				State = 1141;
 				_localctx.pc = _input.Lt(1);
 				_la = _input.La(1);
 				if ( !(_la==PERCENTILE_DISC || _la==PERCENTILE_CONT) ) {
@@ -6503,21 +6540,21 @@ public partial class irdbParserParser : Parser {
 					_errHandler.ReportMatch(this);
 					Consume();
 				}
-				State = 1140; Match(LPAREN);
-				State = 1141; _localctx.p = expression();
-				State = 1142; Match(RPAREN);
-				State = 1143; Match(WITHIN);
-				State = 1144; Match(GROUP);
-				State = 1145; Match(LPAREN);
-				State = 1146; Match(ORDER);
-				State = 1147; Match(BY);
-				State = 1148; _localctx.e = expression();
-				State = 1150;
+				State = 1142; Match(LPAREN);
+				State = 1143; _localctx.p = expression();
+				State = 1144; Match(RPAREN);
+				State = 1145; Match(WITHIN);
+				State = 1146; Match(GROUP);
+				State = 1147; Match(LPAREN);
+				State = 1148; Match(ORDER);
+				State = 1149; Match(BY);
+				State = 1150; _localctx.e = expression();
+				State = 1152;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==ASC || _la==DESC) {
 					{
-					State = 1149;
+					State = 1151;
 					_la = _input.La(1);
 					if ( !(_la==ASC || _la==DESC) ) {
 					_errHandler.RecoverInline(this);
@@ -6532,13 +6569,13 @@ public partial class irdbParserParser : Parser {
 					}
 				}
 
-				State = 1152; Match(RPAREN);
-				State = 1156;
+				State = 1154; Match(RPAREN);
+				State = 1158;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==OVER) {
 					{
-					State = 1153; _localctx._overClause = overClause();
+					State = 1155; _localctx._overClause = overClause();
 					 over = _localctx._overClause.oc; 
 					}
 				}
@@ -6553,16 +6590,16 @@ public partial class irdbParserParser : Parser {
 			case 5:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1160; Match(MEDIAN);
-				State = 1161; Match(LPAREN);
-				State = 1162; _localctx.m = expression();
-				State = 1163; Match(RPAREN);
-				State = 1167;
+				State = 1162; Match(MEDIAN);
+				State = 1163; Match(LPAREN);
+				State = 1164; _localctx.m = expression();
+				State = 1165; Match(RPAREN);
+				State = 1169;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==OVER) {
 					{
-					State = 1164; _localctx._overClause = overClause();
+					State = 1166; _localctx._overClause = overClause();
 					 over = _localctx._overClause.oc; 
 					}
 				}
@@ -6579,30 +6616,30 @@ public partial class irdbParserParser : Parser {
 			case 6:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1171; Match(GROUP_CONCAT);
-				State = 1172; Match(LPAREN);
-				State = 1175;
+				State = 1173; Match(GROUP_CONCAT);
+				State = 1174; Match(LPAREN);
+				State = 1177;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==DISTINCT) {
 					{
-					State = 1173; Match(DISTINCT);
+					State = 1175; Match(DISTINCT);
 					 distinct = true; 
 					}
 				}
 
-				State = 1177; _localctx.g = expression();
-				State = 1180;
+				State = 1179; _localctx.g = expression();
+				State = 1182;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==SEPARATOR) {
 					{
-					State = 1178; Match(SEPARATOR);
-					State = 1179; _localctx.s = expression();
+					State = 1180; Match(SEPARATOR);
+					State = 1181; _localctx.s = expression();
 					}
 				}
 
-				State = 1182; Match(RPAREN);
+				State = 1184; Match(RPAREN);
 
 						if (distinct)
 							_localctx.g.exp.setDistinct(true);
@@ -6615,39 +6652,39 @@ public partial class irdbParserParser : Parser {
 			case 7:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1185; _localctx._aggOp = aggOp();
-				State = 1186; Match(LPAREN);
-				State = 1212;
+				State = 1187; _localctx._aggOp = aggOp();
+				State = 1188; Match(LPAREN);
+				State = 1214;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case DISTINCT:
 					{
-					State = 1187; Match(DISTINCT);
+					State = 1189; Match(DISTINCT);
 					 distinct = true; 
-					State = 1189; _localctx.x1 = expression();
+					State = 1191; _localctx.x1 = expression();
 					 inner = _localctx.x1.exp; 
-					State = 1197;
+					State = 1199;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 					while (_la==COMMA) {
 						{
 						{
-						State = 1191; Match(COMMA);
-						State = 1192; _localctx.x2 = expression();
+						State = 1193; Match(COMMA);
+						State = 1194; _localctx.x2 = expression();
 						 if (items == null) { items = new List<Expression>(); items.Add(inner); } items.Add(_localctx.x2.exp); 
 						}
 						}
-						State = 1199;
+						State = 1201;
 						_errHandler.Sync(this);
 						_la = _input.La(1);
 					}
-					State = 1204;
+					State = 1206;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 					if (_la==WHERE) {
 						{
-						State = 1200; Match(WHERE);
-						State = 1201; _localctx.w = searchCondition();
+						State = 1202; Match(WHERE);
+						State = 1203; _localctx.w = searchCondition();
 						 innerWhere = _localctx.w.where; 
 						}
 					}
@@ -6840,52 +6877,52 @@ public partial class irdbParserParser : Parser {
 				case LCURLY:
 				case ASCIIStringLiteral:
 					{
-					State = 1207;
+					State = 1209;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 					if (_la==ALL) {
 						{
-						State = 1206; Match(ALL);
+						State = 1208; Match(ALL);
 						}
 					}
 
-					State = 1209; _localctx.x3 = expression();
+					State = 1211; _localctx.x3 = expression();
 					 inner = _localctx.x3.exp; 
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
-				State = 1219;
+				State = 1221;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==GROUP) {
 					{
-					State = 1214; Match(GROUP);
-					State = 1215; Match(BY);
-					State = 1216; _localctx._expression_list = expression_list();
+					State = 1216; Match(GROUP);
+					State = 1217; Match(BY);
+					State = 1218; _localctx._expression_list = expression_list();
 					 innerGroupBy = _localctx._expression_list.list; 
 					}
 				}
 
-				State = 1225;
+				State = 1227;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==HAVING) {
 					{
-					State = 1221; Match(HAVING);
-					State = 1222; _localctx.h = searchCondition();
+					State = 1223; Match(HAVING);
+					State = 1224; _localctx.h = searchCondition();
 					 innerHaving = _localctx.h.where; 
 					}
 				}
 
-				State = 1227; Match(RPAREN);
-				State = 1231;
+				State = 1229; Match(RPAREN);
+				State = 1233;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==OVER) {
 					{
-					State = 1228; _localctx._overClause = overClause();
+					State = 1230; _localctx._overClause = overClause();
 					 over = _localctx._overClause.oc; 
 					}
 				}
@@ -6903,6 +6940,9 @@ public partial class irdbParserParser : Parser {
 								over.setOverOp(OverOp.MAX);
 							else
 								over.setOverOp(OverOp.SUM);
+							if ((_localctx._aggOp.op == AggOp.SUM || _localctx._aggOp.op == AggOp.MIN || _localctx._aggOp.op == AggOp.MAX) && !distinct
+								&& innerGroupBy == null && innerHaving == null && !inner.ContainsComplexAgg())
+								windowValues[over] = inner;
 						}
 						_localctx.agg =  new AggExpression(_localctx._aggOp.op, inner, over);
 						_localctx.exp =  aggExp(_localctx.agg);
@@ -6955,7 +6995,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1237; _localctx._expression_l0 = expression_l0();
+			State = 1239; _localctx._expression_l0 = expression_l0();
 			 _localctx.exp =  _localctx._expression_l0.exp; 
 			}
 		}
@@ -7005,13 +7045,13 @@ public partial class irdbParserParser : Parser {
 		CaseStatementContext _localctx = new CaseStatementContext(_ctx, State);
 		EnterRule(_localctx, 118, RULE_caseStatement);
 		try {
-			State = 1246;
+			State = 1248;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,108,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1240; _localctx._caseStatement1 = caseStatement1();
+				State = 1242; _localctx._caseStatement1 = caseStatement1();
 				 _localctx.exp =  _localctx._caseStatement1.exp; 
 				}
 				break;
@@ -7019,7 +7059,7 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1243; _localctx._caseStatement2 = caseStatement2();
+				State = 1245; _localctx._caseStatement2 = caseStatement2();
 				 _localctx.exp =  _localctx._caseStatement2.exp; 
 				}
 				break;
@@ -7097,36 +7137,36 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1248; Match(CASE);
-			State = 1255;
+			State = 1250; Match(CASE);
+			State = 1257;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			do {
 				{
 				{
-				State = 1249; Match(WHEN);
-				State = 1250; _localctx.c = searchCondition();
-				State = 1251; Match(THEN);
-				State = 1252; _localctx.r = expression();
+				State = 1251; Match(WHEN);
+				State = 1252; _localctx.c = searchCondition();
+				State = 1253; Match(THEN);
+				State = 1254; _localctx.r = expression();
 				 conditions.Add(_localctx.c.where); results.Add(_localctx.r.exp); 
 				}
 				}
-				State = 1257;
+				State = 1259;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			} while ( _la==WHEN );
-			State = 1263;
+			State = 1265;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==ELSE) {
 				{
-				State = 1259; Match(ELSE);
-				State = 1260; _localctx.e = expression();
+				State = 1261; Match(ELSE);
+				State = 1262; _localctx.e = expression();
 				 elseExp = _localctx.e.exp; 
 				}
 			}
 
-			State = 1265; Match(END);
+			State = 1267; Match(END);
 
 					_localctx.exp =  elseExp != null ? elseExp : nullExp();
 					for (int i = conditions.Count - 1; i >= 0; i--)
@@ -7201,37 +7241,37 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1268; Match(CASE);
-			State = 1269; _localctx.x = expression();
-			State = 1276;
+			State = 1270; Match(CASE);
+			State = 1271; _localctx.x = expression();
+			State = 1278;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			do {
 				{
 				{
-				State = 1270; Match(WHEN);
-				State = 1271; _localctx.v = expression();
-				State = 1272; Match(THEN);
-				State = 1273; _localctx.r = expression();
+				State = 1272; Match(WHEN);
+				State = 1273; _localctx.v = expression();
+				State = 1274; Match(THEN);
+				State = 1275; _localctx.r = expression();
 				 values.Add(_localctx.v.exp); results.Add(_localctx.r.exp); 
 				}
 				}
-				State = 1278;
+				State = 1280;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			} while ( _la==WHEN );
-			State = 1284;
+			State = 1286;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==ELSE) {
 				{
-				State = 1280; Match(ELSE);
-				State = 1281; _localctx.e = expression();
+				State = 1282; Match(ELSE);
+				State = 1283; _localctx.e = expression();
 				 elseExp = _localctx.e.exp; 
 				}
 			}
 
-			State = 1286; Match(END);
+			State = 1288; Match(END);
 
 					_localctx.exp =  elseExp != null ? elseExp : nullExp();
 					for (int i = values.Count - 1; i >= 0; i--) {
@@ -7288,10 +7328,10 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1289; Match(COALESCE);
-			State = 1290; Match(LPAREN);
-			State = 1291; _localctx._expression_list = expression_list();
-			State = 1292; Match(RPAREN);
+			State = 1291; Match(COALESCE);
+			State = 1292; Match(LPAREN);
+			State = 1293; _localctx._expression_list = expression_list();
+			State = 1294; Match(RPAREN);
 
 					List<Expression> list = _localctx._expression_list.list;
 					_localctx.exp =  list[list.Count - 1];
@@ -7361,7 +7401,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1295;
+			State = 1297;
 			_la = _input.La(1);
 			if ( !(_la==IIF || _la==IF) ) {
 			_errHandler.RecoverInline(this);
@@ -7373,13 +7413,13 @@ public partial class irdbParserParser : Parser {
 				_errHandler.ReportMatch(this);
 				Consume();
 			}
-			State = 1296; Match(LPAREN);
-			State = 1297; _localctx._searchCondition = searchCondition();
-			State = 1298; Match(COMMA);
-			State = 1299; _localctx.a = expression();
+			State = 1298; Match(LPAREN);
+			State = 1299; _localctx._searchCondition = searchCondition();
 			State = 1300; Match(COMMA);
-			State = 1301; _localctx.b = expression();
-			State = 1302; Match(RPAREN);
+			State = 1301; _localctx.a = expression();
+			State = 1302; Match(COMMA);
+			State = 1303; _localctx.b = expression();
+			State = 1304; Match(RPAREN);
 			 _localctx.exp =  caseExp(_localctx._searchCondition.where, _localctx.a.exp, _localctx.b.exp); 
 			}
 		}
@@ -7435,12 +7475,12 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1305; Match(ISNULL);
-			State = 1306; Match(LPAREN);
-			State = 1307; _localctx.a = expression();
-			State = 1308; Match(COMMA);
-			State = 1309; _localctx.b = expression();
-			State = 1310; Match(RPAREN);
+			State = 1307; Match(ISNULL);
+			State = 1308; Match(LPAREN);
+			State = 1309; _localctx.a = expression();
+			State = 1310; Match(COMMA);
+			State = 1311; _localctx.b = expression();
+			State = 1312; Match(RPAREN);
 			 _localctx.exp =  ifNullExp(_localctx.a.exp, _localctx.b.exp); 
 			}
 		}
@@ -7497,20 +7537,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1313; _localctx.a = expression_l1();
+			State = 1315; _localctx.a = expression_l1();
 			 _localctx.exp =  _localctx.a.exp; 
-			State = 1321;
+			State = 1323;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==CONCAT_OP) {
 				{
 				{
-				State = 1315; Match(CONCAT_OP);
-				State = 1316; _localctx.b = expression_l1();
+				State = 1317; Match(CONCAT_OP);
+				State = 1318; _localctx.b = expression_l1();
 				 _localctx.exp =  func2(FuncOp_2P.CONCAT, _localctx.exp, _localctx.b.exp); 
 				}
 				}
-				State = 1323;
+				State = 1325;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -7574,28 +7614,28 @@ public partial class irdbParserParser : Parser {
 			int _alt;
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1324; _localctx.a = expression_l2();
+			State = 1326; _localctx.a = expression_l2();
 			 _localctx.exp =  _localctx.a.exp; 
-			State = 1336;
+			State = 1338;
 			_errHandler.Sync(this);
 			_alt = Interpreter.AdaptivePredict(_input,115,_ctx);
 			while ( _alt!=2 && _alt!=global::Antlr4.Runtime.Atn.ATN.InvalidAltNumber ) {
 				if ( _alt==1 ) {
 					{
-					State = 1334;
+					State = 1336;
 					_errHandler.Sync(this);
 					switch (_input.La(1)) {
 					case PLUS:
 						{
-						State = 1326; Match(PLUS);
-						State = 1327; _localctx.b = expression_l2();
+						State = 1328; Match(PLUS);
+						State = 1329; _localctx.b = expression_l2();
 						 _localctx.exp =  arithmetic(ExpOp.PLUS, _localctx.exp, _localctx.b.exp); 
 						}
 						break;
 					case MINUS:
 						{
-						State = 1330; Match(MINUS);
-						State = 1331; _localctx.c = expression_l2();
+						State = 1332; Match(MINUS);
+						State = 1333; _localctx.c = expression_l2();
 						 _localctx.exp =  arithmetic(ExpOp.MINUS, _localctx.exp, _localctx.c.exp); 
 						}
 						break;
@@ -7604,7 +7644,7 @@ public partial class irdbParserParser : Parser {
 					}
 					} 
 				}
-				State = 1338;
+				State = 1340;
 				_errHandler.Sync(this);
 				_alt = Interpreter.AdaptivePredict(_input,115,_ctx);
 			}
@@ -7677,34 +7717,34 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1339; _localctx.a = expression_l3();
+			State = 1341; _localctx.a = expression_l3();
 			 _localctx.exp =  _localctx.a.exp; 
-			State = 1355;
+			State = 1357;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==MOD2 || ((((_la - 333)) & ~0x3f) == 0 && ((1L << (_la - 333)) & ((1L << (STAR - 333)) | (1L << (MOD - 333)) | (1L << (DIVIDE - 333)))) != 0)) {
 				{
-				State = 1353;
+				State = 1355;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case STAR:
 					{
-					State = 1341; Match(STAR);
-					State = 1342; _localctx.b = expression_l3();
+					State = 1343; Match(STAR);
+					State = 1344; _localctx.b = expression_l3();
 					 _localctx.exp =  arithmetic(ExpOp.MULT, _localctx.exp, _localctx.b.exp); 
 					}
 					break;
 				case DIVIDE:
 					{
-					State = 1345; Match(DIVIDE);
-					State = 1346; _localctx.c = expression_l3();
+					State = 1347; Match(DIVIDE);
+					State = 1348; _localctx.c = expression_l3();
 					 _localctx.exp =  arithmetic(ExpOp.DIV, _localctx.exp, _localctx.c.exp); 
 					}
 					break;
 				case MOD2:
 				case MOD:
 					{
-					State = 1349;
+					State = 1351;
 					_la = _input.La(1);
 					if ( !(_la==MOD2 || _la==MOD) ) {
 					_errHandler.RecoverInline(this);
@@ -7716,7 +7756,7 @@ public partial class irdbParserParser : Parser {
 						_errHandler.ReportMatch(this);
 						Consume();
 					}
-					State = 1350; _localctx.d = expression_l3();
+					State = 1352; _localctx.d = expression_l3();
 					 _localctx.exp =  arithmetic(ExpOp.MOD, _localctx.exp, _localctx.d.exp); 
 					}
 					break;
@@ -7724,7 +7764,7 @@ public partial class irdbParserParser : Parser {
 					throw new NoViableAltException(this);
 				}
 				}
-				State = 1357;
+				State = 1359;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -7779,13 +7819,13 @@ public partial class irdbParserParser : Parser {
 		Expression_l3Context _localctx = new Expression_l3Context(_ctx, State);
 		EnterRule(_localctx, 136, RULE_expression_l3);
 		try {
-			State = 1369;
+			State = 1371;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,118,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1358; _localctx._expression_l4 = expression_l4();
+				State = 1360; _localctx._expression_l4 = expression_l4();
 				 _localctx.exp =  _localctx._expression_l4.exp; 
 				}
 				break;
@@ -7793,8 +7833,8 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1361; Match(MINUS);
-				State = 1362; _localctx.a = expression_l3();
+				State = 1363; Match(MINUS);
+				State = 1364; _localctx.a = expression_l3();
 				 _localctx.exp =  func1(FuncOp_1P.UNARY_MINUS, _localctx.a.exp); 
 				}
 				break;
@@ -7802,8 +7842,8 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1365; Match(PLUS);
-				State = 1366; _localctx.b = expression_l3();
+				State = 1367; Match(PLUS);
+				State = 1368; _localctx.b = expression_l3();
 				 _localctx.exp =  _localctx.b.exp; 
 				}
 				break;
@@ -7867,20 +7907,20 @@ public partial class irdbParserParser : Parser {
 		Expression_l4Context _localctx = new Expression_l4Context(_ctx, State);
 		EnterRule(_localctx, 138, RULE_expression_l4);
 		try {
-			State = 1386;
+			State = 1388;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case CASE:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1371; _localctx._caseStatement = caseStatement();
+				State = 1373; _localctx._caseStatement = caseStatement();
 				 _localctx.exp =  _localctx._caseStatement.exp; 
 				}
 				break;
 			case COALESCE:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1374; _localctx._coalesceStatement = coalesceStatement();
+				State = 1376; _localctx._coalesceStatement = coalesceStatement();
 				 _localctx.exp =  _localctx._coalesceStatement.exp; 
 				}
 				break;
@@ -7888,14 +7928,14 @@ public partial class irdbParserParser : Parser {
 			case IF:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1377; _localctx._iifStatement = iifStatement();
+				State = 1379; _localctx._iifStatement = iifStatement();
 				 _localctx.exp =  _localctx._iifStatement.exp; 
 				}
 				break;
 			case ISNULL:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1380; _localctx._isnullStatement = isnullStatement();
+				State = 1382; _localctx._isnullStatement = isnullStatement();
 				 _localctx.exp =  _localctx._isnullStatement.exp; 
 				}
 				break;
@@ -8079,7 +8119,7 @@ public partial class irdbParserParser : Parser {
 			case ASCIIStringLiteral:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1383; _localctx._expression_l5 = expression_l5();
+				State = 1385; _localctx._expression_l5 = expression_l5();
 				 _localctx.exp =  _localctx._expression_l5.exp; 
 				}
 				break;
@@ -8131,7 +8171,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1388; _localctx._subexpression = subexpression();
+			State = 1390; _localctx._subexpression = subexpression();
 			 _localctx.exp =  _localctx._subexpression.exp; 
 			}
 		}
@@ -8258,13 +8298,13 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 142, RULE_subexpression);
 		int _la;
 		try {
-			State = 1477;
+			State = 1479;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,121,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1391; _localctx._constant = constant();
+				State = 1393; _localctx._constant = constant();
 				 _localctx.exp =  _localctx._constant.exp; 
 				}
 				break;
@@ -8272,9 +8312,9 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1394; Match(LPAREN);
-				State = 1395; _localctx._mainquery = mainquery();
-				State = 1396; Match(RPAREN);
+				State = 1396; Match(LPAREN);
+				State = 1397; _localctx._mainquery = mainquery();
+				State = 1398; Match(RPAREN);
 				 _localctx.exp =  new Expression(); _localctx.exp.setSubquery(_localctx._mainquery.query); 
 				}
 				break;
@@ -8282,9 +8322,9 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1399; Match(LPAREN);
-				State = 1400; _localctx._expression = expression();
-				State = 1401; Match(RPAREN);
+				State = 1401; Match(LPAREN);
+				State = 1402; _localctx._expression = expression();
+				State = 1403; Match(RPAREN);
 				 _localctx.exp =  _localctx._expression.exp; 
 				}
 				break;
@@ -8292,11 +8332,11 @@ public partial class irdbParserParser : Parser {
 			case 4:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1404; Match(LPAREN);
-				State = 1405; _localctx.a1 = expression();
-				State = 1406; Match(AND);
-				State = 1407; _localctx.a2 = expression();
-				State = 1408; Match(RPAREN);
+				State = 1406; Match(LPAREN);
+				State = 1407; _localctx.a1 = expression();
+				State = 1408; Match(AND);
+				State = 1409; _localctx.a2 = expression();
+				State = 1410; Match(RPAREN);
 				 _localctx.exp =  func2(FuncOp_2P.AND, _localctx.a1.exp, _localctx.a2.exp); 
 				}
 				break;
@@ -8304,11 +8344,11 @@ public partial class irdbParserParser : Parser {
 			case 5:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1411; Match(LPAREN);
-				State = 1412; _localctx.o1 = expression();
-				State = 1413; Match(OR);
-				State = 1414; _localctx.o2 = expression();
-				State = 1415; Match(RPAREN);
+				State = 1413; Match(LPAREN);
+				State = 1414; _localctx.o1 = expression();
+				State = 1415; Match(OR);
+				State = 1416; _localctx.o2 = expression();
+				State = 1417; Match(RPAREN);
 				 _localctx.exp =  func2(FuncOp_2P.OR, _localctx.o1.exp, _localctx.o2.exp); 
 				}
 				break;
@@ -8316,7 +8356,7 @@ public partial class irdbParserParser : Parser {
 			case 6:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1418; _localctx._aggExpression = aggExpression();
+				State = 1420; _localctx._aggExpression = aggExpression();
 				 _localctx.exp =  _localctx._aggExpression.exp; 
 				}
 				break;
@@ -8324,7 +8364,7 @@ public partial class irdbParserParser : Parser {
 			case 7:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1421; _localctx._functionOp_1p = functionOp_1p();
+				State = 1423; _localctx._functionOp_1p = functionOp_1p();
 				 _localctx.exp =  _localctx._functionOp_1p.exp; 
 				}
 				break;
@@ -8332,7 +8372,7 @@ public partial class irdbParserParser : Parser {
 			case 8:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1424; _localctx._functionOp_2p = functionOp_2p();
+				State = 1426; _localctx._functionOp_2p = functionOp_2p();
 				 _localctx.exp =  _localctx._functionOp_2p.exp; 
 				}
 				break;
@@ -8340,7 +8380,7 @@ public partial class irdbParserParser : Parser {
 			case 9:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1427; _localctx._functionOp_3p = functionOp_3p();
+				State = 1429; _localctx._functionOp_3p = functionOp_3p();
 				 _localctx.exp =  _localctx._functionOp_3p.exp; 
 				}
 				break;
@@ -8348,7 +8388,7 @@ public partial class irdbParserParser : Parser {
 			case 10:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1430; _localctx._functionOp_np = functionOp_np();
+				State = 1432; _localctx._functionOp_np = functionOp_np();
 				 _localctx.exp =  _localctx._functionOp_np.exp; 
 				}
 				break;
@@ -8356,7 +8396,7 @@ public partial class irdbParserParser : Parser {
 			case 11:
 				EnterOuterAlt(_localctx, 11);
 				{
-				State = 1433; _localctx._convert_1p = convert_1p();
+				State = 1435; _localctx._convert_1p = convert_1p();
 				 _localctx.exp =  _localctx._convert_1p.exp; 
 				}
 				break;
@@ -8364,7 +8404,7 @@ public partial class irdbParserParser : Parser {
 			case 12:
 				EnterOuterAlt(_localctx, 12);
 				{
-				State = 1436; _localctx._convert_2p = convert_2p();
+				State = 1438; _localctx._convert_2p = convert_2p();
 				 _localctx.exp =  _localctx._convert_2p.exp; 
 				}
 				break;
@@ -8372,7 +8412,7 @@ public partial class irdbParserParser : Parser {
 			case 13:
 				EnterOuterAlt(_localctx, 13);
 				{
-				State = 1439; _localctx._safeconvert_1p = safeconvert_1p();
+				State = 1441; _localctx._safeconvert_1p = safeconvert_1p();
 				 _localctx.exp =  _localctx._safeconvert_1p.exp; 
 				}
 				break;
@@ -8380,12 +8420,12 @@ public partial class irdbParserParser : Parser {
 			case 14:
 				EnterOuterAlt(_localctx, 14);
 				{
-				State = 1442; Match(OBJECT_ID);
-				State = 1443; Match(LPAREN);
-				State = 1444; _localctx.a = asciiStringLiteral2();
-				State = 1445; Match(COMMA);
-				State = 1446; _localctx.b = asciiStringLiteral2();
-				State = 1447; Match(RPAREN);
+				State = 1444; Match(OBJECT_ID);
+				State = 1445; Match(LPAREN);
+				State = 1446; _localctx.a = asciiStringLiteral2();
+				State = 1447; Match(COMMA);
+				State = 1448; _localctx.b = asciiStringLiteral2();
+				State = 1449; Match(RPAREN);
 				 _localctx.exp =  InMemoryProgramContext.constructObjectIdExp(ctx, _localctx.a.text2, _localctx.b.text2); 
 				}
 				break;
@@ -8393,10 +8433,10 @@ public partial class irdbParserParser : Parser {
 			case 15:
 				EnterOuterAlt(_localctx, 15);
 				{
-				State = 1450; Match(LCURLY);
-				State = 1451; Match(FN);
-				State = 1452; _localctx._expression = expression();
-				State = 1453; Match(RCURLY);
+				State = 1452; Match(LCURLY);
+				State = 1453; Match(FN);
+				State = 1454; _localctx._expression = expression();
+				State = 1455; Match(RCURLY);
 				 _localctx.exp =  _localctx._expression.exp; 
 				}
 				break;
@@ -8404,9 +8444,9 @@ public partial class irdbParserParser : Parser {
 			case 16:
 				EnterOuterAlt(_localctx, 16);
 				{
-				State = 1456; Match(GETDATE);
-				State = 1457; Match(LPAREN);
-				State = 1458; Match(RPAREN);
+				State = 1458; Match(GETDATE);
+				State = 1459; Match(LPAREN);
+				State = 1460; Match(RPAREN);
 				 _localctx.exp =  new Expression(); _localctx.exp.setDateConst(DateTime.Now); 
 				}
 				break;
@@ -8414,9 +8454,9 @@ public partial class irdbParserParser : Parser {
 			case 17:
 				EnterOuterAlt(_localctx, 17);
 				{
-				State = 1460; Match(GETUTCDATE);
-				State = 1461; Match(LPAREN);
-				State = 1462; Match(RPAREN);
+				State = 1462; Match(GETUTCDATE);
+				State = 1463; Match(LPAREN);
+				State = 1464; Match(RPAREN);
 				 _localctx.exp =  new Expression(); _localctx.exp.setDateConst(DateTime.UtcNow); 
 				}
 				break;
@@ -8424,7 +8464,7 @@ public partial class irdbParserParser : Parser {
 			case 18:
 				EnterOuterAlt(_localctx, 18);
 				{
-				State = 1464; _localctx._AT_LABEL = Match(AT_LABEL);
+				State = 1466; _localctx._AT_LABEL = Match(AT_LABEL);
 				 _localctx.exp =  variableExp((_localctx._AT_LABEL!=null?_localctx._AT_LABEL.Text:null)); 
 				}
 				break;
@@ -8432,18 +8472,18 @@ public partial class irdbParserParser : Parser {
 			case 19:
 				EnterOuterAlt(_localctx, 19);
 				{
-				State = 1466; _localctx._label = label();
-				State = 1467; Match(LPAREN);
-				State = 1469;
+				State = 1468; _localctx._label = label();
+				State = 1469; Match(LPAREN);
+				State = 1471;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << TRUE) | (1L << FALSE) | (1L << QUERY_PARAM) | (1L << AND) | (1L << LEFT) | (1L << OBJECT_ID) | (1L << CSTR) | (1L << TRIM) | (1L << LTRIM) | (1L << RTRIM) | (1L << REVERSE) | (1L << CDATE) | (1L << DATE_PARSE) | (1L << RIGHT) | (1L << CONCAT) | (1L << SUBSTRING) | (1L << STRINGSPLIT) | (1L << FORMAT) | (1L << LEN) | (1L << EXP) | (1L << UCASE) | (1L << LCASE) | (1L << OR) | (1L << GROUP_CONCAT) | (1L << GROUPING))) != 0) || ((((_la - 68)) & ~0x3f) == 0 && ((1L << (_la - 68)) & ((1L << (SUM - 68)) | (1L << (RANK - 68)) | (1L << (DENSE_RANK - 68)) | (1L << (MIN - 68)) | (1L << (MAX - 68)) | (1L << (AVG - 68)) | (1L << (VAR - 68)) | (1L << (VARP - 68)) | (1L << (STDEV - 68)) | (1L << (STDEVP - 68)) | (1L << (MODE - 68)) | (1L << (MEDIAN - 68)) | (1L << (PERCENTILE_DISC - 68)) | (1L << (PERCENTILE_CONT - 68)) | (1L << (VARIANCE - 68)) | (1L << (VARIANCE_P - 68)) | (1L << (STDDEV - 68)) | (1L << (STDDEV_P - 68)) | (1L << (BALANCE - 68)) | (1L << (BALANCEWITHZEROES - 68)) | (1L << (TIMESHIFT - 68)) | (1L << (BALORIG - 68)) | (1L << (OPENBAL - 68)) | (1L << (OPENBALWITHZEROES - 68)) | (1L << (LASTCHILD - 68)) | (1L << (LASTPRICE - 68)) | (1L << (LASTPRICEWITHZEROES - 68)) | (1L << (VECTOR_DISTANCE - 68)) | (1L << (COUNT - 68)) | (1L << (DAY - 68)) | (1L << (DAYOFWEEK - 68)) | (1L << (WEEKDAY - 68)) | (1L << (DAYOFYEAR - 68)) | (1L << (WEEK - 68)) | (1L << (QUARTER - 68)) | (1L << (ABS - 68)) | (1L << (IIF - 68)) | (1L << (IF - 68)) | (1L << (FLOOR - 68)) | (1L << (CEILING - 68)) | (1L << (TRUNC - 68)) | (1L << (TRUNCATE - 68)) | (1L << (CHARINDEX - 68)) | (1L << (CHARINDEXSTD - 68)) | (1L << (INDEX - 68)) | (1L << (INSERT - 68)) | (1L << (VALUES - 68)) | (1L << (REMOVE - 68)) | (1L << (ASCII - 68)) | (1L << (CONTAINS - 68)) | (1L << (CONTAINS_SEQ - 68)) | (1L << (STARTSWITH - 68)) | (1L << (ENDSWITH - 68)) | (1L << (MONTH - 68)) | (1L << (MONTHNAME - 68)))) != 0) || ((((_la - 134)) & ~0x3f) == 0 && ((1L << (_la - 134)) & ((1L << (YEAR - 134)) | (1L << (DATESERIAL - 134)) | (1L << (DATEADD - 134)) | (1L << (TIMESTAMPADD - 134)) | (1L << (DATEDIFFMILLISECOND - 134)) | (1L << (DATEDIFFTICK - 134)) | (1L << (DATEDIFF - 134)) | (1L << (COLUMNEXISTS - 134)) | (1L << (DATEPART - 134)) | (1L << (EXTRACT - 134)) | (1L << (COALESCE - 134)) | (1L << (REPLACE - 134)) | (1L << (REPLICATE - 134)) | (1L << (MAXLIST - 134)) | (1L << (MINLIST - 134)) | (1L << (AGINGBUCKET - 134)) | (1L << (CREATE_VECTOR - 134)) | (1L << (SIGN - 134)) | (1L << (CASE - 134)) | (1L << (CAST - 134)) | (1L << (SAFECAST - 134)) | (1L << (NULL - 134)) | (1L << (POW - 134)) | (1L << (POWER - 134)) | (1L << (ROUND - 134)) | (1L << (FIRST - 134)) | (1L << (LAST - 134)) | (1L << (SQRT - 134)) | (1L << (LOG - 134)) | (1L << (SIN - 134)) | (1L << (COS - 134)) | (1L << (TAN - 134)) | (1L << (ASIN - 134)) | (1L << (ACOS - 134)) | (1L << (ATAN - 134)) | (1L << (ATAN2 - 134)) | (1L << (AVGDIV - 134)) | (1L << (DATE - 134)) | (1L << (GETDATE - 134)) | (1L << (GETUTCDATE - 134)))) != 0) || ((((_la - 198)) & ~0x3f) == 0 && ((1L << (_la - 198)) & ((1L << (ROWCOUNTER - 198)) | (1L << (UNDERSCORE_INDEX - 198)) | (1L << (ISNULL - 198)) | (1L << (ISNULLOREMPTY - 198)) | (1L << (ISNUMERIC - 198)) | (1L << (CAST_NUM_AS_BYTE - 198)) | (1L << (CAST_NUM_AS_SHORT - 198)) | (1L << (CAST_NUM_AS_INT - 198)) | (1L << (CAST_NUM_AS_LONG - 198)) | (1L << (CAST_NUM_AS_SINGLE - 198)) | (1L << (CAST_NUM_AS_DOUBLE - 198)) | (1L << (CAST_NUM_AS_DECIMAL - 198)) | (1L << (CAST_AS_BYTE - 198)) | (1L << (CAST_AS_SHORT - 198)) | (1L << (CAST_AS_INT - 198)) | (1L << (CAST_AS_LONG - 198)) | (1L << (CAST_AS_BOOL - 198)) | (1L << (CAST_AS_SINGLE - 198)) | (1L << (CAST_AS_DOUBLE - 198)) | (1L << (CAST_AS_DECIMAL - 198)) | (1L << (CAST_AS_VECTOR - 198)) | (1L << (CAST_AS_UNIQUEIDENTIFIER - 198)) | (1L << (CAST_STR_AS_INT - 198)) | (1L << (CAST_STR_AS_LONG - 198)) | (1L << (CAST_STR_AS_DOUBLE - 198)) | (1L << (CAST_STR_AS_DECIMAL - 198)) | (1L << (CONVERT - 198)) | (1L << (CHAR - 198)) | (1L << (TEXT - 198)))) != 0) || ((((_la - 281)) & ~0x3f) == 0 && ((1L << (_la - 281)) & ((1L << (PROCEDURE - 281)) | (1L << (FUNCTION - 281)) | (1L << (VIEW - 281)) | (1L << (D - 281)) | (1L << (DD - 281)) | (1L << (WW - 281)) | (1L << (ISO_WEEK - 281)) | (1L << (W - 281)) | (1L << (M - 281)) | (1L << (MM - 281)) | (1L << (Q - 281)) | (1L << (Y - 281)) | (1L << (T - 281)) | (1L << (TS - 281)) | (1L << (YY - 281)) | (1L << (YYYY - 281)) | (1L << (HH - 281)) | (1L << (H - 281)) | (1L << (N - 281)) | (1L << (S - 281)) | (1L << (MINUTE - 281)) | (1L << (HOUR - 281)) | (1L << (SECOND - 281)) | (1L << (HASH_LABEL - 281)) | (1L << (TXT_LABEL - 281)) | (1L << (AT_LABEL - 281)) | (1L << (SB_LABEL - 281)) | (1L << (DQ_LABEL - 281)) | (1L << (INTEGER - 281)) | (1L << (REAL - 281)) | (1L << (PLUS - 281)) | (1L << (MINUS - 281)) | (1L << (LPAREN - 281)) | (1L << (LCURLY - 281)) | (1L << (ASCIIStringLiteral - 281)))) != 0)) {
 					{
-					State = 1468; _localctx._expression_list = expression_list();
+					State = 1470; _localctx._expression_list = expression_list();
 					}
 				}
 
-				State = 1471; Match(RPAREN);
+				State = 1473; Match(RPAREN);
 				 _localctx.exp =  scalarFunctionExp(_localctx._label.text2, _localctx._expression_list != null ? _localctx._expression_list.list : new List<Expression>()); 
 				}
 				break;
@@ -8451,7 +8491,7 @@ public partial class irdbParserParser : Parser {
 			case 20:
 				EnterOuterAlt(_localctx, 20);
 				{
-				State = 1474; _localctx._dbfield = dbfield();
+				State = 1476; _localctx._dbfield = dbfield();
 				 _localctx.exp =  _localctx._dbfield.exp; 
 				}
 				break;
@@ -8510,48 +8550,48 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 144, RULE_aggOp);
 		int _la;
 		try {
-			State = 1499;
+			State = 1501;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case SUM:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1479; Match(SUM);
+				State = 1481; Match(SUM);
 				 _localctx.op =  AggOp.SUM; 
 				}
 				break;
 			case MIN:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1481; Match(MIN);
+				State = 1483; Match(MIN);
 				 _localctx.op =  AggOp.MIN; 
 				}
 				break;
 			case MAX:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1483; Match(MAX);
+				State = 1485; Match(MAX);
 				 _localctx.op =  AggOp.MAX; 
 				}
 				break;
 			case AVG:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1485; Match(AVG);
+				State = 1487; Match(AVG);
 				 _localctx.op =  AggOp.AVG; 
 				}
 				break;
 			case COUNT:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1487; Match(COUNT);
+				State = 1489; Match(COUNT);
 				 _localctx.op =  AggOp.COUNT; 
 				}
 				break;
 			case MODE:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1489; Match(MODE);
+				State = 1491; Match(MODE);
 				 _localctx.op =  AggOp.MODE; 
 				}
 				break;
@@ -8559,7 +8599,7 @@ public partial class irdbParserParser : Parser {
 			case VARIANCE:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1491;
+				State = 1493;
 				_la = _input.La(1);
 				if ( !(_la==VAR || _la==VARIANCE) ) {
 				_errHandler.RecoverInline(this);
@@ -8578,7 +8618,7 @@ public partial class irdbParserParser : Parser {
 			case VARIANCE_P:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1493;
+				State = 1495;
 				_la = _input.La(1);
 				if ( !(_la==VARP || _la==VARIANCE_P) ) {
 				_errHandler.RecoverInline(this);
@@ -8597,7 +8637,7 @@ public partial class irdbParserParser : Parser {
 			case STDDEV:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1495;
+				State = 1497;
 				_la = _input.La(1);
 				if ( !(_la==STDEV || _la==STDDEV) ) {
 				_errHandler.RecoverInline(this);
@@ -8616,7 +8656,7 @@ public partial class irdbParserParser : Parser {
 			case STDDEV_P:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1497;
+				State = 1499;
 				_la = _input.La(1);
 				if ( !(_la==STDEVP || _la==STDDEV_P) ) {
 				_errHandler.RecoverInline(this);
@@ -8676,27 +8716,27 @@ public partial class irdbParserParser : Parser {
 		AggOpListContext _localctx = new AggOpListContext(_ctx, State);
 		EnterRule(_localctx, 146, RULE_aggOpList);
 		try {
-			State = 1507;
+			State = 1509;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case SUM:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1501; Match(SUM);
+				State = 1503; Match(SUM);
 				 _localctx.op =  OverOp.SUM; 
 				}
 				break;
 			case MIN:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1503; Match(MIN);
+				State = 1505; Match(MIN);
 				 _localctx.op =  OverOp.MIN; 
 				}
 				break;
 			case MAX:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1505; Match(MAX);
+				State = 1507; Match(MAX);
 				 _localctx.op =  OverOp.MAX; 
 				}
 				break;
@@ -8804,440 +8844,440 @@ public partial class irdbParserParser : Parser {
 		Func1pContext _localctx = new Func1pContext(_ctx, State);
 		EnterRule(_localctx, 148, RULE_func1p);
 		try {
-			State = 1633;
+			State = 1635;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case CSTR:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1509; Match(CSTR);
+				State = 1511; Match(CSTR);
 				 _localctx.op =  FuncOp_1P.CSTR; 
 				}
 				break;
 			case TRIM:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1511; Match(TRIM);
+				State = 1513; Match(TRIM);
 				 _localctx.op =  FuncOp_1P.TRIM; 
 				}
 				break;
 			case LTRIM:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1513; Match(LTRIM);
+				State = 1515; Match(LTRIM);
 				 _localctx.op =  FuncOp_1P.LTRIM; 
 				}
 				break;
 			case RTRIM:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1515; Match(RTRIM);
+				State = 1517; Match(RTRIM);
 				 _localctx.op =  FuncOp_1P.RTRIM; 
 				}
 				break;
 			case REVERSE:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1517; Match(REVERSE);
+				State = 1519; Match(REVERSE);
 				 _localctx.op =  FuncOp_1P.REVERSE; 
 				}
 				break;
 			case CDATE:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1519; Match(CDATE);
+				State = 1521; Match(CDATE);
 				 _localctx.op =  FuncOp_1P.CDATE; 
 				}
 				break;
 			case LEN:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1521; Match(LEN);
+				State = 1523; Match(LEN);
 				 _localctx.op =  FuncOp_1P.LEN; 
 				}
 				break;
 			case EXP:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1523; Match(EXP);
+				State = 1525; Match(EXP);
 				 _localctx.op =  FuncOp_1P.EXP; 
 				}
 				break;
 			case UCASE:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1525; Match(UCASE);
+				State = 1527; Match(UCASE);
 				 _localctx.op =  FuncOp_1P.UCASE; 
 				}
 				break;
 			case LCASE:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1527; Match(LCASE);
+				State = 1529; Match(LCASE);
 				 _localctx.op =  FuncOp_1P.LCASE; 
 				}
 				break;
 			case GROUPING:
 				EnterOuterAlt(_localctx, 11);
 				{
-				State = 1529; Match(GROUPING);
+				State = 1531; Match(GROUPING);
 				 _localctx.op =  FuncOp_1P.GROUPING; 
 				}
 				break;
 			case DAY:
 				EnterOuterAlt(_localctx, 12);
 				{
-				State = 1531; Match(DAY);
+				State = 1533; Match(DAY);
 				 _localctx.op =  FuncOp_1P.DAY; 
 				}
 				break;
 			case DAYOFWEEK:
 				EnterOuterAlt(_localctx, 13);
 				{
-				State = 1533; Match(DAYOFWEEK);
+				State = 1535; Match(DAYOFWEEK);
 				 _localctx.op =  FuncOp_1P.DAYOFWEEK; 
 				}
 				break;
 			case WEEKDAY:
 				EnterOuterAlt(_localctx, 14);
 				{
-				State = 1535; Match(WEEKDAY);
+				State = 1537; Match(WEEKDAY);
 				 _localctx.op =  FuncOp_1P.DAYOFWEEK; 
 				}
 				break;
 			case DAYOFYEAR:
 				EnterOuterAlt(_localctx, 15);
 				{
-				State = 1537; Match(DAYOFYEAR);
+				State = 1539; Match(DAYOFYEAR);
 				 _localctx.op =  FuncOp_1P.DAYOFYEAR; 
 				}
 				break;
 			case WEEK:
 				EnterOuterAlt(_localctx, 16);
 				{
-				State = 1539; Match(WEEK);
+				State = 1541; Match(WEEK);
 				 _localctx.op =  FuncOp_1P.WEEK; 
 				}
 				break;
 			case QUARTER:
 				EnterOuterAlt(_localctx, 17);
 				{
-				State = 1541; Match(QUARTER);
+				State = 1543; Match(QUARTER);
 				 _localctx.op =  FuncOp_1P.QUARTER; 
 				}
 				break;
 			case ABS:
 				EnterOuterAlt(_localctx, 18);
 				{
-				State = 1543; Match(ABS);
+				State = 1545; Match(ABS);
 				 _localctx.op =  FuncOp_1P.ABS; 
 				}
 				break;
 			case FLOOR:
 				EnterOuterAlt(_localctx, 19);
 				{
-				State = 1545; Match(FLOOR);
+				State = 1547; Match(FLOOR);
 				 _localctx.op =  FuncOp_1P.FLOOR; 
 				}
 				break;
 			case CEILING:
 				EnterOuterAlt(_localctx, 20);
 				{
-				State = 1547; Match(CEILING);
+				State = 1549; Match(CEILING);
 				 _localctx.op =  FuncOp_1P.CEILING; 
 				}
 				break;
 			case TRUNC:
 				EnterOuterAlt(_localctx, 21);
 				{
-				State = 1549; Match(TRUNC);
+				State = 1551; Match(TRUNC);
 				 _localctx.op =  FuncOp_1P.TRUNC; 
 				}
 				break;
 			case ASCII:
 				EnterOuterAlt(_localctx, 22);
 				{
-				State = 1551; Match(ASCII);
+				State = 1553; Match(ASCII);
 				 _localctx.op =  FuncOp_1P.ASCII; 
 				}
 				break;
 			case MONTH:
 				EnterOuterAlt(_localctx, 23);
 				{
-				State = 1553; Match(MONTH);
+				State = 1555; Match(MONTH);
 				 _localctx.op =  FuncOp_1P.MONTH; 
 				}
 				break;
 			case MONTHNAME:
 				EnterOuterAlt(_localctx, 24);
 				{
-				State = 1555; Match(MONTHNAME);
+				State = 1557; Match(MONTHNAME);
 				 _localctx.op =  FuncOp_1P.MONTHNAME; 
 				}
 				break;
 			case YEAR:
 				EnterOuterAlt(_localctx, 25);
 				{
-				State = 1557; Match(YEAR);
+				State = 1559; Match(YEAR);
 				 _localctx.op =  FuncOp_1P.YEAR; 
 				}
 				break;
 			case SIGN:
 				EnterOuterAlt(_localctx, 26);
 				{
-				State = 1559; Match(SIGN);
+				State = 1561; Match(SIGN);
 				 _localctx.op =  FuncOp_1P.SIGN; 
 				}
 				break;
 			case SQRT:
 				EnterOuterAlt(_localctx, 27);
 				{
-				State = 1561; Match(SQRT);
+				State = 1563; Match(SQRT);
 				 _localctx.op =  FuncOp_1P.SQRT; 
 				}
 				break;
 			case ROWCOUNTER:
 				EnterOuterAlt(_localctx, 28);
 				{
-				State = 1563; Match(ROWCOUNTER);
+				State = 1565; Match(ROWCOUNTER);
 				 _localctx.op =  FuncOp_1P.ROWCOUNTER; 
 				}
 				break;
 			case UNDERSCORE_INDEX:
 				EnterOuterAlt(_localctx, 29);
 				{
-				State = 1565; Match(UNDERSCORE_INDEX);
+				State = 1567; Match(UNDERSCORE_INDEX);
 				 _localctx.op =  FuncOp_1P._INDEX; 
 				}
 				break;
 			case ISNULLOREMPTY:
 				EnterOuterAlt(_localctx, 30);
 				{
-				State = 1567; Match(ISNULLOREMPTY);
+				State = 1569; Match(ISNULLOREMPTY);
 				 _localctx.op =  FuncOp_1P.ISNULLOREMPTY; 
 				}
 				break;
 			case ISNUMERIC:
 				EnterOuterAlt(_localctx, 31);
 				{
-				State = 1569; Match(ISNUMERIC);
+				State = 1571; Match(ISNUMERIC);
 				 _localctx.op =  FuncOp_1P.ISNUMERIC; 
 				}
 				break;
 			case CHAR:
 				EnterOuterAlt(_localctx, 32);
 				{
-				State = 1571; Match(CHAR);
+				State = 1573; Match(CHAR);
 				 _localctx.op =  FuncOp_1P.CHAR; 
 				}
 				break;
 			case MINUTE:
 				EnterOuterAlt(_localctx, 33);
 				{
-				State = 1573; Match(MINUTE);
+				State = 1575; Match(MINUTE);
 				 _localctx.op =  FuncOp_1P.MINUTE; 
 				}
 				break;
 			case HOUR:
 				EnterOuterAlt(_localctx, 34);
 				{
-				State = 1575; Match(HOUR);
+				State = 1577; Match(HOUR);
 				 _localctx.op =  FuncOp_1P.HOUR; 
 				}
 				break;
 			case SECOND:
 				EnterOuterAlt(_localctx, 35);
 				{
-				State = 1577; Match(SECOND);
+				State = 1579; Match(SECOND);
 				 _localctx.op =  FuncOp_1P.SECOND; 
 				}
 				break;
 			case SIN:
 				EnterOuterAlt(_localctx, 36);
 				{
-				State = 1579; Match(SIN);
+				State = 1581; Match(SIN);
 				 _localctx.op =  FuncOp_1P.MATH_SIN; 
 				}
 				break;
 			case COS:
 				EnterOuterAlt(_localctx, 37);
 				{
-				State = 1581; Match(COS);
+				State = 1583; Match(COS);
 				 _localctx.op =  FuncOp_1P.MATH_COS; 
 				}
 				break;
 			case TAN:
 				EnterOuterAlt(_localctx, 38);
 				{
-				State = 1583; Match(TAN);
+				State = 1585; Match(TAN);
 				 _localctx.op =  FuncOp_1P.MATH_TAN; 
 				}
 				break;
 			case ASIN:
 				EnterOuterAlt(_localctx, 39);
 				{
-				State = 1585; Match(ASIN);
+				State = 1587; Match(ASIN);
 				 _localctx.op =  FuncOp_1P.MATH_ARCSIN; 
 				}
 				break;
 			case ACOS:
 				EnterOuterAlt(_localctx, 40);
 				{
-				State = 1587; Match(ACOS);
+				State = 1589; Match(ACOS);
 				 _localctx.op =  FuncOp_1P.MATH_ARCCOS; 
 				}
 				break;
 			case ATAN:
 				EnterOuterAlt(_localctx, 41);
 				{
-				State = 1589; Match(ATAN);
+				State = 1591; Match(ATAN);
 				 _localctx.op =  FuncOp_1P.MATH_ARCTAN; 
 				}
 				break;
 			case CAST_NUM_AS_BYTE:
 				EnterOuterAlt(_localctx, 42);
 				{
-				State = 1591; Match(CAST_NUM_AS_BYTE);
+				State = 1593; Match(CAST_NUM_AS_BYTE);
 				 _localctx.op =  FuncOp_1P.CAST_NUM_AS_BYTE; 
 				}
 				break;
 			case CAST_NUM_AS_SHORT:
 				EnterOuterAlt(_localctx, 43);
 				{
-				State = 1593; Match(CAST_NUM_AS_SHORT);
+				State = 1595; Match(CAST_NUM_AS_SHORT);
 				 _localctx.op =  FuncOp_1P.CAST_NUM_AS_SHORT; 
 				}
 				break;
 			case CAST_NUM_AS_INT:
 				EnterOuterAlt(_localctx, 44);
 				{
-				State = 1595; Match(CAST_NUM_AS_INT);
+				State = 1597; Match(CAST_NUM_AS_INT);
 				 _localctx.op =  FuncOp_1P.CAST_NUM_AS_INT; 
 				}
 				break;
 			case CAST_NUM_AS_LONG:
 				EnterOuterAlt(_localctx, 45);
 				{
-				State = 1597; Match(CAST_NUM_AS_LONG);
+				State = 1599; Match(CAST_NUM_AS_LONG);
 				 _localctx.op =  FuncOp_1P.CAST_NUM_AS_LONG; 
 				}
 				break;
 			case CAST_NUM_AS_SINGLE:
 				EnterOuterAlt(_localctx, 46);
 				{
-				State = 1599; Match(CAST_NUM_AS_SINGLE);
+				State = 1601; Match(CAST_NUM_AS_SINGLE);
 				 _localctx.op =  FuncOp_1P.CAST_NUM_AS_SINGLE; 
 				}
 				break;
 			case CAST_NUM_AS_DOUBLE:
 				EnterOuterAlt(_localctx, 47);
 				{
-				State = 1601; Match(CAST_NUM_AS_DOUBLE);
+				State = 1603; Match(CAST_NUM_AS_DOUBLE);
 				 _localctx.op =  FuncOp_1P.CAST_NUM_AS_DOUBLE; 
 				}
 				break;
 			case CAST_NUM_AS_DECIMAL:
 				EnterOuterAlt(_localctx, 48);
 				{
-				State = 1603; Match(CAST_NUM_AS_DECIMAL);
+				State = 1605; Match(CAST_NUM_AS_DECIMAL);
 				 _localctx.op =  FuncOp_1P.CAST_NUM_AS_DECIMAL; 
 				}
 				break;
 			case CAST_AS_BYTE:
 				EnterOuterAlt(_localctx, 49);
 				{
-				State = 1605; Match(CAST_AS_BYTE);
+				State = 1607; Match(CAST_AS_BYTE);
 				 _localctx.op =  FuncOp_1P.CAST_AS_BYTE; 
 				}
 				break;
 			case CAST_AS_SHORT:
 				EnterOuterAlt(_localctx, 50);
 				{
-				State = 1607; Match(CAST_AS_SHORT);
+				State = 1609; Match(CAST_AS_SHORT);
 				 _localctx.op =  FuncOp_1P.CAST_AS_SHORT; 
 				}
 				break;
 			case CAST_AS_INT:
 				EnterOuterAlt(_localctx, 51);
 				{
-				State = 1609; Match(CAST_AS_INT);
+				State = 1611; Match(CAST_AS_INT);
 				 _localctx.op =  FuncOp_1P.CAST_AS_INT; 
 				}
 				break;
 			case CAST_AS_LONG:
 				EnterOuterAlt(_localctx, 52);
 				{
-				State = 1611; Match(CAST_AS_LONG);
+				State = 1613; Match(CAST_AS_LONG);
 				 _localctx.op =  FuncOp_1P.CAST_AS_LONG; 
 				}
 				break;
 			case CAST_AS_BOOL:
 				EnterOuterAlt(_localctx, 53);
 				{
-				State = 1613; Match(CAST_AS_BOOL);
+				State = 1615; Match(CAST_AS_BOOL);
 				 _localctx.op =  FuncOp_1P.CAST_AS_BOOL; 
 				}
 				break;
 			case CAST_AS_SINGLE:
 				EnterOuterAlt(_localctx, 54);
 				{
-				State = 1615; Match(CAST_AS_SINGLE);
+				State = 1617; Match(CAST_AS_SINGLE);
 				 _localctx.op =  FuncOp_1P.CAST_AS_SINGLE; 
 				}
 				break;
 			case CAST_AS_DOUBLE:
 				EnterOuterAlt(_localctx, 55);
 				{
-				State = 1617; Match(CAST_AS_DOUBLE);
+				State = 1619; Match(CAST_AS_DOUBLE);
 				 _localctx.op =  FuncOp_1P.CAST_AS_DOUBLE; 
 				}
 				break;
 			case CAST_AS_DECIMAL:
 				EnterOuterAlt(_localctx, 56);
 				{
-				State = 1619; Match(CAST_AS_DECIMAL);
+				State = 1621; Match(CAST_AS_DECIMAL);
 				 _localctx.op =  FuncOp_1P.CAST_AS_DECIMAL; 
 				}
 				break;
 			case CAST_AS_VECTOR:
 				EnterOuterAlt(_localctx, 57);
 				{
-				State = 1621; Match(CAST_AS_VECTOR);
+				State = 1623; Match(CAST_AS_VECTOR);
 				 _localctx.op =  FuncOp_1P.CAST_AS_VECTOR; 
 				}
 				break;
 			case CAST_AS_UNIQUEIDENTIFIER:
 				EnterOuterAlt(_localctx, 58);
 				{
-				State = 1623; Match(CAST_AS_UNIQUEIDENTIFIER);
+				State = 1625; Match(CAST_AS_UNIQUEIDENTIFIER);
 				 _localctx.op =  FuncOp_1P.CAST_AS_UNIQUEIDENTIFIER; 
 				}
 				break;
 			case CAST_STR_AS_INT:
 				EnterOuterAlt(_localctx, 59);
 				{
-				State = 1625; Match(CAST_STR_AS_INT);
+				State = 1627; Match(CAST_STR_AS_INT);
 				 _localctx.op =  FuncOp_1P.CAST_STR_AS_INT; 
 				}
 				break;
 			case CAST_STR_AS_LONG:
 				EnterOuterAlt(_localctx, 60);
 				{
-				State = 1627; Match(CAST_STR_AS_LONG);
+				State = 1629; Match(CAST_STR_AS_LONG);
 				 _localctx.op =  FuncOp_1P.CAST_STR_AS_LONG; 
 				}
 				break;
 			case CAST_STR_AS_DOUBLE:
 				EnterOuterAlt(_localctx, 61);
 				{
-				State = 1629; Match(CAST_STR_AS_DOUBLE);
+				State = 1631; Match(CAST_STR_AS_DOUBLE);
 				 _localctx.op =  FuncOp_1P.CAST_STR_AS_DOUBLE; 
 				}
 				break;
 			case CAST_STR_AS_DECIMAL:
 				EnterOuterAlt(_localctx, 62);
 				{
-				State = 1631; Match(CAST_STR_AS_DECIMAL);
+				State = 1633; Match(CAST_STR_AS_DECIMAL);
 				 _localctx.op =  FuncOp_1P.CAST_STR_AS_DECIMAL; 
 				}
 				break;
@@ -9299,7 +9339,7 @@ public partial class irdbParserParser : Parser {
 		TimeRangeCombinedContext _localctx = new TimeRangeCombinedContext(_ctx, State);
 		EnterRule(_localctx, 150, RULE_timeRangeCombined);
 		try {
-			State = 1657;
+			State = 1659;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case DAY:
@@ -9327,70 +9367,70 @@ public partial class irdbParserParser : Parser {
 			case SECOND:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1635; _localctx._timeRange = timeRange();
+				State = 1637; _localctx._timeRange = timeRange();
 				 _localctx.range =  _localctx._timeRange.range; 
 				}
 				break;
 			case SQL_TSI_SECOND:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1638; Match(SQL_TSI_SECOND);
+				State = 1640; Match(SQL_TSI_SECOND);
 				 _localctx.range =  "s"; 
 				}
 				break;
 			case SQL_TSI_MINUTE:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1640; Match(SQL_TSI_MINUTE);
+				State = 1642; Match(SQL_TSI_MINUTE);
 				 _localctx.range =  "n"; 
 				}
 				break;
 			case SQL_TSI_HOUR:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1642; Match(SQL_TSI_HOUR);
+				State = 1644; Match(SQL_TSI_HOUR);
 				 _localctx.range =  "hh"; 
 				}
 				break;
 			case SQL_TSI_DAY:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1644; Match(SQL_TSI_DAY);
+				State = 1646; Match(SQL_TSI_DAY);
 				 _localctx.range =  "dd"; 
 				}
 				break;
 			case SQL_TSI_WEEK:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1646; Match(SQL_TSI_WEEK);
+				State = 1648; Match(SQL_TSI_WEEK);
 				 _localctx.range =  "ww"; 
 				}
 				break;
 			case SQL_TSI_MONTH:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1648; Match(SQL_TSI_MONTH);
+				State = 1650; Match(SQL_TSI_MONTH);
 				 _localctx.range =  "mm"; 
 				}
 				break;
 			case SQL_TSI_QUARTER:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1650; Match(SQL_TSI_QUARTER);
+				State = 1652; Match(SQL_TSI_QUARTER);
 				 _localctx.range =  "q"; 
 				}
 				break;
 			case SQL_TSI_YEAR:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1652; Match(SQL_TSI_YEAR);
+				State = 1654; Match(SQL_TSI_YEAR);
 				 _localctx.range =  "yyyy"; 
 				}
 				break;
 			case ASCIIStringLiteral:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1654; _localctx._asciiStringLiteral2 = asciiStringLiteral2();
+				State = 1656; _localctx._asciiStringLiteral2 = asciiStringLiteral2();
 				 _localctx.range =  _localctx._asciiStringLiteral2.text2.ToLowerInvariant(); 
 				}
 				break;
@@ -9469,28 +9509,28 @@ public partial class irdbParserParser : Parser {
 		 string dotnetType = null; 
 		int _la;
 		try {
-			State = 1700;
+			State = 1702;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,128,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1659; Match(CONVERT);
-				State = 1660; Match(LPAREN);
-				State = 1661; _localctx._createTableDatatype = createTableDatatype();
-				State = 1662; Match(COMMA);
-				State = 1663; _localctx.a = expression();
-				State = 1666;
+				State = 1661; Match(CONVERT);
+				State = 1662; Match(LPAREN);
+				State = 1663; _localctx._createTableDatatype = createTableDatatype();
+				State = 1664; Match(COMMA);
+				State = 1665; _localctx.a = expression();
+				State = 1668;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==COMMA) {
 					{
-					State = 1664; Match(COMMA);
-					State = 1665; Match(INTEGER);
+					State = 1666; Match(COMMA);
+					State = 1667; Match(INTEGER);
 					}
 				}
 
-				State = 1668; Match(RPAREN);
+				State = 1670; Match(RPAREN);
 				 _localctx.exp =  castExp(_localctx._createTableDatatype.dotnetType, _localctx.a.exp); 
 				}
 				break;
@@ -9498,22 +9538,22 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1671; Match(CONVERT);
-				State = 1672; Match(LPAREN);
-				State = 1673; _localctx.b = expression();
-				State = 1674; Match(COMMA);
-				State = 1695;
+				State = 1673; Match(CONVERT);
+				State = 1674; Match(LPAREN);
+				State = 1675; _localctx.b = expression();
+				State = 1676; Match(COMMA);
+				State = 1697;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case SQL_BIGINT:
 					{
-					State = 1675; Match(SQL_BIGINT);
+					State = 1677; Match(SQL_BIGINT);
 					 dotnetType = "System.Int64"; 
 					}
 					break;
 				case SQL_BIT:
 					{
-					State = 1677; Match(SQL_BIT);
+					State = 1679; Match(SQL_BIT);
 					 dotnetType = "System.Boolean"; 
 					}
 					break;
@@ -9521,7 +9561,7 @@ public partial class irdbParserParser : Parser {
 				case SQL_LONGVARCHAR:
 				case SQL_VARCHAR:
 					{
-					State = 1679;
+					State = 1681;
 					_la = _input.La(1);
 					if ( !(((((_la - 239)) & ~0x3f) == 0 && ((1L << (_la - 239)) & ((1L << (SQL_CHAR - 239)) | (1L << (SQL_LONGVARCHAR - 239)) | (1L << (SQL_VARCHAR - 239)))) != 0)) ) {
 					_errHandler.RecoverInline(this);
@@ -9539,7 +9579,7 @@ public partial class irdbParserParser : Parser {
 				case SQL_DATE:
 				case SQL_TIMESTAMP:
 					{
-					State = 1681;
+					State = 1683;
 					_la = _input.La(1);
 					if ( !(_la==SQL_DATE || _la==SQL_TIMESTAMP) ) {
 					_errHandler.RecoverInline(this);
@@ -9556,14 +9596,14 @@ public partial class irdbParserParser : Parser {
 					break;
 				case SQL_DECIMAL:
 					{
-					State = 1683; Match(SQL_DECIMAL);
+					State = 1685; Match(SQL_DECIMAL);
 					 dotnetType = "System.Decimal"; 
 					}
 					break;
 				case SQL_DOUBLE:
 				case SQL_FLOAT:
 					{
-					State = 1685;
+					State = 1687;
 					_la = _input.La(1);
 					if ( !(_la==SQL_DOUBLE || _la==SQL_FLOAT) ) {
 					_errHandler.RecoverInline(this);
@@ -9580,32 +9620,32 @@ public partial class irdbParserParser : Parser {
 					break;
 				case SQL_INTEGER:
 					{
-					State = 1687; Match(SQL_INTEGER);
+					State = 1689; Match(SQL_INTEGER);
 					 dotnetType = "System.Int32"; 
 					}
 					break;
 				case SQL_REAL:
 					{
-					State = 1689; Match(SQL_REAL);
+					State = 1691; Match(SQL_REAL);
 					 dotnetType = "System.Single"; 
 					}
 					break;
 				case SQL_SMALLINT:
 					{
-					State = 1691; Match(SQL_SMALLINT);
+					State = 1693; Match(SQL_SMALLINT);
 					 dotnetType = "System.Int16"; 
 					}
 					break;
 				case SQL_TINYINT:
 					{
-					State = 1693; Match(SQL_TINYINT);
+					State = 1695; Match(SQL_TINYINT);
 					 dotnetType = "System.Byte"; 
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
-				State = 1697; Match(RPAREN);
+				State = 1699; Match(RPAREN);
 				 _localctx.exp =  castExp(dotnetType, _localctx.b.exp); 
 				}
 				break;
@@ -9663,12 +9703,12 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1702; Match(CAST);
-			State = 1703; Match(LPAREN);
-			State = 1704; _localctx._expression = expression();
-			State = 1705; Match(AS);
-			State = 1706; _localctx._createTableDatatype = createTableDatatype();
-			State = 1707; Match(RPAREN);
+			State = 1704; Match(CAST);
+			State = 1705; Match(LPAREN);
+			State = 1706; _localctx._expression = expression();
+			State = 1707; Match(AS);
+			State = 1708; _localctx._createTableDatatype = createTableDatatype();
+			State = 1709; Match(RPAREN);
 			 _localctx.exp =  castExp(_localctx._createTableDatatype.dotnetType, _localctx._expression.exp); 
 			}
 		}
@@ -9724,12 +9764,12 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1710; Match(SAFECAST);
-			State = 1711; Match(LPAREN);
-			State = 1712; _localctx._expression = expression();
-			State = 1713; Match(AS);
-			State = 1714; _localctx._createTableDatatype = createTableDatatype();
-			State = 1715; Match(RPAREN);
+			State = 1712; Match(SAFECAST);
+			State = 1713; Match(LPAREN);
+			State = 1714; _localctx._expression = expression();
+			State = 1715; Match(AS);
+			State = 1716; _localctx._createTableDatatype = createTableDatatype();
+			State = 1717; Match(RPAREN);
 			 _localctx.exp =  func1(safeCastOp(_localctx._createTableDatatype.dotnetType), _localctx._expression.exp); 
 			}
 		}
@@ -9776,15 +9816,15 @@ public partial class irdbParserParser : Parser {
 		TextlenContext _localctx = new TextlenContext(_ctx, State);
 		EnterRule(_localctx, 158, RULE_textlen);
 		try {
-			State = 1726;
+			State = 1728;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,129,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1718; Match(LPAREN);
-				State = 1719; _localctx._INTEGER = Match(INTEGER);
-				State = 1720; Match(RPAREN);
+				State = 1720; Match(LPAREN);
+				State = 1721; _localctx._INTEGER = Match(INTEGER);
+				State = 1722; Match(RPAREN);
 				 _localctx.len =  int.Parse((_localctx._INTEGER!=null?_localctx._INTEGER.Text:null), CultureInfo.InvariantCulture); 
 				}
 				break;
@@ -9792,9 +9832,9 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1722; Match(LPAREN);
-				State = 1723; Match(MAX);
-				State = 1724; Match(RPAREN);
+				State = 1724; Match(LPAREN);
+				State = 1725; Match(MAX);
+				State = 1726; Match(RPAREN);
 				 _localctx.len =  -1; 
 				}
 				break;
@@ -9851,20 +9891,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1728; Match(LPAREN);
-			State = 1729; _localctx.p = Match(INTEGER);
-			State = 1733;
+			State = 1730; Match(LPAREN);
+			State = 1731; _localctx.p = Match(INTEGER);
+			State = 1735;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==COMMA) {
 				{
-				State = 1730; Match(COMMA);
-				State = 1731; _localctx.s = Match(INTEGER);
+				State = 1732; Match(COMMA);
+				State = 1733; _localctx.s = Match(INTEGER);
 				 _localctx.scale =  int.Parse((_localctx.s!=null?_localctx.s.Text:null), CultureInfo.InvariantCulture); 
 				}
 			}
 
-			State = 1735; Match(RPAREN);
+			State = 1737; Match(RPAREN);
 			 _localctx.precision =  int.Parse((_localctx.p!=null?_localctx.p.Text:null), CultureInfo.InvariantCulture); 
 			}
 		}
@@ -9918,10 +9958,10 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1738; _localctx._func1p = func1p();
-			State = 1739; Match(LPAREN);
-			State = 1740; _localctx._expression = expression();
-			State = 1741; Match(RPAREN);
+			State = 1740; _localctx._func1p = func1p();
+			State = 1741; Match(LPAREN);
+			State = 1742; _localctx._expression = expression();
+			State = 1743; Match(RPAREN);
 			 _localctx.exp =  func1(_localctx._func1p.op, _localctx._expression.exp); 
 			}
 		}
@@ -10019,185 +10059,185 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 164, RULE_functionOp_2p);
 		 FuncOp_2P op = FuncOp_2P.LEFT; 
 		try {
-			State = 1837;
+			State = 1839;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,132,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1798;
+				State = 1800;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case LEFT:
 					{
-					State = 1744; Match(LEFT);
+					State = 1746; Match(LEFT);
 					 op = FuncOp_2P.LEFT; 
 					}
 					break;
 				case RIGHT:
 					{
-					State = 1746; Match(RIGHT);
+					State = 1748; Match(RIGHT);
 					 op = FuncOp_2P.RIGHT; 
 					}
 					break;
 				case DATEDIFFMILLISECOND:
 					{
-					State = 1748; Match(DATEDIFFMILLISECOND);
+					State = 1750; Match(DATEDIFFMILLISECOND);
 					 op = FuncOp_2P.DATEDIFFMILLISECOND; 
 					}
 					break;
 				case DATEDIFFTICK:
 					{
-					State = 1750; Match(DATEDIFFTICK);
+					State = 1752; Match(DATEDIFFTICK);
 					 op = FuncOp_2P.DATEDIFFTICK; 
 					}
 					break;
 				case REPLICATE:
 					{
-					State = 1752; Match(REPLICATE);
+					State = 1754; Match(REPLICATE);
 					 op = FuncOp_2P.REPLICATE; 
 					}
 					break;
 				case FORMAT:
 					{
-					State = 1754; Match(FORMAT);
+					State = 1756; Match(FORMAT);
 					 op = FuncOp_2P.FORMAT; 
 					}
 					break;
 				case POW:
 					{
-					State = 1756; Match(POW);
+					State = 1758; Match(POW);
 					 op = FuncOp_2P.POW; 
 					}
 					break;
 				case POWER:
 					{
-					State = 1758; Match(POWER);
+					State = 1760; Match(POWER);
 					 op = FuncOp_2P.POW; 
 					}
 					break;
 				case ROUND:
 					{
-					State = 1760; Match(ROUND);
+					State = 1762; Match(ROUND);
 					 op = FuncOp_2P.ROUND; 
 					}
 					break;
 				case STARTSWITH:
 					{
-					State = 1762; Match(STARTSWITH);
+					State = 1764; Match(STARTSWITH);
 					 op = FuncOp_2P.STARTSWITH; 
 					}
 					break;
 				case ENDSWITH:
 					{
-					State = 1764; Match(ENDSWITH);
+					State = 1766; Match(ENDSWITH);
 					 op = FuncOp_2P.ENDSWITH; 
 					}
 					break;
 				case ATAN2:
 					{
-					State = 1766; Match(ATAN2);
+					State = 1768; Match(ATAN2);
 					 op = FuncOp_2P.ATAN2; 
 					}
 					break;
 				case AND:
 					{
-					State = 1768; Match(AND);
+					State = 1770; Match(AND);
 					 op = FuncOp_2P.AND; 
 					}
 					break;
 				case OR:
 					{
-					State = 1770; Match(OR);
+					State = 1772; Match(OR);
 					 op = FuncOp_2P.OR; 
 					}
 					break;
 				case DATE_PARSE:
 					{
-					State = 1772; Match(DATE_PARSE);
+					State = 1774; Match(DATE_PARSE);
 					 op = FuncOp_2P.DATE_PARSE; 
 					}
 					break;
 				case TRUNCATE:
 					{
-					State = 1774; Match(TRUNCATE);
+					State = 1776; Match(TRUNCATE);
 					 op = FuncOp_2P.TRUNCATE; 
 					}
 					break;
 				case CONTAINS:
 					{
-					State = 1776; Match(CONTAINS);
+					State = 1778; Match(CONTAINS);
 					 op = FuncOp_2P.CONTAINS; 
 					}
 					break;
 				case LASTCHILD:
 					{
-					State = 1778; Match(LASTCHILD);
+					State = 1780; Match(LASTCHILD);
 					 op = FuncOp_2P.LASTCHILD; 
 					}
 					break;
 				case LASTPRICE:
 					{
-					State = 1780; Match(LASTPRICE);
+					State = 1782; Match(LASTPRICE);
 					 op = FuncOp_2P.LASTPRICE; 
 					}
 					break;
 				case LASTPRICEWITHZEROES:
 					{
-					State = 1782; Match(LASTPRICEWITHZEROES);
+					State = 1784; Match(LASTPRICEWITHZEROES);
 					 op = FuncOp_2P.LASTPRICEWITHZEROES; 
 					}
 					break;
 				case AVGDIV:
 					{
-					State = 1784; Match(AVGDIV);
+					State = 1786; Match(AVGDIV);
 					 op = FuncOp_2P.AVGDIV; 
 					}
 					break;
 				case MIN:
 					{
-					State = 1786; Match(MIN);
+					State = 1788; Match(MIN);
 					 op = FuncOp_2P.MIN; 
 					}
 					break;
 				case MAX:
 					{
-					State = 1788; Match(MAX);
+					State = 1790; Match(MAX);
 					 op = FuncOp_2P.MAX; 
 					}
 					break;
 				case SUBSTRING:
 					{
-					State = 1790; Match(SUBSTRING);
+					State = 1792; Match(SUBSTRING);
 					 op = FuncOp_2P.SUBSTRING; 
 					}
 					break;
 				case REMOVE:
 					{
-					State = 1792; Match(REMOVE);
+					State = 1794; Match(REMOVE);
 					 op = FuncOp_2P.REMOVE; 
 					}
 					break;
 				case CHARINDEX:
 					{
-					State = 1794; Match(CHARINDEX);
+					State = 1796; Match(CHARINDEX);
 					 op = FuncOp_2P.CHARINDEX; 
 					}
 					break;
 				case CHARINDEXSTD:
 					{
-					State = 1796; Match(CHARINDEXSTD);
+					State = 1798; Match(CHARINDEXSTD);
 					 op = FuncOp_2P.CHARINDEXSTD; 
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
-				State = 1800; Match(LPAREN);
-				State = 1801; _localctx.a = expression();
-				State = 1802; Match(COMMA);
-				State = 1803; _localctx.b = expression();
-				State = 1804; Match(RPAREN);
+				State = 1802; Match(LPAREN);
+				State = 1803; _localctx.a = expression();
+				State = 1804; Match(COMMA);
+				State = 1805; _localctx.b = expression();
+				State = 1806; Match(RPAREN);
 				 _localctx.exp =  func2(op, _localctx.a.exp, _localctx.b.exp); 
 				}
 				break;
@@ -10205,10 +10245,10 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1807; Match(LOG);
-				State = 1808; Match(LPAREN);
-				State = 1809; _localctx.c = expression();
-				State = 1810; Match(RPAREN);
+				State = 1809; Match(LOG);
+				State = 1810; Match(LPAREN);
+				State = 1811; _localctx.c = expression();
+				State = 1812; Match(RPAREN);
 				 _localctx.exp =  func1(FuncOp_1P.MATH_LOG, _localctx.c.exp); 
 				}
 				break;
@@ -10216,12 +10256,12 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1813; Match(LOG);
-				State = 1814; Match(LPAREN);
-				State = 1815; _localctx.d = expression();
-				State = 1816; Match(COMMA);
-				State = 1817; _localctx.e = expression();
-				State = 1818; Match(RPAREN);
+				State = 1815; Match(LOG);
+				State = 1816; Match(LPAREN);
+				State = 1817; _localctx.d = expression();
+				State = 1818; Match(COMMA);
+				State = 1819; _localctx.e = expression();
+				State = 1820; Match(RPAREN);
 				 _localctx.exp =  func2(FuncOp_2P.LOG, _localctx.d.exp, _localctx.e.exp); 
 				}
 				break;
@@ -10229,12 +10269,12 @@ public partial class irdbParserParser : Parser {
 			case 4:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1821; Match(DATEPART);
-				State = 1822; Match(LPAREN);
-				State = 1823; _localctx._timeRangeCombined = timeRangeCombined();
-				State = 1824; Match(COMMA);
-				State = 1825; _localctx.f = expression();
-				State = 1826; Match(RPAREN);
+				State = 1823; Match(DATEPART);
+				State = 1824; Match(LPAREN);
+				State = 1825; _localctx._timeRangeCombined = timeRangeCombined();
+				State = 1826; Match(COMMA);
+				State = 1827; _localctx.f = expression();
+				State = 1828; Match(RPAREN);
 				 _localctx.exp =  func2(FuncOp_2P.DATEPART, stringExp(_localctx._timeRangeCombined.range), _localctx.f.exp); 
 				}
 				break;
@@ -10242,12 +10282,12 @@ public partial class irdbParserParser : Parser {
 			case 5:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1829; Match(EXTRACT);
-				State = 1830; Match(LPAREN);
-				State = 1831; _localctx._timeRange = timeRange();
-				State = 1832; Match(FROM);
-				State = 1833; _localctx.g = expression();
-				State = 1834; Match(RPAREN);
+				State = 1831; Match(EXTRACT);
+				State = 1832; Match(LPAREN);
+				State = 1833; _localctx._timeRange = timeRange();
+				State = 1834; Match(FROM);
+				State = 1835; _localctx.g = expression();
+				State = 1836; Match(RPAREN);
 				 _localctx.exp =  func2(FuncOp_2P.DATEPART, stringExp(_localctx._timeRange.range), _localctx.g.exp); 
 				}
 				break;
@@ -10337,7 +10377,7 @@ public partial class irdbParserParser : Parser {
 		 FuncOp_3P op = FuncOp_3P.DATESERIAL; 
 		int _la;
 		try {
-			State = 1904;
+			State = 1906;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case SUBSTRING:
@@ -10359,121 +10399,121 @@ public partial class irdbParserParser : Parser {
 			case REPLACE:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1873;
+				State = 1875;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case DATESERIAL:
 					{
-					State = 1839; Match(DATESERIAL);
+					State = 1841; Match(DATESERIAL);
 					 op = FuncOp_3P.DATESERIAL; 
 					}
 					break;
 				case CONTAINS_SEQ:
 					{
-					State = 1841; Match(CONTAINS_SEQ);
+					State = 1843; Match(CONTAINS_SEQ);
 					 op = FuncOp_3P.CONTAINS_SEQ; 
 					}
 					break;
 				case BALORIG:
 					{
-					State = 1843; Match(BALORIG);
+					State = 1845; Match(BALORIG);
 					 op = FuncOp_3P.BALORIG; 
 					}
 					break;
 				case BALANCE:
 					{
-					State = 1845; Match(BALANCE);
+					State = 1847; Match(BALANCE);
 					 op = FuncOp_3P.BALANCE; 
 					}
 					break;
 				case OPENBAL:
 					{
-					State = 1847; Match(OPENBAL);
+					State = 1849; Match(OPENBAL);
 					 op = FuncOp_3P.OPENBAL; 
 					}
 					break;
 				case TIMESHIFT:
 					{
-					State = 1849; Match(TIMESHIFT);
+					State = 1851; Match(TIMESHIFT);
 					 op = FuncOp_3P.TIMESHIFT; 
 					}
 					break;
 				case BALANCEWITHZEROES:
 					{
-					State = 1851; Match(BALANCEWITHZEROES);
+					State = 1853; Match(BALANCEWITHZEROES);
 					 op = FuncOp_3P.BALANCEWITHZEROES; 
 					}
 					break;
 				case OPENBALWITHZEROES:
 					{
-					State = 1853; Match(OPENBALWITHZEROES);
+					State = 1855; Match(OPENBALWITHZEROES);
 					 op = FuncOp_3P.OPENBALWITHZEROES; 
 					}
 					break;
 				case VECTOR_DISTANCE:
 					{
-					State = 1855; Match(VECTOR_DISTANCE);
+					State = 1857; Match(VECTOR_DISTANCE);
 					 op = FuncOp_3P.VECTOR_DISTANCE; 
 					}
 					break;
 				case STRINGSPLIT:
 					{
-					State = 1857; Match(STRINGSPLIT);
+					State = 1859; Match(STRINGSPLIT);
 					 op = FuncOp_3P.STRINGSPLIT; 
 					}
 					break;
 				case INSERT:
 					{
-					State = 1859; Match(INSERT);
+					State = 1861; Match(INSERT);
 					 op = FuncOp_3P.INSERT; 
 					}
 					break;
 				case REPLACE:
 					{
-					State = 1861; Match(REPLACE);
+					State = 1863; Match(REPLACE);
 					 op = FuncOp_3P.REPLACE; 
 					}
 					break;
 				case COLUMNEXISTS:
 					{
-					State = 1863; Match(COLUMNEXISTS);
+					State = 1865; Match(COLUMNEXISTS);
 					 op = FuncOp_3P.COLUMNEXISTS; 
 					}
 					break;
 				case SUBSTRING:
 					{
-					State = 1865; Match(SUBSTRING);
+					State = 1867; Match(SUBSTRING);
 					 op = FuncOp_3P.SUBSTRING; 
 					}
 					break;
 				case REMOVE:
 					{
-					State = 1867; Match(REMOVE);
+					State = 1869; Match(REMOVE);
 					 op = FuncOp_3P.REMOVE; 
 					}
 					break;
 				case CHARINDEX:
 					{
-					State = 1869; Match(CHARINDEX);
+					State = 1871; Match(CHARINDEX);
 					 op = FuncOp_3P.CHARINDEX; 
 					}
 					break;
 				case CHARINDEXSTD:
 					{
-					State = 1871; Match(CHARINDEXSTD);
+					State = 1873; Match(CHARINDEXSTD);
 					 op = FuncOp_3P.CHARINDEXSTD; 
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
-				State = 1875; Match(LPAREN);
-				State = 1876; _localctx.a = expression();
-				State = 1877; Match(COMMA);
-				State = 1878; _localctx.b = expression();
+				State = 1877; Match(LPAREN);
+				State = 1878; _localctx.a = expression();
 				State = 1879; Match(COMMA);
-				State = 1880; _localctx.c = expression();
-				State = 1881; Match(RPAREN);
+				State = 1880; _localctx.b = expression();
+				State = 1881; Match(COMMA);
+				State = 1882; _localctx.c = expression();
+				State = 1883; Match(RPAREN);
 				 _localctx.exp =  func3(op, _localctx.a.exp, _localctx.b.exp, _localctx.c.exp); 
 				}
 				break;
@@ -10481,7 +10521,7 @@ public partial class irdbParserParser : Parser {
 			case TIMESTAMPADD:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1884;
+				State = 1886;
 				_la = _input.La(1);
 				if ( !(_la==DATEADD || _la==TIMESTAMPADD) ) {
 				_errHandler.RecoverInline(this);
@@ -10493,27 +10533,27 @@ public partial class irdbParserParser : Parser {
 					_errHandler.ReportMatch(this);
 					Consume();
 				}
-				State = 1885; Match(LPAREN);
-				State = 1886; _localctx.t1 = timeRangeCombined();
-				State = 1887; Match(COMMA);
-				State = 1888; _localctx.d = expression();
+				State = 1887; Match(LPAREN);
+				State = 1888; _localctx.t1 = timeRangeCombined();
 				State = 1889; Match(COMMA);
-				State = 1890; _localctx.e = expression();
-				State = 1891; Match(RPAREN);
+				State = 1890; _localctx.d = expression();
+				State = 1891; Match(COMMA);
+				State = 1892; _localctx.e = expression();
+				State = 1893; Match(RPAREN);
 				 _localctx.exp =  func3(FuncOp_3P.DATEADD, stringExp(_localctx.t1.range), _localctx.d.exp, _localctx.e.exp); 
 				}
 				break;
 			case DATEDIFF:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1894; Match(DATEDIFF);
-				State = 1895; Match(LPAREN);
-				State = 1896; _localctx.t2 = timeRangeCombined();
-				State = 1897; Match(COMMA);
-				State = 1898; _localctx.f = expression();
+				State = 1896; Match(DATEDIFF);
+				State = 1897; Match(LPAREN);
+				State = 1898; _localctx.t2 = timeRangeCombined();
 				State = 1899; Match(COMMA);
-				State = 1900; _localctx.g = expression();
-				State = 1901; Match(RPAREN);
+				State = 1900; _localctx.f = expression();
+				State = 1901; Match(COMMA);
+				State = 1902; _localctx.g = expression();
+				State = 1903; Match(RPAREN);
 				 _localctx.exp =  func3(FuncOp_3P.DATEDIFF, stringExp(_localctx.t2.range), _localctx.f.exp, _localctx.g.exp); 
 				}
 				break;
@@ -10572,16 +10612,16 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 168, RULE_functionOp_np);
 		 FuncOp_NP op = FuncOp_NP.CONCAT; 
 		try {
-			State = 1927;
+			State = 1929;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case CONCAT:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1906; Match(CONCAT);
-				State = 1907; Match(LPAREN);
-				State = 1908; _localctx._expression_list = expression_list();
-				State = 1909; Match(RPAREN);
+				State = 1908; Match(CONCAT);
+				State = 1909; Match(LPAREN);
+				State = 1910; _localctx._expression_list = expression_list();
+				State = 1911; Match(RPAREN);
 
 						if (_localctx._expression_list.list.Count == 2)
 							_localctx.exp =  func2(FuncOp_2P.CONCAT, _localctx._expression_list.list[0], _localctx._expression_list.list[1]);
@@ -10596,39 +10636,39 @@ public partial class irdbParserParser : Parser {
 			case CREATE_VECTOR:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1920;
+				State = 1922;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case MAXLIST:
 					{
-					State = 1912; Match(MAXLIST);
+					State = 1914; Match(MAXLIST);
 					 op = FuncOp_NP.MAXLIST; 
 					}
 					break;
 				case MINLIST:
 					{
-					State = 1914; Match(MINLIST);
+					State = 1916; Match(MINLIST);
 					 op = FuncOp_NP.MINLIST; 
 					}
 					break;
 				case AGINGBUCKET:
 					{
-					State = 1916; Match(AGINGBUCKET);
+					State = 1918; Match(AGINGBUCKET);
 					 op = FuncOp_NP.AGINGBUCKET; 
 					}
 					break;
 				case CREATE_VECTOR:
 					{
-					State = 1918; Match(CREATE_VECTOR);
+					State = 1920; Match(CREATE_VECTOR);
 					 op = FuncOp_NP.CREATE_VECTOR; 
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
-				State = 1922; Match(LPAREN);
-				State = 1923; _localctx.l = expression_list();
-				State = 1924; Match(RPAREN);
+				State = 1924; Match(LPAREN);
+				State = 1925; _localctx.l = expression_list();
+				State = 1926; Match(RPAREN);
 				 _localctx.exp =  funcN(op, _localctx.l.list); 
 				}
 				break;
@@ -10691,7 +10731,7 @@ public partial class irdbParserParser : Parser {
 		 QueryField qf = new QueryField(); 
 		int _la;
 		try {
-			State = 1960;
+			State = 1962;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case RANK:
@@ -10738,7 +10778,7 @@ public partial class irdbParserParser : Parser {
 			case DQ_LABEL:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1935;
+				State = 1937;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case RANK:
@@ -10783,31 +10823,31 @@ public partial class irdbParserParser : Parser {
 				case SB_LABEL:
 				case DQ_LABEL:
 					{
-					State = 1929; _localctx.l1 = label();
+					State = 1931; _localctx.l1 = label();
 					 qf.addRef(_localctx.l1.text2, ctx); 
 					}
 					break;
 				case HASH_LABEL:
 					{
-					State = 1932; _localctx._labelHash = labelHash();
+					State = 1934; _localctx._labelHash = labelHash();
 					 qf.addRef(_localctx._labelHash.text2, ctx); 
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
-				State = 1943;
+				State = 1945;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				while (_la==T__0) {
 					{
 					{
-					State = 1937; Match(T__0);
-					State = 1938; _localctx.l2 = label();
+					State = 1939; Match(T__0);
+					State = 1940; _localctx.l2 = label();
 					 qf.addRef(_localctx.l2.text2, ctx); 
 					}
 					}
-					State = 1945;
+					State = 1947;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 				}
@@ -10817,20 +10857,20 @@ public partial class irdbParserParser : Parser {
 			case AT_LABEL:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1948; _localctx._AT_LABEL = Match(AT_LABEL);
+				State = 1950; _localctx._AT_LABEL = Match(AT_LABEL);
 				 qf.addRef((_localctx._AT_LABEL!=null?_localctx._AT_LABEL.Text:null), ctx); 
-				State = 1954;
+				State = 1956;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				do {
 					{
 					{
-					State = 1950; Match(T__0);
-					State = 1951; _localctx.l3 = label();
+					State = 1952; Match(T__0);
+					State = 1953; _localctx.l3 = label();
 					 qf.addRef(_localctx.l3.text2, ctx); 
 					}
 					}
-					State = 1956;
+					State = 1958;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 				} while ( _la==T__0 );
@@ -10901,13 +10941,13 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 172, RULE_constant);
 		int _la;
 		try {
-			State = 1989;
+			State = 1991;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,141,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 1962; _localctx._INTEGER = Match(INTEGER);
+				State = 1964; _localctx._INTEGER = Match(INTEGER);
 				 _localctx.exp =  intExp((_localctx._INTEGER!=null?_localctx._INTEGER.Text:null)); 
 				}
 				break;
@@ -10915,8 +10955,8 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 1964; Match(MINUS);
-				State = 1965; _localctx.i = Match(INTEGER);
+				State = 1966; Match(MINUS);
+				State = 1967; _localctx.i = Match(INTEGER);
 				 _localctx.exp =  intExp("-" + (_localctx.i!=null?_localctx.i.Text:null)); 
 				}
 				break;
@@ -10924,7 +10964,7 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 1967; _localctx._REAL = Match(REAL);
+				State = 1969; _localctx._REAL = Match(REAL);
 				 _localctx.exp =  realExp((_localctx._REAL!=null?_localctx._REAL.Text:null)); 
 				}
 				break;
@@ -10932,8 +10972,8 @@ public partial class irdbParserParser : Parser {
 			case 4:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 1969; Match(MINUS);
-				State = 1970; _localctx.r = Match(REAL);
+				State = 1971; Match(MINUS);
+				State = 1972; _localctx.r = Match(REAL);
 				 _localctx.exp =  realExp("-" + (_localctx.r!=null?_localctx.r.Text:null)); 
 				}
 				break;
@@ -10941,7 +10981,7 @@ public partial class irdbParserParser : Parser {
 			case 5:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 1972; _localctx._asciiStringLiteral2 = asciiStringLiteral2();
+				State = 1974; _localctx._asciiStringLiteral2 = asciiStringLiteral2();
 				 _localctx.exp =  stringExp(_localctx._asciiStringLiteral2.text2); 
 				}
 				break;
@@ -10949,7 +10989,7 @@ public partial class irdbParserParser : Parser {
 			case 6:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 1975; Match(TRUE);
+				State = 1977; Match(TRUE);
 				 _localctx.exp =  new Expression(); _localctx.exp.setBoolConst(true); 
 				}
 				break;
@@ -10957,7 +10997,7 @@ public partial class irdbParserParser : Parser {
 			case 7:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 1977; Match(FALSE);
+				State = 1979; Match(FALSE);
 				 _localctx.exp =  new Expression(); _localctx.exp.setBoolConst(false); 
 				}
 				break;
@@ -10965,7 +11005,7 @@ public partial class irdbParserParser : Parser {
 			case 8:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 1979; Match(NULL);
+				State = 1981; Match(NULL);
 				 _localctx.exp =  nullExp(); 
 				}
 				break;
@@ -10973,7 +11013,7 @@ public partial class irdbParserParser : Parser {
 			case 9:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 1981; Match(QUERY_PARAM);
+				State = 1983; Match(QUERY_PARAM);
 				 _localctx.exp =  queryParamExp(); 
 				}
 				break;
@@ -10981,8 +11021,8 @@ public partial class irdbParserParser : Parser {
 			case 10:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 1983; Match(LCURLY);
-				State = 1984;
+				State = 1985; Match(LCURLY);
+				State = 1986;
 				_la = _input.La(1);
 				if ( !(((((_la - 295)) & ~0x3f) == 0 && ((1L << (_la - 295)) & ((1L << (D - 295)) | (1L << (T - 295)) | (1L << (TS - 295)))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -10994,8 +11034,8 @@ public partial class irdbParserParser : Parser {
 					_errHandler.ReportMatch(this);
 					Consume();
 				}
-				State = 1985; _localctx.d = asciiStringLiteral2();
-				State = 1986; Match(RCURLY);
+				State = 1987; _localctx.d = asciiStringLiteral2();
+				State = 1988; Match(RCURLY);
 				 _localctx.exp =  dateExp(_localctx.d.text2); 
 				}
 				break;
@@ -11043,7 +11083,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1991; _localctx._ASCIIStringLiteral = Match(ASCIIStringLiteral);
+			State = 1993; _localctx._ASCIIStringLiteral = Match(ASCIIStringLiteral);
 			 _localctx.text2 =  unquote((_localctx._ASCIIStringLiteral!=null?_localctx._ASCIIStringLiteral.Text:null)); 
 			}
 		}
@@ -11101,20 +11141,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 1994; _localctx.a = constant();
+			State = 1996; _localctx.a = constant();
 			 _localctx.list.Add(_localctx.a.exp); 
-			State = 2002;
+			State = 2004;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 1996; Match(COMMA);
-				State = 1997; _localctx.b = constant();
+				State = 1998; Match(COMMA);
+				State = 1999; _localctx.b = constant();
 				 _localctx.list.Add(_localctx.b.exp); 
 				}
 				}
-				State = 2004;
+				State = 2006;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -11174,20 +11214,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2005; _localctx.a = expression();
+			State = 2007; _localctx.a = expression();
 			 _localctx.list.Add(_localctx.a.exp); 
-			State = 2013;
+			State = 2015;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 2007; Match(COMMA);
-				State = 2008; _localctx.b = expression();
+				State = 2009; Match(COMMA);
+				State = 2010; _localctx.b = expression();
 				 _localctx.list.Add(_localctx.b.exp); 
 				}
 				}
-				State = 2015;
+				State = 2017;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -11246,20 +11286,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2016; _localctx.a = searchCondition1();
+			State = 2018; _localctx.a = searchCondition1();
 			 _localctx.where =  _localctx.a.where; 
-			State = 2024;
+			State = 2026;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==OR) {
 				{
 				{
-				State = 2018; Match(OR);
-				State = 2019; _localctx.b = searchCondition1();
+				State = 2020; Match(OR);
+				State = 2021; _localctx.b = searchCondition1();
 				 _localctx.where =  logicWhere(ExpLogic.OR, _localctx.where, _localctx.b.where); 
 				}
 				}
-				State = 2026;
+				State = 2028;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -11318,20 +11358,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2027; _localctx.a = searchCondition2();
+			State = 2029; _localctx.a = searchCondition2();
 			 _localctx.where =  _localctx.a.where; 
-			State = 2035;
+			State = 2037;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==AND) {
 				{
 				{
-				State = 2029; Match(AND);
-				State = 2030; _localctx.b = searchCondition2();
+				State = 2031; Match(AND);
+				State = 2032; _localctx.b = searchCondition2();
 				 _localctx.where =  logicWhere(ExpLogic.AND, _localctx.where, _localctx.b.where); 
 				}
 				}
-				State = 2037;
+				State = 2039;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -11384,14 +11424,14 @@ public partial class irdbParserParser : Parser {
 		SearchCondition2Context _localctx = new SearchCondition2Context(_ctx, State);
 		EnterRule(_localctx, 184, RULE_searchCondition2);
 		try {
-			State = 2045;
+			State = 2047;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case NOT:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2038; Match(NOT);
-				State = 2039; _localctx.a = searchCondition2();
+				State = 2040; Match(NOT);
+				State = 2041; _localctx.a = searchCondition2();
 				 _localctx.where =  logicWhere(ExpLogic.NOT, _localctx.a.where, null); 
 				}
 				break;
@@ -11582,7 +11622,7 @@ public partial class irdbParserParser : Parser {
 			case ASCIIStringLiteral:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2042; _localctx._searchCondition3 = searchCondition3();
+				State = 2044; _localctx._searchCondition3 = searchCondition3();
 				 _localctx.where =  _localctx._searchCondition3.where; 
 				}
 				break;
@@ -11638,15 +11678,15 @@ public partial class irdbParserParser : Parser {
 		SearchCondition3Context _localctx = new SearchCondition3Context(_ctx, State);
 		EnterRule(_localctx, 186, RULE_searchCondition3);
 		try {
-			State = 2055;
+			State = 2057;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,147,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2047; Match(LPAREN);
-				State = 2048; _localctx._searchCondition = searchCondition();
-				State = 2049; Match(RPAREN);
+				State = 2049; Match(LPAREN);
+				State = 2050; _localctx._searchCondition = searchCondition();
+				State = 2051; Match(RPAREN);
 				 _localctx.where =  _localctx._searchCondition.where; 
 				}
 				break;
@@ -11654,7 +11694,7 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2052; _localctx._predicate = predicate();
+				State = 2054; _localctx._predicate = predicate();
 				 _localctx.where =  _localctx._predicate.where; 
 				}
 				break;
@@ -11714,21 +11754,21 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2057; _localctx.x = expression_l0();
-			State = 2060;
+			State = 2059; _localctx.x = expression_l0();
+			State = 2062;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==NOT) {
 				{
-				State = 2058; Match(NOT);
+				State = 2060; Match(NOT);
 				 not = true; 
 				}
 			}
 
-			State = 2062; Match(BETWEEN);
-			State = 2063; _localctx.a = expression_l0();
-			State = 2064; Match(AND);
-			State = 2065; _localctx.b = expression_l0();
+			State = 2064; Match(BETWEEN);
+			State = 2065; _localctx.a = expression_l0();
+			State = 2066; Match(AND);
+			State = 2067; _localctx.b = expression_l0();
 
 					WhereExpression low = predicateWhere(comp(ExpComp.GTE, _localctx.x.exp, _localctx.a.exp));
 					WhereExpression high = predicateWhere(comp(ExpComp.LTE, Expression.Clone(_localctx.x.exp), _localctx.b.exp));
@@ -11822,15 +11862,15 @@ public partial class irdbParserParser : Parser {
 		 bool not = false; 
 		int _la;
 		try {
-			State = 2136;
+			State = 2138;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,154,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2068; _localctx.a = expression();
-				State = 2069; _localctx._comparisonOperator = comparisonOperator();
-				State = 2070; _localctx.b = expression();
+				State = 2070; _localctx.a = expression();
+				State = 2071; _localctx._comparisonOperator = comparisonOperator();
+				State = 2072; _localctx.b = expression();
 				 _localctx.where =  predicateWhere(comp(_localctx._comparisonOperator.comp, _localctx.a.exp, _localctx.b.exp)); 
 				}
 				break;
@@ -11838,19 +11878,19 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2073; _localctx.c = expression();
-				State = 2074; Match(IS);
-				State = 2077;
+				State = 2075; _localctx.c = expression();
+				State = 2076; Match(IS);
+				State = 2079;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==NOT) {
 					{
-					State = 2075; Match(NOT);
+					State = 2077; Match(NOT);
 					 not = true; 
 					}
 				}
 
-				State = 2079; Match(NULL);
+				State = 2081; Match(NULL);
 				 _localctx.where =  predicateWhere(comp(not ? ExpComp.NEQ : ExpComp.EQ, _localctx.c.exp, nullExp())); 
 				}
 				break;
@@ -11858,19 +11898,19 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 2082; _localctx.d = expression();
-				State = 2085;
+				State = 2084; _localctx.d = expression();
+				State = 2087;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==NOT) {
 					{
-					State = 2083; Match(NOT);
+					State = 2085; Match(NOT);
 					 not = true; 
 					}
 				}
 
-				State = 2087; Match(LIKE);
-				State = 2088; _localctx.e = expression();
+				State = 2089; Match(LIKE);
+				State = 2090; _localctx.e = expression();
 
 						_localctx.where =  predicateWhere(comp(ExpComp.LIKE, _localctx.d.exp, _localctx.e.exp));
 						if (not)
@@ -11882,21 +11922,21 @@ public partial class irdbParserParser : Parser {
 			case 4:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 2091; _localctx.f = expression();
-				State = 2094;
+				State = 2093; _localctx.f = expression();
+				State = 2096;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==NOT) {
 					{
-					State = 2092; Match(NOT);
+					State = 2094; Match(NOT);
 					 not = true; 
 					}
 				}
 
-				State = 2096; Match(IN);
-				State = 2097; Match(LPAREN);
-				State = 2098; _localctx._select = select(vars, ctx);
-				State = 2099; Match(RPAREN);
+				State = 2098; Match(IN);
+				State = 2099; Match(LPAREN);
+				State = 2100; _localctx._select = select(vars, ctx);
+				State = 2101; Match(RPAREN);
 
 						Expression inSubquery = new Expression();
 						inSubquery.setInSubquery(_localctx.f.exp, _localctx._select.queryList, not);
@@ -11908,21 +11948,21 @@ public partial class irdbParserParser : Parser {
 			case 5:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 2102; _localctx.g = expression();
-				State = 2105;
+				State = 2104; _localctx.g = expression();
+				State = 2107;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==NOT) {
 					{
-					State = 2103; Match(NOT);
+					State = 2105; Match(NOT);
 					 not = true; 
 					}
 				}
 
-				State = 2107; Match(IN);
-				State = 2108; Match(LPAREN);
-				State = 2109; _localctx._constant_list = constant_list();
-				State = 2110; Match(RPAREN);
+				State = 2109; Match(IN);
+				State = 2110; Match(LPAREN);
+				State = 2111; _localctx._constant_list = constant_list();
+				State = 2112; Match(RPAREN);
 
 						_localctx.where =  inListWhere(_localctx.g.exp, _localctx._constant_list.list);
 						if (not)
@@ -11934,21 +11974,21 @@ public partial class irdbParserParser : Parser {
 			case 6:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 2113; _localctx.h = expression();
-				State = 2116;
+				State = 2115; _localctx.h = expression();
+				State = 2118;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==NOT) {
 					{
-					State = 2114; Match(NOT);
+					State = 2116; Match(NOT);
 					 not = true; 
 					}
 				}
 
-				State = 2118; Match(IN);
-				State = 2119; Match(LPAREN);
-				State = 2120; _localctx._expression_list = expression_list();
-				State = 2121; Match(RPAREN);
+				State = 2120; Match(IN);
+				State = 2121; Match(LPAREN);
+				State = 2122; _localctx._expression_list = expression_list();
+				State = 2123; Match(RPAREN);
 
 						_localctx.where =  inListWhere(_localctx.h.exp, _localctx._expression_list.list);
 						if (not)
@@ -11960,10 +12000,10 @@ public partial class irdbParserParser : Parser {
 			case 7:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 2124; Match(EXISTS);
-				State = 2125; Match(LPAREN);
-				State = 2126; _localctx.exists = select(vars, ctx);
-				State = 2127; Match(RPAREN);
+				State = 2126; Match(EXISTS);
+				State = 2127; Match(LPAREN);
+				State = 2128; _localctx.exists = select(vars, ctx);
+				State = 2129; Match(RPAREN);
 				 _localctx.where =  existsWhere(_localctx.exists.queryList); 
 				}
 				break;
@@ -11971,7 +12011,7 @@ public partial class irdbParserParser : Parser {
 			case 8:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 2130; _localctx._betweenPredicate = betweenPredicate();
+				State = 2132; _localctx._betweenPredicate = betweenPredicate();
 				 _localctx.where =  _localctx._betweenPredicate.where; 
 				}
 				break;
@@ -11979,7 +12019,7 @@ public partial class irdbParserParser : Parser {
 			case 9:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 2133; _localctx.i = expression();
+				State = 2135; _localctx.i = expression();
 				 _localctx.where =  predicateWhere(_localctx.i.exp); 
 				}
 				break;
@@ -12042,45 +12082,45 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2138; Match(OVER);
-			State = 2139; Match(LPAREN);
-			State = 2141;
+			State = 2140; Match(OVER);
+			State = 2141; Match(LPAREN);
+			State = 2143;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,155,_ctx) ) {
 			case 1:
 				{
-				State = 2140; partitionwithoutclause(_localctx.oc);
+				State = 2142; partitionwithoutclause(_localctx.oc);
 				}
 				break;
 			}
-			State = 2144;
+			State = 2146;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==PARTITION) {
 				{
-				State = 2143; partitionclause(_localctx.oc);
+				State = 2145; partitionclause(_localctx.oc);
 				}
 			}
 
-			State = 2147;
+			State = 2149;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==ORDER) {
 				{
-				State = 2146; overorderclause(_localctx.oc);
+				State = 2148; overorderclause(_localctx.oc);
 				}
 			}
 
-			State = 2150;
+			State = 2152;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==ROWS) {
 				{
-				State = 2149; overRowsClause(_localctx.oc);
+				State = 2151; overRowsClause(_localctx.oc);
 				}
 			}
 
-			State = 2152; Match(RPAREN);
+			State = 2154; Match(RPAREN);
 			}
 		}
 		catch (RecognitionException re) {
@@ -12128,9 +12168,9 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2154; Match(ROWS);
-			State = 2155; Match(UNBOUNDED);
-			State = 2156; Match(PRECEDING);
+			State = 2156; Match(ROWS);
+			State = 2157; Match(UNBOUNDED);
+			State = 2158; Match(PRECEDING);
 			 _localctx.oc.setRowsRange(OverRowsRange.ROWS_UNBOUNDED_PRECEDING); 
 			}
 		}
@@ -12189,20 +12229,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2159; Match(PARTITION);
-			State = 2160; Match(BY);
-			State = 2161; partitionfield(_localctx.oc);
-			State = 2166;
+			State = 2161; Match(PARTITION);
+			State = 2162; Match(BY);
+			State = 2163; partitionfield(_localctx.oc);
+			State = 2168;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 2162; Match(COMMA);
-				State = 2163; partitionfield(_localctx.oc);
+				State = 2164; Match(COMMA);
+				State = 2165; partitionfield(_localctx.oc);
 				}
 				}
-				State = 2168;
+				State = 2170;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -12254,7 +12294,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2169; _localctx._expression = expression();
+			State = 2171; _localctx._expression = expression();
 			 _localctx.oc.addPartitionField(_localctx._expression.exp); 
 			}
 		}
@@ -12313,15 +12353,15 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 200, RULE_partitionwithoutclause);
 		int _la;
 		try {
-			State = 2190;
+			State = 2192;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,161,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2172; Match(PARTITION);
-				State = 2173; Match(WITHOUT);
-				State = 2174; Match(FIRST);
+				State = 2174; Match(PARTITION);
+				State = 2175; Match(WITHOUT);
+				State = 2176; Match(FIRST);
 				 _localctx.oc.setPartitionWithoutOp(PartitionWithoutOp.FIRST); 
 				}
 				break;
@@ -12329,9 +12369,9 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2176; Match(PARTITION);
-				State = 2177; Match(WITHOUT);
-				State = 2178; Match(LAST);
+				State = 2178; Match(PARTITION);
+				State = 2179; Match(WITHOUT);
+				State = 2180; Match(LAST);
 				 _localctx.oc.setPartitionWithoutOp(PartitionWithoutOp.LAST); 
 				}
 				break;
@@ -12339,20 +12379,20 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 2180; Match(PARTITION);
-				State = 2181; Match(WITHOUT);
-				State = 2182; partitionwithoutfield(_localctx.oc);
-				State = 2187;
+				State = 2182; Match(PARTITION);
+				State = 2183; Match(WITHOUT);
+				State = 2184; partitionwithoutfield(_localctx.oc);
+				State = 2189;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				while (_la==COMMA) {
 					{
 					{
-					State = 2183; Match(COMMA);
-					State = 2184; partitionwithoutfield(_localctx.oc);
+					State = 2185; Match(COMMA);
+					State = 2186; partitionwithoutfield(_localctx.oc);
 					}
 					}
-					State = 2189;
+					State = 2191;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 				}
@@ -12406,7 +12446,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2192; _localctx._expression = expression();
+			State = 2194; _localctx._expression = expression();
 			 _localctx.oc.addPartitionWithout(_localctx._expression.exp); 
 			}
 		}
@@ -12465,20 +12505,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2195; Match(ORDER);
-			State = 2196; Match(BY);
-			State = 2197; overorderbyfield(_localctx.oc);
-			State = 2202;
+			State = 2197; Match(ORDER);
+			State = 2198; Match(BY);
+			State = 2199; overorderbyfield(_localctx.oc);
+			State = 2204;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 2198; Match(COMMA);
-				State = 2199; overorderbyfield(_localctx.oc);
+				State = 2200; Match(COMMA);
+				State = 2201; overorderbyfield(_localctx.oc);
 				}
 				}
-				State = 2204;
+				State = 2206;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -12533,18 +12573,18 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2205; _localctx._field2 = field2();
-			State = 2209;
+			State = 2207; _localctx._field2 = field2();
+			State = 2211;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case ASC:
 				{
-				State = 2206; Match(ASC);
+				State = 2208; Match(ASC);
 				}
 				break;
 			case DESC:
 				{
-				State = 2207; Match(DESC);
+				State = 2209; Match(DESC);
 				 dir = OrderDir.DESC; 
 				}
 				break;
@@ -12604,13 +12644,13 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 208, RULE_comparisonOperator);
 		int _la;
 		try {
-			State = 2225;
+			State = 2227;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case EQ:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2213; Match(EQ);
+				State = 2215; Match(EQ);
 				 _localctx.comp =  ExpComp.EQ; 
 				}
 				break;
@@ -12618,7 +12658,7 @@ public partial class irdbParserParser : Parser {
 			case NEQ2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2215;
+				State = 2217;
 				_la = _input.La(1);
 				if ( !(_la==NEQ1 || _la==NEQ2) ) {
 				_errHandler.RecoverInline(this);
@@ -12636,28 +12676,28 @@ public partial class irdbParserParser : Parser {
 			case LT:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 2217; Match(LT);
+				State = 2219; Match(LT);
 				 _localctx.comp =  ExpComp.LT; 
 				}
 				break;
 			case LTE:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 2219; Match(LTE);
+				State = 2221; Match(LTE);
 				 _localctx.comp =  ExpComp.LTE; 
 				}
 				break;
 			case GT:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 2221; Match(GT);
+				State = 2223; Match(GT);
 				 _localctx.comp =  ExpComp.GT; 
 				}
 				break;
 			case GTE:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 2223; Match(GTE);
+				State = 2225; Match(GTE);
 				 _localctx.comp =  ExpComp.GTE; 
 				}
 				break;
@@ -12726,20 +12766,20 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2227; _localctx.a = tableclause2(_localctx.query);
+			State = 2229; _localctx.a = tableclause2(_localctx.query);
 			 _localctx.query.addTable(_localctx.a.table); 
-			State = 2236;
+			State = 2238;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << COMMA) | (1L << INNER) | (1L << CROSS) | (1L << JOIN) | (1L << FULL) | (1L << LEFT) | (1L << RIGHT))) != 0)) {
 				{
-				State = 2234;
+				State = 2236;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case COMMA:
 					{
-					State = 2229; Match(COMMA);
-					State = 2230; _localctx.b = tableclause2(_localctx.query);
+					State = 2231; Match(COMMA);
+					State = 2232; _localctx.b = tableclause2(_localctx.query);
 					 _localctx.query.addTable(_localctx.b.table); 
 					}
 					break;
@@ -12750,14 +12790,14 @@ public partial class irdbParserParser : Parser {
 				case LEFT:
 				case RIGHT:
 					{
-					State = 2233; joinedTable(_localctx.query);
+					State = 2235; joinedTable(_localctx.query);
 					}
 					break;
 				default:
 					throw new NoViableAltException(this);
 				}
 				}
-				State = 2238;
+				State = 2240;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -12811,10 +12851,10 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2239; Match(LCURLY);
-			State = 2240; Match(OJ);
-			State = 2241; tableclause(_localctx.query);
-			State = 2242; Match(RCURLY);
+			State = 2241; Match(LCURLY);
+			State = 2242; Match(OJ);
+			State = 2243; tableclause(_localctx.query);
+			State = 2244; Match(RCURLY);
 			}
 		}
 		catch (RecognitionException re) {
@@ -12869,14 +12909,14 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2244; _localctx._tableSource = tableSource(_localctx.query);
+			State = 2246; _localctx._tableSource = tableSource(_localctx.query);
 			 _localctx.table =  _localctx._tableSource.table; 
-			State = 2249;
+			State = 2251;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==PIVOT) {
 				{
-				State = 2246; _localctx._pivotTableSource = pivotTableSource(_localctx.table);
+				State = 2248; _localctx._pivotTableSource = pivotTableSource(_localctx.table);
 				 _localctx.table =  _localctx._pivotTableSource.table; 
 				}
 			}
@@ -12953,25 +12993,25 @@ public partial class irdbParserParser : Parser {
 		 string alias = null; 
 		int _la;
 		try {
-			State = 2293;
+			State = 2295;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,175,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2251; Match(LPAREN);
-				State = 2252; _localctx._select = select(vars, ctx);
-				State = 2253; Match(RPAREN);
-				State = 2255;
+				State = 2253; Match(LPAREN);
+				State = 2254; _localctx._select = select(vars, ctx);
+				State = 2255; Match(RPAREN);
+				State = 2257;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==AS) {
 					{
-					State = 2254; Match(AS);
+					State = 2256; Match(AS);
 					}
 				}
 
-				State = 2257; _localctx.a = labelTr();
+				State = 2259; _localctx.a = labelTr();
 
 						_localctx.table =  new QueryTable();
 						_localctx.table.setQueryList(_localctx._select.queryList, _localctx.a.text2);
@@ -12982,33 +13022,33 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2260; _localctx.f = label();
-				State = 2261; Match(LPAREN);
-				State = 2263;
+				State = 2262; _localctx.f = label();
+				State = 2263; Match(LPAREN);
+				State = 2265;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if ((((_la) & ~0x3f) == 0 && ((1L << _la) & ((1L << TRUE) | (1L << FALSE) | (1L << QUERY_PARAM) | (1L << AND) | (1L << LEFT) | (1L << OBJECT_ID) | (1L << CSTR) | (1L << TRIM) | (1L << LTRIM) | (1L << RTRIM) | (1L << REVERSE) | (1L << CDATE) | (1L << DATE_PARSE) | (1L << RIGHT) | (1L << CONCAT) | (1L << SUBSTRING) | (1L << STRINGSPLIT) | (1L << FORMAT) | (1L << LEN) | (1L << EXP) | (1L << UCASE) | (1L << LCASE) | (1L << OR) | (1L << GROUP_CONCAT) | (1L << GROUPING))) != 0) || ((((_la - 68)) & ~0x3f) == 0 && ((1L << (_la - 68)) & ((1L << (SUM - 68)) | (1L << (RANK - 68)) | (1L << (DENSE_RANK - 68)) | (1L << (MIN - 68)) | (1L << (MAX - 68)) | (1L << (AVG - 68)) | (1L << (VAR - 68)) | (1L << (VARP - 68)) | (1L << (STDEV - 68)) | (1L << (STDEVP - 68)) | (1L << (MODE - 68)) | (1L << (MEDIAN - 68)) | (1L << (PERCENTILE_DISC - 68)) | (1L << (PERCENTILE_CONT - 68)) | (1L << (VARIANCE - 68)) | (1L << (VARIANCE_P - 68)) | (1L << (STDDEV - 68)) | (1L << (STDDEV_P - 68)) | (1L << (BALANCE - 68)) | (1L << (BALANCEWITHZEROES - 68)) | (1L << (TIMESHIFT - 68)) | (1L << (BALORIG - 68)) | (1L << (OPENBAL - 68)) | (1L << (OPENBALWITHZEROES - 68)) | (1L << (LASTCHILD - 68)) | (1L << (LASTPRICE - 68)) | (1L << (LASTPRICEWITHZEROES - 68)) | (1L << (VECTOR_DISTANCE - 68)) | (1L << (COUNT - 68)) | (1L << (DAY - 68)) | (1L << (DAYOFWEEK - 68)) | (1L << (WEEKDAY - 68)) | (1L << (DAYOFYEAR - 68)) | (1L << (WEEK - 68)) | (1L << (QUARTER - 68)) | (1L << (ABS - 68)) | (1L << (IIF - 68)) | (1L << (IF - 68)) | (1L << (FLOOR - 68)) | (1L << (CEILING - 68)) | (1L << (TRUNC - 68)) | (1L << (TRUNCATE - 68)) | (1L << (CHARINDEX - 68)) | (1L << (CHARINDEXSTD - 68)) | (1L << (INDEX - 68)) | (1L << (INSERT - 68)) | (1L << (VALUES - 68)) | (1L << (REMOVE - 68)) | (1L << (ASCII - 68)) | (1L << (CONTAINS - 68)) | (1L << (CONTAINS_SEQ - 68)) | (1L << (STARTSWITH - 68)) | (1L << (ENDSWITH - 68)) | (1L << (MONTH - 68)) | (1L << (MONTHNAME - 68)))) != 0) || ((((_la - 134)) & ~0x3f) == 0 && ((1L << (_la - 134)) & ((1L << (YEAR - 134)) | (1L << (DATESERIAL - 134)) | (1L << (DATEADD - 134)) | (1L << (TIMESTAMPADD - 134)) | (1L << (DATEDIFFMILLISECOND - 134)) | (1L << (DATEDIFFTICK - 134)) | (1L << (DATEDIFF - 134)) | (1L << (COLUMNEXISTS - 134)) | (1L << (DATEPART - 134)) | (1L << (EXTRACT - 134)) | (1L << (COALESCE - 134)) | (1L << (REPLACE - 134)) | (1L << (REPLICATE - 134)) | (1L << (MAXLIST - 134)) | (1L << (MINLIST - 134)) | (1L << (AGINGBUCKET - 134)) | (1L << (CREATE_VECTOR - 134)) | (1L << (SIGN - 134)) | (1L << (CASE - 134)) | (1L << (CAST - 134)) | (1L << (SAFECAST - 134)) | (1L << (NULL - 134)) | (1L << (POW - 134)) | (1L << (POWER - 134)) | (1L << (ROUND - 134)) | (1L << (FIRST - 134)) | (1L << (LAST - 134)) | (1L << (SQRT - 134)) | (1L << (LOG - 134)) | (1L << (SIN - 134)) | (1L << (COS - 134)) | (1L << (TAN - 134)) | (1L << (ASIN - 134)) | (1L << (ACOS - 134)) | (1L << (ATAN - 134)) | (1L << (ATAN2 - 134)) | (1L << (AVGDIV - 134)) | (1L << (DATE - 134)) | (1L << (GETDATE - 134)) | (1L << (GETUTCDATE - 134)))) != 0) || ((((_la - 198)) & ~0x3f) == 0 && ((1L << (_la - 198)) & ((1L << (ROWCOUNTER - 198)) | (1L << (UNDERSCORE_INDEX - 198)) | (1L << (ISNULL - 198)) | (1L << (ISNULLOREMPTY - 198)) | (1L << (ISNUMERIC - 198)) | (1L << (CAST_NUM_AS_BYTE - 198)) | (1L << (CAST_NUM_AS_SHORT - 198)) | (1L << (CAST_NUM_AS_INT - 198)) | (1L << (CAST_NUM_AS_LONG - 198)) | (1L << (CAST_NUM_AS_SINGLE - 198)) | (1L << (CAST_NUM_AS_DOUBLE - 198)) | (1L << (CAST_NUM_AS_DECIMAL - 198)) | (1L << (CAST_AS_BYTE - 198)) | (1L << (CAST_AS_SHORT - 198)) | (1L << (CAST_AS_INT - 198)) | (1L << (CAST_AS_LONG - 198)) | (1L << (CAST_AS_BOOL - 198)) | (1L << (CAST_AS_SINGLE - 198)) | (1L << (CAST_AS_DOUBLE - 198)) | (1L << (CAST_AS_DECIMAL - 198)) | (1L << (CAST_AS_VECTOR - 198)) | (1L << (CAST_AS_UNIQUEIDENTIFIER - 198)) | (1L << (CAST_STR_AS_INT - 198)) | (1L << (CAST_STR_AS_LONG - 198)) | (1L << (CAST_STR_AS_DOUBLE - 198)) | (1L << (CAST_STR_AS_DECIMAL - 198)) | (1L << (CONVERT - 198)) | (1L << (CHAR - 198)) | (1L << (TEXT - 198)))) != 0) || ((((_la - 281)) & ~0x3f) == 0 && ((1L << (_la - 281)) & ((1L << (PROCEDURE - 281)) | (1L << (FUNCTION - 281)) | (1L << (VIEW - 281)) | (1L << (D - 281)) | (1L << (DD - 281)) | (1L << (WW - 281)) | (1L << (ISO_WEEK - 281)) | (1L << (W - 281)) | (1L << (M - 281)) | (1L << (MM - 281)) | (1L << (Q - 281)) | (1L << (Y - 281)) | (1L << (T - 281)) | (1L << (TS - 281)) | (1L << (YY - 281)) | (1L << (YYYY - 281)) | (1L << (HH - 281)) | (1L << (H - 281)) | (1L << (N - 281)) | (1L << (S - 281)) | (1L << (MINUTE - 281)) | (1L << (HOUR - 281)) | (1L << (SECOND - 281)) | (1L << (HASH_LABEL - 281)) | (1L << (TXT_LABEL - 281)) | (1L << (AT_LABEL - 281)) | (1L << (SB_LABEL - 281)) | (1L << (DQ_LABEL - 281)) | (1L << (INTEGER - 281)) | (1L << (REAL - 281)) | (1L << (PLUS - 281)) | (1L << (MINUS - 281)) | (1L << (LPAREN - 281)) | (1L << (LCURLY - 281)) | (1L << (ASCIIStringLiteral - 281)))) != 0)) {
 					{
-					State = 2262; _localctx._expression_list = expression_list();
+					State = 2264; _localctx._expression_list = expression_list();
 					}
 				}
 
-				State = 2265; Match(RPAREN);
-				State = 2272;
+				State = 2267; Match(RPAREN);
+				State = 2274;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (((((_la - 69)) & ~0x3f) == 0 && ((1L << (_la - 69)) & ((1L << (RANK - 69)) | (1L << (MODE - 69)) | (1L << (MEDIAN - 69)) | (1L << (COUNT - 69)) | (1L << (DAY - 69)) | (1L << (WEEK - 69)) | (1L << (QUARTER - 69)) | (1L << (INDEX - 69)) | (1L << (VALUES - 69)) | (1L << (MONTH - 69)))) != 0) || ((((_la - 134)) & ~0x3f) == 0 && ((1L << (_la - 134)) & ((1L << (YEAR - 134)) | (1L << (AS - 134)) | (1L << (FIRST - 134)) | (1L << (LAST - 134)) | (1L << (DATE - 134)))) != 0) || ((((_la - 257)) & ~0x3f) == 0 && ((1L << (_la - 257)) & ((1L << (TEXT - 257)) | (1L << (PROCEDURE - 257)) | (1L << (FUNCTION - 257)) | (1L << (VIEW - 257)) | (1L << (D - 257)) | (1L << (DD - 257)) | (1L << (WW - 257)) | (1L << (ISO_WEEK - 257)) | (1L << (W - 257)) | (1L << (M - 257)) | (1L << (MM - 257)) | (1L << (Q - 257)) | (1L << (Y - 257)) | (1L << (T - 257)) | (1L << (TS - 257)) | (1L << (YY - 257)) | (1L << (YYYY - 257)) | (1L << (HH - 257)) | (1L << (H - 257)) | (1L << (N - 257)) | (1L << (S - 257)) | (1L << (MINUTE - 257)) | (1L << (HOUR - 257)) | (1L << (SECOND - 257)) | (1L << (HASH_LABEL - 257)) | (1L << (TXT_LABEL - 257)) | (1L << (SB_LABEL - 257)) | (1L << (DQ_LABEL - 257)))) != 0)) {
 					{
-					State = 2267;
+					State = 2269;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 					if (_la==AS) {
 						{
-						State = 2266; Match(AS);
+						State = 2268; Match(AS);
 						}
 					}
 
-					State = 2269; _localctx.b = labelTr();
+					State = 2271; _localctx.b = labelTr();
 					 alias = _localctx.b.text2; 
 					}
 				}
@@ -13028,35 +13068,35 @@ public partial class irdbParserParser : Parser {
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 2276; _localctx._tableName = tableName();
-				State = 2283;
+				State = 2278; _localctx._tableName = tableName();
+				State = 2285;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (((((_la - 69)) & ~0x3f) == 0 && ((1L << (_la - 69)) & ((1L << (RANK - 69)) | (1L << (MODE - 69)) | (1L << (MEDIAN - 69)) | (1L << (COUNT - 69)) | (1L << (DAY - 69)) | (1L << (WEEK - 69)) | (1L << (QUARTER - 69)) | (1L << (INDEX - 69)) | (1L << (VALUES - 69)) | (1L << (MONTH - 69)))) != 0) || ((((_la - 134)) & ~0x3f) == 0 && ((1L << (_la - 134)) & ((1L << (YEAR - 134)) | (1L << (AS - 134)) | (1L << (FIRST - 134)) | (1L << (LAST - 134)) | (1L << (DATE - 134)))) != 0) || ((((_la - 257)) & ~0x3f) == 0 && ((1L << (_la - 257)) & ((1L << (TEXT - 257)) | (1L << (PROCEDURE - 257)) | (1L << (FUNCTION - 257)) | (1L << (VIEW - 257)) | (1L << (D - 257)) | (1L << (DD - 257)) | (1L << (WW - 257)) | (1L << (ISO_WEEK - 257)) | (1L << (W - 257)) | (1L << (M - 257)) | (1L << (MM - 257)) | (1L << (Q - 257)) | (1L << (Y - 257)) | (1L << (T - 257)) | (1L << (TS - 257)) | (1L << (YY - 257)) | (1L << (YYYY - 257)) | (1L << (HH - 257)) | (1L << (H - 257)) | (1L << (N - 257)) | (1L << (S - 257)) | (1L << (MINUTE - 257)) | (1L << (HOUR - 257)) | (1L << (SECOND - 257)) | (1L << (HASH_LABEL - 257)) | (1L << (TXT_LABEL - 257)) | (1L << (SB_LABEL - 257)) | (1L << (DQ_LABEL - 257)))) != 0)) {
 					{
-					State = 2278;
+					State = 2280;
 					_errHandler.Sync(this);
 					_la = _input.La(1);
 					if (_la==AS) {
 						{
-						State = 2277; Match(AS);
+						State = 2279; Match(AS);
 						}
 					}
 
-					State = 2280; _localctx.c = labelTr();
+					State = 2282; _localctx.c = labelTr();
 					 alias = _localctx.c.text2; 
 					}
 				}
 
-				State = 2289;
+				State = 2291;
 				_errHandler.Sync(this);
 				switch ( Interpreter.AdaptivePredict(_input,174,_ctx) ) {
 				case 1:
 					{
-					State = 2285; Match(WITH);
-					State = 2286; Match(LPAREN);
-					State = 2287; Match(NOLOCK);
-					State = 2288; Match(RPAREN);
+					State = 2287; Match(WITH);
+					State = 2288; Match(LPAREN);
+					State = 2289; Match(NOLOCK);
+					State = 2290; Match(RPAREN);
 					}
 					break;
 				}
@@ -13151,17 +13191,17 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2295; Match(PIVOT);
-			State = 2296; Match(LPAREN);
-			State = 2297; _localctx._aggopPivot = aggopPivot();
+			State = 2297; Match(PIVOT);
 			State = 2298; Match(LPAREN);
-			State = 2299; _localctx.target = label();
-			State = 2300; Match(RPAREN);
-			State = 2301; Match(FOR);
-			State = 2302; _localctx.forColumn = label();
-			State = 2303; Match(IN);
-			State = 2304; Match(LPAREN);
-			State = 2310;
+			State = 2299; _localctx._aggopPivot = aggopPivot();
+			State = 2300; Match(LPAREN);
+			State = 2301; _localctx.target = label();
+			State = 2302; Match(RPAREN);
+			State = 2303; Match(FOR);
+			State = 2304; _localctx.forColumn = label();
+			State = 2305; Match(IN);
+			State = 2306; Match(LPAREN);
+			State = 2312;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case RANK:
@@ -13206,27 +13246,27 @@ public partial class irdbParserParser : Parser {
 			case SB_LABEL:
 			case DQ_LABEL:
 				{
-				State = 2305; _localctx.c1 = label();
+				State = 2307; _localctx.c1 = label();
 				 pivot.addColumn(_localctx.c1.text2); 
 				}
 				break;
 			case INTEGER:
 				{
-				State = 2308; _localctx.i1 = Match(INTEGER);
+				State = 2310; _localctx.i1 = Match(INTEGER);
 				 pivot.addColumn((_localctx.i1!=null?_localctx.i1.Text:null)); 
 				}
 				break;
 			default:
 				throw new NoViableAltException(this);
 			}
-			State = 2322;
+			State = 2324;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==COMMA) {
 				{
 				{
-				State = 2312; Match(COMMA);
-				State = 2318;
+				State = 2314; Match(COMMA);
+				State = 2320;
 				_errHandler.Sync(this);
 				switch (_input.La(1)) {
 				case RANK:
@@ -13271,13 +13311,13 @@ public partial class irdbParserParser : Parser {
 				case SB_LABEL:
 				case DQ_LABEL:
 					{
-					State = 2313; _localctx.c2 = label();
+					State = 2315; _localctx.c2 = label();
 					 pivot.addColumn(_localctx.c2.text2); 
 					}
 					break;
 				case INTEGER:
 					{
-					State = 2316; _localctx.i2 = Match(INTEGER);
+					State = 2318; _localctx.i2 = Match(INTEGER);
 					 pivot.addColumn((_localctx.i2!=null?_localctx.i2.Text:null)); 
 					}
 					break;
@@ -13286,30 +13326,30 @@ public partial class irdbParserParser : Parser {
 				}
 				}
 				}
-				State = 2324;
+				State = 2326;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
-			State = 2325; Match(RPAREN);
-			State = 2327;
+			State = 2327; Match(RPAREN);
+			State = 2329;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==RPAREN) {
 				{
-				State = 2326; Match(RPAREN);
+				State = 2328; Match(RPAREN);
 				}
 			}
 
-			State = 2330;
+			State = 2332;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==AS) {
 				{
-				State = 2329; Match(AS);
+				State = 2331; Match(AS);
 				}
 			}
 
-			State = 2332; _localctx.alias = label();
+			State = 2334; _localctx.alias = label();
 
 					pivot.setSourceTable(_localctx.source);
 					pivot.setAggOp(_localctx._aggopPivot.op);
@@ -13363,41 +13403,41 @@ public partial class irdbParserParser : Parser {
 		AggopPivotContext _localctx = new AggopPivotContext(_ctx, State);
 		EnterRule(_localctx, 220, RULE_aggopPivot);
 		try {
-			State = 2345;
+			State = 2347;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case SUM:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2335; Match(SUM);
+				State = 2337; Match(SUM);
 				 _localctx.op =  AggOp.SUM; 
 				}
 				break;
 			case MIN:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2337; Match(MIN);
+				State = 2339; Match(MIN);
 				 _localctx.op =  AggOp.MIN; 
 				}
 				break;
 			case MAX:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 2339; Match(MAX);
+				State = 2341; Match(MAX);
 				 _localctx.op =  AggOp.MAX; 
 				}
 				break;
 			case AVG:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 2341; Match(AVG);
+				State = 2343; Match(AVG);
 				 _localctx.op =  AggOp.AVG; 
 				}
 				break;
 			case COUNT:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 2343; Match(COUNT);
+				State = 2345; Match(COUNT);
 				 _localctx.op =  AggOp.COUNT; 
 				}
 				break;
@@ -13452,15 +13492,15 @@ public partial class irdbParserParser : Parser {
 		TableNameContext _localctx = new TableNameContext(_ctx, State);
 		EnterRule(_localctx, 222, RULE_tableName);
 		try {
-			State = 2355;
+			State = 2357;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case INFORMATION_SCHEMA:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2347; Match(INFORMATION_SCHEMA);
-				State = 2348; Match(T__0);
-				State = 2349; _localctx._label = label();
+				State = 2349; Match(INFORMATION_SCHEMA);
+				State = 2350; Match(T__0);
+				State = 2351; _localctx._label = label();
 
 						_localctx.table =  new QueryTable();
 						_localctx.table.setInformationSchema(_localctx._label.text2);
@@ -13512,7 +13552,7 @@ public partial class irdbParserParser : Parser {
 			case DQ_LABEL:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2352; _localctx._tableLabel = tableLabel(ctx);
+				State = 2354; _localctx._tableLabel = tableLabel(ctx);
 
 						_localctx.table =  new QueryTable();
 						_localctx.table.setTableName(_localctx._tableLabel.text2);
@@ -13586,24 +13626,24 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2376;
+			State = 2378;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case INNER:
 				{
-				State = 2357; Match(INNER);
+				State = 2359; Match(INNER);
 				 join.setJoinType(JoinType.INNER); 
 				}
 				break;
 			case LEFT:
 				{
-				State = 2359; Match(LEFT);
-				State = 2361;
+				State = 2361; Match(LEFT);
+				State = 2363;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==OUTER) {
 					{
-					State = 2360; Match(OUTER);
+					State = 2362; Match(OUTER);
 					}
 				}
 
@@ -13612,13 +13652,13 @@ public partial class irdbParserParser : Parser {
 				break;
 			case RIGHT:
 				{
-				State = 2364; Match(RIGHT);
-				State = 2366;
+				State = 2366; Match(RIGHT);
+				State = 2368;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==OUTER) {
 					{
-					State = 2365; Match(OUTER);
+					State = 2367; Match(OUTER);
 					}
 				}
 
@@ -13627,13 +13667,13 @@ public partial class irdbParserParser : Parser {
 				break;
 			case FULL:
 				{
-				State = 2369; Match(FULL);
-				State = 2371;
+				State = 2371; Match(FULL);
+				State = 2373;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==OUTER) {
 					{
-					State = 2370; Match(OUTER);
+					State = 2372; Match(OUTER);
 					}
 				}
 
@@ -13642,7 +13682,7 @@ public partial class irdbParserParser : Parser {
 				break;
 			case CROSS:
 				{
-				State = 2374; Match(CROSS);
+				State = 2376; Match(CROSS);
 				 cross = true; 
 				}
 				break;
@@ -13651,15 +13691,15 @@ public partial class irdbParserParser : Parser {
 			default:
 				break;
 			}
-			State = 2378; Match(JOIN);
-			State = 2379; _localctx._tableclause2 = tableclause2(_localctx.query);
-			State = 2384;
+			State = 2380; Match(JOIN);
+			State = 2381; _localctx._tableclause2 = tableclause2(_localctx.query);
+			State = 2386;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			if (_la==ON) {
 				{
-				State = 2380; Match(ON);
-				State = 2381; tableSearchCondition(join);
+				State = 2382; Match(ON);
+				State = 2383; tableSearchCondition(join);
 				 on = true; 
 				}
 			}
@@ -13725,18 +13765,18 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2388; tableSearchCondition2(_localctx.join);
-			State = 2393;
+			State = 2390; tableSearchCondition2(_localctx.join);
+			State = 2395;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==AND) {
 				{
 				{
-				State = 2389; Match(AND);
-				State = 2390; tableSearchCondition2(_localctx.join);
+				State = 2391; Match(AND);
+				State = 2392; tableSearchCondition2(_localctx.join);
 				}
 				}
-				State = 2395;
+				State = 2397;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -13802,15 +13842,15 @@ public partial class irdbParserParser : Parser {
 		TableSearchCondition2Context _localctx = new TableSearchCondition2Context(_ctx, State, join);
 		EnterRule(_localctx, 228, RULE_tableSearchCondition2);
 		try {
-			State = 2406;
+			State = 2408;
 			_errHandler.Sync(this);
 			switch ( Interpreter.AdaptivePredict(_input,189,_ctx) ) {
 			case 1:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2396; _localctx._joinField = joinField();
-				State = 2397; _localctx._comparisonOperator = comparisonOperator();
-				State = 2398; _localctx._joinField2 = joinField2();
+				State = 2398; _localctx._joinField = joinField();
+				State = 2399; _localctx._comparisonOperator = comparisonOperator();
+				State = 2400; _localctx._joinField2 = joinField2();
 				 _localctx.join.addJoinField(_localctx._comparisonOperator.comp, _localctx._joinField.qf, _localctx._joinField2.qf); 
 				}
 				break;
@@ -13818,16 +13858,16 @@ public partial class irdbParserParser : Parser {
 			case 2:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2401; Match(LPAREN);
-				State = 2402; tableSearchCondition(_localctx.join);
-				State = 2403; Match(RPAREN);
+				State = 2403; Match(LPAREN);
+				State = 2404; tableSearchCondition(_localctx.join);
+				State = 2405; Match(RPAREN);
 				}
 				break;
 
 			case 3:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 2405; tableSearchCondition3(_localctx.join);
+				State = 2407; tableSearchCondition3(_localctx.join);
 				}
 				break;
 			}
@@ -13878,7 +13918,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2408; _localctx._searchCondition3 = searchCondition3();
+			State = 2410; _localctx._searchCondition3 = searchCondition3();
 
 					if (_localctx.join.remainderWhere == null)
 						_localctx.join.remainderWhere = _localctx._searchCondition3.where;
@@ -13931,7 +13971,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2411; _localctx._expression = expression();
+			State = 2413; _localctx._expression = expression();
 
 					_localctx.qf =  new QueryField();
 					_localctx.qf.setExpression(_localctx._expression.exp);
@@ -13982,7 +14022,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2414; _localctx._expression = expression();
+			State = 2416; _localctx._expression = expression();
 
 					_localctx.qf =  new QueryField();
 					_localctx.qf.setExpression(_localctx._expression.exp);
@@ -14042,7 +14082,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2423;
+			State = 2425;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case RANK:
@@ -14087,31 +14127,31 @@ public partial class irdbParserParser : Parser {
 			case SB_LABEL:
 			case DQ_LABEL:
 				{
-				State = 2417; _localctx.a = label();
+				State = 2419; _localctx.a = label();
 				 _localctx.column =  _localctx.a.text2; 
 				}
 				break;
 			case HASH_LABEL:
 				{
-				State = 2420; _localctx._labelHash = labelHash();
+				State = 2422; _localctx._labelHash = labelHash();
 				 _localctx.column =  _localctx._labelHash.text2; 
 				}
 				break;
 			default:
 				throw new NoViableAltException(this);
 			}
-			State = 2431;
+			State = 2433;
 			_errHandler.Sync(this);
 			_la = _input.La(1);
 			while (_la==T__0) {
 				{
 				{
-				State = 2425; Match(T__0);
-				State = 2426; _localctx.b = label();
+				State = 2427; Match(T__0);
+				State = 2428; _localctx.b = label();
 				 _localctx.column =  _localctx.b.text2; 
 				}
 				}
-				State = 2433;
+				State = 2435;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 			}
@@ -14171,7 +14211,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2442;
+			State = 2444;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case RANK:
@@ -14216,19 +14256,19 @@ public partial class irdbParserParser : Parser {
 			case SB_LABEL:
 			case DQ_LABEL:
 				{
-				State = 2434; _localctx._label = label();
+				State = 2436; _localctx._label = label();
 				 name = _localctx._label.text2; 
 				}
 				break;
 			case HASH_LABEL:
 				{
-				State = 2437; _localctx._labelHash = labelHash();
+				State = 2439; _localctx._labelHash = labelHash();
 				 name = _localctx._labelHash.text2; 
 				}
 				break;
 			case AT_LABEL:
 				{
-				State = 2440; _localctx._AT_LABEL = Match(AT_LABEL);
+				State = 2442; _localctx._AT_LABEL = Match(AT_LABEL);
 				 name = (_localctx._AT_LABEL!=null?_localctx._AT_LABEL.Text:null); 
 				}
 				break;
@@ -14284,7 +14324,7 @@ public partial class irdbParserParser : Parser {
 		LabelTrContext _localctx = new LabelTrContext(_ctx, State);
 		EnterRule(_localctx, 240, RULE_labelTr);
 		try {
-			State = 2452;
+			State = 2454;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case RANK:
@@ -14330,14 +14370,14 @@ public partial class irdbParserParser : Parser {
 			case DQ_LABEL:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2446; _localctx._label = label();
+				State = 2448; _localctx._label = label();
 				 _localctx.text2 =  transform(_localctx._label.text2); 
 				}
 				break;
 			case HASH_LABEL:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2449; _localctx._labelHash = labelHash();
+				State = 2451; _localctx._labelHash = labelHash();
 				 _localctx.text2 =  transform(_localctx._labelHash.text2); 
 				}
 				break;
@@ -14387,7 +14427,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2454; _localctx._HASH_LABEL = Match(HASH_LABEL);
+			State = 2456; _localctx._HASH_LABEL = Match(HASH_LABEL);
 			 _localctx.text2 =  (_localctx._HASH_LABEL!=null?_localctx._HASH_LABEL.Text:null); 
 			}
 		}
@@ -14474,7 +14514,7 @@ public partial class irdbParserParser : Parser {
 		try {
 			EnterOuterAlt(_localctx, 1);
 			{
-			State = 2457;
+			State = 2459;
 			_localctx.t = _input.Lt(1);
 			_la = _input.La(1);
 			if ( !(((((_la - 69)) & ~0x3f) == 0 && ((1L << (_la - 69)) & ((1L << (RANK - 69)) | (1L << (MODE - 69)) | (1L << (MEDIAN - 69)) | (1L << (COUNT - 69)) | (1L << (DAY - 69)) | (1L << (WEEK - 69)) | (1L << (QUARTER - 69)) | (1L << (INDEX - 69)) | (1L << (VALUES - 69)) | (1L << (MONTH - 69)))) != 0) || ((((_la - 134)) & ~0x3f) == 0 && ((1L << (_la - 134)) & ((1L << (YEAR - 134)) | (1L << (FIRST - 134)) | (1L << (LAST - 134)) | (1L << (DATE - 134)))) != 0) || ((((_la - 257)) & ~0x3f) == 0 && ((1L << (_la - 257)) & ((1L << (TEXT - 257)) | (1L << (PROCEDURE - 257)) | (1L << (FUNCTION - 257)) | (1L << (VIEW - 257)) | (1L << (D - 257)) | (1L << (DD - 257)) | (1L << (WW - 257)) | (1L << (ISO_WEEK - 257)) | (1L << (W - 257)) | (1L << (M - 257)) | (1L << (MM - 257)) | (1L << (Q - 257)) | (1L << (Y - 257)) | (1L << (T - 257)) | (1L << (TS - 257)) | (1L << (YY - 257)) | (1L << (YYYY - 257)) | (1L << (HH - 257)) | (1L << (H - 257)) | (1L << (N - 257)) | (1L << (S - 257)) | (1L << (MINUTE - 257)) | (1L << (HOUR - 257)) | (1L << (SECOND - 257)) | (1L << (TXT_LABEL - 257)) | (1L << (SB_LABEL - 257)) | (1L << (DQ_LABEL - 257)))) != 0)) ) {
@@ -14556,7 +14596,7 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 246, RULE_impDatatype);
 		int _la;
 		try {
-			State = 2489;
+			State = 2491;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case CHAR:
@@ -14565,7 +14605,7 @@ public partial class irdbParserParser : Parser {
 			case NVARCHAR:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2460;
+				State = 2462;
 				_la = _input.La(1);
 				if ( !(((((_la - 255)) & ~0x3f) == 0 && ((1L << (_la - 255)) & ((1L << (CHAR - 255)) | (1L << (NCHAR - 255)) | (1L << (VARCHAR - 255)) | (1L << (NVARCHAR - 255)))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -14577,12 +14617,12 @@ public partial class irdbParserParser : Parser {
 					_errHandler.ReportMatch(this);
 					Consume();
 				}
-				State = 2462;
+				State = 2464;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==LPAREN) {
 					{
-					State = 2461; textlen();
+					State = 2463; textlen();
 					}
 				}
 
@@ -14593,7 +14633,7 @@ public partial class irdbParserParser : Parser {
 			case NTEXT:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2465;
+				State = 2467;
 				_la = _input.La(1);
 				if ( !(_la==TEXT || _la==NTEXT) ) {
 				_errHandler.RecoverInline(this);
@@ -14612,7 +14652,7 @@ public partial class irdbParserParser : Parser {
 			case DATETIME:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 2467;
+				State = 2469;
 				_la = _input.La(1);
 				if ( !(_la==DATE || _la==DATETIME) ) {
 				_errHandler.RecoverInline(this);
@@ -14633,7 +14673,7 @@ public partial class irdbParserParser : Parser {
 			case TINYINT:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 2469;
+				State = 2471;
 				_la = _input.La(1);
 				if ( !(_la==INT || ((((_la - 264)) & ~0x3f) == 0 && ((1L << (_la - 264)) & ((1L << (INTEGER_KEYWORD - 264)) | (1L << (SMALLINT - 264)) | (1L << (TINYINT - 264)))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -14652,7 +14692,7 @@ public partial class irdbParserParser : Parser {
 			case LONG_KEYWORD:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 2471;
+				State = 2473;
 				_la = _input.La(1);
 				if ( !(_la==BIGINT || _la==LONG_KEYWORD) ) {
 				_errHandler.RecoverInline(this);
@@ -14672,7 +14712,7 @@ public partial class irdbParserParser : Parser {
 			case REAL_KEYWORD:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 2473;
+				State = 2475;
 				_la = _input.La(1);
 				if ( !(((((_la - 261)) & ~0x3f) == 0 && ((1L << (_la - 261)) & ((1L << (DOUBLE - 261)) | (1L << (FLOAT - 261)) | (1L << (REAL_KEYWORD - 261)))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -14690,20 +14730,20 @@ public partial class irdbParserParser : Parser {
 			case BIT:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 2475; Match(BIT);
+				State = 2477; Match(BIT);
 				 _localctx.type =  ImpDataTypes.BOOLEAN; 
 				}
 				break;
 			case DECIMAL:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 2477; Match(DECIMAL);
-				State = 2479;
+				State = 2479; Match(DECIMAL);
+				State = 2481;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==LPAREN) {
 					{
-					State = 2478; decimallen();
+					State = 2480; decimallen();
 					}
 				}
 
@@ -14713,20 +14753,20 @@ public partial class irdbParserParser : Parser {
 			case UNIQUEIDENTIFIER:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 2482; Match(UNIQUEIDENTIFIER);
+				State = 2484; Match(UNIQUEIDENTIFIER);
 				 _localctx.type =  ImpDataTypes.GUID; 
 				}
 				break;
 			case VECTOR:
 				EnterOuterAlt(_localctx, 10);
 				{
-				State = 2484; Match(VECTOR);
-				State = 2486;
+				State = 2486; Match(VECTOR);
+				State = 2488;
 				_errHandler.Sync(this);
 				_la = _input.La(1);
 				if (_la==LPAREN) {
 					{
-					State = 2485; textlen();
+					State = 2487; textlen();
 					}
 				}
 
@@ -14799,7 +14839,7 @@ public partial class irdbParserParser : Parser {
 		EnterRule(_localctx, 248, RULE_timeRange);
 		int _la;
 		try {
-			State = 2509;
+			State = 2511;
 			_errHandler.Sync(this);
 			switch (_input.La(1)) {
 			case DAY:
@@ -14807,7 +14847,7 @@ public partial class irdbParserParser : Parser {
 			case DD:
 				EnterOuterAlt(_localctx, 1);
 				{
-				State = 2491;
+				State = 2493;
 				_la = _input.La(1);
 				if ( !(_la==DAY || _la==D || _la==DD) ) {
 				_errHandler.RecoverInline(this);
@@ -14827,7 +14867,7 @@ public partial class irdbParserParser : Parser {
 			case W:
 				EnterOuterAlt(_localctx, 2);
 				{
-				State = 2493;
+				State = 2495;
 				_la = _input.La(1);
 				if ( !(_la==WEEK || _la==WW || _la==W) ) {
 				_errHandler.RecoverInline(this);
@@ -14845,7 +14885,7 @@ public partial class irdbParserParser : Parser {
 			case ISO_WEEK:
 				EnterOuterAlt(_localctx, 3);
 				{
-				State = 2495; Match(ISO_WEEK);
+				State = 2497; Match(ISO_WEEK);
 				 _localctx.range =  "iso_week"; 
 				}
 				break;
@@ -14854,7 +14894,7 @@ public partial class irdbParserParser : Parser {
 			case MM:
 				EnterOuterAlt(_localctx, 4);
 				{
-				State = 2497;
+				State = 2499;
 				_la = _input.La(1);
 				if ( !(_la==MONTH || _la==M || _la==MM) ) {
 				_errHandler.RecoverInline(this);
@@ -14873,7 +14913,7 @@ public partial class irdbParserParser : Parser {
 			case Q:
 				EnterOuterAlt(_localctx, 5);
 				{
-				State = 2499;
+				State = 2501;
 				_la = _input.La(1);
 				if ( !(_la==QUARTER || _la==Q) ) {
 				_errHandler.RecoverInline(this);
@@ -14894,7 +14934,7 @@ public partial class irdbParserParser : Parser {
 			case YYYY:
 				EnterOuterAlt(_localctx, 6);
 				{
-				State = 2501;
+				State = 2503;
 				_la = _input.La(1);
 				if ( !(_la==YEAR || ((((_la - 303)) & ~0x3f) == 0 && ((1L << (_la - 303)) & ((1L << (Y - 303)) | (1L << (YY - 303)) | (1L << (YYYY - 303)))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -14914,7 +14954,7 @@ public partial class irdbParserParser : Parser {
 			case HOUR:
 				EnterOuterAlt(_localctx, 7);
 				{
-				State = 2503;
+				State = 2505;
 				_la = _input.La(1);
 				if ( !(((((_la - 308)) & ~0x3f) == 0 && ((1L << (_la - 308)) & ((1L << (HH - 308)) | (1L << (H - 308)) | (1L << (HOUR - 308)))) != 0)) ) {
 				_errHandler.RecoverInline(this);
@@ -14933,7 +14973,7 @@ public partial class irdbParserParser : Parser {
 			case MINUTE:
 				EnterOuterAlt(_localctx, 8);
 				{
-				State = 2505;
+				State = 2507;
 				_la = _input.La(1);
 				if ( !(_la==N || _la==MINUTE) ) {
 				_errHandler.RecoverInline(this);
@@ -14952,7 +14992,7 @@ public partial class irdbParserParser : Parser {
 			case SECOND:
 				EnterOuterAlt(_localctx, 9);
 				{
-				State = 2507;
+				State = 2509;
 				_la = _input.La(1);
 				if ( !(_la==S || _la==SECOND) ) {
 				_errHandler.RecoverInline(this);
@@ -14983,7 +15023,7 @@ public partial class irdbParserParser : Parser {
 	}
 
 	public static readonly string _serializedATN =
-		"\x3\xAF6F\x8320\x479D\xB75C\x4880\x1605\x191C\xAB37\x3\x157\x9D2\x4\x2"+
+		"\x3\xAF6F\x8320\x479D\xB75C\x4880\x1605\x191C\xAB37\x3\x157\x9D4\x4\x2"+
 		"\t\x2\x4\x3\t\x3\x4\x4\t\x4\x4\x5\t\x5\x4\x6\t\x6\x4\a\t\a\x4\b\t\b\x4"+
 		"\t\t\t\x4\n\t\n\x4\v\t\v\x4\f\t\f\x4\r\t\r\x4\xE\t\xE\x4\xF\t\xF\x4\x10"+
 		"\t\x10\x4\x11\t\x11\x4\x12\t\x12\x4\x13\t\x13\x4\x14\t\x14\x4\x15\t\x15"+
@@ -15062,116 +15102,116 @@ public partial class irdbParserParser : Parser {
 		"*\x3*\x3*\x3*\x3*\x3*\x3*\x3*\a*\x396\n*\f*\xE*\x399\v*\x3*\x3*\x3*\x5"+
 		"*\x39E\n*\x3*\x5*\x3A1\n*\x3*\x3*\x3*\x3*\x3*\x5*\x3A8\n*\x3*\x3*\x3*"+
 		"\x5*\x3AD\n*\x5*\x3AF\n*\x3*\x3*\x3*\x5*\x3B4\n*\x3*\x5*\x3B7\n*\x3*\x3"+
-		"*\x3*\x5*\x3BC\n*\x3*\x5*\x3BF\n*\x3*\x5*\x3C2\n*\x3+\x3+\x3+\x3+\x3,"+
-		"\x3,\x3,\x3,\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\a-\x3D9"+
-		"\n-\f-\xE-\x3DC\v-\x3-\x3-\x3-\x5-\x3E1\n-\x5-\x3E3\n-\x3.\x3.\x3.\x3"+
-		"/\x3/\x3/\x5/\x3EB\n/\x3/\x3/\x3/\a/\x3F0\n/\f/\xE/\x3F3\v/\x3\x30\x3"+
-		"\x30\x5\x30\x3F7\n\x30\x3\x30\x3\x30\x3\x30\x5\x30\x3FC\n\x30\x3\x30\x3"+
-		"\x30\x3\x30\x3\x30\x5\x30\x402\n\x30\x3\x31\x3\x31\x3\x31\x3\x31\x5\x31"+
-		"\x408\n\x31\x3\x31\x3\x31\x3\x32\x3\x32\x3\x32\x3\x32\x3\x32\x3\x32\x3"+
-		"\x32\x3\x32\x5\x32\x414\n\x32\x3\x33\x3\x33\x3\x33\x3\x33\x3\x33\a\x33"+
-		"\x41B\n\x33\f\x33\xE\x33\x41E\v\x33\x3\x34\x3\x34\x3\x34\x3\x34\x3\x34"+
-		"\x5\x34\x425\n\x34\x3\x34\x3\x34\x3\x34\x5\x34\x42A\n\x34\x3\x34\x3\x34"+
-		"\x3\x35\x3\x35\x3\x35\a\x35\x431\n\x35\f\x35\xE\x35\x434\v\x35\x3\x36"+
-		"\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x5\x36\x43F\n"+
-		"\x36\x3\x36\x3\x36\x5\x36\x443\n\x36\x3\x36\x5\x36\x446\n\x36\x3\x36\x3"+
-		"\x36\x5\x36\x44A\n\x36\x3\x37\x3\x37\x3\x37\a\x37\x44F\n\x37\f\x37\xE"+
-		"\x37\x452\v\x37\x3\x38\x3\x38\x3\x38\x3\x38\x3\x38\x3\x39\x3\x39\x3\x39"+
-		"\x3:\x3:\x3:\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3"+
-		";\x3;\x3;\x3;\x3;\x3;\x5;\x473\n;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;"+
-		"\x3;\x3;\x3;\x5;\x481\n;\x3;\x3;\x3;\x3;\x5;\x487\n;\x3;\x3;\x3;\x3;\x3"+
-		";\x3;\x3;\x3;\x3;\x5;\x492\n;\x3;\x3;\x3;\x3;\x3;\x3;\x5;\x49A\n;\x3;"+
-		"\x3;\x3;\x5;\x49F\n;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3"+
-		";\a;\x4AE\n;\f;\xE;\x4B1\v;\x3;\x3;\x3;\x3;\x5;\x4B7\n;\x3;\x5;\x4BA\n"+
-		";\x3;\x3;\x3;\x5;\x4BF\n;\x3;\x3;\x3;\x3;\x3;\x5;\x4C6\n;\x3;\x3;\x3;"+
-		"\x3;\x5;\x4CC\n;\x3;\x3;\x3;\x3;\x5;\x4D2\n;\x3;\x3;\x5;\x4D6\n;\x3<\x3"+
-		"<\x3<\x3=\x3=\x3=\x3=\x3=\x3=\x5=\x4E1\n=\x3>\x3>\x3>\x3>\x3>\x3>\x3>"+
-		"\x6>\x4EA\n>\r>\xE>\x4EB\x3>\x3>\x3>\x3>\x5>\x4F2\n>\x3>\x3>\x3>\x3?\x3"+
-		"?\x3?\x3?\x3?\x3?\x3?\x3?\x6?\x4FF\n?\r?\xE?\x500\x3?\x3?\x3?\x3?\x5?"+
-		"\x507\n?\x3?\x3?\x3?\x3@\x3@\x3@\x3@\x3@\x3@\x3\x41\x3\x41\x3\x41\x3\x41"+
-		"\x3\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x42\x3\x42\x3\x42\x3\x42"+
-		"\x3\x42\x3\x42\x3\x42\x3\x42\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43\x3\x43"+
-		"\a\x43\x52A\n\x43\f\x43\xE\x43\x52D\v\x43\x3\x44\x3\x44\x3\x44\x3\x44"+
-		"\x3\x44\x3\x44\x3\x44\x3\x44\x3\x44\x3\x44\a\x44\x539\n\x44\f\x44\xE\x44"+
-		"\x53C\v\x44\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3"+
-		"\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\a\x45\x54C\n\x45\f\x45\xE\x45"+
-		"\x54F\v\x45\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\x3"+
-		"\x46\x3\x46\x3\x46\x5\x46\x55C\n\x46\x3G\x3G\x3G\x3G\x3G\x3G\x3G\x3G\x3"+
-		"G\x3G\x3G\x3G\x3G\x3G\x3G\x5G\x56D\nG\x3H\x3H\x3H\x3I\x3I\x3I\x3I\x3I"+
+		"*\x3*\x5*\x3BC\n*\x3*\x5*\x3BF\n*\x3*\x5*\x3C2\n*\x3*\x3*\x3+\x3+\x3+"+
+		"\x3+\x3,\x3,\x3,\x3,\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3-\x3"+
+		"-\a-\x3DB\n-\f-\xE-\x3DE\v-\x3-\x3-\x3-\x5-\x3E3\n-\x5-\x3E5\n-\x3.\x3"+
+		".\x3.\x3/\x3/\x3/\x5/\x3ED\n/\x3/\x3/\x3/\a/\x3F2\n/\f/\xE/\x3F5\v/\x3"+
+		"\x30\x3\x30\x5\x30\x3F9\n\x30\x3\x30\x3\x30\x3\x30\x5\x30\x3FE\n\x30\x3"+
+		"\x30\x3\x30\x3\x30\x3\x30\x5\x30\x404\n\x30\x3\x31\x3\x31\x3\x31\x3\x31"+
+		"\x5\x31\x40A\n\x31\x3\x31\x3\x31\x3\x32\x3\x32\x3\x32\x3\x32\x3\x32\x3"+
+		"\x32\x3\x32\x3\x32\x5\x32\x416\n\x32\x3\x33\x3\x33\x3\x33\x3\x33\x3\x33"+
+		"\a\x33\x41D\n\x33\f\x33\xE\x33\x420\v\x33\x3\x34\x3\x34\x3\x34\x3\x34"+
+		"\x3\x34\x5\x34\x427\n\x34\x3\x34\x3\x34\x3\x34\x5\x34\x42C\n\x34\x3\x34"+
+		"\x3\x34\x3\x35\x3\x35\x3\x35\a\x35\x433\n\x35\f\x35\xE\x35\x436\v\x35"+
+		"\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x3\x36\x5\x36"+
+		"\x441\n\x36\x3\x36\x3\x36\x5\x36\x445\n\x36\x3\x36\x5\x36\x448\n\x36\x3"+
+		"\x36\x3\x36\x5\x36\x44C\n\x36\x3\x37\x3\x37\x3\x37\a\x37\x451\n\x37\f"+
+		"\x37\xE\x37\x454\v\x37\x3\x38\x3\x38\x3\x38\x3\x38\x3\x38\x3\x39\x3\x39"+
+		"\x3\x39\x3:\x3:\x3:\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3"+
+		";\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x5;\x475\n;\x3;\x3;\x3;\x3;\x3;\x3;\x3;"+
+		"\x3;\x3;\x3;\x3;\x3;\x5;\x483\n;\x3;\x3;\x3;\x3;\x5;\x489\n;\x3;\x3;\x3"+
+		";\x3;\x3;\x3;\x3;\x3;\x3;\x5;\x494\n;\x3;\x3;\x3;\x3;\x3;\x3;\x5;\x49C"+
+		"\n;\x3;\x3;\x3;\x5;\x4A1\n;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3;\x3"+
+		";\x3;\x3;\a;\x4B0\n;\f;\xE;\x4B3\v;\x3;\x3;\x3;\x3;\x5;\x4B9\n;\x3;\x5"+
+		";\x4BC\n;\x3;\x3;\x3;\x5;\x4C1\n;\x3;\x3;\x3;\x3;\x3;\x5;\x4C8\n;\x3;"+
+		"\x3;\x3;\x3;\x5;\x4CE\n;\x3;\x3;\x3;\x3;\x5;\x4D4\n;\x3;\x3;\x5;\x4D8"+
+		"\n;\x3<\x3<\x3<\x3=\x3=\x3=\x3=\x3=\x3=\x5=\x4E3\n=\x3>\x3>\x3>\x3>\x3"+
+		">\x3>\x3>\x6>\x4EC\n>\r>\xE>\x4ED\x3>\x3>\x3>\x3>\x5>\x4F4\n>\x3>\x3>"+
+		"\x3>\x3?\x3?\x3?\x3?\x3?\x3?\x3?\x3?\x6?\x501\n?\r?\xE?\x502\x3?\x3?\x3"+
+		"?\x3?\x5?\x509\n?\x3?\x3?\x3?\x3@\x3@\x3@\x3@\x3@\x3@\x3\x41\x3\x41\x3"+
+		"\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x41\x3\x42\x3\x42\x3"+
+		"\x42\x3\x42\x3\x42\x3\x42\x3\x42\x3\x42\x3\x43\x3\x43\x3\x43\x3\x43\x3"+
+		"\x43\x3\x43\a\x43\x52C\n\x43\f\x43\xE\x43\x52F\v\x43\x3\x44\x3\x44\x3"+
+		"\x44\x3\x44\x3\x44\x3\x44\x3\x44\x3\x44\x3\x44\x3\x44\a\x44\x53B\n\x44"+
+		"\f\x44\xE\x44\x53E\v\x44\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3"+
+		"\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\x3\x45\a\x45\x54E\n\x45"+
+		"\f\x45\xE\x45\x551\v\x45\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\x3\x46\x3"+
+		"\x46\x3\x46\x3\x46\x3\x46\x3\x46\x5\x46\x55E\n\x46\x3G\x3G\x3G\x3G\x3"+
+		"G\x3G\x3G\x3G\x3G\x3G\x3G\x3G\x3G\x3G\x3G\x5G\x56F\nG\x3H\x3H\x3H\x3I"+
 		"\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3"+
 		"I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I"+
 		"\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3"+
 		"I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x3I"+
-		"\x3I\x3I\x3I\x5I\x5C0\nI\x3I\x3I\x3I\x3I\x3I\x3I\x5I\x5C8\nI\x3J\x3J\x3"+
-		"J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J"+
-		"\x5J\x5DE\nJ\x3K\x3K\x3K\x3K\x3K\x3K\x5K\x5E6\nK\x3L\x3L\x3L\x3L\x3L\x3"+
-		"L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L"+
+		"\x3I\x3I\x3I\x3I\x3I\x3I\x3I\x5I\x5C2\nI\x3I\x3I\x3I\x3I\x3I\x3I\x5I\x5CA"+
+		"\nI\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3J\x3"+
+		"J\x3J\x3J\x3J\x5J\x5E0\nJ\x3K\x3K\x3K\x3K\x3K\x3K\x5K\x5E8\nK\x3L\x3L"+
 		"\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3"+
 		"L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L"+
 		"\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3"+
 		"L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L"+
 		"\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3"+
-		"L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x5L\x664\nL\x3M"+
-		"\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3"+
-		"M\x3M\x3M\x3M\x5M\x67C\nM\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x5N\x685\nN\x3N"+
-		"\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3"+
-		"N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x5N\x6A2\nN\x3N\x3N\x3N\x5N\x6A7\nN"+
-		"\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3P\x3Q\x3"+
-		"Q\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x5Q\x6C1\nQ\x3R\x3R\x3R\x3R\x3R\x5R\x6C8\nR"+
-		"\x3R\x3R\x3R\x3S\x3S\x3S\x3S\x3S\x3S\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3"+
+		"L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L"+
+		"\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x3L\x5"+
+		"L\x666\nL\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x3M"+
+		"\x3M\x3M\x3M\x3M\x3M\x3M\x3M\x5M\x67E\nM\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x5"+
+		"N\x687\nN\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N"+
+		"\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x3N\x5N\x6A4\nN\x3N\x3N\x3"+
+		"N\x5N\x6A9\nN\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3O\x3P\x3P\x3P\x3P\x3P\x3P"+
+		"\x3P\x3P\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x3Q\x5Q\x6C3\nQ\x3R\x3R\x3R\x3R\x3"+
+		"R\x5R\x6CA\nR\x3R\x3R\x3R\x3S\x3S\x3S\x3S\x3S\x3S\x3T\x3T\x3T\x3T\x3T"+
+		"\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3"+
+		"T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T"+
+		"\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x5T\x70B\nT\x3"+
 		"T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T"+
 		"\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3"+
-		"T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x5T\x709\nT\x3T\x3T\x3T\x3T"+
-		"\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3"+
-		"T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x3T\x5T\x730"+
-		"\nT\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3"+
-		"U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U"+
-		"\x5U\x754\nU\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3"+
-		"U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x5U\x773\nU"+
-		"\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x5V\x783\nV\x3"+
-		"V\x3V\x3V\x3V\x3V\x5V\x78A\nV\x3W\x3W\x3W\x3W\x3W\x3W\x5W\x792\nW\x3W"+
-		"\x3W\x3W\x3W\aW\x798\nW\fW\xEW\x79B\vW\x3W\x3W\x3W\x3W\x3W\x3W\x3W\x3"+
-		"W\x6W\x7A5\nW\rW\xEW\x7A6\x3W\x3W\x5W\x7AB\nW\x3X\x3X\x3X\x3X\x3X\x3X"+
+		"T\x3T\x5T\x732\nT\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U"+
+		"\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3"+
+		"U\x3U\x3U\x3U\x5U\x756\nU\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U"+
+		"\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3U\x3"+
+		"U\x5U\x775\nU\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V\x3V"+
+		"\x5V\x785\nV\x3V\x3V\x3V\x3V\x3V\x5V\x78C\nV\x3W\x3W\x3W\x3W\x3W\x3W\x5"+
+		"W\x794\nW\x3W\x3W\x3W\x3W\aW\x79A\nW\fW\xEW\x79D\vW\x3W\x3W\x3W\x3W\x3"+
+		"W\x3W\x3W\x3W\x6W\x7A7\nW\rW\xEW\x7A8\x3W\x3W\x5W\x7AD\nW\x3X\x3X\x3X"+
 		"\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3X\x3"+
-		"X\x3X\x3X\x3X\x5X\x7C8\nX\x3Y\x3Y\x3Y\x3Z\x3Z\x3Z\x3Z\x3Z\x3Z\aZ\x7D3"+
-		"\nZ\fZ\xEZ\x7D6\vZ\x3[\x3[\x3[\x3[\x3[\x3[\a[\x7DE\n[\f[\xE[\x7E1\v[\x3"+
-		"\\\x3\\\x3\\\x3\\\x3\\\x3\\\a\\\x7E9\n\\\f\\\xE\\\x7EC\v\\\x3]\x3]\x3"+
-		"]\x3]\x3]\x3]\a]\x7F4\n]\f]\xE]\x7F7\v]\x3^\x3^\x3^\x3^\x3^\x3^\x3^\x5"+
-		"^\x800\n^\x3_\x3_\x3_\x3_\x3_\x3_\x3_\x3_\x5_\x80A\n_\x3`\x3`\x3`\x5`"+
-		"\x80F\n`\x3`\x3`\x3`\x3`\x3`\x3`\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3"+
-		"\x61\x3\x61\x3\x61\x3\x61\x5\x61\x820\n\x61\x3\x61\x3\x61\x3\x61\x3\x61"+
-		"\x3\x61\x3\x61\x5\x61\x828\n\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3"+
-		"\x61\x3\x61\x5\x61\x831\n\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61"+
-		"\x3\x61\x3\x61\x3\x61\x5\x61\x83C\n\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3"+
-		"\x61\x3\x61\x3\x61\x3\x61\x3\x61\x5\x61\x847\n\x61\x3\x61\x3\x61\x3\x61"+
-		"\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61"+
-		"\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x5\x61\x85B\n\x61\x3\x62\x3\x62\x3"+
-		"\x62\x5\x62\x860\n\x62\x3\x62\x5\x62\x863\n\x62\x3\x62\x5\x62\x866\n\x62"+
-		"\x3\x62\x5\x62\x869\n\x62\x3\x62\x3\x62\x3\x63\x3\x63\x3\x63\x3\x63\x3"+
-		"\x63\x3\x64\x3\x64\x3\x64\x3\x64\x3\x64\a\x64\x877\n\x64\f\x64\xE\x64"+
-		"\x87A\v\x64\x3\x65\x3\x65\x3\x65\x3\x66\x3\x66\x3\x66\x3\x66\x3\x66\x3"+
-		"\x66\x3\x66\x3\x66\x3\x66\x3\x66\x3\x66\x3\x66\x3\x66\a\x66\x88C\n\x66"+
-		"\f\x66\xE\x66\x88F\v\x66\x5\x66\x891\n\x66\x3g\x3g\x3g\x3h\x3h\x3h\x3"+
-		"h\x3h\ah\x89B\nh\fh\xEh\x89E\vh\x3i\x3i\x3i\x3i\x5i\x8A4\ni\x3i\x3i\x3"+
-		"j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x5j\x8B4\nj\x3k\x3k\x3k"+
-		"\x3k\x3k\x3k\x3k\ak\x8BD\nk\fk\xEk\x8C0\vk\x3l\x3l\x3l\x3l\x3l\x3m\x3"+
-		"m\x3m\x3m\x3m\x5m\x8CC\nm\x3n\x3n\x3n\x3n\x5n\x8D2\nn\x3n\x3n\x3n\x3n"+
-		"\x3n\x3n\x5n\x8DA\nn\x3n\x3n\x5n\x8DE\nn\x3n\x3n\x3n\x5n\x8E3\nn\x3n\x3"+
-		"n\x3n\x3n\x5n\x8E9\nn\x3n\x3n\x3n\x5n\x8EE\nn\x3n\x3n\x3n\x3n\x5n\x8F4"+
-		"\nn\x3n\x3n\x5n\x8F8\nn\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3"+
-		"o\x3o\x3o\x3o\x5o\x909\no\x3o\x3o\x3o\x3o\x3o\x3o\x5o\x911\no\ao\x913"+
-		"\no\fo\xEo\x916\vo\x3o\x3o\x5o\x91A\no\x3o\x5o\x91D\no\x3o\x3o\x3o\x3"+
-		"p\x3p\x3p\x3p\x3p\x3p\x3p\x3p\x3p\x3p\x5p\x92C\np\x3q\x3q\x3q\x3q\x3q"+
-		"\x3q\x3q\x3q\x5q\x936\nq\x3r\x3r\x3r\x3r\x5r\x93C\nr\x3r\x3r\x3r\x5r\x941"+
-		"\nr\x3r\x3r\x3r\x5r\x946\nr\x3r\x3r\x3r\x5r\x94B\nr\x3r\x3r\x3r\x3r\x3"+
-		"r\x3r\x5r\x953\nr\x3r\x3r\x3s\x3s\x3s\as\x95A\ns\fs\xEs\x95D\vs\x3t\x3"+
-		"t\x3t\x3t\x3t\x3t\x3t\x3t\x3t\x3t\x5t\x969\nt\x3u\x3u\x3u\x3v\x3v\x3v"+
-		"\x3w\x3w\x3w\x3x\x3x\x3x\x3x\x3x\x3x\x5x\x97A\nx\x3x\x3x\x3x\x3x\ax\x980"+
-		"\nx\fx\xEx\x983\vx\x3y\x3y\x3y\x3y\x3y\x3y\x3y\x3y\x5y\x98D\ny\x3y\x3"+
-		"y\x3z\x3z\x3z\x3z\x3z\x3z\x5z\x997\nz\x3{\x3{\x3{\x3|\x3|\x3|\x3}\x3}"+
-		"\x5}\x9A1\n}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3"+
-		"}\x5}\x9B2\n}\x3}\x3}\x3}\x3}\x3}\x5}\x9B9\n}\x3}\x5}\x9BC\n}\x3~\x3~"+
-		"\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x5~\x9D0"+
+		"X\x3X\x3X\x3X\x3X\x3X\x3X\x5X\x7CA\nX\x3Y\x3Y\x3Y\x3Z\x3Z\x3Z\x3Z\x3Z"+
+		"\x3Z\aZ\x7D5\nZ\fZ\xEZ\x7D8\vZ\x3[\x3[\x3[\x3[\x3[\x3[\a[\x7E0\n[\f[\xE"+
+		"[\x7E3\v[\x3\\\x3\\\x3\\\x3\\\x3\\\x3\\\a\\\x7EB\n\\\f\\\xE\\\x7EE\v\\"+
+		"\x3]\x3]\x3]\x3]\x3]\x3]\a]\x7F6\n]\f]\xE]\x7F9\v]\x3^\x3^\x3^\x3^\x3"+
+		"^\x3^\x3^\x5^\x802\n^\x3_\x3_\x3_\x3_\x3_\x3_\x3_\x3_\x5_\x80C\n_\x3`"+
+		"\x3`\x3`\x5`\x811\n`\x3`\x3`\x3`\x3`\x3`\x3`\x3\x61\x3\x61\x3\x61\x3\x61"+
+		"\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x5\x61\x822\n\x61\x3\x61\x3\x61\x3"+
+		"\x61\x3\x61\x3\x61\x3\x61\x5\x61\x82A\n\x61\x3\x61\x3\x61\x3\x61\x3\x61"+
+		"\x3\x61\x3\x61\x3\x61\x5\x61\x833\n\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3"+
+		"\x61\x3\x61\x3\x61\x3\x61\x3\x61\x5\x61\x83E\n\x61\x3\x61\x3\x61\x3\x61"+
+		"\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x5\x61\x849\n\x61\x3\x61\x3"+
+		"\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3"+
+		"\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x3\x61\x5\x61\x85D\n\x61\x3\x62"+
+		"\x3\x62\x3\x62\x5\x62\x862\n\x62\x3\x62\x5\x62\x865\n\x62\x3\x62\x5\x62"+
+		"\x868\n\x62\x3\x62\x5\x62\x86B\n\x62\x3\x62\x3\x62\x3\x63\x3\x63\x3\x63"+
+		"\x3\x63\x3\x63\x3\x64\x3\x64\x3\x64\x3\x64\x3\x64\a\x64\x879\n\x64\f\x64"+
+		"\xE\x64\x87C\v\x64\x3\x65\x3\x65\x3\x65\x3\x66\x3\x66\x3\x66\x3\x66\x3"+
+		"\x66\x3\x66\x3\x66\x3\x66\x3\x66\x3\x66\x3\x66\x3\x66\x3\x66\a\x66\x88E"+
+		"\n\x66\f\x66\xE\x66\x891\v\x66\x5\x66\x893\n\x66\x3g\x3g\x3g\x3h\x3h\x3"+
+		"h\x3h\x3h\ah\x89D\nh\fh\xEh\x8A0\vh\x3i\x3i\x3i\x3i\x5i\x8A6\ni\x3i\x3"+
+		"i\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x3j\x5j\x8B6\nj\x3k\x3k"+
+		"\x3k\x3k\x3k\x3k\x3k\ak\x8BF\nk\fk\xEk\x8C2\vk\x3l\x3l\x3l\x3l\x3l\x3"+
+		"m\x3m\x3m\x3m\x3m\x5m\x8CE\nm\x3n\x3n\x3n\x3n\x5n\x8D4\nn\x3n\x3n\x3n"+
+		"\x3n\x3n\x3n\x5n\x8DC\nn\x3n\x3n\x5n\x8E0\nn\x3n\x3n\x3n\x5n\x8E5\nn\x3"+
+		"n\x3n\x3n\x3n\x5n\x8EB\nn\x3n\x3n\x3n\x5n\x8F0\nn\x3n\x3n\x3n\x3n\x5n"+
+		"\x8F6\nn\x3n\x3n\x5n\x8FA\nn\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3o\x3"+
+		"o\x3o\x3o\x3o\x3o\x5o\x90B\no\x3o\x3o\x3o\x3o\x3o\x3o\x5o\x913\no\ao\x915"+
+		"\no\fo\xEo\x918\vo\x3o\x3o\x5o\x91C\no\x3o\x5o\x91F\no\x3o\x3o\x3o\x3"+
+		"p\x3p\x3p\x3p\x3p\x3p\x3p\x3p\x3p\x3p\x5p\x92E\np\x3q\x3q\x3q\x3q\x3q"+
+		"\x3q\x3q\x3q\x5q\x938\nq\x3r\x3r\x3r\x3r\x5r\x93E\nr\x3r\x3r\x3r\x5r\x943"+
+		"\nr\x3r\x3r\x3r\x5r\x948\nr\x3r\x3r\x3r\x5r\x94D\nr\x3r\x3r\x3r\x3r\x3"+
+		"r\x3r\x5r\x955\nr\x3r\x3r\x3s\x3s\x3s\as\x95C\ns\fs\xEs\x95F\vs\x3t\x3"+
+		"t\x3t\x3t\x3t\x3t\x3t\x3t\x3t\x3t\x5t\x96B\nt\x3u\x3u\x3u\x3v\x3v\x3v"+
+		"\x3w\x3w\x3w\x3x\x3x\x3x\x3x\x3x\x3x\x5x\x97C\nx\x3x\x3x\x3x\x3x\ax\x982"+
+		"\nx\fx\xEx\x985\vx\x3y\x3y\x3y\x3y\x3y\x3y\x3y\x3y\x5y\x98F\ny\x3y\x3"+
+		"y\x3z\x3z\x3z\x3z\x3z\x3z\x5z\x999\nz\x3{\x3{\x3{\x3|\x3|\x3|\x3}\x3}"+
+		"\x5}\x9A3\n}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3}\x3"+
+		"}\x5}\x9B4\n}\x3}\x3}\x3}\x3}\x3}\x5}\x9BB\n}\x3}\x5}\x9BE\n}\x3~\x3~"+
+		"\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x3~\x5~\x9D2"+
 		"\n~\x3~\x2\x2\x2\x7F\x2\x2\x4\x2\x6\x2\b\x2\n\x2\f\x2\xE\x2\x10\x2\x12"+
 		"\x2\x14\x2\x16\x2\x18\x2\x1A\x2\x1C\x2\x1E\x2 \x2\"\x2$\x2&\x2(\x2*\x2"+
 		",\x2.\x2\x30\x2\x32\x2\x34\x2\x36\x2\x38\x2:\x2<\x2>\x2@\x2\x42\x2\x44"+
@@ -15193,7 +15233,7 @@ public partial class irdbParserParser : Parser {
 		"\x2\x34\x34\x10A\x10A\x10D\x10E\x5\x2\x107\x107\x109\x109\x10B\x10B\x4"+
 		"\x2gg\x129\x12A\x5\x2kk\x12B\x12B\x12D\x12D\x4\x2\x83\x83\x12E\x12F\x4"+
 		"\x2ll\x130\x130\x5\x2\x88\x88\x131\x131\x134\x135\x4\x2\x136\x137\x13B"+
-		"\x13B\x4\x2\x138\x138\x13A\x13A\x4\x2\x139\x139\x13C\x13C\xB1B\x2\xFF"+
+		"\x13B\x4\x2\x138\x138\x13A\x13A\x4\x2\x139\x139\x13C\x13C\xB1D\x2\xFF"+
 		"\x3\x2\x2\x2\x4\x126\x3\x2\x2\x2\x6\x131\x3\x2\x2\x2\b\x13C\x3\x2\x2\x2"+
 		"\n\x13E\x3\x2\x2\x2\f\x159\x3\x2\x2\x2\xE\x15E\x3\x2\x2\x2\x10\x163\x3"+
 		"\x2\x2\x2\x12\x168\x3\x2\x2\x2\x14\x178\x3\x2\x2\x2\x16\x180\x3\x2\x2"+
@@ -15205,31 +15245,31 @@ public partial class irdbParserParser : Parser {
 		"\x2\x2<\x2B3\x3\x2\x2\x2>\x2B7\x3\x2\x2\x2@\x2C4\x3\x2\x2\x2\x42\x30F"+
 		"\x3\x2\x2\x2\x44\x311\x3\x2\x2\x2\x46\x332\x3\x2\x2\x2H\x33F\x3\x2\x2"+
 		"\x2J\x34A\x3\x2\x2\x2L\x360\x3\x2\x2\x2N\x365\x3\x2\x2\x2P\x386\x3\x2"+
-		"\x2\x2R\x38C\x3\x2\x2\x2T\x3C3\x3\x2\x2\x2V\x3C7\x3\x2\x2\x2X\x3E2\x3"+
-		"\x2\x2\x2Z\x3E4\x3\x2\x2\x2\\\x3E7\x3\x2\x2\x2^\x401\x3\x2\x2\x2`\x403"+
-		"\x3\x2\x2\x2\x62\x413\x3\x2\x2\x2\x64\x415\x3\x2\x2\x2\x66\x41F\x3\x2"+
-		"\x2\x2h\x42D\x3\x2\x2\x2j\x449\x3\x2\x2\x2l\x44B\x3\x2\x2\x2n\x453\x3"+
-		"\x2\x2\x2p\x458\x3\x2\x2\x2r\x45B\x3\x2\x2\x2t\x4D5\x3\x2\x2\x2v\x4D7"+
-		"\x3\x2\x2\x2x\x4E0\x3\x2\x2\x2z\x4E2\x3\x2\x2\x2|\x4F6\x3\x2\x2\x2~\x50B"+
-		"\x3\x2\x2\x2\x80\x511\x3\x2\x2\x2\x82\x51B\x3\x2\x2\x2\x84\x523\x3\x2"+
-		"\x2\x2\x86\x52E\x3\x2\x2\x2\x88\x53D\x3\x2\x2\x2\x8A\x55B\x3\x2\x2\x2"+
-		"\x8C\x56C\x3\x2\x2\x2\x8E\x56E\x3\x2\x2\x2\x90\x5C7\x3\x2\x2\x2\x92\x5DD"+
-		"\x3\x2\x2\x2\x94\x5E5\x3\x2\x2\x2\x96\x663\x3\x2\x2\x2\x98\x67B\x3\x2"+
-		"\x2\x2\x9A\x6A6\x3\x2\x2\x2\x9C\x6A8\x3\x2\x2\x2\x9E\x6B0\x3\x2\x2\x2"+
-		"\xA0\x6C0\x3\x2\x2\x2\xA2\x6C2\x3\x2\x2\x2\xA4\x6CC\x3\x2\x2\x2\xA6\x72F"+
-		"\x3\x2\x2\x2\xA8\x772\x3\x2\x2\x2\xAA\x789\x3\x2\x2\x2\xAC\x7AA\x3\x2"+
-		"\x2\x2\xAE\x7C7\x3\x2\x2\x2\xB0\x7C9\x3\x2\x2\x2\xB2\x7CC\x3\x2\x2\x2"+
-		"\xB4\x7D7\x3\x2\x2\x2\xB6\x7E2\x3\x2\x2\x2\xB8\x7ED\x3\x2\x2\x2\xBA\x7FF"+
-		"\x3\x2\x2\x2\xBC\x809\x3\x2\x2\x2\xBE\x80B\x3\x2\x2\x2\xC0\x85A\x3\x2"+
-		"\x2\x2\xC2\x85C\x3\x2\x2\x2\xC4\x86C\x3\x2\x2\x2\xC6\x871\x3\x2\x2\x2"+
-		"\xC8\x87B\x3\x2\x2\x2\xCA\x890\x3\x2\x2\x2\xCC\x892\x3\x2\x2\x2\xCE\x895"+
-		"\x3\x2\x2\x2\xD0\x89F\x3\x2\x2\x2\xD2\x8B3\x3\x2\x2\x2\xD4\x8B5\x3\x2"+
-		"\x2\x2\xD6\x8C1\x3\x2\x2\x2\xD8\x8C6\x3\x2\x2\x2\xDA\x8F7\x3\x2\x2\x2"+
-		"\xDC\x8F9\x3\x2\x2\x2\xDE\x92B\x3\x2\x2\x2\xE0\x935\x3\x2\x2\x2\xE2\x94A"+
-		"\x3\x2\x2\x2\xE4\x956\x3\x2\x2\x2\xE6\x968\x3\x2\x2\x2\xE8\x96A\x3\x2"+
-		"\x2\x2\xEA\x96D\x3\x2\x2\x2\xEC\x970\x3\x2\x2\x2\xEE\x979\x3\x2\x2\x2"+
-		"\xF0\x98C\x3\x2\x2\x2\xF2\x996\x3\x2\x2\x2\xF4\x998\x3\x2\x2\x2\xF6\x99B"+
-		"\x3\x2\x2\x2\xF8\x9BB\x3\x2\x2\x2\xFA\x9CF\x3\x2\x2\x2\xFC\xFE\x5\x4\x3"+
+		"\x2\x2R\x38C\x3\x2\x2\x2T\x3C5\x3\x2\x2\x2V\x3C9\x3\x2\x2\x2X\x3E4\x3"+
+		"\x2\x2\x2Z\x3E6\x3\x2\x2\x2\\\x3E9\x3\x2\x2\x2^\x403\x3\x2\x2\x2`\x405"+
+		"\x3\x2\x2\x2\x62\x415\x3\x2\x2\x2\x64\x417\x3\x2\x2\x2\x66\x421\x3\x2"+
+		"\x2\x2h\x42F\x3\x2\x2\x2j\x44B\x3\x2\x2\x2l\x44D\x3\x2\x2\x2n\x455\x3"+
+		"\x2\x2\x2p\x45A\x3\x2\x2\x2r\x45D\x3\x2\x2\x2t\x4D7\x3\x2\x2\x2v\x4D9"+
+		"\x3\x2\x2\x2x\x4E2\x3\x2\x2\x2z\x4E4\x3\x2\x2\x2|\x4F8\x3\x2\x2\x2~\x50D"+
+		"\x3\x2\x2\x2\x80\x513\x3\x2\x2\x2\x82\x51D\x3\x2\x2\x2\x84\x525\x3\x2"+
+		"\x2\x2\x86\x530\x3\x2\x2\x2\x88\x53F\x3\x2\x2\x2\x8A\x55D\x3\x2\x2\x2"+
+		"\x8C\x56E\x3\x2\x2\x2\x8E\x570\x3\x2\x2\x2\x90\x5C9\x3\x2\x2\x2\x92\x5DF"+
+		"\x3\x2\x2\x2\x94\x5E7\x3\x2\x2\x2\x96\x665\x3\x2\x2\x2\x98\x67D\x3\x2"+
+		"\x2\x2\x9A\x6A8\x3\x2\x2\x2\x9C\x6AA\x3\x2\x2\x2\x9E\x6B2\x3\x2\x2\x2"+
+		"\xA0\x6C2\x3\x2\x2\x2\xA2\x6C4\x3\x2\x2\x2\xA4\x6CE\x3\x2\x2\x2\xA6\x731"+
+		"\x3\x2\x2\x2\xA8\x774\x3\x2\x2\x2\xAA\x78B\x3\x2\x2\x2\xAC\x7AC\x3\x2"+
+		"\x2\x2\xAE\x7C9\x3\x2\x2\x2\xB0\x7CB\x3\x2\x2\x2\xB2\x7CE\x3\x2\x2\x2"+
+		"\xB4\x7D9\x3\x2\x2\x2\xB6\x7E4\x3\x2\x2\x2\xB8\x7EF\x3\x2\x2\x2\xBA\x801"+
+		"\x3\x2\x2\x2\xBC\x80B\x3\x2\x2\x2\xBE\x80D\x3\x2\x2\x2\xC0\x85C\x3\x2"+
+		"\x2\x2\xC2\x85E\x3\x2\x2\x2\xC4\x86E\x3\x2\x2\x2\xC6\x873\x3\x2\x2\x2"+
+		"\xC8\x87D\x3\x2\x2\x2\xCA\x892\x3\x2\x2\x2\xCC\x894\x3\x2\x2\x2\xCE\x897"+
+		"\x3\x2\x2\x2\xD0\x8A1\x3\x2\x2\x2\xD2\x8B5\x3\x2\x2\x2\xD4\x8B7\x3\x2"+
+		"\x2\x2\xD6\x8C3\x3\x2\x2\x2\xD8\x8C8\x3\x2\x2\x2\xDA\x8F9\x3\x2\x2\x2"+
+		"\xDC\x8FB\x3\x2\x2\x2\xDE\x92D\x3\x2\x2\x2\xE0\x937\x3\x2\x2\x2\xE2\x94C"+
+		"\x3\x2\x2\x2\xE4\x958\x3\x2\x2\x2\xE6\x96A\x3\x2\x2\x2\xE8\x96C\x3\x2"+
+		"\x2\x2\xEA\x96F\x3\x2\x2\x2\xEC\x972\x3\x2\x2\x2\xEE\x97B\x3\x2\x2\x2"+
+		"\xF0\x98E\x3\x2\x2\x2\xF2\x998\x3\x2\x2\x2\xF4\x99A\x3\x2\x2\x2\xF6\x99D"+
+		"\x3\x2\x2\x2\xF8\x9BD\x3\x2\x2\x2\xFA\x9D1\x3\x2\x2\x2\xFC\xFE\x5\x4\x3"+
 		"\x2\xFD\xFC\x3\x2\x2\x2\xFE\x101\x3\x2\x2\x2\xFF\xFD\x3\x2\x2\x2\xFF\x100"+
 		"\x3\x2\x2\x2\x100\x102\x3\x2\x2\x2\x101\xFF\x3\x2\x2\x2\x102\x103\a\x2"+
 		"\x2\x3\x103\x3\x3\x2\x2\x2\x104\x127\x5\x16\f\x2\x105\x127\x5\x12\n\x2"+
@@ -15485,587 +15525,588 @@ public partial class irdbParserParser : Parser {
 		"\x3\x2\x2\x2\x3BB\x3B8\x3\x2\x2\x2\x3BB\x3BC\x3\x2\x2\x2\x3BC\x3BE\x3"+
 		"\x2\x2\x2\x3BD\x3BF\x5\x64\x33\x2\x3BE\x3BD\x3\x2\x2\x2\x3BE\x3BF\x3\x2"+
 		"\x2\x2\x3BF\x3C1\x3\x2\x2\x2\x3C0\x3C2\x5`\x31\x2\x3C1\x3C0\x3\x2\x2\x2"+
-		"\x3C1\x3C2\x3\x2\x2\x2\x3C2S\x3\x2\x2\x2\x3C3\x3C4\a\x15\x2\x2\x3C4\x3C5"+
-		"\x5\xB6\\\x2\x3C5\x3C6\b+\x1\x2\x3C6U\x3\x2\x2\x2\x3C7\x3C8\a\x87\x2\x2"+
-		"\x3C8\x3C9\x5\xB6\\\x2\x3C9\x3CA\b,\x1\x2\x3CAW\x3\x2\x2\x2\x3CB\x3CC"+
-		"\a=\x2\x2\x3CC\x3CD\a\x45\x2\x2\x3CD\x3CE\a@\x2\x2\x3CE\x3CF\a\x41\x2"+
-		"\x2\x3CF\x3D0\a\x153\x2\x2\x3D0\x3D1\x5\\/\x2\x3D1\x3D2\a\x154\x2\x2\x3D2"+
-		"\x3E3\x3\x2\x2\x2\x3D3\x3D4\a=\x2\x2\x3D4\x3D5\a\x45\x2\x2\x3D5\x3DA\x5"+
-		"Z.\x2\x3D6\x3D7\a\b\x2\x2\x3D7\x3D9\x5Z.\x2\x3D8\x3D6\x3\x2\x2\x2\x3D9"+
-		"\x3DC\x3\x2\x2\x2\x3DA\x3D8\x3\x2\x2\x2\x3DA\x3DB\x3\x2\x2\x2\x3DB\x3E0"+
-		"\x3\x2\x2\x2\x3DC\x3DA\x3\x2\x2\x2\x3DD\x3DE\a\xB0\x2\x2\x3DE\x3DF\a\xB2"+
-		"\x2\x2\x3DF\x3E1\b-\x1\x2\x3E0\x3DD\x3\x2\x2\x2\x3E0\x3E1\x3\x2\x2\x2"+
-		"\x3E1\x3E3\x3\x2\x2\x2\x3E2\x3CB\x3\x2\x2\x2\x3E2\x3D3\x3\x2\x2\x2\x3E3"+
-		"Y\x3\x2\x2\x2\x3E4\x3E5\x5v<\x2\x3E5\x3E6\b.\x1\x2\x3E6[\x3\x2\x2\x2\x3E7"+
-		"\x3E8\x5^\x30\x2\x3E8\x3F1\b/\x1\x2\x3E9\x3EB\a\b\x2\x2\x3EA\x3E9\x3\x2"+
-		"\x2\x2\x3EA\x3EB\x3\x2\x2\x2\x3EB\x3EC\x3\x2\x2\x2\x3EC\x3ED\x5^\x30\x2"+
-		"\x3ED\x3EE\b/\x1\x2\x3EE\x3F0\x3\x2\x2\x2\x3EF\x3EA\x3\x2\x2\x2\x3F0\x3F3"+
-		"\x3\x2\x2\x2\x3F1\x3EF\x3\x2\x2\x2\x3F1\x3F2\x3\x2\x2\x2\x3F2]\x3\x2\x2"+
-		"\x2\x3F3\x3F1\x3\x2\x2\x2\x3F4\x3F6\a\x153\x2\x2\x3F5\x3F7\a\b\x2\x2\x3F6"+
-		"\x3F5\x3\x2\x2\x2\x3F6\x3F7\x3\x2\x2\x2\x3F7\x3FB\x3\x2\x2\x2\x3F8\x3F9"+
-		"\x5\xB4[\x2\x3F9\x3FA\b\x30\x1\x2\x3FA\x3FC\x3\x2\x2\x2\x3FB\x3F8\x3\x2"+
-		"\x2\x2\x3FB\x3FC\x3\x2\x2\x2\x3FC\x3FD\x3\x2\x2\x2\x3FD\x402\a\x154\x2"+
-		"\x2\x3FE\x3FF\x5v<\x2\x3FF\x400\b\x30\x1\x2\x400\x402\x3\x2\x2\x2\x401"+
-		"\x3F4\x3\x2\x2\x2\x401\x3FE\x3\x2\x2\x2\x402_\x3\x2\x2\x2\x403\x404\a"+
-		"\x85\x2\x2\x404\x407\a\x142\x2\x2\x405\x406\a\b\x2\x2\x406\x408\a\x142"+
-		"\x2\x2\x407\x405\x3\x2\x2\x2\x407\x408\x3\x2\x2\x2\x408\x409\x3\x2\x2"+
-		"\x2\x409\x40A\b\x31\x1\x2\x40A\x61\x3\x2\x2\x2\x40B\x40C\a\x86\x2\x2\x40C"+
-		"\x40D\a\x142\x2\x2\x40D\x414\b\x32\x1\x2\x40E\x40F\a\x86\x2\x2\x40F\x410"+
-		"\a\x153\x2\x2\x410\x411\a\x142\x2\x2\x411\x412\a\x154\x2\x2\x412\x414"+
-		"\b\x32\x1\x2\x413\x40B\x3\x2\x2\x2\x413\x40E\x3\x2\x2\x2\x414\x63\x3\x2"+
-		"\x2\x2\x415\x416\a\x42\x2\x2\x416\x417\a\x45\x2\x2\x417\x41C\x5\x66\x34"+
-		"\x2\x418\x419\a\b\x2\x2\x419\x41B\x5\x66\x34\x2\x41A\x418\x3\x2\x2\x2"+
-		"\x41B\x41E\x3\x2\x2\x2\x41C\x41A\x3\x2\x2\x2\x41C\x41D\x3\x2\x2\x2\x41D"+
-		"\x65\x3\x2\x2\x2\x41E\x41C\x3\x2\x2\x2\x41F\x424\x5r:\x2\x420\x421\a\xFD"+
-		"\x2\x2\x421\x422\x5\xB0Y\x2\x422\x423\b\x34\x1\x2\x423\x425\x3\x2\x2\x2"+
-		"\x424\x420\x3\x2\x2\x2\x424\x425\x3\x2\x2\x2\x425\x429\x3\x2\x2\x2\x426"+
-		"\x42A\a\x43\x2\x2\x427\x428\a\x44\x2\x2\x428\x42A\b\x34\x1\x2\x429\x426"+
-		"\x3\x2\x2\x2\x429\x427\x3\x2\x2\x2\x429\x42A\x3\x2\x2\x2\x42A\x42B\x3"+
-		"\x2\x2\x2\x42B\x42C\b\x34\x1\x2\x42Cg\x3\x2\x2\x2\x42D\x432\x5j\x36\x2"+
-		"\x42E\x42F\a\b\x2\x2\x42F\x431\x5j\x36\x2\x430\x42E\x3\x2\x2\x2\x431\x434"+
-		"\x3\x2\x2\x2\x432\x430\x3\x2\x2\x2\x432\x433\x3\x2\x2\x2\x433i\x3\x2\x2"+
-		"\x2\x434\x432\x3\x2\x2\x2\x435\x436\a\x14F\x2\x2\x436\x44A\b\x36\x1\x2"+
-		"\x437\x438\x5\xF2z\x2\x438\x439\a\x3\x2\x2\x439\x43A\a\x14F\x2\x2\x43A"+
-		"\x43B\b\x36\x1\x2\x43B\x44A\x3\x2\x2\x2\x43C\x43D\a\x13F\x2\x2\x43D\x43F"+
-		"\a\x144\x2\x2\x43E\x43C\x3\x2\x2\x2\x43E\x43F\x3\x2\x2\x2\x43F\x440\x3"+
-		"\x2\x2\x2\x440\x445\x5p\x39\x2\x441\x443\a\x9B\x2\x2\x442\x441\x3\x2\x2"+
-		"\x2\x442\x443\x3\x2\x2\x2\x443\x444\x3\x2\x2\x2\x444\x446\x5\xF6|\x2\x445"+
-		"\x442\x3\x2\x2\x2\x445\x446\x3\x2\x2\x2\x446\x447\x3\x2\x2\x2\x447\x448"+
-		"\b\x36\x1\x2\x448\x44A\x3\x2\x2\x2\x449\x435\x3\x2\x2\x2\x449\x437\x3"+
-		"\x2\x2\x2\x449\x43E\x3\x2\x2\x2\x44Ak\x3\x2\x2\x2\x44B\x450\x5n\x38\x2"+
-		"\x44C\x44D\a\b\x2\x2\x44D\x44F\x5n\x38\x2\x44E\x44C\x3\x2\x2\x2\x44F\x452"+
-		"\x3\x2\x2\x2\x450\x44E\x3\x2\x2\x2\x450\x451\x3\x2\x2\x2\x451m\x3\x2\x2"+
-		"\x2\x452\x450\x3\x2\x2\x2\x453\x454\x5\xEEx\x2\x454\x455\a\x144\x2\x2"+
-		"\x455\x456\x5v<\x2\x456\x457\b\x38\x1\x2\x457o\x3\x2\x2\x2\x458\x459\x5"+
-		"v<\x2\x459\x45A\b\x39\x1\x2\x45Aq\x3\x2\x2\x2\x45B\x45C\x5v<\x2\x45C\x45D"+
-		"\b:\x1\x2\x45Ds\x3\x2\x2\x2\x45E\x45F\x5\x94K\x2\x45F\x460\a\x153\x2\x2"+
-		"\x460\x461\x5t;\x2\x461\x462\a\x154\x2\x2\x462\x463\x5\xC2\x62\x2\x463"+
-		"\x464\b;\x1\x2\x464\x4D6\x3\x2\x2\x2\x465\x466\t\t\x2\x2\x466\x467\a\x153"+
-		"\x2\x2\x467\x468\a\x154\x2\x2\x468\x469\x5\xC2\x62\x2\x469\x46A\b;\x1"+
-		"\x2\x46A\x4D6\x3\x2\x2\x2\x46B\x46C\a\x66\x2\x2\x46C\x46D\a\x153\x2\x2"+
-		"\x46D\x46E\a\x14F\x2\x2\x46E\x472\a\x154\x2\x2\x46F\x470\x5\xC2\x62\x2"+
-		"\x470\x471\b;\x1\x2\x471\x473\x3\x2\x2\x2\x472\x46F\x3\x2\x2\x2\x472\x473"+
-		"\x3\x2\x2\x2\x473\x474\x3\x2\x2\x2\x474\x4D6\b;\x1\x2\x475\x476\t\n\x2"+
-		"\x2\x476\x477\a\x153\x2\x2\x477\x478\x5v<\x2\x478\x479\a\x154\x2\x2\x479"+
-		"\x47A\a\xB1\x2\x2\x47A\x47B\a=\x2\x2\x47B\x47C\a\x153\x2\x2\x47C\x47D"+
-		"\a\x42\x2\x2\x47D\x47E\a\x45\x2\x2\x47E\x480\x5v<\x2\x47F\x481\t\v\x2"+
-		"\x2\x480\x47F\x3\x2\x2\x2\x480\x481\x3\x2\x2\x2\x481\x482\x3\x2\x2\x2"+
-		"\x482\x486\a\x154\x2\x2\x483\x484\x5\xC2\x62\x2\x484\x485\b;\x1\x2\x485"+
-		"\x487\x3\x2\x2\x2\x486\x483\x3\x2\x2\x2\x486\x487\x3\x2\x2\x2\x487\x488"+
-		"\x3\x2\x2\x2\x488\x489\b;\x1\x2\x489\x4D6\x3\x2\x2\x2\x48A\x48B\aR\x2"+
-		"\x2\x48B\x48C\a\x153\x2\x2\x48C\x48D\x5v<\x2\x48D\x491\a\x154\x2\x2\x48E"+
-		"\x48F\x5\xC2\x62\x2\x48F\x490\b;\x1\x2\x490\x492\x3\x2\x2\x2\x491\x48E"+
-		"\x3\x2\x2\x2\x491\x492\x3\x2\x2\x2\x492\x493\x3\x2\x2\x2\x493\x494\b;"+
-		"\x1\x2\x494\x4D6\x3\x2\x2\x2\x495\x496\a>\x2\x2\x496\x499\a\x153\x2\x2"+
-		"\x497\x498\a\x89\x2\x2\x498\x49A\b;\x1\x2\x499\x497\x3\x2\x2\x2\x499\x49A"+
-		"\x3\x2\x2\x2\x49A\x49B\x3\x2\x2\x2\x49B\x49E\x5v<\x2\x49C\x49D\a?\x2\x2"+
-		"\x49D\x49F\x5v<\x2\x49E\x49C\x3\x2\x2\x2\x49E\x49F\x3\x2\x2\x2\x49F\x4A0"+
-		"\x3\x2\x2\x2\x4A0\x4A1\a\x154\x2\x2\x4A1\x4A2\b;\x1\x2\x4A2\x4D6\x3\x2"+
-		"\x2\x2\x4A3\x4A4\x5\x92J\x2\x4A4\x4BE\a\x153\x2\x2\x4A5\x4A6\a\x89\x2"+
-		"\x2\x4A6\x4A7\b;\x1\x2\x4A7\x4A8\x5v<\x2\x4A8\x4AF\b;\x1\x2\x4A9\x4AA"+
-		"\a\b\x2\x2\x4AA\x4AB\x5v<\x2\x4AB\x4AC\b;\x1\x2\x4AC\x4AE\x3\x2\x2\x2"+
-		"\x4AD\x4A9\x3\x2\x2\x2\x4AE\x4B1\x3\x2\x2\x2\x4AF\x4AD\x3\x2\x2\x2\x4AF"+
-		"\x4B0\x3\x2\x2\x2\x4B0\x4B6\x3\x2\x2\x2\x4B1\x4AF\x3\x2\x2\x2\x4B2\x4B3"+
-		"\a\x15\x2\x2\x4B3\x4B4\x5\xB6\\\x2\x4B4\x4B5\b;\x1\x2\x4B5\x4B7\x3\x2"+
-		"\x2\x2\x4B6\x4B2\x3\x2\x2\x2\x4B6\x4B7\x3\x2\x2\x2\x4B7\x4BF\x3\x2\x2"+
-		"\x2\x4B8\x4BA\a\xC3\x2\x2\x4B9\x4B8\x3\x2\x2\x2\x4B9\x4BA\x3\x2\x2\x2"+
-		"\x4BA\x4BB\x3\x2\x2\x2\x4BB\x4BC\x5v<\x2\x4BC\x4BD\b;\x1\x2\x4BD\x4BF"+
-		"\x3\x2\x2\x2\x4BE\x4A5\x3\x2\x2\x2\x4BE\x4B9\x3\x2\x2\x2\x4BF\x4C5\x3"+
-		"\x2\x2\x2\x4C0\x4C1\a=\x2\x2\x4C1\x4C2\a\x45\x2\x2\x4C2\x4C3\x5\xB4[\x2"+
-		"\x4C3\x4C4\b;\x1\x2\x4C4\x4C6\x3\x2\x2\x2\x4C5\x4C0\x3\x2\x2\x2\x4C5\x4C6"+
-		"\x3\x2\x2\x2\x4C6\x4CB\x3\x2\x2\x2\x4C7\x4C8\a\x87\x2\x2\x4C8\x4C9\x5"+
-		"\xB6\\\x2\x4C9\x4CA\b;\x1\x2\x4CA\x4CC\x3\x2\x2\x2\x4CB\x4C7\x3\x2\x2"+
-		"\x2\x4CB\x4CC\x3\x2\x2\x2\x4CC\x4CD\x3\x2\x2\x2\x4CD\x4D1\a\x154\x2\x2"+
-		"\x4CE\x4CF\x5\xC2\x62\x2\x4CF\x4D0\b;\x1\x2\x4D0\x4D2\x3\x2\x2\x2\x4D1"+
-		"\x4CE\x3\x2\x2\x2\x4D1\x4D2\x3\x2\x2\x2\x4D2\x4D3\x3\x2\x2\x2\x4D3\x4D4"+
-		"\b;\x1\x2\x4D4\x4D6\x3\x2\x2\x2\x4D5\x45E\x3\x2\x2\x2\x4D5\x465\x3\x2"+
-		"\x2\x2\x4D5\x46B\x3\x2\x2\x2\x4D5\x475\x3\x2\x2\x2\x4D5\x48A\x3\x2\x2"+
-		"\x2\x4D5\x495\x3\x2\x2\x2\x4D5\x4A3\x3\x2\x2\x2\x4D6u\x3\x2\x2\x2\x4D7"+
-		"\x4D8\x5\x84\x43\x2\x4D8\x4D9\b<\x1\x2\x4D9w\x3\x2\x2\x2\x4DA\x4DB\x5"+
-		"z>\x2\x4DB\x4DC\b=\x1\x2\x4DC\x4E1\x3\x2\x2\x2\x4DD\x4DE\x5|?\x2\x4DE"+
-		"\x4DF\b=\x1\x2\x4DF\x4E1\x3\x2\x2\x2\x4E0\x4DA\x3\x2\x2\x2\x4E0\x4DD\x3"+
-		"\x2\x2\x2\x4E1y\x3\x2\x2\x2\x4E2\x4E9\a\x9D\x2\x2\x4E3\x4E4\a\xA0\x2\x2"+
-		"\x4E4\x4E5\x5\xB6\\\x2\x4E5\x4E6\a\xA1\x2\x2\x4E6\x4E7\x5v<\x2\x4E7\x4E8"+
-		"\b>\x1\x2\x4E8\x4EA\x3\x2\x2\x2\x4E9\x4E3\x3\x2\x2\x2\x4EA\x4EB\x3\x2"+
-		"\x2\x2\x4EB\x4E9\x3\x2\x2\x2\x4EB\x4EC\x3\x2\x2\x2\x4EC\x4F1\x3\x2\x2"+
-		"\x2\x4ED\x4EE\a\xA2\x2\x2\x4EE\x4EF\x5v<\x2\x4EF\x4F0\b>\x1\x2\x4F0\x4F2"+
-		"\x3\x2\x2\x2\x4F1\x4ED\x3\x2\x2\x2\x4F1\x4F2\x3\x2\x2\x2\x4F2\x4F3\x3"+
-		"\x2\x2\x2\x4F3\x4F4\a\xA3\x2\x2\x4F4\x4F5\b>\x1\x2\x4F5{\x3\x2\x2\x2\x4F6"+
-		"\x4F7\a\x9D\x2\x2\x4F7\x4FE\x5v<\x2\x4F8\x4F9\a\xA0\x2\x2\x4F9\x4FA\x5"+
-		"v<\x2\x4FA\x4FB\a\xA1\x2\x2\x4FB\x4FC\x5v<\x2\x4FC\x4FD\b?\x1\x2\x4FD"+
-		"\x4FF\x3\x2\x2\x2\x4FE\x4F8\x3\x2\x2\x2\x4FF\x500\x3\x2\x2\x2\x500\x4FE"+
-		"\x3\x2\x2\x2\x500\x501\x3\x2\x2\x2\x501\x506\x3\x2\x2\x2\x502\x503\a\xA2"+
-		"\x2\x2\x503\x504\x5v<\x2\x504\x505\b?\x1\x2\x505\x507\x3\x2\x2\x2\x506"+
-		"\x502\x3\x2\x2\x2\x506\x507\x3\x2\x2\x2\x507\x508\x3\x2\x2\x2\x508\x509"+
-		"\a\xA3\x2\x2\x509\x50A\b?\x1\x2\x50A}\x3\x2\x2\x2\x50B\x50C\a\x94\x2\x2"+
-		"\x50C\x50D\a\x153\x2\x2\x50D\x50E\x5\xB4[\x2\x50E\x50F\a\x154\x2\x2\x50F"+
-		"\x510\b@\x1\x2\x510\x7F\x3\x2\x2\x2\x511\x512\t\f\x2\x2\x512\x513\a\x153"+
-		"\x2\x2\x513\x514\x5\xB6\\\x2\x514\x515\a\b\x2\x2\x515\x516\x5v<\x2\x516"+
-		"\x517\a\b\x2\x2\x517\x518\x5v<\x2\x518\x519\a\x154\x2\x2\x519\x51A\b\x41"+
-		"\x1\x2\x51A\x81\x3\x2\x2\x2\x51B\x51C\a\xCB\x2\x2\x51C\x51D\a\x153\x2"+
-		"\x2\x51D\x51E\x5v<\x2\x51E\x51F\a\b\x2\x2\x51F\x520\x5v<\x2\x520\x521"+
-		"\a\x154\x2\x2\x521\x522\b\x42\x1\x2\x522\x83\x3\x2\x2\x2\x523\x524\x5"+
-		"\x86\x44\x2\x524\x52B\b\x43\x1\x2\x525\x526\a\x152\x2\x2\x526\x527\x5"+
-		"\x86\x44\x2\x527\x528\b\x43\x1\x2\x528\x52A\x3\x2\x2\x2\x529\x525\x3\x2"+
-		"\x2\x2\x52A\x52D\x3\x2\x2\x2\x52B\x529\x3\x2\x2\x2\x52B\x52C\x3\x2\x2"+
-		"\x2\x52C\x85\x3\x2\x2\x2\x52D\x52B\x3\x2\x2\x2\x52E\x52F\x5\x88\x45\x2"+
-		"\x52F\x53A\b\x44\x1\x2\x530\x531\a\x14D\x2\x2\x531\x532\x5\x88\x45\x2"+
-		"\x532\x533\b\x44\x1\x2\x533\x539\x3\x2\x2\x2\x534\x535\a\x14E\x2\x2\x535"+
-		"\x536\x5\x88\x45\x2\x536\x537\b\x44\x1\x2\x537\x539\x3\x2\x2\x2\x538\x530"+
-		"\x3\x2\x2\x2\x538\x534\x3\x2\x2\x2\x539\x53C\x3\x2\x2\x2\x53A\x538\x3"+
-		"\x2\x2\x2\x53A\x53B\x3\x2\x2\x2\x53B\x87\x3\x2\x2\x2\x53C\x53A\x3\x2\x2"+
-		"\x2\x53D\x53E\x5\x8A\x46\x2\x53E\x54D\b\x45\x1\x2\x53F\x540\a\x14F\x2"+
-		"\x2\x540\x541\x5\x8A\x46\x2\x541\x542\b\x45\x1\x2\x542\x54C\x3\x2\x2\x2"+
-		"\x543\x544\a\x151\x2\x2\x544\x545\x5\x8A\x46\x2\x545\x546\b\x45\x1\x2"+
-		"\x546\x54C\x3\x2\x2\x2\x547\x548\t\r\x2\x2\x548\x549\x5\x8A\x46\x2\x549"+
-		"\x54A\b\x45\x1\x2\x54A\x54C\x3\x2\x2\x2\x54B\x53F\x3\x2\x2\x2\x54B\x543"+
-		"\x3\x2\x2\x2\x54B\x547\x3\x2\x2\x2\x54C\x54F\x3\x2\x2\x2\x54D\x54B\x3"+
-		"\x2\x2\x2\x54D\x54E\x3\x2\x2\x2\x54E\x89\x3\x2\x2\x2\x54F\x54D\x3\x2\x2"+
-		"\x2\x550\x551\x5\x8CG\x2\x551\x552\b\x46\x1\x2\x552\x55C\x3\x2\x2\x2\x553"+
-		"\x554\a\x14E\x2\x2\x554\x555\x5\x8A\x46\x2\x555\x556\b\x46\x1\x2\x556"+
-		"\x55C\x3\x2\x2\x2\x557\x558\a\x14D\x2\x2\x558\x559\x5\x8A\x46\x2\x559"+
-		"\x55A\b\x46\x1\x2\x55A\x55C\x3\x2\x2\x2\x55B\x550\x3\x2\x2\x2\x55B\x553"+
-		"\x3\x2\x2\x2\x55B\x557\x3\x2\x2\x2\x55C\x8B\x3\x2\x2\x2\x55D\x55E\x5x"+
-		"=\x2\x55E\x55F\bG\x1\x2\x55F\x56D\x3\x2\x2\x2\x560\x561\x5~@\x2\x561\x562"+
-		"\bG\x1\x2\x562\x56D\x3\x2\x2\x2\x563\x564\x5\x80\x41\x2\x564\x565\bG\x1"+
-		"\x2\x565\x56D\x3\x2\x2\x2\x566\x567\x5\x82\x42\x2\x567\x568\bG\x1\x2\x568"+
-		"\x56D\x3\x2\x2\x2\x569\x56A\x5\x8EH\x2\x56A\x56B\bG\x1\x2\x56B\x56D\x3"+
-		"\x2\x2\x2\x56C\x55D\x3\x2\x2\x2\x56C\x560\x3\x2\x2\x2\x56C\x563\x3\x2"+
-		"\x2\x2\x56C\x566\x3\x2\x2\x2\x56C\x569\x3\x2\x2\x2\x56D\x8D\x3\x2\x2\x2"+
-		"\x56E\x56F\x5\x90I\x2\x56F\x570\bH\x1\x2\x570\x8F\x3\x2\x2\x2\x571\x572"+
-		"\x5\xAEX\x2\x572\x573\bI\x1\x2\x573\x5C8\x3\x2\x2\x2\x574\x575\a\x153"+
-		"\x2\x2\x575\x576\x5R*\x2\x576\x577\a\x154\x2\x2\x577\x578\bI\x1\x2\x578"+
-		"\x5C8\x3\x2\x2\x2\x579\x57A\a\x153\x2\x2\x57A\x57B\x5v<\x2\x57B\x57C\a"+
-		"\x154\x2\x2\x57C\x57D\bI\x1\x2\x57D\x5C8\x3\x2\x2\x2\x57E\x57F\a\x153"+
-		"\x2\x2\x57F\x580\x5v<\x2\x580\x581\a\x16\x2\x2\x581\x582\x5v<\x2\x582"+
-		"\x583\a\x154\x2\x2\x583\x584\bI\x1\x2\x584\x5C8\x3\x2\x2\x2\x585\x586"+
-		"\a\x153\x2\x2\x586\x587\x5v<\x2\x587\x588\a\x38\x2\x2\x588\x589\x5v<\x2"+
-		"\x589\x58A\a\x154\x2\x2\x58A\x58B\bI\x1\x2\x58B\x5C8\x3\x2\x2\x2\x58C"+
-		"\x58D\x5t;\x2\x58D\x58E\bI\x1\x2\x58E\x5C8\x3\x2\x2\x2\x58F\x590\x5\xA4"+
-		"S\x2\x590\x591\bI\x1\x2\x591\x5C8\x3\x2\x2\x2\x592\x593\x5\xA6T\x2\x593"+
-		"\x594\bI\x1\x2\x594\x5C8\x3\x2\x2\x2\x595\x596\x5\xA8U\x2\x596\x597\b"+
-		"I\x1\x2\x597\x5C8\x3\x2\x2\x2\x598\x599\x5\xAAV\x2\x599\x59A\bI\x1\x2"+
-		"\x59A\x5C8\x3\x2\x2\x2\x59B\x59C\x5\x9CO\x2\x59C\x59D\bI\x1\x2\x59D\x5C8"+
-		"\x3\x2\x2\x2\x59E\x59F\x5\x9AN\x2\x59F\x5A0\bI\x1\x2\x5A0\x5C8\x3\x2\x2"+
-		"\x2\x5A1\x5A2\x5\x9EP\x2\x5A2\x5A3\bI\x1\x2\x5A3\x5C8\x3\x2\x2\x2\x5A4"+
-		"\x5A5\a\"\x2\x2\x5A5\x5A6\a\x153\x2\x2\x5A6\x5A7\x5\xB0Y\x2\x5A7\x5A8"+
-		"\a\b\x2\x2\x5A8\x5A9\x5\xB0Y\x2\x5A9\x5AA\a\x154\x2\x2\x5AA\x5AB\bI\x1"+
-		"\x2\x5AB\x5C8\x3\x2\x2\x2\x5AC\x5AD\a\x155\x2\x2\x5AD\x5AE\a\t\x2\x2\x5AE"+
-		"\x5AF\x5v<\x2\x5AF\x5B0\a\x156\x2\x2\x5B0\x5B1\bI\x1\x2\x5B1\x5C8\x3\x2"+
-		"\x2\x2\x5B2\x5B3\a\xC6\x2\x2\x5B3\x5B4\a\x153\x2\x2\x5B4\x5B5\a\x154\x2"+
-		"\x2\x5B5\x5C8\bI\x1\x2\x5B6\x5B7\a\xC7\x2\x2\x5B7\x5B8\a\x153\x2\x2\x5B8"+
-		"\x5B9\a\x154\x2\x2\x5B9\x5C8\bI\x1\x2\x5BA\x5BB\a\x13F\x2\x2\x5BB\x5C8"+
-		"\bI\x1\x2\x5BC\x5BD\x5\xF6|\x2\x5BD\x5BF\a\x153\x2\x2\x5BE\x5C0\x5\xB4"+
-		"[\x2\x5BF\x5BE\x3\x2\x2\x2\x5BF\x5C0\x3\x2\x2\x2\x5C0\x5C1\x3\x2\x2\x2"+
-		"\x5C1\x5C2\a\x154\x2\x2\x5C2\x5C3\bI\x1\x2\x5C3\x5C8\x3\x2\x2\x2\x5C4"+
-		"\x5C5\x5\xACW\x2\x5C5\x5C6\bI\x1\x2\x5C6\x5C8\x3\x2\x2\x2\x5C7\x571\x3"+
-		"\x2\x2\x2\x5C7\x574\x3\x2\x2\x2\x5C7\x579\x3\x2\x2\x2\x5C7\x57E\x3\x2"+
-		"\x2\x2\x5C7\x585\x3\x2\x2\x2\x5C7\x58C\x3\x2\x2\x2\x5C7\x58F\x3\x2\x2"+
-		"\x2\x5C7\x592\x3\x2\x2\x2\x5C7\x595\x3\x2\x2\x2\x5C7\x598\x3\x2\x2\x2"+
-		"\x5C7\x59B\x3\x2\x2\x2\x5C7\x59E\x3\x2\x2\x2\x5C7\x5A1\x3\x2\x2\x2\x5C7"+
-		"\x5A4\x3\x2\x2\x2\x5C7\x5AC\x3\x2\x2\x2\x5C7\x5B2\x3\x2\x2\x2\x5C7\x5B6"+
-		"\x3\x2\x2\x2\x5C7\x5BA\x3\x2\x2\x2\x5C7\x5BC\x3\x2\x2\x2\x5C7\x5C4\x3"+
-		"\x2\x2\x2\x5C8\x91\x3\x2\x2\x2\x5C9\x5CA\a\x46\x2\x2\x5CA\x5DE\bJ\x1\x2"+
-		"\x5CB\x5CC\aJ\x2\x2\x5CC\x5DE\bJ\x1\x2\x5CD\x5CE\aK\x2\x2\x5CE\x5DE\b"+
-		"J\x1\x2\x5CF\x5D0\aL\x2\x2\x5D0\x5DE\bJ\x1\x2\x5D1\x5D2\a\x66\x2\x2\x5D2"+
-		"\x5DE\bJ\x1\x2\x5D3\x5D4\aQ\x2\x2\x5D4\x5DE\bJ\x1\x2\x5D5\x5D6\t\xE\x2"+
-		"\x2\x5D6\x5DE\bJ\x1\x2\x5D7\x5D8\t\xF\x2\x2\x5D8\x5DE\bJ\x1\x2\x5D9\x5DA"+
-		"\t\x10\x2\x2\x5DA\x5DE\bJ\x1\x2\x5DB\x5DC\t\x11\x2\x2\x5DC\x5DE\bJ\x1"+
-		"\x2\x5DD\x5C9\x3\x2\x2\x2\x5DD\x5CB\x3\x2\x2\x2\x5DD\x5CD\x3\x2\x2\x2"+
-		"\x5DD\x5CF\x3\x2\x2\x2\x5DD\x5D1\x3\x2\x2\x2\x5DD\x5D3\x3\x2\x2\x2\x5DD"+
-		"\x5D5\x3\x2\x2\x2\x5DD\x5D7\x3\x2\x2\x2\x5DD\x5D9\x3\x2\x2\x2\x5DD\x5DB"+
-		"\x3\x2\x2\x2\x5DE\x93\x3\x2\x2\x2\x5DF\x5E0\a\x46\x2\x2\x5E0\x5E6\bK\x1"+
-		"\x2\x5E1\x5E2\aJ\x2\x2\x5E2\x5E6\bK\x1\x2\x5E3\x5E4\aK\x2\x2\x5E4\x5E6"+
-		"\bK\x1\x2\x5E5\x5DF\x3\x2\x2\x2\x5E5\x5E1\x3\x2\x2\x2\x5E5\x5E3\x3\x2"+
-		"\x2\x2\x5E6\x95\x3\x2\x2\x2\x5E7\x5E8\a#\x2\x2\x5E8\x664\bL\x1\x2\x5E9"+
-		"\x5EA\a$\x2\x2\x5EA\x664\bL\x1\x2\x5EB\x5EC\a%\x2\x2\x5EC\x664\bL\x1\x2"+
-		"\x5ED\x5EE\a&\x2\x2\x5EE\x664\bL\x1\x2\x5EF\x5F0\a\'\x2\x2\x5F0\x664\b"+
-		"L\x1\x2\x5F1\x5F2\a(\x2\x2\x5F2\x664\bL\x1\x2\x5F3\x5F4\a\x32\x2\x2\x5F4"+
-		"\x664\bL\x1\x2\x5F5\x5F6\a\x33\x2\x2\x5F6\x664\bL\x1\x2\x5F7\x5F8\a\x35"+
-		"\x2\x2\x5F8\x664\bL\x1\x2\x5F9\x5FA\a\x36\x2\x2\x5FA\x664\bL\x1\x2\x5FB"+
-		"\x5FC\a@\x2\x2\x5FC\x664\bL\x1\x2\x5FD\x5FE\ag\x2\x2\x5FE\x664\bL\x1\x2"+
-		"\x5FF\x600\ah\x2\x2\x600\x664\bL\x1\x2\x601\x602\ai\x2\x2\x602\x664\b"+
-		"L\x1\x2\x603\x604\aj\x2\x2\x604\x664\bL\x1\x2\x605\x606\ak\x2\x2\x606"+
-		"\x664\bL\x1\x2\x607\x608\al\x2\x2\x608\x664\bL\x1\x2\x609\x60A\am\x2\x2"+
-		"\x60A\x664\bL\x1\x2\x60B\x60C\ap\x2\x2\x60C\x664\bL\x1\x2\x60D\x60E\a"+
-		"q\x2\x2\x60E\x664\bL\x1\x2\x60F\x610\ar\x2\x2\x610\x664\bL\x1\x2\x611"+
-		"\x612\a~\x2\x2\x612\x664\bL\x1\x2\x613\x614\a\x83\x2\x2\x614\x664\bL\x1"+
-		"\x2\x615\x616\a\x84\x2\x2\x616\x664\bL\x1\x2\x617\x618\a\x88\x2\x2\x618"+
-		"\x664\bL\x1\x2\x619\x61A\a\x9C\x2\x2\x61A\x664\bL\x1\x2\x61B\x61C\a\xB6"+
-		"\x2\x2\x61C\x664\bL\x1\x2\x61D\x61E\a\xC8\x2\x2\x61E\x664\bL\x1\x2\x61F"+
-		"\x620\a\xC9\x2\x2\x620\x664\bL\x1\x2\x621\x622\a\xCD\x2\x2\x622\x664\b"+
-		"L\x1\x2\x623\x624\a\xCE\x2\x2\x624\x664\bL\x1\x2\x625\x626\a\x101\x2\x2"+
-		"\x626\x664\bL\x1\x2\x627\x628\a\x13A\x2\x2\x628\x664\bL\x1\x2\x629\x62A"+
-		"\a\x13B\x2\x2\x62A\x664\bL\x1\x2\x62B\x62C\a\x13C\x2\x2\x62C\x664\bL\x1"+
-		"\x2\x62D\x62E\a\xB8\x2\x2\x62E\x664\bL\x1\x2\x62F\x630\a\xB9\x2\x2\x630"+
-		"\x664\bL\x1\x2\x631\x632\a\xBA\x2\x2\x632\x664\bL\x1\x2\x633\x634\a\xBE"+
-		"\x2\x2\x634\x664\bL\x1\x2\x635\x636\a\xBF\x2\x2\x636\x664\bL\x1\x2\x637"+
-		"\x638\a\xC0\x2\x2\x638\x664\bL\x1\x2\x639\x63A\a\xD9\x2\x2\x63A\x664\b"+
-		"L\x1\x2\x63B\x63C\a\xDA\x2\x2\x63C\x664\bL\x1\x2\x63D\x63E\a\xDB\x2\x2"+
-		"\x63E\x664\bL\x1\x2\x63F\x640\a\xDC\x2\x2\x640\x664\bL\x1\x2\x641\x642"+
-		"\a\xDD\x2\x2\x642\x664\bL\x1\x2\x643\x644\a\xDE\x2\x2\x644\x664\bL\x1"+
-		"\x2\x645\x646\a\xDF\x2\x2\x646\x664\bL\x1\x2\x647\x648\a\xE0\x2\x2\x648"+
-		"\x664\bL\x1\x2\x649\x64A\a\xE1\x2\x2\x64A\x664\bL\x1\x2\x64B\x64C\a\xE2"+
-		"\x2\x2\x64C\x664\bL\x1\x2\x64D\x64E\a\xE3\x2\x2\x64E\x664\bL\x1\x2\x64F"+
-		"\x650\a\xE4\x2\x2\x650\x664\bL\x1\x2\x651\x652\a\xE5\x2\x2\x652\x664\b"+
-		"L\x1\x2\x653\x654\a\xE6\x2\x2\x654\x664\bL\x1\x2\x655\x656\a\xE7\x2\x2"+
-		"\x656\x664\bL\x1\x2\x657\x658\a\xE8\x2\x2\x658\x664\bL\x1\x2\x659\x65A"+
-		"\a\xE9\x2\x2\x65A\x664\bL\x1\x2\x65B\x65C\a\xEA\x2\x2\x65C\x664\bL\x1"+
-		"\x2\x65D\x65E\a\xEB\x2\x2\x65E\x664\bL\x1\x2\x65F\x660\a\xEC\x2\x2\x660"+
-		"\x664\bL\x1\x2\x661\x662\a\xED\x2\x2\x662\x664\bL\x1\x2\x663\x5E7\x3\x2"+
-		"\x2\x2\x663\x5E9\x3\x2\x2\x2\x663\x5EB\x3\x2\x2\x2\x663\x5ED\x3\x2\x2"+
-		"\x2\x663\x5EF\x3\x2\x2\x2\x663\x5F1\x3\x2\x2\x2\x663\x5F3\x3\x2\x2\x2"+
-		"\x663\x5F5\x3\x2\x2\x2\x663\x5F7\x3\x2\x2\x2\x663\x5F9\x3\x2\x2\x2\x663"+
-		"\x5FB\x3\x2\x2\x2\x663\x5FD\x3\x2\x2\x2\x663\x5FF\x3\x2\x2\x2\x663\x601"+
-		"\x3\x2\x2\x2\x663\x603\x3\x2\x2\x2\x663\x605\x3\x2\x2\x2\x663\x607\x3"+
-		"\x2\x2\x2\x663\x609\x3\x2\x2\x2\x663\x60B\x3\x2\x2\x2\x663\x60D\x3\x2"+
-		"\x2\x2\x663\x60F\x3\x2\x2\x2\x663\x611\x3\x2\x2\x2\x663\x613\x3\x2\x2"+
-		"\x2\x663\x615\x3\x2\x2\x2\x663\x617\x3\x2\x2\x2\x663\x619\x3\x2\x2\x2"+
-		"\x663\x61B\x3\x2\x2\x2\x663\x61D\x3\x2\x2\x2\x663\x61F\x3\x2\x2\x2\x663"+
-		"\x621\x3\x2\x2\x2\x663\x623\x3\x2\x2\x2\x663\x625\x3\x2\x2\x2\x663\x627"+
-		"\x3\x2\x2\x2\x663\x629\x3\x2\x2\x2\x663\x62B\x3\x2\x2\x2\x663\x62D\x3"+
-		"\x2\x2\x2\x663\x62F\x3\x2\x2\x2\x663\x631\x3\x2\x2\x2\x663\x633\x3\x2"+
-		"\x2\x2\x663\x635\x3\x2\x2\x2\x663\x637\x3\x2\x2\x2\x663\x639\x3\x2\x2"+
-		"\x2\x663\x63B\x3\x2\x2\x2\x663\x63D\x3\x2\x2\x2\x663\x63F\x3\x2\x2\x2"+
-		"\x663\x641\x3\x2\x2\x2\x663\x643\x3\x2\x2\x2\x663\x645\x3\x2\x2\x2\x663"+
-		"\x647\x3\x2\x2\x2\x663\x649\x3\x2\x2\x2\x663\x64B\x3\x2\x2\x2\x663\x64D"+
-		"\x3\x2\x2\x2\x663\x64F\x3\x2\x2\x2\x663\x651\x3\x2\x2\x2\x663\x653\x3"+
-		"\x2\x2\x2\x663\x655\x3\x2\x2\x2\x663\x657\x3\x2\x2\x2\x663\x659\x3\x2"+
-		"\x2\x2\x663\x65B\x3\x2\x2\x2\x663\x65D\x3\x2\x2\x2\x663\x65F\x3\x2\x2"+
-		"\x2\x663\x661\x3\x2\x2\x2\x664\x97\x3\x2\x2\x2\x665\x666\x5\xFA~\x2\x666"+
-		"\x667\bM\x1\x2\x667\x67C\x3\x2\x2\x2\x668\x669\a\x112\x2\x2\x669\x67C"+
-		"\bM\x1\x2\x66A\x66B\a\x113\x2\x2\x66B\x67C\bM\x1\x2\x66C\x66D\a\x114\x2"+
-		"\x2\x66D\x67C\bM\x1\x2\x66E\x66F\a\x115\x2\x2\x66F\x67C\bM\x1\x2\x670"+
-		"\x671\a\x116\x2\x2\x671\x67C\bM\x1\x2\x672\x673\a\x117\x2\x2\x673\x67C"+
-		"\bM\x1\x2\x674\x675\a\x118\x2\x2\x675\x67C\bM\x1\x2\x676\x677\a\x119\x2"+
-		"\x2\x677\x67C\bM\x1\x2\x678\x679\x5\xB0Y\x2\x679\x67A\bM\x1\x2\x67A\x67C"+
-		"\x3\x2\x2\x2\x67B\x665\x3\x2\x2\x2\x67B\x668\x3\x2\x2\x2\x67B\x66A\x3"+
-		"\x2\x2\x2\x67B\x66C\x3\x2\x2\x2\x67B\x66E\x3\x2\x2\x2\x67B\x670\x3\x2"+
-		"\x2\x2\x67B\x672\x3\x2\x2\x2\x67B\x674\x3\x2\x2\x2\x67B\x676\x3\x2\x2"+
-		"\x2\x67B\x678\x3\x2\x2\x2\x67C\x99\x3\x2\x2\x2\x67D\x67E\a\xEE\x2\x2\x67E"+
-		"\x67F\a\x153\x2\x2\x67F\x680\x5\x42\"\x2\x680\x681\a\b\x2\x2\x681\x684"+
-		"\x5v<\x2\x682\x683\a\b\x2\x2\x683\x685\a\x142\x2\x2\x684\x682\x3\x2\x2"+
-		"\x2\x684\x685\x3\x2\x2\x2\x685\x686\x3\x2\x2\x2\x686\x687\a\x154\x2\x2"+
-		"\x687\x688\bN\x1\x2\x688\x6A7\x3\x2\x2\x2\x689\x68A\a\xEE\x2\x2\x68A\x68B"+
-		"\a\x153\x2\x2\x68B\x68C\x5v<\x2\x68C\x6A1\a\b\x2\x2\x68D\x68E\a\xEF\x2"+
-		"\x2\x68E\x6A2\bN\x1\x2\x68F\x690\a\xF0\x2\x2\x690\x6A2\bN\x1\x2\x691\x692"+
-		"\t\x12\x2\x2\x692\x6A2\bN\x1\x2\x693\x694\t\x13\x2\x2\x694\x6A2\bN\x1"+
-		"\x2\x695\x696\a\xF4\x2\x2\x696\x6A2\bN\x1\x2\x697\x698\t\x14\x2\x2\x698"+
-		"\x6A2\bN\x1\x2\x699\x69A\a\xF7\x2\x2\x69A\x6A2\bN\x1\x2\x69B\x69C\a\xF9"+
-		"\x2\x2\x69C\x6A2\bN\x1\x2\x69D\x69E\a\xFA\x2\x2\x69E\x6A2\bN\x1\x2\x69F"+
-		"\x6A0\a\xFB\x2\x2\x6A0\x6A2\bN\x1\x2\x6A1\x68D\x3\x2\x2\x2\x6A1\x68F\x3"+
-		"\x2\x2\x2\x6A1\x691\x3\x2\x2\x2\x6A1\x693\x3\x2\x2\x2\x6A1\x695\x3\x2"+
-		"\x2\x2\x6A1\x697\x3\x2\x2\x2\x6A1\x699\x3\x2\x2\x2\x6A1\x69B\x3\x2\x2"+
-		"\x2\x6A1\x69D\x3\x2\x2\x2\x6A1\x69F\x3\x2\x2\x2\x6A2\x6A3\x3\x2\x2\x2"+
-		"\x6A3\x6A4\a\x154\x2\x2\x6A4\x6A5\bN\x1\x2\x6A5\x6A7\x3\x2\x2\x2\x6A6"+
-		"\x67D\x3\x2\x2\x2\x6A6\x689\x3\x2\x2\x2\x6A7\x9B\x3\x2\x2\x2\x6A8\x6A9"+
-		"\a\x9E\x2\x2\x6A9\x6AA\a\x153\x2\x2\x6AA\x6AB\x5v<\x2\x6AB\x6AC\a\x9B"+
-		"\x2\x2\x6AC\x6AD\x5\x42\"\x2\x6AD\x6AE\a\x154\x2\x2\x6AE\x6AF\bO\x1\x2"+
-		"\x6AF\x9D\x3\x2\x2\x2\x6B0\x6B1\a\x9F\x2\x2\x6B1\x6B2\a\x153\x2\x2\x6B2"+
-		"\x6B3\x5v<\x2\x6B3\x6B4\a\x9B\x2\x2\x6B4\x6B5\x5\x42\"\x2\x6B5\x6B6\a"+
-		"\x154\x2\x2\x6B6\x6B7\bP\x1\x2\x6B7\x9F\x3\x2\x2\x2\x6B8\x6B9\a\x153\x2"+
-		"\x2\x6B9\x6BA\a\x142\x2\x2\x6BA\x6BB\a\x154\x2\x2\x6BB\x6C1\bQ\x1\x2\x6BC"+
-		"\x6BD\a\x153\x2\x2\x6BD\x6BE\aK\x2\x2\x6BE\x6BF\a\x154\x2\x2\x6BF\x6C1"+
-		"\bQ\x1\x2\x6C0\x6B8\x3\x2\x2\x2\x6C0\x6BC\x3\x2\x2\x2\x6C1\xA1\x3\x2\x2"+
-		"\x2\x6C2\x6C3\a\x153\x2\x2\x6C3\x6C7\a\x142\x2\x2\x6C4\x6C5\a\b\x2\x2"+
-		"\x6C5\x6C6\a\x142\x2\x2\x6C6\x6C8\bR\x1\x2\x6C7\x6C4\x3\x2\x2\x2\x6C7"+
-		"\x6C8\x3\x2\x2\x2\x6C8\x6C9\x3\x2\x2\x2\x6C9\x6CA\a\x154\x2\x2\x6CA\x6CB"+
-		"\bR\x1\x2\x6CB\xA3\x3\x2\x2\x2\x6CC\x6CD\x5\x96L\x2\x6CD\x6CE\a\x153\x2"+
-		"\x2\x6CE\x6CF\x5v<\x2\x6CF\x6D0\a\x154\x2\x2\x6D0\x6D1\bS\x1\x2\x6D1\xA5"+
-		"\x3\x2\x2\x2\x6D2\x6D3\a\x1F\x2\x2\x6D3\x709\bT\x1\x2\x6D4\x6D5\a*\x2"+
-		"\x2\x6D5\x709\bT\x1\x2\x6D6\x6D7\a\x8D\x2\x2\x6D7\x709\bT\x1\x2\x6D8\x6D9"+
-		"\a\x8E\x2\x2\x6D9\x709\bT\x1\x2\x6DA\x6DB\a\x96\x2\x2\x6DB\x709\bT\x1"+
-		"\x2\x6DC\x6DD\a.\x2\x2\x6DD\x709\bT\x1\x2\x6DE\x6DF\a\xAB\x2\x2\x6DF\x709"+
-		"\bT\x1\x2\x6E0\x6E1\a\xAC\x2\x2\x6E1\x709\bT\x1\x2\x6E2\x6E3\a\xAD\x2"+
-		"\x2\x6E3\x709\bT\x1\x2\x6E4\x6E5\a\x81\x2\x2\x6E5\x709\bT\x1\x2\x6E6\x6E7"+
-		"\a\x82\x2\x2\x6E7\x709\bT\x1\x2\x6E8\x6E9\a\xC1\x2\x2\x6E9\x709\bT\x1"+
-		"\x2\x6EA\x6EB\a\x16\x2\x2\x6EB\x709\bT\x1\x2\x6EC\x6ED\a\x38\x2\x2\x6ED"+
-		"\x709\bT\x1\x2\x6EE\x6EF\a)\x2\x2\x6EF\x709\bT\x1\x2\x6F0\x6F1\av\x2\x2"+
-		"\x6F1\x709\bT\x1\x2\x6F2\x6F3\a\x7F\x2\x2\x6F3\x709\bT\x1\x2\x6F4\x6F5"+
-		"\a_\x2\x2\x6F5\x709\bT\x1\x2\x6F6\x6F7\a`\x2\x2\x6F7\x709\bT\x1\x2\x6F8"+
-		"\x6F9\a\x61\x2\x2\x6F9\x709\bT\x1\x2\x6FA\x6FB\a\xC2\x2\x2\x6FB\x709\b"+
-		"T\x1\x2\x6FC\x6FD\aJ\x2\x2\x6FD\x709\bT\x1\x2\x6FE\x6FF\aK\x2\x2\x6FF"+
-		"\x709\bT\x1\x2\x700\x701\a,\x2\x2\x701\x709\bT\x1\x2\x702\x703\a}\x2\x2"+
-		"\x703\x709\bT\x1\x2\x704\x705\aw\x2\x2\x705\x709\bT\x1\x2\x706\x707\a"+
-		"x\x2\x2\x707\x709\bT\x1\x2\x708\x6D2\x3\x2\x2\x2\x708\x6D4\x3\x2\x2\x2"+
-		"\x708\x6D6\x3\x2\x2\x2\x708\x6D8\x3\x2\x2\x2\x708\x6DA\x3\x2\x2\x2\x708"+
-		"\x6DC\x3\x2\x2\x2\x708\x6DE\x3\x2\x2\x2\x708\x6E0\x3\x2\x2\x2\x708\x6E2"+
-		"\x3\x2\x2\x2\x708\x6E4\x3\x2\x2\x2\x708\x6E6\x3\x2\x2\x2\x708\x6E8\x3"+
-		"\x2\x2\x2\x708\x6EA\x3\x2\x2\x2\x708\x6EC\x3\x2\x2\x2\x708\x6EE\x3\x2"+
-		"\x2\x2\x708\x6F0\x3\x2\x2\x2\x708\x6F2\x3\x2\x2\x2\x708\x6F4\x3\x2\x2"+
-		"\x2\x708\x6F6\x3\x2\x2\x2\x708\x6F8\x3\x2\x2\x2\x708\x6FA\x3\x2\x2\x2"+
-		"\x708\x6FC\x3\x2\x2\x2\x708\x6FE\x3\x2\x2\x2\x708\x700\x3\x2\x2\x2\x708"+
-		"\x702\x3\x2\x2\x2\x708\x704\x3\x2\x2\x2\x708\x706\x3\x2\x2\x2\x709\x70A"+
-		"\x3\x2\x2\x2\x70A\x70B\a\x153\x2\x2\x70B\x70C\x5v<\x2\x70C\x70D\a\b\x2"+
-		"\x2\x70D\x70E\x5v<\x2\x70E\x70F\a\x154\x2\x2\x70F\x710\bT\x1\x2\x710\x730"+
-		"\x3\x2\x2\x2\x711\x712\a\xB7\x2\x2\x712\x713\a\x153\x2\x2\x713\x714\x5"+
-		"v<\x2\x714\x715\a\x154\x2\x2\x715\x716\bT\x1\x2\x716\x730\x3\x2\x2\x2"+
-		"\x717\x718\a\xB7\x2\x2\x718\x719\a\x153\x2\x2\x719\x71A\x5v<\x2\x71A\x71B"+
-		"\a\b\x2\x2\x71B\x71C\x5v<\x2\x71C\x71D\a\x154\x2\x2\x71D\x71E\bT\x1\x2"+
-		"\x71E\x730\x3\x2\x2\x2\x71F\x720\a\x92\x2\x2\x720\x721\a\x153\x2\x2\x721"+
-		"\x722\x5\x98M\x2\x722\x723\a\b\x2\x2\x723\x724\x5v<\x2\x724\x725\a\x154"+
-		"\x2\x2\x725\x726\bT\x1\x2\x726\x730\x3\x2\x2\x2\x727\x728\a\x93\x2\x2"+
-		"\x728\x729\a\x153\x2\x2\x729\x72A\x5\xFA~\x2\x72A\x72B\a<\x2\x2\x72B\x72C"+
-		"\x5v<\x2\x72C\x72D\a\x154\x2\x2\x72D\x72E\bT\x1\x2\x72E\x730\x3\x2\x2"+
-		"\x2\x72F\x708\x3\x2\x2\x2\x72F\x711\x3\x2\x2\x2\x72F\x717\x3\x2\x2\x2"+
-		"\x72F\x71F\x3\x2\x2\x2\x72F\x727\x3\x2\x2\x2\x730\xA7\x3\x2\x2\x2\x731"+
-		"\x732\a\x8A\x2\x2\x732\x754\bU\x1\x2\x733\x734\a\x80\x2\x2\x734\x754\b"+
-		"U\x1\x2\x735\x736\a\\\x2\x2\x736\x754\bU\x1\x2\x737\x738\aY\x2\x2\x738"+
-		"\x754\bU\x1\x2\x739\x73A\a]\x2\x2\x73A\x754\bU\x1\x2\x73B\x73C\a[\x2\x2"+
-		"\x73C\x754\bU\x1\x2\x73D\x73E\aZ\x2\x2\x73E\x754\bU\x1\x2\x73F\x740\a"+
-		"^\x2\x2\x740\x754\bU\x1\x2\x741\x742\a\x65\x2\x2\x742\x754\bU\x1\x2\x743"+
-		"\x744\a-\x2\x2\x744\x754\bU\x1\x2\x745\x746\a{\x2\x2\x746\x754\bU\x1\x2"+
-		"\x747\x748\a\x95\x2\x2\x748\x754\bU\x1\x2\x749\x74A\a\x90\x2\x2\x74A\x754"+
-		"\bU\x1\x2\x74B\x74C\a,\x2\x2\x74C\x754\bU\x1\x2\x74D\x74E\a}\x2\x2\x74E"+
-		"\x754\bU\x1\x2\x74F\x750\aw\x2\x2\x750\x754\bU\x1\x2\x751\x752\ax\x2\x2"+
-		"\x752\x754\bU\x1\x2\x753\x731\x3\x2\x2\x2\x753\x733\x3\x2\x2\x2\x753\x735"+
-		"\x3\x2\x2\x2\x753\x737\x3\x2\x2\x2\x753\x739\x3\x2\x2\x2\x753\x73B\x3"+
-		"\x2\x2\x2\x753\x73D\x3\x2\x2\x2\x753\x73F\x3\x2\x2\x2\x753\x741\x3\x2"+
-		"\x2\x2\x753\x743\x3\x2\x2\x2\x753\x745\x3\x2\x2\x2\x753\x747\x3\x2\x2"+
-		"\x2\x753\x749\x3\x2\x2\x2\x753\x74B\x3\x2\x2\x2\x753\x74D\x3\x2\x2\x2"+
-		"\x753\x74F\x3\x2\x2\x2\x753\x751\x3\x2\x2\x2\x754\x755\x3\x2\x2\x2\x755"+
-		"\x756\a\x153\x2\x2\x756\x757\x5v<\x2\x757\x758\a\b\x2\x2\x758\x759\x5"+
-		"v<\x2\x759\x75A\a\b\x2\x2\x75A\x75B\x5v<\x2\x75B\x75C\a\x154\x2\x2\x75C"+
-		"\x75D\bU\x1\x2\x75D\x773\x3\x2\x2\x2\x75E\x75F\t\x15\x2\x2\x75F\x760\a"+
-		"\x153\x2\x2\x760\x761\x5\x98M\x2\x761\x762\a\b\x2\x2\x762\x763\x5v<\x2"+
-		"\x763\x764\a\b\x2\x2\x764\x765\x5v<\x2\x765\x766\a\x154\x2\x2\x766\x767"+
-		"\bU\x1\x2\x767\x773\x3\x2\x2\x2\x768\x769\a\x8F\x2\x2\x769\x76A\a\x153"+
-		"\x2\x2\x76A\x76B\x5\x98M\x2\x76B\x76C\a\b\x2\x2\x76C\x76D\x5v<\x2\x76D"+
-		"\x76E\a\b\x2\x2\x76E\x76F\x5v<\x2\x76F\x770\a\x154\x2\x2\x770\x771\bU"+
-		"\x1\x2\x771\x773\x3\x2\x2\x2\x772\x753\x3\x2\x2\x2\x772\x75E\x3\x2\x2"+
-		"\x2\x772\x768\x3\x2\x2\x2\x773\xA9\x3\x2\x2\x2\x774\x775\a+\x2\x2\x775"+
-		"\x776\a\x153\x2\x2\x776\x777\x5\xB4[\x2\x777\x778\a\x154\x2\x2\x778\x779"+
-		"\bV\x1\x2\x779\x78A\x3\x2\x2\x2\x77A\x77B\a\x97\x2\x2\x77B\x783\bV\x1"+
-		"\x2\x77C\x77D\a\x98\x2\x2\x77D\x783\bV\x1\x2\x77E\x77F\a\x99\x2\x2\x77F"+
-		"\x783\bV\x1\x2\x780\x781\a\x9A\x2\x2\x781\x783\bV\x1\x2\x782\x77A\x3\x2"+
-		"\x2\x2\x782\x77C\x3\x2\x2\x2\x782\x77E\x3\x2\x2\x2\x782\x780\x3\x2\x2"+
-		"\x2\x783\x784\x3\x2\x2\x2\x784\x785\a\x153\x2\x2\x785\x786\x5\xB4[\x2"+
-		"\x786\x787\a\x154\x2\x2\x787\x788\bV\x1\x2\x788\x78A\x3\x2\x2\x2\x789"+
-		"\x774\x3\x2\x2\x2\x789\x782\x3\x2\x2\x2\x78A\xAB\x3\x2\x2\x2\x78B\x78C"+
-		"\x5\xF6|\x2\x78C\x78D\bW\x1\x2\x78D\x792\x3\x2\x2\x2\x78E\x78F\x5\xF4"+
-		"{\x2\x78F\x790\bW\x1\x2\x790\x792\x3\x2\x2\x2\x791\x78B\x3\x2\x2\x2\x791"+
-		"\x78E\x3\x2\x2\x2\x792\x799\x3\x2\x2\x2\x793\x794\a\x3\x2\x2\x794\x795"+
-		"\x5\xF6|\x2\x795\x796\bW\x1\x2\x796\x798\x3\x2\x2\x2\x797\x793\x3\x2\x2"+
-		"\x2\x798\x79B\x3\x2\x2\x2\x799\x797\x3\x2\x2\x2\x799\x79A\x3\x2\x2\x2"+
-		"\x79A\x79C\x3\x2\x2\x2\x79B\x799\x3\x2\x2\x2\x79C\x79D\bW\x1\x2\x79D\x7AB"+
-		"\x3\x2\x2\x2\x79E\x79F\a\x13F\x2\x2\x79F\x7A4\bW\x1\x2\x7A0\x7A1\a\x3"+
-		"\x2\x2\x7A1\x7A2\x5\xF6|\x2\x7A2\x7A3\bW\x1\x2\x7A3\x7A5\x3\x2\x2\x2\x7A4"+
-		"\x7A0\x3\x2\x2\x2\x7A5\x7A6\x3\x2\x2\x2\x7A6\x7A4\x3\x2\x2\x2\x7A6\x7A7"+
-		"\x3\x2\x2\x2\x7A7\x7A8\x3\x2\x2\x2\x7A8\x7A9\bW\x1\x2\x7A9\x7AB\x3\x2"+
-		"\x2\x2\x7AA\x791\x3\x2\x2\x2\x7AA\x79E\x3\x2\x2\x2\x7AB\xAD\x3\x2\x2\x2"+
-		"\x7AC\x7AD\a\x142\x2\x2\x7AD\x7C8\bX\x1\x2\x7AE\x7AF\a\x14E\x2\x2\x7AF"+
-		"\x7B0\a\x142\x2\x2\x7B0\x7C8\bX\x1\x2\x7B1\x7B2\a\x143\x2\x2\x7B2\x7C8"+
-		"\bX\x1\x2\x7B3\x7B4\a\x14E\x2\x2\x7B4\x7B5\a\x143\x2\x2\x7B5\x7C8\bX\x1"+
-		"\x2\x7B6\x7B7\x5\xB0Y\x2\x7B7\x7B8\bX\x1\x2\x7B8\x7C8\x3\x2\x2\x2\x7B9"+
-		"\x7BA\a\x4\x2\x2\x7BA\x7C8\bX\x1\x2\x7BB\x7BC\a\x5\x2\x2\x7BC\x7C8\bX"+
-		"\x1\x2\x7BD\x7BE\a\xA4\x2\x2\x7BE\x7C8\bX\x1\x2\x7BF\x7C0\a\a\x2\x2\x7C0"+
-		"\x7C8\bX\x1\x2\x7C1\x7C2\a\x155\x2\x2\x7C2\x7C3\t\x16\x2\x2\x7C3\x7C4"+
-		"\x5\xB0Y\x2\x7C4\x7C5\a\x156\x2\x2\x7C5\x7C6\bX\x1\x2\x7C6\x7C8\x3\x2"+
-		"\x2\x2\x7C7\x7AC\x3\x2\x2\x2\x7C7\x7AE\x3\x2\x2\x2\x7C7\x7B1\x3\x2\x2"+
-		"\x2\x7C7\x7B3\x3\x2\x2\x2\x7C7\x7B6\x3\x2\x2\x2\x7C7\x7B9\x3\x2\x2\x2"+
-		"\x7C7\x7BB\x3\x2\x2\x2\x7C7\x7BD\x3\x2\x2\x2\x7C7\x7BF\x3\x2\x2\x2\x7C7"+
-		"\x7C1\x3\x2\x2\x2\x7C8\xAF\x3\x2\x2\x2\x7C9\x7CA\a\x157\x2\x2\x7CA\x7CB"+
-		"\bY\x1\x2\x7CB\xB1\x3\x2\x2\x2\x7CC\x7CD\x5\xAEX\x2\x7CD\x7D4\bZ\x1\x2"+
-		"\x7CE\x7CF\a\b\x2\x2\x7CF\x7D0\x5\xAEX\x2\x7D0\x7D1\bZ\x1\x2\x7D1\x7D3"+
-		"\x3\x2\x2\x2\x7D2\x7CE\x3\x2\x2\x2\x7D3\x7D6\x3\x2\x2\x2\x7D4\x7D2\x3"+
-		"\x2\x2\x2\x7D4\x7D5\x3\x2\x2\x2\x7D5\xB3\x3\x2\x2\x2\x7D6\x7D4\x3\x2\x2"+
-		"\x2\x7D7\x7D8\x5v<\x2\x7D8\x7DF\b[\x1\x2\x7D9\x7DA\a\b\x2\x2\x7DA\x7DB"+
-		"\x5v<\x2\x7DB\x7DC\b[\x1\x2\x7DC\x7DE\x3\x2\x2\x2\x7DD\x7D9\x3\x2\x2\x2"+
-		"\x7DE\x7E1\x3\x2\x2\x2\x7DF\x7DD\x3\x2\x2\x2\x7DF\x7E0\x3\x2\x2\x2\x7E0"+
-		"\xB5\x3\x2\x2\x2\x7E1\x7DF\x3\x2\x2\x2\x7E2\x7E3\x5\xB8]\x2\x7E3\x7EA"+
-		"\b\\\x1\x2\x7E4\x7E5\a\x38\x2\x2\x7E5\x7E6\x5\xB8]\x2\x7E6\x7E7\b\\\x1"+
-		"\x2\x7E7\x7E9\x3\x2\x2\x2\x7E8\x7E4\x3\x2\x2\x2\x7E9\x7EC\x3\x2\x2\x2"+
-		"\x7EA\x7E8\x3\x2\x2\x2\x7EA\x7EB\x3\x2\x2\x2\x7EB\xB7\x3\x2\x2\x2\x7EC"+
-		"\x7EA\x3\x2\x2\x2\x7ED\x7EE\x5\xBA^\x2\x7EE\x7F5\b]\x1\x2\x7EF\x7F0\a"+
-		"\x16\x2\x2\x7F0\x7F1\x5\xBA^\x2\x7F1\x7F2\b]\x1\x2\x7F2\x7F4\x3\x2\x2"+
-		"\x2\x7F3\x7EF\x3\x2\x2\x2\x7F4\x7F7\x3\x2\x2\x2\x7F5\x7F3\x3\x2\x2\x2"+
-		"\x7F5\x7F6\x3\x2\x2\x2\x7F6\xB9\x3\x2\x2\x2\x7F7\x7F5\x3\x2\x2\x2\x7F8"+
-		"\x7F9\a\x37\x2\x2\x7F9\x7FA\x5\xBA^\x2\x7FA\x7FB\b^\x1\x2\x7FB\x800\x3"+
-		"\x2\x2\x2\x7FC\x7FD\x5\xBC_\x2\x7FD\x7FE\b^\x1\x2\x7FE\x800\x3\x2\x2\x2"+
-		"\x7FF\x7F8\x3\x2\x2\x2\x7FF\x7FC\x3\x2\x2\x2\x800\xBB\x3\x2\x2\x2\x801"+
-		"\x802\a\x153\x2\x2\x802\x803\x5\xB6\\\x2\x803\x804\a\x154\x2\x2\x804\x805"+
-		"\b_\x1\x2\x805\x80A\x3\x2\x2\x2\x806\x807\x5\xC0\x61\x2\x807\x808\b_\x1"+
-		"\x2\x808\x80A\x3\x2\x2\x2\x809\x801\x3\x2\x2\x2\x809\x806\x3\x2\x2\x2"+
-		"\x80A\xBD\x3\x2\x2\x2\x80B\x80E\x5\x84\x43\x2\x80C\x80D\a\x37\x2\x2\x80D"+
-		"\x80F\b`\x1\x2\x80E\x80C\x3\x2\x2\x2\x80E\x80F\x3\x2\x2\x2\x80F\x810\x3"+
-		"\x2\x2\x2\x810\x811\a\x19\x2\x2\x811\x812\x5\x84\x43\x2\x812\x813\a\x16"+
-		"\x2\x2\x813\x814\x5\x84\x43\x2\x814\x815\b`\x1\x2\x815\xBF\x3\x2\x2\x2"+
-		"\x816\x817\x5v<\x2\x817\x818\x5\xD2j\x2\x818\x819\x5v<\x2\x819\x81A\b"+
-		"\x61\x1\x2\x81A\x85B\x3\x2\x2\x2\x81B\x81C\x5v<\x2\x81C\x81F\a\xCA\x2"+
-		"\x2\x81D\x81E\a\x37\x2\x2\x81E\x820\b\x61\x1\x2\x81F\x81D\x3\x2\x2\x2"+
-		"\x81F\x820\x3\x2\x2\x2\x820\x821\x3\x2\x2\x2\x821\x822\a\xA4\x2\x2\x822"+
-		"\x823\b\x61\x1\x2\x823\x85B\x3\x2\x2\x2\x824\x827\x5v<\x2\x825\x826\a"+
-		"\x37\x2\x2\x826\x828\b\x61\x1\x2\x827\x825\x3\x2\x2\x2\x827\x828\x3\x2"+
-		"\x2\x2\x828\x829\x3\x2\x2\x2\x829\x82A\a;\x2\x2\x82A\x82B\x5v<\x2\x82B"+
-		"\x82C\b\x61\x1\x2\x82C\x85B\x3\x2\x2\x2\x82D\x830\x5v<\x2\x82E\x82F\a"+
-		"\x37\x2\x2\x82F\x831\b\x61\x1\x2\x830\x82E\x3\x2\x2\x2\x830\x831\x3\x2"+
-		"\x2\x2\x831\x832\x3\x2\x2\x2\x832\x833\a:\x2\x2\x833\x834\a\x153\x2\x2"+
-		"\x834\x835\x5\n\x6\x2\x835\x836\a\x154\x2\x2\x836\x837\b\x61\x1\x2\x837"+
-		"\x85B\x3\x2\x2\x2\x838\x83B\x5v<\x2\x839\x83A\a\x37\x2\x2\x83A\x83C\b"+
-		"\x61\x1\x2\x83B\x839\x3\x2\x2\x2\x83B\x83C\x3\x2\x2\x2\x83C\x83D\x3\x2"+
-		"\x2\x2\x83D\x83E\a:\x2\x2\x83E\x83F\a\x153\x2\x2\x83F\x840\x5\xB2Z\x2"+
-		"\x840\x841\a\x154\x2\x2\x841\x842\b\x61\x1\x2\x842\x85B\x3\x2\x2\x2\x843"+
-		"\x846\x5v<\x2\x844\x845\a\x37\x2\x2\x845\x847\b\x61\x1\x2\x846\x844\x3"+
-		"\x2\x2\x2\x846\x847\x3\x2\x2\x2\x847\x848\x3\x2\x2\x2\x848\x849\a:\x2"+
-		"\x2\x849\x84A\a\x153\x2\x2\x84A\x84B\x5\xB4[\x2\x84B\x84C\a\x154\x2\x2"+
-		"\x84C\x84D\b\x61\x1\x2\x84D\x85B\x3\x2\x2\x2\x84E\x84F\a\x91\x2\x2\x84F"+
-		"\x850\a\x153\x2\x2\x850\x851\x5\n\x6\x2\x851\x852\a\x154\x2\x2\x852\x853"+
-		"\b\x61\x1\x2\x853\x85B\x3\x2\x2\x2\x854\x855\x5\xBE`\x2\x855\x856\b\x61"+
-		"\x1\x2\x856\x85B\x3\x2\x2\x2\x857\x858\x5v<\x2\x858\x859\b\x61\x1\x2\x859"+
-		"\x85B\x3\x2\x2\x2\x85A\x816\x3\x2\x2\x2\x85A\x81B\x3\x2\x2\x2\x85A\x824"+
-		"\x3\x2\x2\x2\x85A\x82D\x3\x2\x2\x2\x85A\x838\x3\x2\x2\x2\x85A\x843\x3"+
-		"\x2\x2\x2\x85A\x84E\x3\x2\x2\x2\x85A\x854\x3\x2\x2\x2\x85A\x857\x3\x2"+
-		"\x2\x2\x85B\xC1\x3\x2\x2\x2\x85C\x85D\a\xD1\x2\x2\x85D\x85F\a\x153\x2"+
-		"\x2\x85E\x860\x5\xCA\x66\x2\x85F\x85E\x3\x2\x2\x2\x85F\x860\x3\x2\x2\x2"+
-		"\x860\x862\x3\x2\x2\x2\x861\x863\x5\xC6\x64\x2\x862\x861\x3\x2\x2\x2\x862"+
-		"\x863\x3\x2\x2\x2\x863\x865\x3\x2\x2\x2\x864\x866\x5\xCEh\x2\x865\x864"+
-		"\x3\x2\x2\x2\x865\x866\x3\x2\x2\x2\x866\x868\x3\x2\x2\x2\x867\x869\x5"+
-		"\xC4\x63\x2\x868\x867\x3\x2\x2\x2\x868\x869\x3\x2\x2\x2\x869\x86A\x3\x2"+
-		"\x2\x2\x86A\x86B\a\x154\x2\x2\x86B\xC3\x3\x2\x2\x2\x86C\x86D\a\xD5\x2"+
-		"\x2\x86D\x86E\a\xD6\x2\x2\x86E\x86F\a\xD7\x2\x2\x86F\x870\b\x63\x1\x2"+
-		"\x870\xC5\x3\x2\x2\x2\x871\x872\a\xD2\x2\x2\x872\x873\a\x45\x2\x2\x873"+
-		"\x878\x5\xC8\x65\x2\x874\x875\a\b\x2\x2\x875\x877\x5\xC8\x65\x2\x876\x874"+
-		"\x3\x2\x2\x2\x877\x87A\x3\x2\x2\x2\x878\x876\x3\x2\x2\x2\x878\x879\x3"+
-		"\x2\x2\x2\x879\xC7\x3\x2\x2\x2\x87A\x878\x3\x2\x2\x2\x87B\x87C\x5v<\x2"+
-		"\x87C\x87D\b\x65\x1\x2\x87D\xC9\x3\x2\x2\x2\x87E\x87F\a\xD2\x2\x2\x87F"+
-		"\x880\a\xD3\x2\x2\x880\x881\a\xB4\x2\x2\x881\x891\b\x66\x1\x2\x882\x883"+
-		"\a\xD2\x2\x2\x883\x884\a\xD3\x2\x2\x884\x885\a\xB5\x2\x2\x885\x891\b\x66"+
-		"\x1\x2\x886\x887\a\xD2\x2\x2\x887\x888\a\xD3\x2\x2\x888\x88D\x5\xCCg\x2"+
-		"\x889\x88A\a\b\x2\x2\x88A\x88C\x5\xCCg\x2\x88B\x889\x3\x2\x2\x2\x88C\x88F"+
-		"\x3\x2\x2\x2\x88D\x88B\x3\x2\x2\x2\x88D\x88E\x3\x2\x2\x2\x88E\x891\x3"+
-		"\x2\x2\x2\x88F\x88D\x3\x2\x2\x2\x890\x87E\x3\x2\x2\x2\x890\x882\x3\x2"+
-		"\x2\x2\x890\x886\x3\x2\x2\x2\x891\xCB\x3\x2\x2\x2\x892\x893\x5v<\x2\x893"+
-		"\x894\bg\x1\x2\x894\xCD\x3\x2\x2\x2\x895\x896\a\x42\x2\x2\x896\x897\a"+
-		"\x45\x2\x2\x897\x89C\x5\xD0i\x2\x898\x899\a\b\x2\x2\x899\x89B\x5\xD0i"+
-		"\x2\x89A\x898\x3\x2\x2\x2\x89B\x89E\x3\x2\x2\x2\x89C\x89A\x3\x2\x2\x2"+
-		"\x89C\x89D\x3\x2\x2\x2\x89D\xCF\x3\x2\x2\x2\x89E\x89C\x3\x2\x2\x2\x89F"+
-		"\x8A3\x5r:\x2\x8A0\x8A4\a\x43\x2\x2\x8A1\x8A2\a\x44\x2\x2\x8A2\x8A4\b"+
-		"i\x1\x2\x8A3\x8A0\x3\x2\x2\x2\x8A3\x8A1\x3\x2\x2\x2\x8A3\x8A4\x3\x2\x2"+
-		"\x2\x8A4\x8A5\x3\x2\x2\x2\x8A5\x8A6\bi\x1\x2\x8A6\xD1\x3\x2\x2\x2\x8A7"+
-		"\x8A8\a\x144\x2\x2\x8A8\x8B4\bj\x1\x2\x8A9\x8AA\t\x17\x2\x2\x8AA\x8B4"+
-		"\bj\x1\x2\x8AB\x8AC\a\x148\x2\x2\x8AC\x8B4\bj\x1\x2\x8AD\x8AE\a\x147\x2"+
-		"\x2\x8AE\x8B4\bj\x1\x2\x8AF\x8B0\a\x14A\x2\x2\x8B0\x8B4\bj\x1\x2\x8B1"+
-		"\x8B2\a\x149\x2\x2\x8B2\x8B4\bj\x1\x2\x8B3\x8A7\x3\x2\x2\x2\x8B3\x8A9"+
-		"\x3\x2\x2\x2\x8B3\x8AB\x3\x2\x2\x2\x8B3\x8AD\x3\x2\x2\x2\x8B3\x8AF\x3"+
-		"\x2\x2\x2\x8B3\x8B1\x3\x2\x2\x2\x8B4\xD3\x3\x2\x2\x2\x8B5\x8B6\x5\xD8"+
-		"m\x2\x8B6\x8BE\bk\x1\x2\x8B7\x8B8\a\b\x2\x2\x8B8\x8B9\x5\xD8m\x2\x8B9"+
-		"\x8BA\bk\x1\x2\x8BA\x8BD\x3\x2\x2\x2\x8BB\x8BD\x5\xE2r\x2\x8BC\x8B7\x3"+
-		"\x2\x2\x2\x8BC\x8BB\x3\x2\x2\x2\x8BD\x8C0\x3\x2\x2\x2\x8BE\x8BC\x3\x2"+
-		"\x2\x2\x8BE\x8BF\x3\x2\x2\x2\x8BF\xD5\x3\x2\x2\x2\x8C0\x8BE\x3\x2\x2\x2"+
-		"\x8C1\x8C2\a\x155\x2\x2\x8C2\x8C3\a\x6\x2\x2\x8C3\x8C4\x5\xD4k\x2\x8C4"+
-		"\x8C5\a\x156\x2\x2\x8C5\xD7\x3\x2\x2\x2\x8C6\x8C7\x5\xDAn\x2\x8C7\x8CB"+
-		"\bm\x1\x2\x8C8\x8C9\x5\xDCo\x2\x8C9\x8CA\bm\x1\x2\x8CA\x8CC\x3\x2\x2\x2"+
-		"\x8CB\x8C8\x3\x2\x2\x2\x8CB\x8CC\x3\x2\x2\x2\x8CC\xD9\x3\x2\x2\x2\x8CD"+
-		"\x8CE\a\x153\x2\x2\x8CE\x8CF\x5\n\x6\x2\x8CF\x8D1\a\x154\x2\x2\x8D0\x8D2"+
-		"\a\x9B\x2\x2\x8D1\x8D0\x3\x2\x2\x2\x8D1\x8D2\x3\x2\x2\x2\x8D2\x8D3\x3"+
-		"\x2\x2\x2\x8D3\x8D4\x5\xF2z\x2\x8D4\x8D5\bn\x1\x2\x8D5\x8F8\x3\x2\x2\x2"+
-		"\x8D6\x8D7\x5\xF6|\x2\x8D7\x8D9\a\x153\x2\x2\x8D8\x8DA\x5\xB4[\x2\x8D9"+
-		"\x8D8\x3\x2\x2\x2\x8D9\x8DA\x3\x2\x2\x2\x8DA\x8DB\x3\x2\x2\x2\x8DB\x8E2"+
-		"\a\x154\x2\x2\x8DC\x8DE\a\x9B\x2\x2\x8DD\x8DC\x3\x2\x2\x2\x8DD\x8DE\x3"+
-		"\x2\x2\x2\x8DE\x8DF\x3\x2\x2\x2\x8DF\x8E0\x5\xF2z\x2\x8E0\x8E1\bn\x1\x2"+
-		"\x8E1\x8E3\x3\x2\x2\x2\x8E2\x8DD\x3\x2\x2\x2\x8E2\x8E3\x3\x2\x2\x2\x8E3"+
-		"\x8E4\x3\x2\x2\x2\x8E4\x8E5\bn\x1\x2\x8E5\x8F8\x3\x2\x2\x2\x8E6\x8ED\x5"+
-		"\xE0q\x2\x8E7\x8E9\a\x9B\x2\x2\x8E8\x8E7\x3\x2\x2\x2\x8E8\x8E9\x3\x2\x2"+
-		"\x2\x8E9\x8EA\x3\x2\x2\x2\x8EA\x8EB\x5\xF2z\x2\x8EB\x8EC\bn\x1\x2\x8EC"+
-		"\x8EE\x3\x2\x2\x2\x8ED\x8E8\x3\x2\x2\x2\x8ED\x8EE\x3\x2\x2\x2\x8EE\x8F3"+
-		"\x3\x2\x2\x2\x8EF\x8F0\a\xB0\x2\x2\x8F0\x8F1\a\x153\x2\x2\x8F1\x8F2\a"+
-		"\xD8\x2\x2\x8F2\x8F4\a\x154\x2\x2\x8F3\x8EF\x3\x2\x2\x2\x8F3\x8F4\x3\x2"+
-		"\x2\x2\x8F4\x8F5\x3\x2\x2\x2\x8F5\x8F6\bn\x1\x2\x8F6\x8F8\x3\x2\x2\x2"+
-		"\x8F7\x8CD\x3\x2\x2\x2\x8F7\x8D6\x3\x2\x2\x2\x8F7\x8E6\x3\x2\x2\x2\x8F8"+
-		"\xDB\x3\x2\x2\x2\x8F9\x8FA\a \x2\x2\x8FA\x8FB\a\x153\x2\x2\x8FB\x8FC\x5"+
-		"\xDEp\x2\x8FC\x8FD\a\x153\x2\x2\x8FD\x8FE\x5\xF6|\x2\x8FE\x8FF\a\x154"+
-		"\x2\x2\x8FF\x900\a!\x2\x2\x900\x901\x5\xF6|\x2\x901\x902\a:\x2\x2\x902"+
-		"\x908\a\x153\x2\x2\x903\x904\x5\xF6|\x2\x904\x905\bo\x1\x2\x905\x909\x3"+
-		"\x2\x2\x2\x906\x907\a\x142\x2\x2\x907\x909\bo\x1\x2\x908\x903\x3\x2\x2"+
-		"\x2\x908\x906\x3\x2\x2\x2\x909\x914\x3\x2\x2\x2\x90A\x910\a\b\x2\x2\x90B"+
-		"\x90C\x5\xF6|\x2\x90C\x90D\bo\x1\x2\x90D\x911\x3\x2\x2\x2\x90E\x90F\a"+
-		"\x142\x2\x2\x90F\x911\bo\x1\x2\x910\x90B\x3\x2\x2\x2\x910\x90E\x3\x2\x2"+
-		"\x2\x911\x913\x3\x2\x2\x2\x912\x90A\x3\x2\x2\x2\x913\x916\x3\x2\x2\x2"+
-		"\x914\x912\x3\x2\x2\x2\x914\x915\x3\x2\x2\x2\x915\x917\x3\x2\x2\x2\x916"+
-		"\x914\x3\x2\x2\x2\x917\x919\a\x154\x2\x2\x918\x91A\a\x154\x2\x2\x919\x918"+
-		"\x3\x2\x2\x2\x919\x91A\x3\x2\x2\x2\x91A\x91C\x3\x2\x2\x2\x91B\x91D\a\x9B"+
-		"\x2\x2\x91C\x91B\x3\x2\x2\x2\x91C\x91D\x3\x2\x2\x2\x91D\x91E\x3\x2\x2"+
-		"\x2\x91E\x91F\x5\xF6|\x2\x91F\x920\bo\x1\x2\x920\xDD\x3\x2\x2\x2\x921"+
-		"\x922\a\x46\x2\x2\x922\x92C\bp\x1\x2\x923\x924\aJ\x2\x2\x924\x92C\bp\x1"+
-		"\x2\x925\x926\aK\x2\x2\x926\x92C\bp\x1\x2\x927\x928\aL\x2\x2\x928\x92C"+
-		"\bp\x1\x2\x929\x92A\a\x66\x2\x2\x92A\x92C\bp\x1\x2\x92B\x921\x3\x2\x2"+
-		"\x2\x92B\x923\x3\x2\x2\x2\x92B\x925\x3\x2\x2\x2\x92B\x927\x3\x2\x2\x2"+
-		"\x92B\x929\x3\x2\x2\x2\x92C\xDF\x3\x2\x2\x2\x92D\x92E\a\xFE\x2\x2\x92E"+
-		"\x92F\a\x3\x2\x2\x92F\x930\x5\xF6|\x2\x930\x931\bq\x1\x2\x931\x936\x3"+
-		"\x2\x2\x2\x932\x933\x5\xF0y\x2\x933\x934\bq\x1\x2\x934\x936\x3\x2\x2\x2"+
-		"\x935\x92D\x3\x2\x2\x2\x935\x932\x3\x2\x2\x2\x936\xE1\x3\x2\x2\x2\x937"+
-		"\x938\a\x1A\x2\x2\x938\x94B\br\x1\x2\x939\x93B\a\x1F\x2\x2\x93A\x93C\a"+
-		"\x1E\x2\x2\x93B\x93A\x3\x2\x2\x2\x93B\x93C\x3\x2\x2\x2\x93C\x93D\x3\x2"+
-		"\x2\x2\x93D\x94B\br\x1\x2\x93E\x940\a*\x2\x2\x93F\x941\a\x1E\x2\x2\x940"+
-		"\x93F\x3\x2\x2\x2\x940\x941\x3\x2\x2\x2\x941\x942\x3\x2\x2\x2\x942\x94B"+
-		"\br\x1\x2\x943\x945\a\x1D\x2\x2\x944\x946\a\x1E\x2\x2\x945\x944\x3\x2"+
-		"\x2\x2\x945\x946\x3\x2\x2\x2\x946\x947\x3\x2\x2\x2\x947\x94B\br\x1\x2"+
-		"\x948\x949\a\x1B\x2\x2\x949\x94B\br\x1\x2\x94A\x937\x3\x2\x2\x2\x94A\x939"+
-		"\x3\x2\x2\x2\x94A\x93E\x3\x2\x2\x2\x94A\x943\x3\x2\x2\x2\x94A\x948\x3"+
-		"\x2\x2\x2\x94A\x94B\x3\x2\x2\x2\x94B\x94C\x3\x2\x2\x2\x94C\x94D\a\x1C"+
-		"\x2\x2\x94D\x952\x5\xD8m\x2\x94E\x94F\a\x39\x2\x2\x94F\x950\x5\xE4s\x2"+
-		"\x950\x951\br\x1\x2\x951\x953\x3\x2\x2\x2\x952\x94E\x3\x2\x2\x2\x952\x953"+
-		"\x3\x2\x2\x2\x953\x954\x3\x2\x2\x2\x954\x955\br\x1\x2\x955\xE3\x3\x2\x2"+
-		"\x2\x956\x95B\x5\xE6t\x2\x957\x958\a\x16\x2\x2\x958\x95A\x5\xE6t\x2\x959"+
-		"\x957\x3\x2\x2\x2\x95A\x95D\x3\x2\x2\x2\x95B\x959\x3\x2\x2\x2\x95B\x95C"+
-		"\x3\x2\x2\x2\x95C\xE5\x3\x2\x2\x2\x95D\x95B\x3\x2\x2\x2\x95E\x95F\x5\xEA"+
-		"v\x2\x95F\x960\x5\xD2j\x2\x960\x961\x5\xECw\x2\x961\x962\bt\x1\x2\x962"+
-		"\x969\x3\x2\x2\x2\x963\x964\a\x153\x2\x2\x964\x965\x5\xE4s\x2\x965\x966"+
-		"\a\x154\x2\x2\x966\x969\x3\x2\x2\x2\x967\x969\x5\xE8u\x2\x968\x95E\x3"+
-		"\x2\x2\x2\x968\x963\x3\x2\x2\x2\x968\x967\x3\x2\x2\x2\x969\xE7\x3\x2\x2"+
-		"\x2\x96A\x96B\x5\xBC_\x2\x96B\x96C\bu\x1\x2\x96C\xE9\x3\x2\x2\x2\x96D"+
-		"\x96E\x5v<\x2\x96E\x96F\bv\x1\x2\x96F\xEB\x3\x2\x2\x2\x970\x971\x5v<\x2"+
-		"\x971\x972\bw\x1\x2\x972\xED\x3\x2\x2\x2\x973\x974\x5\xF6|\x2\x974\x975"+
-		"\bx\x1\x2\x975\x97A\x3\x2\x2\x2\x976\x977\x5\xF4{\x2\x977\x978\bx\x1\x2"+
-		"\x978\x97A\x3\x2\x2\x2\x979\x973\x3\x2\x2\x2\x979\x976\x3\x2\x2\x2\x97A"+
-		"\x981\x3\x2\x2\x2\x97B\x97C\a\x3\x2\x2\x97C\x97D\x5\xF6|\x2\x97D\x97E"+
-		"\bx\x1\x2\x97E\x980\x3\x2\x2\x2\x97F\x97B\x3\x2\x2\x2\x980\x983\x3\x2"+
-		"\x2\x2\x981\x97F\x3\x2\x2\x2\x981\x982\x3\x2\x2\x2\x982\xEF\x3\x2\x2\x2"+
-		"\x983\x981\x3\x2\x2\x2\x984\x985\x5\xF6|\x2\x985\x986\by\x1\x2\x986\x98D"+
-		"\x3\x2\x2\x2\x987\x988\x5\xF4{\x2\x988\x989\by\x1\x2\x989\x98D\x3\x2\x2"+
-		"\x2\x98A\x98B\a\x13F\x2\x2\x98B\x98D\by\x1\x2\x98C\x984\x3\x2\x2\x2\x98C"+
-		"\x987\x3\x2\x2\x2\x98C\x98A\x3\x2\x2\x2\x98D\x98E\x3\x2\x2\x2\x98E\x98F"+
-		"\by\x1\x2\x98F\xF1\x3\x2\x2\x2\x990\x991\x5\xF6|\x2\x991\x992\bz\x1\x2"+
-		"\x992\x997\x3\x2\x2\x2\x993\x994\x5\xF4{\x2\x994\x995\bz\x1\x2\x995\x997"+
-		"\x3\x2\x2\x2\x996\x990\x3\x2\x2\x2\x996\x993\x3\x2\x2\x2\x997\xF3\x3\x2"+
-		"\x2\x2\x998\x999\a\x13D\x2\x2\x999\x99A\b{\x1\x2\x99A\xF5\x3\x2\x2\x2"+
-		"\x99B\x99C\t\x18\x2\x2\x99C\x99D\b|\x1\x2\x99D\xF7\x3\x2\x2\x2\x99E\x9A0"+
-		"\t\x6\x2\x2\x99F\x9A1\x5\xA0Q\x2\x9A0\x99F\x3\x2\x2\x2\x9A0\x9A1\x3\x2"+
-		"\x2\x2\x9A1\x9A2\x3\x2\x2\x2\x9A2\x9BC\b}\x1\x2\x9A3\x9A4\t\a\x2\x2\x9A4"+
-		"\x9BC\b}\x1\x2\x9A5\x9A6\t\x5\x2\x2\x9A6\x9BC\b}\x1\x2\x9A7\x9A8\t\x19"+
-		"\x2\x2\x9A8\x9BC\b}\x1\x2\x9A9\x9AA\t\x3\x2\x2\x9AA\x9BC\b}\x1\x2\x9AB"+
-		"\x9AC\t\x1A\x2\x2\x9AC\x9BC\b}\x1\x2\x9AD\x9AE\a\x100\x2\x2\x9AE\x9BC"+
-		"\b}\x1\x2\x9AF\x9B1\a\x106\x2\x2\x9B0\x9B2\x5\xA2R\x2\x9B1\x9B0\x3\x2"+
-		"\x2\x2\x9B1\x9B2\x3\x2\x2\x2\x9B2\x9B3\x3\x2\x2\x2\x9B3\x9BC\b}\x1\x2"+
-		"\x9B4\x9B5\a\x111\x2\x2\x9B5\x9BC\b}\x1\x2\x9B6\x9B8\a\x108\x2\x2\x9B7"+
-		"\x9B9\x5\xA0Q\x2\x9B8\x9B7\x3\x2\x2\x2\x9B8\x9B9\x3\x2\x2\x2\x9B9\x9BA"+
-		"\x3\x2\x2\x2\x9BA\x9BC\b}\x1\x2\x9BB\x99E\x3\x2\x2\x2\x9BB\x9A3\x3\x2"+
-		"\x2\x2\x9BB\x9A5\x3\x2\x2\x2\x9BB\x9A7\x3\x2\x2\x2\x9BB\x9A9\x3\x2\x2"+
-		"\x2\x9BB\x9AB\x3\x2\x2\x2\x9BB\x9AD\x3\x2\x2\x2\x9BB\x9AF\x3\x2\x2\x2"+
-		"\x9BB\x9B4\x3\x2\x2\x2\x9BB\x9B6\x3\x2\x2\x2\x9BC\xF9\x3\x2\x2\x2\x9BD"+
-		"\x9BE\t\x1B\x2\x2\x9BE\x9D0\b~\x1\x2\x9BF\x9C0\t\x1C\x2\x2\x9C0\x9D0\b"+
-		"~\x1\x2\x9C1\x9C2\a\x12C\x2\x2\x9C2\x9D0\b~\x1\x2\x9C3\x9C4\t\x1D\x2\x2"+
-		"\x9C4\x9D0\b~\x1\x2\x9C5\x9C6\t\x1E\x2\x2\x9C6\x9D0\b~\x1\x2\x9C7\x9C8"+
-		"\t\x1F\x2\x2\x9C8\x9D0\b~\x1\x2\x9C9\x9CA\t \x2\x2\x9CA\x9D0\b~\x1\x2"+
-		"\x9CB\x9CC\t!\x2\x2\x9CC\x9D0\b~\x1\x2\x9CD\x9CE\t\"\x2\x2\x9CE\x9D0\b"+
-		"~\x1\x2\x9CF\x9BD\x3\x2\x2\x2\x9CF\x9BF\x3\x2\x2\x2\x9CF\x9C1\x3\x2\x2"+
-		"\x2\x9CF\x9C3\x3\x2\x2\x2\x9CF\x9C5\x3\x2\x2\x2\x9CF\x9C7\x3\x2\x2\x2"+
-		"\x9CF\x9C9\x3\x2\x2\x2\x9CF\x9CB\x3\x2\x2\x2\x9CF\x9CD\x3\x2\x2\x2\x9D0"+
+		"\x3C1\x3C2\x3\x2\x2\x2\x3C2\x3C3\x3\x2\x2\x2\x3C3\x3C4\b*\x1\x2\x3C4S"+
+		"\x3\x2\x2\x2\x3C5\x3C6\a\x15\x2\x2\x3C6\x3C7\x5\xB6\\\x2\x3C7\x3C8\b+"+
+		"\x1\x2\x3C8U\x3\x2\x2\x2\x3C9\x3CA\a\x87\x2\x2\x3CA\x3CB\x5\xB6\\\x2\x3CB"+
+		"\x3CC\b,\x1\x2\x3CCW\x3\x2\x2\x2\x3CD\x3CE\a=\x2\x2\x3CE\x3CF\a\x45\x2"+
+		"\x2\x3CF\x3D0\a@\x2\x2\x3D0\x3D1\a\x41\x2\x2\x3D1\x3D2\a\x153\x2\x2\x3D2"+
+		"\x3D3\x5\\/\x2\x3D3\x3D4\a\x154\x2\x2\x3D4\x3E5\x3\x2\x2\x2\x3D5\x3D6"+
+		"\a=\x2\x2\x3D6\x3D7\a\x45\x2\x2\x3D7\x3DC\x5Z.\x2\x3D8\x3D9\a\b\x2\x2"+
+		"\x3D9\x3DB\x5Z.\x2\x3DA\x3D8\x3\x2\x2\x2\x3DB\x3DE\x3\x2\x2\x2\x3DC\x3DA"+
+		"\x3\x2\x2\x2\x3DC\x3DD\x3\x2\x2\x2\x3DD\x3E2\x3\x2\x2\x2\x3DE\x3DC\x3"+
+		"\x2\x2\x2\x3DF\x3E0\a\xB0\x2\x2\x3E0\x3E1\a\xB2\x2\x2\x3E1\x3E3\b-\x1"+
+		"\x2\x3E2\x3DF\x3\x2\x2\x2\x3E2\x3E3\x3\x2\x2\x2\x3E3\x3E5\x3\x2\x2\x2"+
+		"\x3E4\x3CD\x3\x2\x2\x2\x3E4\x3D5\x3\x2\x2\x2\x3E5Y\x3\x2\x2\x2\x3E6\x3E7"+
+		"\x5v<\x2\x3E7\x3E8\b.\x1\x2\x3E8[\x3\x2\x2\x2\x3E9\x3EA\x5^\x30\x2\x3EA"+
+		"\x3F3\b/\x1\x2\x3EB\x3ED\a\b\x2\x2\x3EC\x3EB\x3\x2\x2\x2\x3EC\x3ED\x3"+
+		"\x2\x2\x2\x3ED\x3EE\x3\x2\x2\x2\x3EE\x3EF\x5^\x30\x2\x3EF\x3F0\b/\x1\x2"+
+		"\x3F0\x3F2\x3\x2\x2\x2\x3F1\x3EC\x3\x2\x2\x2\x3F2\x3F5\x3\x2\x2\x2\x3F3"+
+		"\x3F1\x3\x2\x2\x2\x3F3\x3F4\x3\x2\x2\x2\x3F4]\x3\x2\x2\x2\x3F5\x3F3\x3"+
+		"\x2\x2\x2\x3F6\x3F8\a\x153\x2\x2\x3F7\x3F9\a\b\x2\x2\x3F8\x3F7\x3\x2\x2"+
+		"\x2\x3F8\x3F9\x3\x2\x2\x2\x3F9\x3FD\x3\x2\x2\x2\x3FA\x3FB\x5\xB4[\x2\x3FB"+
+		"\x3FC\b\x30\x1\x2\x3FC\x3FE\x3\x2\x2\x2\x3FD\x3FA\x3\x2\x2\x2\x3FD\x3FE"+
+		"\x3\x2\x2\x2\x3FE\x3FF\x3\x2\x2\x2\x3FF\x404\a\x154\x2\x2\x400\x401\x5"+
+		"v<\x2\x401\x402\b\x30\x1\x2\x402\x404\x3\x2\x2\x2\x403\x3F6\x3\x2\x2\x2"+
+		"\x403\x400\x3\x2\x2\x2\x404_\x3\x2\x2\x2\x405\x406\a\x85\x2\x2\x406\x409"+
+		"\a\x142\x2\x2\x407\x408\a\b\x2\x2\x408\x40A\a\x142\x2\x2\x409\x407\x3"+
+		"\x2\x2\x2\x409\x40A\x3\x2\x2\x2\x40A\x40B\x3\x2\x2\x2\x40B\x40C\b\x31"+
+		"\x1\x2\x40C\x61\x3\x2\x2\x2\x40D\x40E\a\x86\x2\x2\x40E\x40F\a\x142\x2"+
+		"\x2\x40F\x416\b\x32\x1\x2\x410\x411\a\x86\x2\x2\x411\x412\a\x153\x2\x2"+
+		"\x412\x413\a\x142\x2\x2\x413\x414\a\x154\x2\x2\x414\x416\b\x32\x1\x2\x415"+
+		"\x40D\x3\x2\x2\x2\x415\x410\x3\x2\x2\x2\x416\x63\x3\x2\x2\x2\x417\x418"+
+		"\a\x42\x2\x2\x418\x419\a\x45\x2\x2\x419\x41E\x5\x66\x34\x2\x41A\x41B\a"+
+		"\b\x2\x2\x41B\x41D\x5\x66\x34\x2\x41C\x41A\x3\x2\x2\x2\x41D\x420\x3\x2"+
+		"\x2\x2\x41E\x41C\x3\x2\x2\x2\x41E\x41F\x3\x2\x2\x2\x41F\x65\x3\x2\x2\x2"+
+		"\x420\x41E\x3\x2\x2\x2\x421\x426\x5r:\x2\x422\x423\a\xFD\x2\x2\x423\x424"+
+		"\x5\xB0Y\x2\x424\x425\b\x34\x1\x2\x425\x427\x3\x2\x2\x2\x426\x422\x3\x2"+
+		"\x2\x2\x426\x427\x3\x2\x2\x2\x427\x42B\x3\x2\x2\x2\x428\x42C\a\x43\x2"+
+		"\x2\x429\x42A\a\x44\x2\x2\x42A\x42C\b\x34\x1\x2\x42B\x428\x3\x2\x2\x2"+
+		"\x42B\x429\x3\x2\x2\x2\x42B\x42C\x3\x2\x2\x2\x42C\x42D\x3\x2\x2\x2\x42D"+
+		"\x42E\b\x34\x1\x2\x42Eg\x3\x2\x2\x2\x42F\x434\x5j\x36\x2\x430\x431\a\b"+
+		"\x2\x2\x431\x433\x5j\x36\x2\x432\x430\x3\x2\x2\x2\x433\x436\x3\x2\x2\x2"+
+		"\x434\x432\x3\x2\x2\x2\x434\x435\x3\x2\x2\x2\x435i\x3\x2\x2\x2\x436\x434"+
+		"\x3\x2\x2\x2\x437\x438\a\x14F\x2\x2\x438\x44C\b\x36\x1\x2\x439\x43A\x5"+
+		"\xF2z\x2\x43A\x43B\a\x3\x2\x2\x43B\x43C\a\x14F\x2\x2\x43C\x43D\b\x36\x1"+
+		"\x2\x43D\x44C\x3\x2\x2\x2\x43E\x43F\a\x13F\x2\x2\x43F\x441\a\x144\x2\x2"+
+		"\x440\x43E\x3\x2\x2\x2\x440\x441\x3\x2\x2\x2\x441\x442\x3\x2\x2\x2\x442"+
+		"\x447\x5p\x39\x2\x443\x445\a\x9B\x2\x2\x444\x443\x3\x2\x2\x2\x444\x445"+
+		"\x3\x2\x2\x2\x445\x446\x3\x2\x2\x2\x446\x448\x5\xF6|\x2\x447\x444\x3\x2"+
+		"\x2\x2\x447\x448\x3\x2\x2\x2\x448\x449\x3\x2\x2\x2\x449\x44A\b\x36\x1"+
+		"\x2\x44A\x44C\x3\x2\x2\x2\x44B\x437\x3\x2\x2\x2\x44B\x439\x3\x2\x2\x2"+
+		"\x44B\x440\x3\x2\x2\x2\x44Ck\x3\x2\x2\x2\x44D\x452\x5n\x38\x2\x44E\x44F"+
+		"\a\b\x2\x2\x44F\x451\x5n\x38\x2\x450\x44E\x3\x2\x2\x2\x451\x454\x3\x2"+
+		"\x2\x2\x452\x450\x3\x2\x2\x2\x452\x453\x3\x2\x2\x2\x453m\x3\x2\x2\x2\x454"+
+		"\x452\x3\x2\x2\x2\x455\x456\x5\xEEx\x2\x456\x457\a\x144\x2\x2\x457\x458"+
+		"\x5v<\x2\x458\x459\b\x38\x1\x2\x459o\x3\x2\x2\x2\x45A\x45B\x5v<\x2\x45B"+
+		"\x45C\b\x39\x1\x2\x45Cq\x3\x2\x2\x2\x45D\x45E\x5v<\x2\x45E\x45F\b:\x1"+
+		"\x2\x45Fs\x3\x2\x2\x2\x460\x461\x5\x94K\x2\x461\x462\a\x153\x2\x2\x462"+
+		"\x463\x5t;\x2\x463\x464\a\x154\x2\x2\x464\x465\x5\xC2\x62\x2\x465\x466"+
+		"\b;\x1\x2\x466\x4D8\x3\x2\x2\x2\x467\x468\t\t\x2\x2\x468\x469\a\x153\x2"+
+		"\x2\x469\x46A\a\x154\x2\x2\x46A\x46B\x5\xC2\x62\x2\x46B\x46C\b;\x1\x2"+
+		"\x46C\x4D8\x3\x2\x2\x2\x46D\x46E\a\x66\x2\x2\x46E\x46F\a\x153\x2\x2\x46F"+
+		"\x470\a\x14F\x2\x2\x470\x474\a\x154\x2\x2\x471\x472\x5\xC2\x62\x2\x472"+
+		"\x473\b;\x1\x2\x473\x475\x3\x2\x2\x2\x474\x471\x3\x2\x2\x2\x474\x475\x3"+
+		"\x2\x2\x2\x475\x476\x3\x2\x2\x2\x476\x4D8\b;\x1\x2\x477\x478\t\n\x2\x2"+
+		"\x478\x479\a\x153\x2\x2\x479\x47A\x5v<\x2\x47A\x47B\a\x154\x2\x2\x47B"+
+		"\x47C\a\xB1\x2\x2\x47C\x47D\a=\x2\x2\x47D\x47E\a\x153\x2\x2\x47E\x47F"+
+		"\a\x42\x2\x2\x47F\x480\a\x45\x2\x2\x480\x482\x5v<\x2\x481\x483\t\v\x2"+
+		"\x2\x482\x481\x3\x2\x2\x2\x482\x483\x3\x2\x2\x2\x483\x484\x3\x2\x2\x2"+
+		"\x484\x488\a\x154\x2\x2\x485\x486\x5\xC2\x62\x2\x486\x487\b;\x1\x2\x487"+
+		"\x489\x3\x2\x2\x2\x488\x485\x3\x2\x2\x2\x488\x489\x3\x2\x2\x2\x489\x48A"+
+		"\x3\x2\x2\x2\x48A\x48B\b;\x1\x2\x48B\x4D8\x3\x2\x2\x2\x48C\x48D\aR\x2"+
+		"\x2\x48D\x48E\a\x153\x2\x2\x48E\x48F\x5v<\x2\x48F\x493\a\x154\x2\x2\x490"+
+		"\x491\x5\xC2\x62\x2\x491\x492\b;\x1\x2\x492\x494\x3\x2\x2\x2\x493\x490"+
+		"\x3\x2\x2\x2\x493\x494\x3\x2\x2\x2\x494\x495\x3\x2\x2\x2\x495\x496\b;"+
+		"\x1\x2\x496\x4D8\x3\x2\x2\x2\x497\x498\a>\x2\x2\x498\x49B\a\x153\x2\x2"+
+		"\x499\x49A\a\x89\x2\x2\x49A\x49C\b;\x1\x2\x49B\x499\x3\x2\x2\x2\x49B\x49C"+
+		"\x3\x2\x2\x2\x49C\x49D\x3\x2\x2\x2\x49D\x4A0\x5v<\x2\x49E\x49F\a?\x2\x2"+
+		"\x49F\x4A1\x5v<\x2\x4A0\x49E\x3\x2\x2\x2\x4A0\x4A1\x3\x2\x2\x2\x4A1\x4A2"+
+		"\x3\x2\x2\x2\x4A2\x4A3\a\x154\x2\x2\x4A3\x4A4\b;\x1\x2\x4A4\x4D8\x3\x2"+
+		"\x2\x2\x4A5\x4A6\x5\x92J\x2\x4A6\x4C0\a\x153\x2\x2\x4A7\x4A8\a\x89\x2"+
+		"\x2\x4A8\x4A9\b;\x1\x2\x4A9\x4AA\x5v<\x2\x4AA\x4B1\b;\x1\x2\x4AB\x4AC"+
+		"\a\b\x2\x2\x4AC\x4AD\x5v<\x2\x4AD\x4AE\b;\x1\x2\x4AE\x4B0\x3\x2\x2\x2"+
+		"\x4AF\x4AB\x3\x2\x2\x2\x4B0\x4B3\x3\x2\x2\x2\x4B1\x4AF\x3\x2\x2\x2\x4B1"+
+		"\x4B2\x3\x2\x2\x2\x4B2\x4B8\x3\x2\x2\x2\x4B3\x4B1\x3\x2\x2\x2\x4B4\x4B5"+
+		"\a\x15\x2\x2\x4B5\x4B6\x5\xB6\\\x2\x4B6\x4B7\b;\x1\x2\x4B7\x4B9\x3\x2"+
+		"\x2\x2\x4B8\x4B4\x3\x2\x2\x2\x4B8\x4B9\x3\x2\x2\x2\x4B9\x4C1\x3\x2\x2"+
+		"\x2\x4BA\x4BC\a\xC3\x2\x2\x4BB\x4BA\x3\x2\x2\x2\x4BB\x4BC\x3\x2\x2\x2"+
+		"\x4BC\x4BD\x3\x2\x2\x2\x4BD\x4BE\x5v<\x2\x4BE\x4BF\b;\x1\x2\x4BF\x4C1"+
+		"\x3\x2\x2\x2\x4C0\x4A7\x3\x2\x2\x2\x4C0\x4BB\x3\x2\x2\x2\x4C1\x4C7\x3"+
+		"\x2\x2\x2\x4C2\x4C3\a=\x2\x2\x4C3\x4C4\a\x45\x2\x2\x4C4\x4C5\x5\xB4[\x2"+
+		"\x4C5\x4C6\b;\x1\x2\x4C6\x4C8\x3\x2\x2\x2\x4C7\x4C2\x3\x2\x2\x2\x4C7\x4C8"+
+		"\x3\x2\x2\x2\x4C8\x4CD\x3\x2\x2\x2\x4C9\x4CA\a\x87\x2\x2\x4CA\x4CB\x5"+
+		"\xB6\\\x2\x4CB\x4CC\b;\x1\x2\x4CC\x4CE\x3\x2\x2\x2\x4CD\x4C9\x3\x2\x2"+
+		"\x2\x4CD\x4CE\x3\x2\x2\x2\x4CE\x4CF\x3\x2\x2\x2\x4CF\x4D3\a\x154\x2\x2"+
+		"\x4D0\x4D1\x5\xC2\x62\x2\x4D1\x4D2\b;\x1\x2\x4D2\x4D4\x3\x2\x2\x2\x4D3"+
+		"\x4D0\x3\x2\x2\x2\x4D3\x4D4\x3\x2\x2\x2\x4D4\x4D5\x3\x2\x2\x2\x4D5\x4D6"+
+		"\b;\x1\x2\x4D6\x4D8\x3\x2\x2\x2\x4D7\x460\x3\x2\x2\x2\x4D7\x467\x3\x2"+
+		"\x2\x2\x4D7\x46D\x3\x2\x2\x2\x4D7\x477\x3\x2\x2\x2\x4D7\x48C\x3\x2\x2"+
+		"\x2\x4D7\x497\x3\x2\x2\x2\x4D7\x4A5\x3\x2\x2\x2\x4D8u\x3\x2\x2\x2\x4D9"+
+		"\x4DA\x5\x84\x43\x2\x4DA\x4DB\b<\x1\x2\x4DBw\x3\x2\x2\x2\x4DC\x4DD\x5"+
+		"z>\x2\x4DD\x4DE\b=\x1\x2\x4DE\x4E3\x3\x2\x2\x2\x4DF\x4E0\x5|?\x2\x4E0"+
+		"\x4E1\b=\x1\x2\x4E1\x4E3\x3\x2\x2\x2\x4E2\x4DC\x3\x2\x2\x2\x4E2\x4DF\x3"+
+		"\x2\x2\x2\x4E3y\x3\x2\x2\x2\x4E4\x4EB\a\x9D\x2\x2\x4E5\x4E6\a\xA0\x2\x2"+
+		"\x4E6\x4E7\x5\xB6\\\x2\x4E7\x4E8\a\xA1\x2\x2\x4E8\x4E9\x5v<\x2\x4E9\x4EA"+
+		"\b>\x1\x2\x4EA\x4EC\x3\x2\x2\x2\x4EB\x4E5\x3\x2\x2\x2\x4EC\x4ED\x3\x2"+
+		"\x2\x2\x4ED\x4EB\x3\x2\x2\x2\x4ED\x4EE\x3\x2\x2\x2\x4EE\x4F3\x3\x2\x2"+
+		"\x2\x4EF\x4F0\a\xA2\x2\x2\x4F0\x4F1\x5v<\x2\x4F1\x4F2\b>\x1\x2\x4F2\x4F4"+
+		"\x3\x2\x2\x2\x4F3\x4EF\x3\x2\x2\x2\x4F3\x4F4\x3\x2\x2\x2\x4F4\x4F5\x3"+
+		"\x2\x2\x2\x4F5\x4F6\a\xA3\x2\x2\x4F6\x4F7\b>\x1\x2\x4F7{\x3\x2\x2\x2\x4F8"+
+		"\x4F9\a\x9D\x2\x2\x4F9\x500\x5v<\x2\x4FA\x4FB\a\xA0\x2\x2\x4FB\x4FC\x5"+
+		"v<\x2\x4FC\x4FD\a\xA1\x2\x2\x4FD\x4FE\x5v<\x2\x4FE\x4FF\b?\x1\x2\x4FF"+
+		"\x501\x3\x2\x2\x2\x500\x4FA\x3\x2\x2\x2\x501\x502\x3\x2\x2\x2\x502\x500"+
+		"\x3\x2\x2\x2\x502\x503\x3\x2\x2\x2\x503\x508\x3\x2\x2\x2\x504\x505\a\xA2"+
+		"\x2\x2\x505\x506\x5v<\x2\x506\x507\b?\x1\x2\x507\x509\x3\x2\x2\x2\x508"+
+		"\x504\x3\x2\x2\x2\x508\x509\x3\x2\x2\x2\x509\x50A\x3\x2\x2\x2\x50A\x50B"+
+		"\a\xA3\x2\x2\x50B\x50C\b?\x1\x2\x50C}\x3\x2\x2\x2\x50D\x50E\a\x94\x2\x2"+
+		"\x50E\x50F\a\x153\x2\x2\x50F\x510\x5\xB4[\x2\x510\x511\a\x154\x2\x2\x511"+
+		"\x512\b@\x1\x2\x512\x7F\x3\x2\x2\x2\x513\x514\t\f\x2\x2\x514\x515\a\x153"+
+		"\x2\x2\x515\x516\x5\xB6\\\x2\x516\x517\a\b\x2\x2\x517\x518\x5v<\x2\x518"+
+		"\x519\a\b\x2\x2\x519\x51A\x5v<\x2\x51A\x51B\a\x154\x2\x2\x51B\x51C\b\x41"+
+		"\x1\x2\x51C\x81\x3\x2\x2\x2\x51D\x51E\a\xCB\x2\x2\x51E\x51F\a\x153\x2"+
+		"\x2\x51F\x520\x5v<\x2\x520\x521\a\b\x2\x2\x521\x522\x5v<\x2\x522\x523"+
+		"\a\x154\x2\x2\x523\x524\b\x42\x1\x2\x524\x83\x3\x2\x2\x2\x525\x526\x5"+
+		"\x86\x44\x2\x526\x52D\b\x43\x1\x2\x527\x528\a\x152\x2\x2\x528\x529\x5"+
+		"\x86\x44\x2\x529\x52A\b\x43\x1\x2\x52A\x52C\x3\x2\x2\x2\x52B\x527\x3\x2"+
+		"\x2\x2\x52C\x52F\x3\x2\x2\x2\x52D\x52B\x3\x2\x2\x2\x52D\x52E\x3\x2\x2"+
+		"\x2\x52E\x85\x3\x2\x2\x2\x52F\x52D\x3\x2\x2\x2\x530\x531\x5\x88\x45\x2"+
+		"\x531\x53C\b\x44\x1\x2\x532\x533\a\x14D\x2\x2\x533\x534\x5\x88\x45\x2"+
+		"\x534\x535\b\x44\x1\x2\x535\x53B\x3\x2\x2\x2\x536\x537\a\x14E\x2\x2\x537"+
+		"\x538\x5\x88\x45\x2\x538\x539\b\x44\x1\x2\x539\x53B\x3\x2\x2\x2\x53A\x532"+
+		"\x3\x2\x2\x2\x53A\x536\x3\x2\x2\x2\x53B\x53E\x3\x2\x2\x2\x53C\x53A\x3"+
+		"\x2\x2\x2\x53C\x53D\x3\x2\x2\x2\x53D\x87\x3\x2\x2\x2\x53E\x53C\x3\x2\x2"+
+		"\x2\x53F\x540\x5\x8A\x46\x2\x540\x54F\b\x45\x1\x2\x541\x542\a\x14F\x2"+
+		"\x2\x542\x543\x5\x8A\x46\x2\x543\x544\b\x45\x1\x2\x544\x54E\x3\x2\x2\x2"+
+		"\x545\x546\a\x151\x2\x2\x546\x547\x5\x8A\x46\x2\x547\x548\b\x45\x1\x2"+
+		"\x548\x54E\x3\x2\x2\x2\x549\x54A\t\r\x2\x2\x54A\x54B\x5\x8A\x46\x2\x54B"+
+		"\x54C\b\x45\x1\x2\x54C\x54E\x3\x2\x2\x2\x54D\x541\x3\x2\x2\x2\x54D\x545"+
+		"\x3\x2\x2\x2\x54D\x549\x3\x2\x2\x2\x54E\x551\x3\x2\x2\x2\x54F\x54D\x3"+
+		"\x2\x2\x2\x54F\x550\x3\x2\x2\x2\x550\x89\x3\x2\x2\x2\x551\x54F\x3\x2\x2"+
+		"\x2\x552\x553\x5\x8CG\x2\x553\x554\b\x46\x1\x2\x554\x55E\x3\x2\x2\x2\x555"+
+		"\x556\a\x14E\x2\x2\x556\x557\x5\x8A\x46\x2\x557\x558\b\x46\x1\x2\x558"+
+		"\x55E\x3\x2\x2\x2\x559\x55A\a\x14D\x2\x2\x55A\x55B\x5\x8A\x46\x2\x55B"+
+		"\x55C\b\x46\x1\x2\x55C\x55E\x3\x2\x2\x2\x55D\x552\x3\x2\x2\x2\x55D\x555"+
+		"\x3\x2\x2\x2\x55D\x559\x3\x2\x2\x2\x55E\x8B\x3\x2\x2\x2\x55F\x560\x5x"+
+		"=\x2\x560\x561\bG\x1\x2\x561\x56F\x3\x2\x2\x2\x562\x563\x5~@\x2\x563\x564"+
+		"\bG\x1\x2\x564\x56F\x3\x2\x2\x2\x565\x566\x5\x80\x41\x2\x566\x567\bG\x1"+
+		"\x2\x567\x56F\x3\x2\x2\x2\x568\x569\x5\x82\x42\x2\x569\x56A\bG\x1\x2\x56A"+
+		"\x56F\x3\x2\x2\x2\x56B\x56C\x5\x8EH\x2\x56C\x56D\bG\x1\x2\x56D\x56F\x3"+
+		"\x2\x2\x2\x56E\x55F\x3\x2\x2\x2\x56E\x562\x3\x2\x2\x2\x56E\x565\x3\x2"+
+		"\x2\x2\x56E\x568\x3\x2\x2\x2\x56E\x56B\x3\x2\x2\x2\x56F\x8D\x3\x2\x2\x2"+
+		"\x570\x571\x5\x90I\x2\x571\x572\bH\x1\x2\x572\x8F\x3\x2\x2\x2\x573\x574"+
+		"\x5\xAEX\x2\x574\x575\bI\x1\x2\x575\x5CA\x3\x2\x2\x2\x576\x577\a\x153"+
+		"\x2\x2\x577\x578\x5R*\x2\x578\x579\a\x154\x2\x2\x579\x57A\bI\x1\x2\x57A"+
+		"\x5CA\x3\x2\x2\x2\x57B\x57C\a\x153\x2\x2\x57C\x57D\x5v<\x2\x57D\x57E\a"+
+		"\x154\x2\x2\x57E\x57F\bI\x1\x2\x57F\x5CA\x3\x2\x2\x2\x580\x581\a\x153"+
+		"\x2\x2\x581\x582\x5v<\x2\x582\x583\a\x16\x2\x2\x583\x584\x5v<\x2\x584"+
+		"\x585\a\x154\x2\x2\x585\x586\bI\x1\x2\x586\x5CA\x3\x2\x2\x2\x587\x588"+
+		"\a\x153\x2\x2\x588\x589\x5v<\x2\x589\x58A\a\x38\x2\x2\x58A\x58B\x5v<\x2"+
+		"\x58B\x58C\a\x154\x2\x2\x58C\x58D\bI\x1\x2\x58D\x5CA\x3\x2\x2\x2\x58E"+
+		"\x58F\x5t;\x2\x58F\x590\bI\x1\x2\x590\x5CA\x3\x2\x2\x2\x591\x592\x5\xA4"+
+		"S\x2\x592\x593\bI\x1\x2\x593\x5CA\x3\x2\x2\x2\x594\x595\x5\xA6T\x2\x595"+
+		"\x596\bI\x1\x2\x596\x5CA\x3\x2\x2\x2\x597\x598\x5\xA8U\x2\x598\x599\b"+
+		"I\x1\x2\x599\x5CA\x3\x2\x2\x2\x59A\x59B\x5\xAAV\x2\x59B\x59C\bI\x1\x2"+
+		"\x59C\x5CA\x3\x2\x2\x2\x59D\x59E\x5\x9CO\x2\x59E\x59F\bI\x1\x2\x59F\x5CA"+
+		"\x3\x2\x2\x2\x5A0\x5A1\x5\x9AN\x2\x5A1\x5A2\bI\x1\x2\x5A2\x5CA\x3\x2\x2"+
+		"\x2\x5A3\x5A4\x5\x9EP\x2\x5A4\x5A5\bI\x1\x2\x5A5\x5CA\x3\x2\x2\x2\x5A6"+
+		"\x5A7\a\"\x2\x2\x5A7\x5A8\a\x153\x2\x2\x5A8\x5A9\x5\xB0Y\x2\x5A9\x5AA"+
+		"\a\b\x2\x2\x5AA\x5AB\x5\xB0Y\x2\x5AB\x5AC\a\x154\x2\x2\x5AC\x5AD\bI\x1"+
+		"\x2\x5AD\x5CA\x3\x2\x2\x2\x5AE\x5AF\a\x155\x2\x2\x5AF\x5B0\a\t\x2\x2\x5B0"+
+		"\x5B1\x5v<\x2\x5B1\x5B2\a\x156\x2\x2\x5B2\x5B3\bI\x1\x2\x5B3\x5CA\x3\x2"+
+		"\x2\x2\x5B4\x5B5\a\xC6\x2\x2\x5B5\x5B6\a\x153\x2\x2\x5B6\x5B7\a\x154\x2"+
+		"\x2\x5B7\x5CA\bI\x1\x2\x5B8\x5B9\a\xC7\x2\x2\x5B9\x5BA\a\x153\x2\x2\x5BA"+
+		"\x5BB\a\x154\x2\x2\x5BB\x5CA\bI\x1\x2\x5BC\x5BD\a\x13F\x2\x2\x5BD\x5CA"+
+		"\bI\x1\x2\x5BE\x5BF\x5\xF6|\x2\x5BF\x5C1\a\x153\x2\x2\x5C0\x5C2\x5\xB4"+
+		"[\x2\x5C1\x5C0\x3\x2\x2\x2\x5C1\x5C2\x3\x2\x2\x2\x5C2\x5C3\x3\x2\x2\x2"+
+		"\x5C3\x5C4\a\x154\x2\x2\x5C4\x5C5\bI\x1\x2\x5C5\x5CA\x3\x2\x2\x2\x5C6"+
+		"\x5C7\x5\xACW\x2\x5C7\x5C8\bI\x1\x2\x5C8\x5CA\x3\x2\x2\x2\x5C9\x573\x3"+
+		"\x2\x2\x2\x5C9\x576\x3\x2\x2\x2\x5C9\x57B\x3\x2\x2\x2\x5C9\x580\x3\x2"+
+		"\x2\x2\x5C9\x587\x3\x2\x2\x2\x5C9\x58E\x3\x2\x2\x2\x5C9\x591\x3\x2\x2"+
+		"\x2\x5C9\x594\x3\x2\x2\x2\x5C9\x597\x3\x2\x2\x2\x5C9\x59A\x3\x2\x2\x2"+
+		"\x5C9\x59D\x3\x2\x2\x2\x5C9\x5A0\x3\x2\x2\x2\x5C9\x5A3\x3\x2\x2\x2\x5C9"+
+		"\x5A6\x3\x2\x2\x2\x5C9\x5AE\x3\x2\x2\x2\x5C9\x5B4\x3\x2\x2\x2\x5C9\x5B8"+
+		"\x3\x2\x2\x2\x5C9\x5BC\x3\x2\x2\x2\x5C9\x5BE\x3\x2\x2\x2\x5C9\x5C6\x3"+
+		"\x2\x2\x2\x5CA\x91\x3\x2\x2\x2\x5CB\x5CC\a\x46\x2\x2\x5CC\x5E0\bJ\x1\x2"+
+		"\x5CD\x5CE\aJ\x2\x2\x5CE\x5E0\bJ\x1\x2\x5CF\x5D0\aK\x2\x2\x5D0\x5E0\b"+
+		"J\x1\x2\x5D1\x5D2\aL\x2\x2\x5D2\x5E0\bJ\x1\x2\x5D3\x5D4\a\x66\x2\x2\x5D4"+
+		"\x5E0\bJ\x1\x2\x5D5\x5D6\aQ\x2\x2\x5D6\x5E0\bJ\x1\x2\x5D7\x5D8\t\xE\x2"+
+		"\x2\x5D8\x5E0\bJ\x1\x2\x5D9\x5DA\t\xF\x2\x2\x5DA\x5E0\bJ\x1\x2\x5DB\x5DC"+
+		"\t\x10\x2\x2\x5DC\x5E0\bJ\x1\x2\x5DD\x5DE\t\x11\x2\x2\x5DE\x5E0\bJ\x1"+
+		"\x2\x5DF\x5CB\x3\x2\x2\x2\x5DF\x5CD\x3\x2\x2\x2\x5DF\x5CF\x3\x2\x2\x2"+
+		"\x5DF\x5D1\x3\x2\x2\x2\x5DF\x5D3\x3\x2\x2\x2\x5DF\x5D5\x3\x2\x2\x2\x5DF"+
+		"\x5D7\x3\x2\x2\x2\x5DF\x5D9\x3\x2\x2\x2\x5DF\x5DB\x3\x2\x2\x2\x5DF\x5DD"+
+		"\x3\x2\x2\x2\x5E0\x93\x3\x2\x2\x2\x5E1\x5E2\a\x46\x2\x2\x5E2\x5E8\bK\x1"+
+		"\x2\x5E3\x5E4\aJ\x2\x2\x5E4\x5E8\bK\x1\x2\x5E5\x5E6\aK\x2\x2\x5E6\x5E8"+
+		"\bK\x1\x2\x5E7\x5E1\x3\x2\x2\x2\x5E7\x5E3\x3\x2\x2\x2\x5E7\x5E5\x3\x2"+
+		"\x2\x2\x5E8\x95\x3\x2\x2\x2\x5E9\x5EA\a#\x2\x2\x5EA\x666\bL\x1\x2\x5EB"+
+		"\x5EC\a$\x2\x2\x5EC\x666\bL\x1\x2\x5ED\x5EE\a%\x2\x2\x5EE\x666\bL\x1\x2"+
+		"\x5EF\x5F0\a&\x2\x2\x5F0\x666\bL\x1\x2\x5F1\x5F2\a\'\x2\x2\x5F2\x666\b"+
+		"L\x1\x2\x5F3\x5F4\a(\x2\x2\x5F4\x666\bL\x1\x2\x5F5\x5F6\a\x32\x2\x2\x5F6"+
+		"\x666\bL\x1\x2\x5F7\x5F8\a\x33\x2\x2\x5F8\x666\bL\x1\x2\x5F9\x5FA\a\x35"+
+		"\x2\x2\x5FA\x666\bL\x1\x2\x5FB\x5FC\a\x36\x2\x2\x5FC\x666\bL\x1\x2\x5FD"+
+		"\x5FE\a@\x2\x2\x5FE\x666\bL\x1\x2\x5FF\x600\ag\x2\x2\x600\x666\bL\x1\x2"+
+		"\x601\x602\ah\x2\x2\x602\x666\bL\x1\x2\x603\x604\ai\x2\x2\x604\x666\b"+
+		"L\x1\x2\x605\x606\aj\x2\x2\x606\x666\bL\x1\x2\x607\x608\ak\x2\x2\x608"+
+		"\x666\bL\x1\x2\x609\x60A\al\x2\x2\x60A\x666\bL\x1\x2\x60B\x60C\am\x2\x2"+
+		"\x60C\x666\bL\x1\x2\x60D\x60E\ap\x2\x2\x60E\x666\bL\x1\x2\x60F\x610\a"+
+		"q\x2\x2\x610\x666\bL\x1\x2\x611\x612\ar\x2\x2\x612\x666\bL\x1\x2\x613"+
+		"\x614\a~\x2\x2\x614\x666\bL\x1\x2\x615\x616\a\x83\x2\x2\x616\x666\bL\x1"+
+		"\x2\x617\x618\a\x84\x2\x2\x618\x666\bL\x1\x2\x619\x61A\a\x88\x2\x2\x61A"+
+		"\x666\bL\x1\x2\x61B\x61C\a\x9C\x2\x2\x61C\x666\bL\x1\x2\x61D\x61E\a\xB6"+
+		"\x2\x2\x61E\x666\bL\x1\x2\x61F\x620\a\xC8\x2\x2\x620\x666\bL\x1\x2\x621"+
+		"\x622\a\xC9\x2\x2\x622\x666\bL\x1\x2\x623\x624\a\xCD\x2\x2\x624\x666\b"+
+		"L\x1\x2\x625\x626\a\xCE\x2\x2\x626\x666\bL\x1\x2\x627\x628\a\x101\x2\x2"+
+		"\x628\x666\bL\x1\x2\x629\x62A\a\x13A\x2\x2\x62A\x666\bL\x1\x2\x62B\x62C"+
+		"\a\x13B\x2\x2\x62C\x666\bL\x1\x2\x62D\x62E\a\x13C\x2\x2\x62E\x666\bL\x1"+
+		"\x2\x62F\x630\a\xB8\x2\x2\x630\x666\bL\x1\x2\x631\x632\a\xB9\x2\x2\x632"+
+		"\x666\bL\x1\x2\x633\x634\a\xBA\x2\x2\x634\x666\bL\x1\x2\x635\x636\a\xBE"+
+		"\x2\x2\x636\x666\bL\x1\x2\x637\x638\a\xBF\x2\x2\x638\x666\bL\x1\x2\x639"+
+		"\x63A\a\xC0\x2\x2\x63A\x666\bL\x1\x2\x63B\x63C\a\xD9\x2\x2\x63C\x666\b"+
+		"L\x1\x2\x63D\x63E\a\xDA\x2\x2\x63E\x666\bL\x1\x2\x63F\x640\a\xDB\x2\x2"+
+		"\x640\x666\bL\x1\x2\x641\x642\a\xDC\x2\x2\x642\x666\bL\x1\x2\x643\x644"+
+		"\a\xDD\x2\x2\x644\x666\bL\x1\x2\x645\x646\a\xDE\x2\x2\x646\x666\bL\x1"+
+		"\x2\x647\x648\a\xDF\x2\x2\x648\x666\bL\x1\x2\x649\x64A\a\xE0\x2\x2\x64A"+
+		"\x666\bL\x1\x2\x64B\x64C\a\xE1\x2\x2\x64C\x666\bL\x1\x2\x64D\x64E\a\xE2"+
+		"\x2\x2\x64E\x666\bL\x1\x2\x64F\x650\a\xE3\x2\x2\x650\x666\bL\x1\x2\x651"+
+		"\x652\a\xE4\x2\x2\x652\x666\bL\x1\x2\x653\x654\a\xE5\x2\x2\x654\x666\b"+
+		"L\x1\x2\x655\x656\a\xE6\x2\x2\x656\x666\bL\x1\x2\x657\x658\a\xE7\x2\x2"+
+		"\x658\x666\bL\x1\x2\x659\x65A\a\xE8\x2\x2\x65A\x666\bL\x1\x2\x65B\x65C"+
+		"\a\xE9\x2\x2\x65C\x666\bL\x1\x2\x65D\x65E\a\xEA\x2\x2\x65E\x666\bL\x1"+
+		"\x2\x65F\x660\a\xEB\x2\x2\x660\x666\bL\x1\x2\x661\x662\a\xEC\x2\x2\x662"+
+		"\x666\bL\x1\x2\x663\x664\a\xED\x2\x2\x664\x666\bL\x1\x2\x665\x5E9\x3\x2"+
+		"\x2\x2\x665\x5EB\x3\x2\x2\x2\x665\x5ED\x3\x2\x2\x2\x665\x5EF\x3\x2\x2"+
+		"\x2\x665\x5F1\x3\x2\x2\x2\x665\x5F3\x3\x2\x2\x2\x665\x5F5\x3\x2\x2\x2"+
+		"\x665\x5F7\x3\x2\x2\x2\x665\x5F9\x3\x2\x2\x2\x665\x5FB\x3\x2\x2\x2\x665"+
+		"\x5FD\x3\x2\x2\x2\x665\x5FF\x3\x2\x2\x2\x665\x601\x3\x2\x2\x2\x665\x603"+
+		"\x3\x2\x2\x2\x665\x605\x3\x2\x2\x2\x665\x607\x3\x2\x2\x2\x665\x609\x3"+
+		"\x2\x2\x2\x665\x60B\x3\x2\x2\x2\x665\x60D\x3\x2\x2\x2\x665\x60F\x3\x2"+
+		"\x2\x2\x665\x611\x3\x2\x2\x2\x665\x613\x3\x2\x2\x2\x665\x615\x3\x2\x2"+
+		"\x2\x665\x617\x3\x2\x2\x2\x665\x619\x3\x2\x2\x2\x665\x61B\x3\x2\x2\x2"+
+		"\x665\x61D\x3\x2\x2\x2\x665\x61F\x3\x2\x2\x2\x665\x621\x3\x2\x2\x2\x665"+
+		"\x623\x3\x2\x2\x2\x665\x625\x3\x2\x2\x2\x665\x627\x3\x2\x2\x2\x665\x629"+
+		"\x3\x2\x2\x2\x665\x62B\x3\x2\x2\x2\x665\x62D\x3\x2\x2\x2\x665\x62F\x3"+
+		"\x2\x2\x2\x665\x631\x3\x2\x2\x2\x665\x633\x3\x2\x2\x2\x665\x635\x3\x2"+
+		"\x2\x2\x665\x637\x3\x2\x2\x2\x665\x639\x3\x2\x2\x2\x665\x63B\x3\x2\x2"+
+		"\x2\x665\x63D\x3\x2\x2\x2\x665\x63F\x3\x2\x2\x2\x665\x641\x3\x2\x2\x2"+
+		"\x665\x643\x3\x2\x2\x2\x665\x645\x3\x2\x2\x2\x665\x647\x3\x2\x2\x2\x665"+
+		"\x649\x3\x2\x2\x2\x665\x64B\x3\x2\x2\x2\x665\x64D\x3\x2\x2\x2\x665\x64F"+
+		"\x3\x2\x2\x2\x665\x651\x3\x2\x2\x2\x665\x653\x3\x2\x2\x2\x665\x655\x3"+
+		"\x2\x2\x2\x665\x657\x3\x2\x2\x2\x665\x659\x3\x2\x2\x2\x665\x65B\x3\x2"+
+		"\x2\x2\x665\x65D\x3\x2\x2\x2\x665\x65F\x3\x2\x2\x2\x665\x661\x3\x2\x2"+
+		"\x2\x665\x663\x3\x2\x2\x2\x666\x97\x3\x2\x2\x2\x667\x668\x5\xFA~\x2\x668"+
+		"\x669\bM\x1\x2\x669\x67E\x3\x2\x2\x2\x66A\x66B\a\x112\x2\x2\x66B\x67E"+
+		"\bM\x1\x2\x66C\x66D\a\x113\x2\x2\x66D\x67E\bM\x1\x2\x66E\x66F\a\x114\x2"+
+		"\x2\x66F\x67E\bM\x1\x2\x670\x671\a\x115\x2\x2\x671\x67E\bM\x1\x2\x672"+
+		"\x673\a\x116\x2\x2\x673\x67E\bM\x1\x2\x674\x675\a\x117\x2\x2\x675\x67E"+
+		"\bM\x1\x2\x676\x677\a\x118\x2\x2\x677\x67E\bM\x1\x2\x678\x679\a\x119\x2"+
+		"\x2\x679\x67E\bM\x1\x2\x67A\x67B\x5\xB0Y\x2\x67B\x67C\bM\x1\x2\x67C\x67E"+
+		"\x3\x2\x2\x2\x67D\x667\x3\x2\x2\x2\x67D\x66A\x3\x2\x2\x2\x67D\x66C\x3"+
+		"\x2\x2\x2\x67D\x66E\x3\x2\x2\x2\x67D\x670\x3\x2\x2\x2\x67D\x672\x3\x2"+
+		"\x2\x2\x67D\x674\x3\x2\x2\x2\x67D\x676\x3\x2\x2\x2\x67D\x678\x3\x2\x2"+
+		"\x2\x67D\x67A\x3\x2\x2\x2\x67E\x99\x3\x2\x2\x2\x67F\x680\a\xEE\x2\x2\x680"+
+		"\x681\a\x153\x2\x2\x681\x682\x5\x42\"\x2\x682\x683\a\b\x2\x2\x683\x686"+
+		"\x5v<\x2\x684\x685\a\b\x2\x2\x685\x687\a\x142\x2\x2\x686\x684\x3\x2\x2"+
+		"\x2\x686\x687\x3\x2\x2\x2\x687\x688\x3\x2\x2\x2\x688\x689\a\x154\x2\x2"+
+		"\x689\x68A\bN\x1\x2\x68A\x6A9\x3\x2\x2\x2\x68B\x68C\a\xEE\x2\x2\x68C\x68D"+
+		"\a\x153\x2\x2\x68D\x68E\x5v<\x2\x68E\x6A3\a\b\x2\x2\x68F\x690\a\xEF\x2"+
+		"\x2\x690\x6A4\bN\x1\x2\x691\x692\a\xF0\x2\x2\x692\x6A4\bN\x1\x2\x693\x694"+
+		"\t\x12\x2\x2\x694\x6A4\bN\x1\x2\x695\x696\t\x13\x2\x2\x696\x6A4\bN\x1"+
+		"\x2\x697\x698\a\xF4\x2\x2\x698\x6A4\bN\x1\x2\x699\x69A\t\x14\x2\x2\x69A"+
+		"\x6A4\bN\x1\x2\x69B\x69C\a\xF7\x2\x2\x69C\x6A4\bN\x1\x2\x69D\x69E\a\xF9"+
+		"\x2\x2\x69E\x6A4\bN\x1\x2\x69F\x6A0\a\xFA\x2\x2\x6A0\x6A4\bN\x1\x2\x6A1"+
+		"\x6A2\a\xFB\x2\x2\x6A2\x6A4\bN\x1\x2\x6A3\x68F\x3\x2\x2\x2\x6A3\x691\x3"+
+		"\x2\x2\x2\x6A3\x693\x3\x2\x2\x2\x6A3\x695\x3\x2\x2\x2\x6A3\x697\x3\x2"+
+		"\x2\x2\x6A3\x699\x3\x2\x2\x2\x6A3\x69B\x3\x2\x2\x2\x6A3\x69D\x3\x2\x2"+
+		"\x2\x6A3\x69F\x3\x2\x2\x2\x6A3\x6A1\x3\x2\x2\x2\x6A4\x6A5\x3\x2\x2\x2"+
+		"\x6A5\x6A6\a\x154\x2\x2\x6A6\x6A7\bN\x1\x2\x6A7\x6A9\x3\x2\x2\x2\x6A8"+
+		"\x67F\x3\x2\x2\x2\x6A8\x68B\x3\x2\x2\x2\x6A9\x9B\x3\x2\x2\x2\x6AA\x6AB"+
+		"\a\x9E\x2\x2\x6AB\x6AC\a\x153\x2\x2\x6AC\x6AD\x5v<\x2\x6AD\x6AE\a\x9B"+
+		"\x2\x2\x6AE\x6AF\x5\x42\"\x2\x6AF\x6B0\a\x154\x2\x2\x6B0\x6B1\bO\x1\x2"+
+		"\x6B1\x9D\x3\x2\x2\x2\x6B2\x6B3\a\x9F\x2\x2\x6B3\x6B4\a\x153\x2\x2\x6B4"+
+		"\x6B5\x5v<\x2\x6B5\x6B6\a\x9B\x2\x2\x6B6\x6B7\x5\x42\"\x2\x6B7\x6B8\a"+
+		"\x154\x2\x2\x6B8\x6B9\bP\x1\x2\x6B9\x9F\x3\x2\x2\x2\x6BA\x6BB\a\x153\x2"+
+		"\x2\x6BB\x6BC\a\x142\x2\x2\x6BC\x6BD\a\x154\x2\x2\x6BD\x6C3\bQ\x1\x2\x6BE"+
+		"\x6BF\a\x153\x2\x2\x6BF\x6C0\aK\x2\x2\x6C0\x6C1\a\x154\x2\x2\x6C1\x6C3"+
+		"\bQ\x1\x2\x6C2\x6BA\x3\x2\x2\x2\x6C2\x6BE\x3\x2\x2\x2\x6C3\xA1\x3\x2\x2"+
+		"\x2\x6C4\x6C5\a\x153\x2\x2\x6C5\x6C9\a\x142\x2\x2\x6C6\x6C7\a\b\x2\x2"+
+		"\x6C7\x6C8\a\x142\x2\x2\x6C8\x6CA\bR\x1\x2\x6C9\x6C6\x3\x2\x2\x2\x6C9"+
+		"\x6CA\x3\x2\x2\x2\x6CA\x6CB\x3\x2\x2\x2\x6CB\x6CC\a\x154\x2\x2\x6CC\x6CD"+
+		"\bR\x1\x2\x6CD\xA3\x3\x2\x2\x2\x6CE\x6CF\x5\x96L\x2\x6CF\x6D0\a\x153\x2"+
+		"\x2\x6D0\x6D1\x5v<\x2\x6D1\x6D2\a\x154\x2\x2\x6D2\x6D3\bS\x1\x2\x6D3\xA5"+
+		"\x3\x2\x2\x2\x6D4\x6D5\a\x1F\x2\x2\x6D5\x70B\bT\x1\x2\x6D6\x6D7\a*\x2"+
+		"\x2\x6D7\x70B\bT\x1\x2\x6D8\x6D9\a\x8D\x2\x2\x6D9\x70B\bT\x1\x2\x6DA\x6DB"+
+		"\a\x8E\x2\x2\x6DB\x70B\bT\x1\x2\x6DC\x6DD\a\x96\x2\x2\x6DD\x70B\bT\x1"+
+		"\x2\x6DE\x6DF\a.\x2\x2\x6DF\x70B\bT\x1\x2\x6E0\x6E1\a\xAB\x2\x2\x6E1\x70B"+
+		"\bT\x1\x2\x6E2\x6E3\a\xAC\x2\x2\x6E3\x70B\bT\x1\x2\x6E4\x6E5\a\xAD\x2"+
+		"\x2\x6E5\x70B\bT\x1\x2\x6E6\x6E7\a\x81\x2\x2\x6E7\x70B\bT\x1\x2\x6E8\x6E9"+
+		"\a\x82\x2\x2\x6E9\x70B\bT\x1\x2\x6EA\x6EB\a\xC1\x2\x2\x6EB\x70B\bT\x1"+
+		"\x2\x6EC\x6ED\a\x16\x2\x2\x6ED\x70B\bT\x1\x2\x6EE\x6EF\a\x38\x2\x2\x6EF"+
+		"\x70B\bT\x1\x2\x6F0\x6F1\a)\x2\x2\x6F1\x70B\bT\x1\x2\x6F2\x6F3\av\x2\x2"+
+		"\x6F3\x70B\bT\x1\x2\x6F4\x6F5\a\x7F\x2\x2\x6F5\x70B\bT\x1\x2\x6F6\x6F7"+
+		"\a_\x2\x2\x6F7\x70B\bT\x1\x2\x6F8\x6F9\a`\x2\x2\x6F9\x70B\bT\x1\x2\x6FA"+
+		"\x6FB\a\x61\x2\x2\x6FB\x70B\bT\x1\x2\x6FC\x6FD\a\xC2\x2\x2\x6FD\x70B\b"+
+		"T\x1\x2\x6FE\x6FF\aJ\x2\x2\x6FF\x70B\bT\x1\x2\x700\x701\aK\x2\x2\x701"+
+		"\x70B\bT\x1\x2\x702\x703\a,\x2\x2\x703\x70B\bT\x1\x2\x704\x705\a}\x2\x2"+
+		"\x705\x70B\bT\x1\x2\x706\x707\aw\x2\x2\x707\x70B\bT\x1\x2\x708\x709\a"+
+		"x\x2\x2\x709\x70B\bT\x1\x2\x70A\x6D4\x3\x2\x2\x2\x70A\x6D6\x3\x2\x2\x2"+
+		"\x70A\x6D8\x3\x2\x2\x2\x70A\x6DA\x3\x2\x2\x2\x70A\x6DC\x3\x2\x2\x2\x70A"+
+		"\x6DE\x3\x2\x2\x2\x70A\x6E0\x3\x2\x2\x2\x70A\x6E2\x3\x2\x2\x2\x70A\x6E4"+
+		"\x3\x2\x2\x2\x70A\x6E6\x3\x2\x2\x2\x70A\x6E8\x3\x2\x2\x2\x70A\x6EA\x3"+
+		"\x2\x2\x2\x70A\x6EC\x3\x2\x2\x2\x70A\x6EE\x3\x2\x2\x2\x70A\x6F0\x3\x2"+
+		"\x2\x2\x70A\x6F2\x3\x2\x2\x2\x70A\x6F4\x3\x2\x2\x2\x70A\x6F6\x3\x2\x2"+
+		"\x2\x70A\x6F8\x3\x2\x2\x2\x70A\x6FA\x3\x2\x2\x2\x70A\x6FC\x3\x2\x2\x2"+
+		"\x70A\x6FE\x3\x2\x2\x2\x70A\x700\x3\x2\x2\x2\x70A\x702\x3\x2\x2\x2\x70A"+
+		"\x704\x3\x2\x2\x2\x70A\x706\x3\x2\x2\x2\x70A\x708\x3\x2\x2\x2\x70B\x70C"+
+		"\x3\x2\x2\x2\x70C\x70D\a\x153\x2\x2\x70D\x70E\x5v<\x2\x70E\x70F\a\b\x2"+
+		"\x2\x70F\x710\x5v<\x2\x710\x711\a\x154\x2\x2\x711\x712\bT\x1\x2\x712\x732"+
+		"\x3\x2\x2\x2\x713\x714\a\xB7\x2\x2\x714\x715\a\x153\x2\x2\x715\x716\x5"+
+		"v<\x2\x716\x717\a\x154\x2\x2\x717\x718\bT\x1\x2\x718\x732\x3\x2\x2\x2"+
+		"\x719\x71A\a\xB7\x2\x2\x71A\x71B\a\x153\x2\x2\x71B\x71C\x5v<\x2\x71C\x71D"+
+		"\a\b\x2\x2\x71D\x71E\x5v<\x2\x71E\x71F\a\x154\x2\x2\x71F\x720\bT\x1\x2"+
+		"\x720\x732\x3\x2\x2\x2\x721\x722\a\x92\x2\x2\x722\x723\a\x153\x2\x2\x723"+
+		"\x724\x5\x98M\x2\x724\x725\a\b\x2\x2\x725\x726\x5v<\x2\x726\x727\a\x154"+
+		"\x2\x2\x727\x728\bT\x1\x2\x728\x732\x3\x2\x2\x2\x729\x72A\a\x93\x2\x2"+
+		"\x72A\x72B\a\x153\x2\x2\x72B\x72C\x5\xFA~\x2\x72C\x72D\a<\x2\x2\x72D\x72E"+
+		"\x5v<\x2\x72E\x72F\a\x154\x2\x2\x72F\x730\bT\x1\x2\x730\x732\x3\x2\x2"+
+		"\x2\x731\x70A\x3\x2\x2\x2\x731\x713\x3\x2\x2\x2\x731\x719\x3\x2\x2\x2"+
+		"\x731\x721\x3\x2\x2\x2\x731\x729\x3\x2\x2\x2\x732\xA7\x3\x2\x2\x2\x733"+
+		"\x734\a\x8A\x2\x2\x734\x756\bU\x1\x2\x735\x736\a\x80\x2\x2\x736\x756\b"+
+		"U\x1\x2\x737\x738\a\\\x2\x2\x738\x756\bU\x1\x2\x739\x73A\aY\x2\x2\x73A"+
+		"\x756\bU\x1\x2\x73B\x73C\a]\x2\x2\x73C\x756\bU\x1\x2\x73D\x73E\a[\x2\x2"+
+		"\x73E\x756\bU\x1\x2\x73F\x740\aZ\x2\x2\x740\x756\bU\x1\x2\x741\x742\a"+
+		"^\x2\x2\x742\x756\bU\x1\x2\x743\x744\a\x65\x2\x2\x744\x756\bU\x1\x2\x745"+
+		"\x746\a-\x2\x2\x746\x756\bU\x1\x2\x747\x748\a{\x2\x2\x748\x756\bU\x1\x2"+
+		"\x749\x74A\a\x95\x2\x2\x74A\x756\bU\x1\x2\x74B\x74C\a\x90\x2\x2\x74C\x756"+
+		"\bU\x1\x2\x74D\x74E\a,\x2\x2\x74E\x756\bU\x1\x2\x74F\x750\a}\x2\x2\x750"+
+		"\x756\bU\x1\x2\x751\x752\aw\x2\x2\x752\x756\bU\x1\x2\x753\x754\ax\x2\x2"+
+		"\x754\x756\bU\x1\x2\x755\x733\x3\x2\x2\x2\x755\x735\x3\x2\x2\x2\x755\x737"+
+		"\x3\x2\x2\x2\x755\x739\x3\x2\x2\x2\x755\x73B\x3\x2\x2\x2\x755\x73D\x3"+
+		"\x2\x2\x2\x755\x73F\x3\x2\x2\x2\x755\x741\x3\x2\x2\x2\x755\x743\x3\x2"+
+		"\x2\x2\x755\x745\x3\x2\x2\x2\x755\x747\x3\x2\x2\x2\x755\x749\x3\x2\x2"+
+		"\x2\x755\x74B\x3\x2\x2\x2\x755\x74D\x3\x2\x2\x2\x755\x74F\x3\x2\x2\x2"+
+		"\x755\x751\x3\x2\x2\x2\x755\x753\x3\x2\x2\x2\x756\x757\x3\x2\x2\x2\x757"+
+		"\x758\a\x153\x2\x2\x758\x759\x5v<\x2\x759\x75A\a\b\x2\x2\x75A\x75B\x5"+
+		"v<\x2\x75B\x75C\a\b\x2\x2\x75C\x75D\x5v<\x2\x75D\x75E\a\x154\x2\x2\x75E"+
+		"\x75F\bU\x1\x2\x75F\x775\x3\x2\x2\x2\x760\x761\t\x15\x2\x2\x761\x762\a"+
+		"\x153\x2\x2\x762\x763\x5\x98M\x2\x763\x764\a\b\x2\x2\x764\x765\x5v<\x2"+
+		"\x765\x766\a\b\x2\x2\x766\x767\x5v<\x2\x767\x768\a\x154\x2\x2\x768\x769"+
+		"\bU\x1\x2\x769\x775\x3\x2\x2\x2\x76A\x76B\a\x8F\x2\x2\x76B\x76C\a\x153"+
+		"\x2\x2\x76C\x76D\x5\x98M\x2\x76D\x76E\a\b\x2\x2\x76E\x76F\x5v<\x2\x76F"+
+		"\x770\a\b\x2\x2\x770\x771\x5v<\x2\x771\x772\a\x154\x2\x2\x772\x773\bU"+
+		"\x1\x2\x773\x775\x3\x2\x2\x2\x774\x755\x3\x2\x2\x2\x774\x760\x3\x2\x2"+
+		"\x2\x774\x76A\x3\x2\x2\x2\x775\xA9\x3\x2\x2\x2\x776\x777\a+\x2\x2\x777"+
+		"\x778\a\x153\x2\x2\x778\x779\x5\xB4[\x2\x779\x77A\a\x154\x2\x2\x77A\x77B"+
+		"\bV\x1\x2\x77B\x78C\x3\x2\x2\x2\x77C\x77D\a\x97\x2\x2\x77D\x785\bV\x1"+
+		"\x2\x77E\x77F\a\x98\x2\x2\x77F\x785\bV\x1\x2\x780\x781\a\x99\x2\x2\x781"+
+		"\x785\bV\x1\x2\x782\x783\a\x9A\x2\x2\x783\x785\bV\x1\x2\x784\x77C\x3\x2"+
+		"\x2\x2\x784\x77E\x3\x2\x2\x2\x784\x780\x3\x2\x2\x2\x784\x782\x3\x2\x2"+
+		"\x2\x785\x786\x3\x2\x2\x2\x786\x787\a\x153\x2\x2\x787\x788\x5\xB4[\x2"+
+		"\x788\x789\a\x154\x2\x2\x789\x78A\bV\x1\x2\x78A\x78C\x3\x2\x2\x2\x78B"+
+		"\x776\x3\x2\x2\x2\x78B\x784\x3\x2\x2\x2\x78C\xAB\x3\x2\x2\x2\x78D\x78E"+
+		"\x5\xF6|\x2\x78E\x78F\bW\x1\x2\x78F\x794\x3\x2\x2\x2\x790\x791\x5\xF4"+
+		"{\x2\x791\x792\bW\x1\x2\x792\x794\x3\x2\x2\x2\x793\x78D\x3\x2\x2\x2\x793"+
+		"\x790\x3\x2\x2\x2\x794\x79B\x3\x2\x2\x2\x795\x796\a\x3\x2\x2\x796\x797"+
+		"\x5\xF6|\x2\x797\x798\bW\x1\x2\x798\x79A\x3\x2\x2\x2\x799\x795\x3\x2\x2"+
+		"\x2\x79A\x79D\x3\x2\x2\x2\x79B\x799\x3\x2\x2\x2\x79B\x79C\x3\x2\x2\x2"+
+		"\x79C\x79E\x3\x2\x2\x2\x79D\x79B\x3\x2\x2\x2\x79E\x79F\bW\x1\x2\x79F\x7AD"+
+		"\x3\x2\x2\x2\x7A0\x7A1\a\x13F\x2\x2\x7A1\x7A6\bW\x1\x2\x7A2\x7A3\a\x3"+
+		"\x2\x2\x7A3\x7A4\x5\xF6|\x2\x7A4\x7A5\bW\x1\x2\x7A5\x7A7\x3\x2\x2\x2\x7A6"+
+		"\x7A2\x3\x2\x2\x2\x7A7\x7A8\x3\x2\x2\x2\x7A8\x7A6\x3\x2\x2\x2\x7A8\x7A9"+
+		"\x3\x2\x2\x2\x7A9\x7AA\x3\x2\x2\x2\x7AA\x7AB\bW\x1\x2\x7AB\x7AD\x3\x2"+
+		"\x2\x2\x7AC\x793\x3\x2\x2\x2\x7AC\x7A0\x3\x2\x2\x2\x7AD\xAD\x3\x2\x2\x2"+
+		"\x7AE\x7AF\a\x142\x2\x2\x7AF\x7CA\bX\x1\x2\x7B0\x7B1\a\x14E\x2\x2\x7B1"+
+		"\x7B2\a\x142\x2\x2\x7B2\x7CA\bX\x1\x2\x7B3\x7B4\a\x143\x2\x2\x7B4\x7CA"+
+		"\bX\x1\x2\x7B5\x7B6\a\x14E\x2\x2\x7B6\x7B7\a\x143\x2\x2\x7B7\x7CA\bX\x1"+
+		"\x2\x7B8\x7B9\x5\xB0Y\x2\x7B9\x7BA\bX\x1\x2\x7BA\x7CA\x3\x2\x2\x2\x7BB"+
+		"\x7BC\a\x4\x2\x2\x7BC\x7CA\bX\x1\x2\x7BD\x7BE\a\x5\x2\x2\x7BE\x7CA\bX"+
+		"\x1\x2\x7BF\x7C0\a\xA4\x2\x2\x7C0\x7CA\bX\x1\x2\x7C1\x7C2\a\a\x2\x2\x7C2"+
+		"\x7CA\bX\x1\x2\x7C3\x7C4\a\x155\x2\x2\x7C4\x7C5\t\x16\x2\x2\x7C5\x7C6"+
+		"\x5\xB0Y\x2\x7C6\x7C7\a\x156\x2\x2\x7C7\x7C8\bX\x1\x2\x7C8\x7CA\x3\x2"+
+		"\x2\x2\x7C9\x7AE\x3\x2\x2\x2\x7C9\x7B0\x3\x2\x2\x2\x7C9\x7B3\x3\x2\x2"+
+		"\x2\x7C9\x7B5\x3\x2\x2\x2\x7C9\x7B8\x3\x2\x2\x2\x7C9\x7BB\x3\x2\x2\x2"+
+		"\x7C9\x7BD\x3\x2\x2\x2\x7C9\x7BF\x3\x2\x2\x2\x7C9\x7C1\x3\x2\x2\x2\x7C9"+
+		"\x7C3\x3\x2\x2\x2\x7CA\xAF\x3\x2\x2\x2\x7CB\x7CC\a\x157\x2\x2\x7CC\x7CD"+
+		"\bY\x1\x2\x7CD\xB1\x3\x2\x2\x2\x7CE\x7CF\x5\xAEX\x2\x7CF\x7D6\bZ\x1\x2"+
+		"\x7D0\x7D1\a\b\x2\x2\x7D1\x7D2\x5\xAEX\x2\x7D2\x7D3\bZ\x1\x2\x7D3\x7D5"+
+		"\x3\x2\x2\x2\x7D4\x7D0\x3\x2\x2\x2\x7D5\x7D8\x3\x2\x2\x2\x7D6\x7D4\x3"+
+		"\x2\x2\x2\x7D6\x7D7\x3\x2\x2\x2\x7D7\xB3\x3\x2\x2\x2\x7D8\x7D6\x3\x2\x2"+
+		"\x2\x7D9\x7DA\x5v<\x2\x7DA\x7E1\b[\x1\x2\x7DB\x7DC\a\b\x2\x2\x7DC\x7DD"+
+		"\x5v<\x2\x7DD\x7DE\b[\x1\x2\x7DE\x7E0\x3\x2\x2\x2\x7DF\x7DB\x3\x2\x2\x2"+
+		"\x7E0\x7E3\x3\x2\x2\x2\x7E1\x7DF\x3\x2\x2\x2\x7E1\x7E2\x3\x2\x2\x2\x7E2"+
+		"\xB5\x3\x2\x2\x2\x7E3\x7E1\x3\x2\x2\x2\x7E4\x7E5\x5\xB8]\x2\x7E5\x7EC"+
+		"\b\\\x1\x2\x7E6\x7E7\a\x38\x2\x2\x7E7\x7E8\x5\xB8]\x2\x7E8\x7E9\b\\\x1"+
+		"\x2\x7E9\x7EB\x3\x2\x2\x2\x7EA\x7E6\x3\x2\x2\x2\x7EB\x7EE\x3\x2\x2\x2"+
+		"\x7EC\x7EA\x3\x2\x2\x2\x7EC\x7ED\x3\x2\x2\x2\x7ED\xB7\x3\x2\x2\x2\x7EE"+
+		"\x7EC\x3\x2\x2\x2\x7EF\x7F0\x5\xBA^\x2\x7F0\x7F7\b]\x1\x2\x7F1\x7F2\a"+
+		"\x16\x2\x2\x7F2\x7F3\x5\xBA^\x2\x7F3\x7F4\b]\x1\x2\x7F4\x7F6\x3\x2\x2"+
+		"\x2\x7F5\x7F1\x3\x2\x2\x2\x7F6\x7F9\x3\x2\x2\x2\x7F7\x7F5\x3\x2\x2\x2"+
+		"\x7F7\x7F8\x3\x2\x2\x2\x7F8\xB9\x3\x2\x2\x2\x7F9\x7F7\x3\x2\x2\x2\x7FA"+
+		"\x7FB\a\x37\x2\x2\x7FB\x7FC\x5\xBA^\x2\x7FC\x7FD\b^\x1\x2\x7FD\x802\x3"+
+		"\x2\x2\x2\x7FE\x7FF\x5\xBC_\x2\x7FF\x800\b^\x1\x2\x800\x802\x3\x2\x2\x2"+
+		"\x801\x7FA\x3\x2\x2\x2\x801\x7FE\x3\x2\x2\x2\x802\xBB\x3\x2\x2\x2\x803"+
+		"\x804\a\x153\x2\x2\x804\x805\x5\xB6\\\x2\x805\x806\a\x154\x2\x2\x806\x807"+
+		"\b_\x1\x2\x807\x80C\x3\x2\x2\x2\x808\x809\x5\xC0\x61\x2\x809\x80A\b_\x1"+
+		"\x2\x80A\x80C\x3\x2\x2\x2\x80B\x803\x3\x2\x2\x2\x80B\x808\x3\x2\x2\x2"+
+		"\x80C\xBD\x3\x2\x2\x2\x80D\x810\x5\x84\x43\x2\x80E\x80F\a\x37\x2\x2\x80F"+
+		"\x811\b`\x1\x2\x810\x80E\x3\x2\x2\x2\x810\x811\x3\x2\x2\x2\x811\x812\x3"+
+		"\x2\x2\x2\x812\x813\a\x19\x2\x2\x813\x814\x5\x84\x43\x2\x814\x815\a\x16"+
+		"\x2\x2\x815\x816\x5\x84\x43\x2\x816\x817\b`\x1\x2\x817\xBF\x3\x2\x2\x2"+
+		"\x818\x819\x5v<\x2\x819\x81A\x5\xD2j\x2\x81A\x81B\x5v<\x2\x81B\x81C\b"+
+		"\x61\x1\x2\x81C\x85D\x3\x2\x2\x2\x81D\x81E\x5v<\x2\x81E\x821\a\xCA\x2"+
+		"\x2\x81F\x820\a\x37\x2\x2\x820\x822\b\x61\x1\x2\x821\x81F\x3\x2\x2\x2"+
+		"\x821\x822\x3\x2\x2\x2\x822\x823\x3\x2\x2\x2\x823\x824\a\xA4\x2\x2\x824"+
+		"\x825\b\x61\x1\x2\x825\x85D\x3\x2\x2\x2\x826\x829\x5v<\x2\x827\x828\a"+
+		"\x37\x2\x2\x828\x82A\b\x61\x1\x2\x829\x827\x3\x2\x2\x2\x829\x82A\x3\x2"+
+		"\x2\x2\x82A\x82B\x3\x2\x2\x2\x82B\x82C\a;\x2\x2\x82C\x82D\x5v<\x2\x82D"+
+		"\x82E\b\x61\x1\x2\x82E\x85D\x3\x2\x2\x2\x82F\x832\x5v<\x2\x830\x831\a"+
+		"\x37\x2\x2\x831\x833\b\x61\x1\x2\x832\x830\x3\x2\x2\x2\x832\x833\x3\x2"+
+		"\x2\x2\x833\x834\x3\x2\x2\x2\x834\x835\a:\x2\x2\x835\x836\a\x153\x2\x2"+
+		"\x836\x837\x5\n\x6\x2\x837\x838\a\x154\x2\x2\x838\x839\b\x61\x1\x2\x839"+
+		"\x85D\x3\x2\x2\x2\x83A\x83D\x5v<\x2\x83B\x83C\a\x37\x2\x2\x83C\x83E\b"+
+		"\x61\x1\x2\x83D\x83B\x3\x2\x2\x2\x83D\x83E\x3\x2\x2\x2\x83E\x83F\x3\x2"+
+		"\x2\x2\x83F\x840\a:\x2\x2\x840\x841\a\x153\x2\x2\x841\x842\x5\xB2Z\x2"+
+		"\x842\x843\a\x154\x2\x2\x843\x844\b\x61\x1\x2\x844\x85D\x3\x2\x2\x2\x845"+
+		"\x848\x5v<\x2\x846\x847\a\x37\x2\x2\x847\x849\b\x61\x1\x2\x848\x846\x3"+
+		"\x2\x2\x2\x848\x849\x3\x2\x2\x2\x849\x84A\x3\x2\x2\x2\x84A\x84B\a:\x2"+
+		"\x2\x84B\x84C\a\x153\x2\x2\x84C\x84D\x5\xB4[\x2\x84D\x84E\a\x154\x2\x2"+
+		"\x84E\x84F\b\x61\x1\x2\x84F\x85D\x3\x2\x2\x2\x850\x851\a\x91\x2\x2\x851"+
+		"\x852\a\x153\x2\x2\x852\x853\x5\n\x6\x2\x853\x854\a\x154\x2\x2\x854\x855"+
+		"\b\x61\x1\x2\x855\x85D\x3\x2\x2\x2\x856\x857\x5\xBE`\x2\x857\x858\b\x61"+
+		"\x1\x2\x858\x85D\x3\x2\x2\x2\x859\x85A\x5v<\x2\x85A\x85B\b\x61\x1\x2\x85B"+
+		"\x85D\x3\x2\x2\x2\x85C\x818\x3\x2\x2\x2\x85C\x81D\x3\x2\x2\x2\x85C\x826"+
+		"\x3\x2\x2\x2\x85C\x82F\x3\x2\x2\x2\x85C\x83A\x3\x2\x2\x2\x85C\x845\x3"+
+		"\x2\x2\x2\x85C\x850\x3\x2\x2\x2\x85C\x856\x3\x2\x2\x2\x85C\x859\x3\x2"+
+		"\x2\x2\x85D\xC1\x3\x2\x2\x2\x85E\x85F\a\xD1\x2\x2\x85F\x861\a\x153\x2"+
+		"\x2\x860\x862\x5\xCA\x66\x2\x861\x860\x3\x2\x2\x2\x861\x862\x3\x2\x2\x2"+
+		"\x862\x864\x3\x2\x2\x2\x863\x865\x5\xC6\x64\x2\x864\x863\x3\x2\x2\x2\x864"+
+		"\x865\x3\x2\x2\x2\x865\x867\x3\x2\x2\x2\x866\x868\x5\xCEh\x2\x867\x866"+
+		"\x3\x2\x2\x2\x867\x868\x3\x2\x2\x2\x868\x86A\x3\x2\x2\x2\x869\x86B\x5"+
+		"\xC4\x63\x2\x86A\x869\x3\x2\x2\x2\x86A\x86B\x3\x2\x2\x2\x86B\x86C\x3\x2"+
+		"\x2\x2\x86C\x86D\a\x154\x2\x2\x86D\xC3\x3\x2\x2\x2\x86E\x86F\a\xD5\x2"+
+		"\x2\x86F\x870\a\xD6\x2\x2\x870\x871\a\xD7\x2\x2\x871\x872\b\x63\x1\x2"+
+		"\x872\xC5\x3\x2\x2\x2\x873\x874\a\xD2\x2\x2\x874\x875\a\x45\x2\x2\x875"+
+		"\x87A\x5\xC8\x65\x2\x876\x877\a\b\x2\x2\x877\x879\x5\xC8\x65\x2\x878\x876"+
+		"\x3\x2\x2\x2\x879\x87C\x3\x2\x2\x2\x87A\x878\x3\x2\x2\x2\x87A\x87B\x3"+
+		"\x2\x2\x2\x87B\xC7\x3\x2\x2\x2\x87C\x87A\x3\x2\x2\x2\x87D\x87E\x5v<\x2"+
+		"\x87E\x87F\b\x65\x1\x2\x87F\xC9\x3\x2\x2\x2\x880\x881\a\xD2\x2\x2\x881"+
+		"\x882\a\xD3\x2\x2\x882\x883\a\xB4\x2\x2\x883\x893\b\x66\x1\x2\x884\x885"+
+		"\a\xD2\x2\x2\x885\x886\a\xD3\x2\x2\x886\x887\a\xB5\x2\x2\x887\x893\b\x66"+
+		"\x1\x2\x888\x889\a\xD2\x2\x2\x889\x88A\a\xD3\x2\x2\x88A\x88F\x5\xCCg\x2"+
+		"\x88B\x88C\a\b\x2\x2\x88C\x88E\x5\xCCg\x2\x88D\x88B\x3\x2\x2\x2\x88E\x891"+
+		"\x3\x2\x2\x2\x88F\x88D\x3\x2\x2\x2\x88F\x890\x3\x2\x2\x2\x890\x893\x3"+
+		"\x2\x2\x2\x891\x88F\x3\x2\x2\x2\x892\x880\x3\x2\x2\x2\x892\x884\x3\x2"+
+		"\x2\x2\x892\x888\x3\x2\x2\x2\x893\xCB\x3\x2\x2\x2\x894\x895\x5v<\x2\x895"+
+		"\x896\bg\x1\x2\x896\xCD\x3\x2\x2\x2\x897\x898\a\x42\x2\x2\x898\x899\a"+
+		"\x45\x2\x2\x899\x89E\x5\xD0i\x2\x89A\x89B\a\b\x2\x2\x89B\x89D\x5\xD0i"+
+		"\x2\x89C\x89A\x3\x2\x2\x2\x89D\x8A0\x3\x2\x2\x2\x89E\x89C\x3\x2\x2\x2"+
+		"\x89E\x89F\x3\x2\x2\x2\x89F\xCF\x3\x2\x2\x2\x8A0\x89E\x3\x2\x2\x2\x8A1"+
+		"\x8A5\x5r:\x2\x8A2\x8A6\a\x43\x2\x2\x8A3\x8A4\a\x44\x2\x2\x8A4\x8A6\b"+
+		"i\x1\x2\x8A5\x8A2\x3\x2\x2\x2\x8A5\x8A3\x3\x2\x2\x2\x8A5\x8A6\x3\x2\x2"+
+		"\x2\x8A6\x8A7\x3\x2\x2\x2\x8A7\x8A8\bi\x1\x2\x8A8\xD1\x3\x2\x2\x2\x8A9"+
+		"\x8AA\a\x144\x2\x2\x8AA\x8B6\bj\x1\x2\x8AB\x8AC\t\x17\x2\x2\x8AC\x8B6"+
+		"\bj\x1\x2\x8AD\x8AE\a\x148\x2\x2\x8AE\x8B6\bj\x1\x2\x8AF\x8B0\a\x147\x2"+
+		"\x2\x8B0\x8B6\bj\x1\x2\x8B1\x8B2\a\x14A\x2\x2\x8B2\x8B6\bj\x1\x2\x8B3"+
+		"\x8B4\a\x149\x2\x2\x8B4\x8B6\bj\x1\x2\x8B5\x8A9\x3\x2\x2\x2\x8B5\x8AB"+
+		"\x3\x2\x2\x2\x8B5\x8AD\x3\x2\x2\x2\x8B5\x8AF\x3\x2\x2\x2\x8B5\x8B1\x3"+
+		"\x2\x2\x2\x8B5\x8B3\x3\x2\x2\x2\x8B6\xD3\x3\x2\x2\x2\x8B7\x8B8\x5\xD8"+
+		"m\x2\x8B8\x8C0\bk\x1\x2\x8B9\x8BA\a\b\x2\x2\x8BA\x8BB\x5\xD8m\x2\x8BB"+
+		"\x8BC\bk\x1\x2\x8BC\x8BF\x3\x2\x2\x2\x8BD\x8BF\x5\xE2r\x2\x8BE\x8B9\x3"+
+		"\x2\x2\x2\x8BE\x8BD\x3\x2\x2\x2\x8BF\x8C2\x3\x2\x2\x2\x8C0\x8BE\x3\x2"+
+		"\x2\x2\x8C0\x8C1\x3\x2\x2\x2\x8C1\xD5\x3\x2\x2\x2\x8C2\x8C0\x3\x2\x2\x2"+
+		"\x8C3\x8C4\a\x155\x2\x2\x8C4\x8C5\a\x6\x2\x2\x8C5\x8C6\x5\xD4k\x2\x8C6"+
+		"\x8C7\a\x156\x2\x2\x8C7\xD7\x3\x2\x2\x2\x8C8\x8C9\x5\xDAn\x2\x8C9\x8CD"+
+		"\bm\x1\x2\x8CA\x8CB\x5\xDCo\x2\x8CB\x8CC\bm\x1\x2\x8CC\x8CE\x3\x2\x2\x2"+
+		"\x8CD\x8CA\x3\x2\x2\x2\x8CD\x8CE\x3\x2\x2\x2\x8CE\xD9\x3\x2\x2\x2\x8CF"+
+		"\x8D0\a\x153\x2\x2\x8D0\x8D1\x5\n\x6\x2\x8D1\x8D3\a\x154\x2\x2\x8D2\x8D4"+
+		"\a\x9B\x2\x2\x8D3\x8D2\x3\x2\x2\x2\x8D3\x8D4\x3\x2\x2\x2\x8D4\x8D5\x3"+
+		"\x2\x2\x2\x8D5\x8D6\x5\xF2z\x2\x8D6\x8D7\bn\x1\x2\x8D7\x8FA\x3\x2\x2\x2"+
+		"\x8D8\x8D9\x5\xF6|\x2\x8D9\x8DB\a\x153\x2\x2\x8DA\x8DC\x5\xB4[\x2\x8DB"+
+		"\x8DA\x3\x2\x2\x2\x8DB\x8DC\x3\x2\x2\x2\x8DC\x8DD\x3\x2\x2\x2\x8DD\x8E4"+
+		"\a\x154\x2\x2\x8DE\x8E0\a\x9B\x2\x2\x8DF\x8DE\x3\x2\x2\x2\x8DF\x8E0\x3"+
+		"\x2\x2\x2\x8E0\x8E1\x3\x2\x2\x2\x8E1\x8E2\x5\xF2z\x2\x8E2\x8E3\bn\x1\x2"+
+		"\x8E3\x8E5\x3\x2\x2\x2\x8E4\x8DF\x3\x2\x2\x2\x8E4\x8E5\x3\x2\x2\x2\x8E5"+
+		"\x8E6\x3\x2\x2\x2\x8E6\x8E7\bn\x1\x2\x8E7\x8FA\x3\x2\x2\x2\x8E8\x8EF\x5"+
+		"\xE0q\x2\x8E9\x8EB\a\x9B\x2\x2\x8EA\x8E9\x3\x2\x2\x2\x8EA\x8EB\x3\x2\x2"+
+		"\x2\x8EB\x8EC\x3\x2\x2\x2\x8EC\x8ED\x5\xF2z\x2\x8ED\x8EE\bn\x1\x2\x8EE"+
+		"\x8F0\x3\x2\x2\x2\x8EF\x8EA\x3\x2\x2\x2\x8EF\x8F0\x3\x2\x2\x2\x8F0\x8F5"+
+		"\x3\x2\x2\x2\x8F1\x8F2\a\xB0\x2\x2\x8F2\x8F3\a\x153\x2\x2\x8F3\x8F4\a"+
+		"\xD8\x2\x2\x8F4\x8F6\a\x154\x2\x2\x8F5\x8F1\x3\x2\x2\x2\x8F5\x8F6\x3\x2"+
+		"\x2\x2\x8F6\x8F7\x3\x2\x2\x2\x8F7\x8F8\bn\x1\x2\x8F8\x8FA\x3\x2\x2\x2"+
+		"\x8F9\x8CF\x3\x2\x2\x2\x8F9\x8D8\x3\x2\x2\x2\x8F9\x8E8\x3\x2\x2\x2\x8FA"+
+		"\xDB\x3\x2\x2\x2\x8FB\x8FC\a \x2\x2\x8FC\x8FD\a\x153\x2\x2\x8FD\x8FE\x5"+
+		"\xDEp\x2\x8FE\x8FF\a\x153\x2\x2\x8FF\x900\x5\xF6|\x2\x900\x901\a\x154"+
+		"\x2\x2\x901\x902\a!\x2\x2\x902\x903\x5\xF6|\x2\x903\x904\a:\x2\x2\x904"+
+		"\x90A\a\x153\x2\x2\x905\x906\x5\xF6|\x2\x906\x907\bo\x1\x2\x907\x90B\x3"+
+		"\x2\x2\x2\x908\x909\a\x142\x2\x2\x909\x90B\bo\x1\x2\x90A\x905\x3\x2\x2"+
+		"\x2\x90A\x908\x3\x2\x2\x2\x90B\x916\x3\x2\x2\x2\x90C\x912\a\b\x2\x2\x90D"+
+		"\x90E\x5\xF6|\x2\x90E\x90F\bo\x1\x2\x90F\x913\x3\x2\x2\x2\x910\x911\a"+
+		"\x142\x2\x2\x911\x913\bo\x1\x2\x912\x90D\x3\x2\x2\x2\x912\x910\x3\x2\x2"+
+		"\x2\x913\x915\x3\x2\x2\x2\x914\x90C\x3\x2\x2\x2\x915\x918\x3\x2\x2\x2"+
+		"\x916\x914\x3\x2\x2\x2\x916\x917\x3\x2\x2\x2\x917\x919\x3\x2\x2\x2\x918"+
+		"\x916\x3\x2\x2\x2\x919\x91B\a\x154\x2\x2\x91A\x91C\a\x154\x2\x2\x91B\x91A"+
+		"\x3\x2\x2\x2\x91B\x91C\x3\x2\x2\x2\x91C\x91E\x3\x2\x2\x2\x91D\x91F\a\x9B"+
+		"\x2\x2\x91E\x91D\x3\x2\x2\x2\x91E\x91F\x3\x2\x2\x2\x91F\x920\x3\x2\x2"+
+		"\x2\x920\x921\x5\xF6|\x2\x921\x922\bo\x1\x2\x922\xDD\x3\x2\x2\x2\x923"+
+		"\x924\a\x46\x2\x2\x924\x92E\bp\x1\x2\x925\x926\aJ\x2\x2\x926\x92E\bp\x1"+
+		"\x2\x927\x928\aK\x2\x2\x928\x92E\bp\x1\x2\x929\x92A\aL\x2\x2\x92A\x92E"+
+		"\bp\x1\x2\x92B\x92C\a\x66\x2\x2\x92C\x92E\bp\x1\x2\x92D\x923\x3\x2\x2"+
+		"\x2\x92D\x925\x3\x2\x2\x2\x92D\x927\x3\x2\x2\x2\x92D\x929\x3\x2\x2\x2"+
+		"\x92D\x92B\x3\x2\x2\x2\x92E\xDF\x3\x2\x2\x2\x92F\x930\a\xFE\x2\x2\x930"+
+		"\x931\a\x3\x2\x2\x931\x932\x5\xF6|\x2\x932\x933\bq\x1\x2\x933\x938\x3"+
+		"\x2\x2\x2\x934\x935\x5\xF0y\x2\x935\x936\bq\x1\x2\x936\x938\x3\x2\x2\x2"+
+		"\x937\x92F\x3\x2\x2\x2\x937\x934\x3\x2\x2\x2\x938\xE1\x3\x2\x2\x2\x939"+
+		"\x93A\a\x1A\x2\x2\x93A\x94D\br\x1\x2\x93B\x93D\a\x1F\x2\x2\x93C\x93E\a"+
+		"\x1E\x2\x2\x93D\x93C\x3\x2\x2\x2\x93D\x93E\x3\x2\x2\x2\x93E\x93F\x3\x2"+
+		"\x2\x2\x93F\x94D\br\x1\x2\x940\x942\a*\x2\x2\x941\x943\a\x1E\x2\x2\x942"+
+		"\x941\x3\x2\x2\x2\x942\x943\x3\x2\x2\x2\x943\x944\x3\x2\x2\x2\x944\x94D"+
+		"\br\x1\x2\x945\x947\a\x1D\x2\x2\x946\x948\a\x1E\x2\x2\x947\x946\x3\x2"+
+		"\x2\x2\x947\x948\x3\x2\x2\x2\x948\x949\x3\x2\x2\x2\x949\x94D\br\x1\x2"+
+		"\x94A\x94B\a\x1B\x2\x2\x94B\x94D\br\x1\x2\x94C\x939\x3\x2\x2\x2\x94C\x93B"+
+		"\x3\x2\x2\x2\x94C\x940\x3\x2\x2\x2\x94C\x945\x3\x2\x2\x2\x94C\x94A\x3"+
+		"\x2\x2\x2\x94C\x94D\x3\x2\x2\x2\x94D\x94E\x3\x2\x2\x2\x94E\x94F\a\x1C"+
+		"\x2\x2\x94F\x954\x5\xD8m\x2\x950\x951\a\x39\x2\x2\x951\x952\x5\xE4s\x2"+
+		"\x952\x953\br\x1\x2\x953\x955\x3\x2\x2\x2\x954\x950\x3\x2\x2\x2\x954\x955"+
+		"\x3\x2\x2\x2\x955\x956\x3\x2\x2\x2\x956\x957\br\x1\x2\x957\xE3\x3\x2\x2"+
+		"\x2\x958\x95D\x5\xE6t\x2\x959\x95A\a\x16\x2\x2\x95A\x95C\x5\xE6t\x2\x95B"+
+		"\x959\x3\x2\x2\x2\x95C\x95F\x3\x2\x2\x2\x95D\x95B\x3\x2\x2\x2\x95D\x95E"+
+		"\x3\x2\x2\x2\x95E\xE5\x3\x2\x2\x2\x95F\x95D\x3\x2\x2\x2\x960\x961\x5\xEA"+
+		"v\x2\x961\x962\x5\xD2j\x2\x962\x963\x5\xECw\x2\x963\x964\bt\x1\x2\x964"+
+		"\x96B\x3\x2\x2\x2\x965\x966\a\x153\x2\x2\x966\x967\x5\xE4s\x2\x967\x968"+
+		"\a\x154\x2\x2\x968\x96B\x3\x2\x2\x2\x969\x96B\x5\xE8u\x2\x96A\x960\x3"+
+		"\x2\x2\x2\x96A\x965\x3\x2\x2\x2\x96A\x969\x3\x2\x2\x2\x96B\xE7\x3\x2\x2"+
+		"\x2\x96C\x96D\x5\xBC_\x2\x96D\x96E\bu\x1\x2\x96E\xE9\x3\x2\x2\x2\x96F"+
+		"\x970\x5v<\x2\x970\x971\bv\x1\x2\x971\xEB\x3\x2\x2\x2\x972\x973\x5v<\x2"+
+		"\x973\x974\bw\x1\x2\x974\xED\x3\x2\x2\x2\x975\x976\x5\xF6|\x2\x976\x977"+
+		"\bx\x1\x2\x977\x97C\x3\x2\x2\x2\x978\x979\x5\xF4{\x2\x979\x97A\bx\x1\x2"+
+		"\x97A\x97C\x3\x2\x2\x2\x97B\x975\x3\x2\x2\x2\x97B\x978\x3\x2\x2\x2\x97C"+
+		"\x983\x3\x2\x2\x2\x97D\x97E\a\x3\x2\x2\x97E\x97F\x5\xF6|\x2\x97F\x980"+
+		"\bx\x1\x2\x980\x982\x3\x2\x2\x2\x981\x97D\x3\x2\x2\x2\x982\x985\x3\x2"+
+		"\x2\x2\x983\x981\x3\x2\x2\x2\x983\x984\x3\x2\x2\x2\x984\xEF\x3\x2\x2\x2"+
+		"\x985\x983\x3\x2\x2\x2\x986\x987\x5\xF6|\x2\x987\x988\by\x1\x2\x988\x98F"+
+		"\x3\x2\x2\x2\x989\x98A\x5\xF4{\x2\x98A\x98B\by\x1\x2\x98B\x98F\x3\x2\x2"+
+		"\x2\x98C\x98D\a\x13F\x2\x2\x98D\x98F\by\x1\x2\x98E\x986\x3\x2\x2\x2\x98E"+
+		"\x989\x3\x2\x2\x2\x98E\x98C\x3\x2\x2\x2\x98F\x990\x3\x2\x2\x2\x990\x991"+
+		"\by\x1\x2\x991\xF1\x3\x2\x2\x2\x992\x993\x5\xF6|\x2\x993\x994\bz\x1\x2"+
+		"\x994\x999\x3\x2\x2\x2\x995\x996\x5\xF4{\x2\x996\x997\bz\x1\x2\x997\x999"+
+		"\x3\x2\x2\x2\x998\x992\x3\x2\x2\x2\x998\x995\x3\x2\x2\x2\x999\xF3\x3\x2"+
+		"\x2\x2\x99A\x99B\a\x13D\x2\x2\x99B\x99C\b{\x1\x2\x99C\xF5\x3\x2\x2\x2"+
+		"\x99D\x99E\t\x18\x2\x2\x99E\x99F\b|\x1\x2\x99F\xF7\x3\x2\x2\x2\x9A0\x9A2"+
+		"\t\x6\x2\x2\x9A1\x9A3\x5\xA0Q\x2\x9A2\x9A1\x3\x2\x2\x2\x9A2\x9A3\x3\x2"+
+		"\x2\x2\x9A3\x9A4\x3\x2\x2\x2\x9A4\x9BE\b}\x1\x2\x9A5\x9A6\t\a\x2\x2\x9A6"+
+		"\x9BE\b}\x1\x2\x9A7\x9A8\t\x5\x2\x2\x9A8\x9BE\b}\x1\x2\x9A9\x9AA\t\x19"+
+		"\x2\x2\x9AA\x9BE\b}\x1\x2\x9AB\x9AC\t\x3\x2\x2\x9AC\x9BE\b}\x1\x2\x9AD"+
+		"\x9AE\t\x1A\x2\x2\x9AE\x9BE\b}\x1\x2\x9AF\x9B0\a\x100\x2\x2\x9B0\x9BE"+
+		"\b}\x1\x2\x9B1\x9B3\a\x106\x2\x2\x9B2\x9B4\x5\xA2R\x2\x9B3\x9B2\x3\x2"+
+		"\x2\x2\x9B3\x9B4\x3\x2\x2\x2\x9B4\x9B5\x3\x2\x2\x2\x9B5\x9BE\b}\x1\x2"+
+		"\x9B6\x9B7\a\x111\x2\x2\x9B7\x9BE\b}\x1\x2\x9B8\x9BA\a\x108\x2\x2\x9B9"+
+		"\x9BB\x5\xA0Q\x2\x9BA\x9B9\x3\x2\x2\x2\x9BA\x9BB\x3\x2\x2\x2\x9BB\x9BC"+
+		"\x3\x2\x2\x2\x9BC\x9BE\b}\x1\x2\x9BD\x9A0\x3\x2\x2\x2\x9BD\x9A5\x3\x2"+
+		"\x2\x2\x9BD\x9A7\x3\x2\x2\x2\x9BD\x9A9\x3\x2\x2\x2\x9BD\x9AB\x3\x2\x2"+
+		"\x2\x9BD\x9AD\x3\x2\x2\x2\x9BD\x9AF\x3\x2\x2\x2\x9BD\x9B1\x3\x2\x2\x2"+
+		"\x9BD\x9B6\x3\x2\x2\x2\x9BD\x9B8\x3\x2\x2\x2\x9BE\xF9\x3\x2\x2\x2\x9BF"+
+		"\x9C0\t\x1B\x2\x2\x9C0\x9D2\b~\x1\x2\x9C1\x9C2\t\x1C\x2\x2\x9C2\x9D2\b"+
+		"~\x1\x2\x9C3\x9C4\a\x12C\x2\x2\x9C4\x9D2\b~\x1\x2\x9C5\x9C6\t\x1D\x2\x2"+
+		"\x9C6\x9D2\b~\x1\x2\x9C7\x9C8\t\x1E\x2\x2\x9C8\x9D2\b~\x1\x2\x9C9\x9CA"+
+		"\t\x1F\x2\x2\x9CA\x9D2\b~\x1\x2\x9CB\x9CC\t \x2\x2\x9CC\x9D2\b~\x1\x2"+
+		"\x9CD\x9CE\t!\x2\x2\x9CE\x9D2\b~\x1\x2\x9CF\x9D0\t\"\x2\x2\x9D0\x9D2\b"+
+		"~\x1\x2\x9D1\x9BF\x3\x2\x2\x2\x9D1\x9C1\x3\x2\x2\x2\x9D1\x9C3\x3\x2\x2"+
+		"\x2\x9D1\x9C5\x3\x2\x2\x2\x9D1\x9C7\x3\x2\x2\x2\x9D1\x9C9\x3\x2\x2\x2"+
+		"\x9D1\x9CB\x3\x2\x2\x2\x9D1\x9CD\x3\x2\x2\x2\x9D1\x9CF\x3\x2\x2\x2\x9D2"+
 		"\xFB\x3\x2\x2\x2\xC9\xFF\x126\x12C\x131\x137\x13C\x14F\x156\x16A\x175"+
 		"\x1A1\x1A7\x1B1\x1B6\x1BD\x1C5\x1CA\x1D2\x1D6\x1E5\x1FA\x207\x20A\x212"+
 		"\x21B\x21F\x225\x22C\x23D\x240\x247\x251\x256\x265\x270\x276\x27C\x27F"+
 		"\x286\x291\x294\x29B\x2A2\x2BB\x2D0\x2DB\x2E1\x2F3\x2FA\x301\x30C\x30F"+
 		"\x31E\x323\x32E\x33A\x346\x34F\x359\x370\x37B\x37F\x382\x395\x397\x39D"+
-		"\x3A0\x3A7\x3AC\x3AE\x3B3\x3B6\x3BB\x3BE\x3C1\x3DA\x3E0\x3E2\x3EA\x3F1"+
-		"\x3F6\x3FB\x401\x407\x413\x41C\x424\x429\x432\x43E\x442\x445\x449\x450"+
-		"\x472\x480\x486\x491\x499\x49E\x4AF\x4B6\x4B9\x4BE\x4C5\x4CB\x4D1\x4D5"+
-		"\x4E0\x4EB\x4F1\x500\x506\x52B\x538\x53A\x54B\x54D\x55B\x56C\x5BF\x5C7"+
-		"\x5DD\x5E5\x663\x67B\x684\x6A1\x6A6\x6C0\x6C7\x708\x72F\x753\x772\x782"+
-		"\x789\x791\x799\x7A6\x7AA\x7C7\x7D4\x7DF\x7EA\x7F5\x7FF\x809\x80E\x81F"+
-		"\x827\x830\x83B\x846\x85A\x85F\x862\x865\x868\x878\x88D\x890\x89C\x8A3"+
-		"\x8B3\x8BC\x8BE\x8CB\x8D1\x8D9\x8DD\x8E2\x8E8\x8ED\x8F3\x8F7\x908\x910"+
-		"\x914\x919\x91C\x92B\x935\x93B\x940\x945\x94A\x952\x95B\x968\x979\x981"+
-		"\x98C\x996\x9A0\x9B1\x9B8\x9BB\x9CF";
+		"\x3A0\x3A7\x3AC\x3AE\x3B3\x3B6\x3BB\x3BE\x3C1\x3DC\x3E2\x3E4\x3EC\x3F3"+
+		"\x3F8\x3FD\x403\x409\x415\x41E\x426\x42B\x434\x440\x444\x447\x44B\x452"+
+		"\x474\x482\x488\x493\x49B\x4A0\x4B1\x4B8\x4BB\x4C0\x4C7\x4CD\x4D3\x4D7"+
+		"\x4E2\x4ED\x4F3\x502\x508\x52D\x53A\x53C\x54D\x54F\x55D\x56E\x5C1\x5C9"+
+		"\x5DF\x5E7\x665\x67D\x686\x6A3\x6A8\x6C2\x6C9\x70A\x731\x755\x774\x784"+
+		"\x78B\x793\x79B\x7A8\x7AC\x7C9\x7D6\x7E1\x7EC\x7F7\x801\x80B\x810\x821"+
+		"\x829\x832\x83D\x848\x85C\x861\x864\x867\x86A\x87A\x88F\x892\x89E\x8A5"+
+		"\x8B5\x8BE\x8C0\x8CD\x8D3\x8DB\x8DF\x8E4\x8EA\x8EF\x8F5\x8F9\x90A\x912"+
+		"\x916\x91B\x91E\x92D\x937\x93D\x942\x947\x94C\x954\x95D\x96A\x97B\x983"+
+		"\x98E\x998\x9A2\x9B3\x9BA\x9BD\x9D1";
 	public static readonly ATN _ATN =
 		new ATNDeserializer().Deserialize(_serializedATN.ToCharArray());
 }

@@ -1329,7 +1329,7 @@ namespace irdb
                 Dictionary<string, QueryField> correlated = new Dictionary<string, QueryField>(StringComparer.OrdinalIgnoreCase);
                 subquery.compileCorrelatedExpFieldsL2(db, q, correlated);
                 if (correlated.Count > 0)
-                    return "Correlated subquery " + subquery.ToString() + " is not supported in this position.";
+                    return joinCorrelatedSubquery(db, q, subquery, null, out debugText, token);
                 QueryList ql = new QueryList();
                 ql.addQuery(subquery);
                 string sql = subquery.ToString();
@@ -1357,6 +1357,15 @@ namespace irdb
             }
             if (op == ExpOp.IN_SUBQUERY && inSubquery != null)
             {
+                Dictionary<string, QueryField> correlated = new Dictionary<string, QueryField>(StringComparer.OrdinalIgnoreCase);
+                foreach (InMemoryQuery sq in inSubquery.getQueries())
+                    sq.compileCorrelatedExpFieldsL2(db, q, correlated);
+                if (correlated.Count > 0)
+                {
+                    if (inNot || inSubquery.getQueryCount() != 1)
+                        return "Correlated subquery " + inSubquery.ToString() + " is only supported in IN, not in NOT IN nor with a set operator.";
+                    return joinCorrelatedSubquery(db, q, inSubquery.getQuery0(), p1, out debugText, token);
+                }
                 // sets up the subquery's tables; it runs when the query is generated (compileInSubQueries)
                 err = inSubquery.compileSubqueries(db, out debugText, token);
                 if (err.Length > 0)
@@ -1375,6 +1384,196 @@ namespace irdb
                     return err;
             }
             return "";
+        }
+
+        /// <summary>
+        /// A subquery whose WHERE refers to fields of the outer query q (compileCorrelatedExpFieldsL2) is joined to q:
+        /// its conditions inner = outer become the keys of a LEFT JOIN of the outer table to the subquery, which
+        /// returns the inner keys as columns (grouped by them when it aggregates). The join is restricted to 1 to 1:
+        /// JoinCodeGenerator refuses an outer row that finds more than one row. A scalar subquery becomes the joined
+        /// value (for an outer row without a match, the value of the subquery over no rows, e.g. 0 for a COUNT);
+        /// x IN ( subquery ) joins on x too, over the subquery's distinct rows, and becomes: a row was found.
+        /// </summary>
+        private string joinCorrelatedSubquery(InMemoryDatabase db, InMemoryQuery q, InMemoryQuery source, Expression inValue, out string debugText, CancellationToken token)
+        {
+            debugText = "";
+            string notSupported = "Correlated subquery " + source.ToString() + " is not supported: it can refer to the outer query only in "
+                + "conditions inner = outer of its WHERE, on one outer table, and cannot have a LIMIT or TOP.";
+            InMemoryQuery sub = InMemoryQuery.Clone(source);
+            if (sub.containLimit() || sub.getColumns().Count == 0 || sub.getColumns()[0].isSelectAll())
+                return notSupported;
+            List<WhereExpression> conditions = new List<WhereExpression>();
+            andMembers(sub.getWhere(), conditions);
+            WhereExpression rest = null;
+            List<Expression> outerKeys = new List<Expression>();
+            List<Expression> innerKeys = new List<Expression>();
+            string outerAlias = null;
+            foreach (WhereExpression condition in conditions)
+            {
+                Dictionary<string, QueryField> correlated = new Dictionary<string, QueryField>(StringComparer.OrdinalIgnoreCase);
+                condition.compileCorrelatedExpFieldsL2(db, sub, q, correlated);
+                if (correlated.Count == 0)
+                {
+                    WhereExpression and = condition;
+                    if (rest != null)
+                    {
+                        and = new WhereExpression();
+                        and.setLogic(ExpLogic.AND, rest, condition);
+                    }
+                    rest = and;
+                    continue;
+                }
+                Expression equality = condition.logic == ExpLogic.NONE ? condition.predicate : null;
+                if (equality == null || equality.op != ExpOp.COMP || equality.comp != ExpComp.EQ)
+                    return notSupported;
+                string alias = equality.p1.outerTableAlias(db, sub, q);
+                Expression outer = alias != null ? equality.p1 : equality.p2;
+                Expression inner = alias != null ? equality.p2 : equality.p1;
+                if (alias == null)
+                    alias = equality.p2.outerTableAlias(db, sub, q);
+                correlated.Clear();
+                inner.compileCorrelatedExpFieldsL2(db, sub, q, correlated);
+                if (alias == null || correlated.Count > 0 || (outerAlias != null && string.Compare(alias, outerAlias, StringComparison.OrdinalIgnoreCase) != 0))
+                    return notSupported;
+                outerAlias = alias;
+                outerKeys.Add(outer);
+                innerKeys.Add(inner);
+            }
+            sub.setWhere(rest);
+
+            bool aggregates = sub.getGroupBy().Count > 0 || sub.getColumns().Exists(c => c.containsAgg());
+            Expression valueOverNoRows = null;
+            if (inValue == null && aggregates && sub.getGroupBy().Count == 0)
+            {
+                // the subquery over no rows: WHERE NOT ( 1 = 1 ) (with the false clause 1 = 0 it gives no row at all)
+                Expression one = new Expression();
+                one.setIntConst(1);
+                Expression oneIsOne = new Expression();
+                oneIsOne.setComp(ExpComp.EQ, one, Clone(one));
+                WhereExpression always = new WhereExpression();
+                always.setPredicate(oneIsOne);
+                WhereExpression never = new WhereExpression();
+                never.setNot(always);
+                InMemoryQuery noRows = InMemoryQuery.Clone(sub);
+                noRows.setWhere(never);
+                valueOverNoRows = new Expression();
+                valueOverNoRows.setSubquery(noRows);
+                string err = valueOverNoRows.compileSubqueries(db, q, out debugText, token);
+                if (err.Length > 0)
+                    return err;
+            }
+
+            string tableAlias = "__correlated_" + q.getTables().Count.ToString();
+            sub.getColumns()[0].setOutputName("__corr_value");
+            for (int kk = 0; kk < innerKeys.Count; kk++)
+            {
+                SelectColumn key = new SelectColumn();
+                key.setSimpleExpression(Clone(innerKeys[kk]));
+                key.setOutputName("__corr_key" + kk.ToString());
+                sub.addColumn(key);
+                if (aggregates)
+                    sub.addGroupField(Clone(innerKeys[kk]));
+            }
+            if (inValue != null && !aggregates)
+                sub.setDistinct();
+            QueryList subList = new QueryList();
+            subList.addQuery(sub);
+            QueryTable table = new QueryTable();
+            table.setQueryList(subList, tableAlias);
+            QueryJoin join = new QueryJoin();
+            join.setJoinType(JoinType.LEFT);
+            try
+            {
+                for (int kk = 0; kk < outerKeys.Count; kk++)
+                    join.addJoinField(ExpComp.EQ, joinField(outerKeys[kk]), joinField(tableAlias, "__corr_key" + kk.ToString()));
+                if (inValue != null)
+                    join.addJoinField(ExpComp.EQ, joinField(inValue), joinField(tableAlias, "__corr_value"));
+            }
+            catch (CustomParseException e)
+            {
+                return e.Message;
+            }
+            join.restrictTo1And1Joins();
+            q.addTable(table, join);
+            bool recompile;
+            string errors = table.compileSubqueries(db, q, out debugText, out recompile, token);
+            if (errors.Length > 0)
+                return errors;
+            join.convertExpToField(db, q, out errors, token);
+            if (errors.Length > 0)
+                return errors;
+
+            // a key of the joined row is NULL when no row was found (NULL keys find no row)
+            Expression found = new Expression();
+            found.setDBField(joinField(tableAlias, "__corr_key0"));
+            Expression value = new Expression();
+            value.setDBField(joinField(tableAlias, "__corr_value"));
+            if (inValue != null)
+                setComp(ExpComp.NEQ, found, nullExpression());
+            else if (valueOverNoRows == null)
+                setDBField(value.queryField);
+            else
+            {
+                Expression notFound = new Expression();
+                notFound.setComp(ExpComp.EQ, found, nullExpression());
+                WhereExpression condition = new WhereExpression();
+                condition.setPredicate(notFound);
+                setCaseStatement(condition, valueOverNoRows, value);
+            }
+            q.setAliasInExpFields(db, out errors);
+            if (errors.Length > 0)
+                return errors;
+            q.recompileExpFields(db, out errors, false);
+            return errors;
+        }
+
+        // the members of a where ANDed together
+        private static void andMembers(WhereExpression w, List<WhereExpression> members)
+        {
+            if (w == null)
+                return;
+            if (w.logic == ExpLogic.AND)
+            {
+                andMembers(w.l1, members);
+                andMembers(w.l2, members);
+            }
+            else
+                members.Add(w);
+        }
+
+        // Inside subquery sub: the alias of the table of the outer query parentQ that all the fields of the
+        // expression belong to; null when it has no field, or a field of sub, or fields of two tables.
+        private string outerTableAlias(InMemoryDatabase db, InMemoryQuery sub, InMemoryQuery parentQ)
+        {
+            Dictionary<string, QueryField> fields = new Dictionary<string, QueryField>(StringComparer.OrdinalIgnoreCase);
+            collectFields(fields);
+            Dictionary<string, QueryField> correlated = new Dictionary<string, QueryField>(StringComparer.OrdinalIgnoreCase);
+            compileCorrelatedExpFieldsL2(db, sub, parentQ, correlated);
+            if (fields.Count == 0 || correlated.Count != fields.Count)
+                return null;
+            string alias = null;
+            foreach (QueryField qf in correlated.Values)
+            {
+                if (alias != null && string.Compare(alias, qf.table_alias, StringComparison.OrdinalIgnoreCase) != 0)
+                    return null;
+                alias = qf.table_alias;
+            }
+            return parentQ.getQueryTableFromAlias(alias) != null ? alias : null;
+        }
+
+        private static QueryField joinField(Expression exp)
+        {
+            QueryField qf = new QueryField();
+            qf.setExpression(Clone(exp));
+            return qf;
+        }
+
+        private static QueryField joinField(string alias, string field)
+        {
+            QueryField qf = new QueryField();
+            qf.table_alias = alias;
+            qf.field = field;
+            return qf;
         }
 
         /// <summary>
