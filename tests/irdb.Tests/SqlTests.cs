@@ -141,6 +141,76 @@ namespace irdb.Tests
             Assert.Equal(4, Rows(db, "select a from t union all select a from u").Length);
         }
 
+        static InMemoryDatabase Emp()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table emp (id int, dept_id int, salary int)");
+            Rows(db, "create table dept (dept_id int)");
+            foreach (var (id, dept, salary) in new[] { (1, 10, 100), (2, 10, 200), (3, 20, 300), (4, 20, 400), (5, 30, 500) })
+                Rows(db, $"insert into emp (id,dept_id,salary) values ({id},{dept},{salary})");
+            foreach (int dept in new[] { 10, 20, 40 })
+                Rows(db, $"insert into dept (dept_id) values ({dept})");
+            return db;
+        }
+
+        static string[] Lines(object[][] rows) => rows.Select(r => string.Join("|", r)).ToArray();
+
+        [Fact]
+        public void WindowAggregates_OverUngroupedRows()
+        {
+            var rows = Rows(Emp(), "select id, sum(salary) over (partition by dept_id) as s, sum(salary) over (partition by dept_id order by id rows unbounded preceding) as r, "
+                + "count(*) over (partition by dept_id) as c, max(salary) over () as m from emp order by id");
+            Assert.Equal(new[] { "1|300|100|2|500", "2|300|300|2|500", "3|700|300|2|500", "4|700|700|2|500", "5|500|500|1|500" }, Lines(rows));
+        }
+
+        [Fact]
+        public void CorrelatedSubqueries_InSelectExistsAndIn()
+        {
+            var db = Emp();
+            Assert.Equal(new[] { "10|2", "20|2", "40|0" }, Lines(Rows(db, "select d.dept_id, (select count(*) from emp e where e.dept_id = d.dept_id) as n from dept d")));
+            Assert.Equal(new[] { "10", "20" }, Lines(Rows(db, "select d.dept_id from dept d where exists (select 1 from emp e where e.dept_id = d.dept_id)")));
+            Assert.Equal(new[] { "2", "4", "5" }, Lines(Rows(db, "select e.id from emp e where e.salary in (select max(e2.salary) from emp e2 where e2.dept_id = e.dept_id) order by e.id")));
+        }
+
+        [Fact]
+        public void PercentileDisc_IsTheFirstValueReachingTheFraction()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table p (v int)");
+            foreach (int v in new[] { 4, 4, 5, 6 })
+                Rows(db, $"insert into p (v) values ({v})");
+            Assert.Equal(4, Convert.ToInt32(Rows(db, "select percentile_disc(0.5) within group (order by v) from p").Single()[0]));
+        }
+
+        [Fact]
+        public void Return_EndsTheBatchAndTheProcedureWithoutError()
+        {
+            var db = Emp();
+            Assert.DoesNotContain(Lines(Rows(db, "declare @a int = 1 if @a = 1 return select 2")), l => l == "2");
+            Rows(db, "create procedure p as select id from emp where id < 3 return");
+            Assert.Equal(new[] { "1", "2" }, Lines(Rows(db, "exec p")));
+        }
+
+        [Fact]
+        public void SaveTableParquet_RightAfterInsert_ReadsBack()
+        {
+            var db = Sample();
+            string file = Path.Combine(Path.GetTempPath(), "irdbpq" + Guid.NewGuid().ToString("N") + ".parquet");
+            try
+            {
+                Assert.True(db.saveTableParquet("t", file, CancellationToken.None));
+                string err;
+                InMemoryTable back = new irdb.parquet.ParquetIRDBConn("").generateInMemoryTable(file, true, out err, null);
+                Assert.Equal("", err);
+                var rows = back.toDataTable().Rows.Cast<DataRow>().Select(r => r["a"] + "|" + r["b"] + "|" + r["c"]);
+                Assert.Equal(new[] { "1|one|1.5", "2|two|2.5", "3|three|3.5" }, rows);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void ParseError_IsReportedNotThrown()
         {
