@@ -94,29 +94,14 @@ namespace irdb.Tests
         [Fact]
         public void Server_ServesHttpClientWhenHttpIsEnabled()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "irdbhttp" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            Assert.True(SqlTests.Sample().save(Path.Combine(dir, "sample" + DBConfig.FileExt)));
             var probe = new TcpListener(IPAddress.Loopback, 0);
-            var probe2 = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            probe2.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port, httpPort = ((IPEndPoint)probe2.LocalEndpoint).Port;
+            int httpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            probe2.Stop();
-            string ini = Path.Combine(dir, DBConfig.IniFile);
-            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=secret\nenable_http=true\nhttp_port=" + httpPort + "\n");
-            var server = new ServerClient(new ServerConfig(ini));
-            new Thread(server.start) { IsBackground = true }.Start();
-
+            var server = StartServer(out _, "enable_http=true\nhttp_port=" + httpPort + "\n");
             try
             {
-                bool ok = false;
-                for (int i = 0; i < 50 && !ok; i++)
-                {
-                    Thread.Sleep(100);
-                    new IPClient("host=localhost;port=" + port + ";pwd=secret", out ok);   // the http listener starts before the tcp one
-                }
+                bool ok;
                 string url = "http://localhost:" + httpPort;
                 IPClient.createCommonClient("host=" + url + ";pwd=wrong", out ok);
                 Assert.False(ok);
@@ -147,8 +132,8 @@ namespace irdb.Tests
             }
         }
 
-        // the server console's start on a free loopback port (password secret), data_dir holding sample.irdb
-        static ServerClient StartServer(out int port)
+        // the server console's start on a free loopback port (password secret, more [general] settings), data_dir holding sample.irdb
+        static ServerClient StartServer(out int port, string moreSettings = "")
         {
             string dir = Path.Combine(Path.GetTempPath(), "irdbsrv" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -158,7 +143,7 @@ namespace irdb.Tests
             port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             string ini = Path.Combine(dir, DBConfig.IniFile);
-            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=secret\n");
+            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=secret\n" + moreSettings);
             var server = new ServerClient(new ServerConfig(ini));
             new Thread(server.start) { IsBackground = true }.Start();
             bool ok = false;
