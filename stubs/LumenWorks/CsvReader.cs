@@ -20,7 +20,7 @@ namespace LumenWorks.Framework.IO.Csv
         All = UnquotedOnly | QuotedOnly
     }
 
-    public class CsvReader : IDisposable
+    public class CsvReader
     {
         // the name of a column of a file without a header record: Column0, Column1 ...
         private const string DefaultHeaderName = "Column";
@@ -121,11 +121,6 @@ namespace LumenWorks.Framework.IO.Csv
             if (array.Length < currentRecord.Count)
                 throw new ArgumentException("The array is smaller than the number of fields.", "array");
             currentRecord.CopyTo(array, 0);
-        }
-
-        public void Dispose()
-        {
-            reader.Dispose();
         }
 
         private void ensureInitialized()

@@ -264,9 +264,7 @@ namespace irdb.import
                 if (InMemoryDatabase.DEBUG_RELOADGC)
                     ConLogger.WriteLine(DateTime.Now.ToString() + " Garbage collection triggered after loading " + loadedFileSizeTally.ToString() + " bytes.");
                 loadedFileSizeTally = 0;
-                GC.Collect();
-                GC.WaitForPendingFinalizers();
-                GC.Collect();
+                Util.gcCollect();
             }
         }
 

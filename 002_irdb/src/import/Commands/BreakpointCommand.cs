@@ -1,7 +1,8 @@
 namespace irdb.import
 {
     // BREAKPOINT: ImpProgram.executeCommand hands control to the program's
-    // breakpoint handler here (irdbTest ImpDebug); without a handler it does nothing.
+    // breakpoint handler here (irdbTest ImpDebug), and does not run the command
+    // itself; without a handler it does nothing.
     public class BreakpointCommand : BaseCommand
     {
         public BreakpointCommand()
@@ -16,8 +17,6 @@ namespace irdb.import
         public override bool execute(ImpProgram context, out string output)
         {
             output = "";
-            if (context.breakpointHandler != null && !context.breakpointHandler.autoCallback())
-                context.breakpointHandler.handleBreakpoint(context);
             return true;
         }
     }

@@ -1,9 +1,7 @@
-using System;
-
 namespace irdb.import
 {
     // EXECUTE <string expression>: runs SQL that the script builds at run time
-    // on the database being built (static SQL is the SQL { } statement)
+    // on the database being built (static SQL is the SQL { } statement, which runs it)
     public class ExecuteCommand : BaseCommand
     {
         public ImpExpression expression;
@@ -29,26 +27,7 @@ namespace irdb.import
                 output = "EXECUTE was given a NULL statement.";
                 return false;
             }
-            string sql = context.substitute(sqlVar.getValue().ToString());
-            string lastColumn;
-            InMemoryTable inMemoryTable = null;
-            try
-            {
-                inMemoryTable = context.db.execute(sql, context.variables, out output, out lastColumn, context.cancellationToken);
-                context.lastInMemoryError = output;
-            }
-            catch (Exception)
-            {
-                output = "Exception, while trying to execute sql " + sql;
-            }
-            if (output.Length > 0)
-                return false;
-            if (inMemoryTable == null)
-            {
-                output = "General Error trying to execute sql " + sql;
-                return false;
-            }
-            return true;
+            return new SQLCommand(sqlVar.getValue().ToString()).execute(context, out output);
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace irdb.import
 {
     // FORCEGC: collects garbage now.
@@ -23,9 +21,7 @@ namespace irdb.import
             output = "";
             if (rowsExp == null)
             {
-                GC.Collect();
-                GC.WaitForPendingFinalizers();
-                GC.Collect();
+                Util.gcCollect();
                 return true;
             }
             bool worked;
