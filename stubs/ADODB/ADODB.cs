@@ -101,7 +101,6 @@ namespace ADODB
     {
         private readonly Recordset recordset;
         private readonly List<Field> fields = new List<Field>();
-        private readonly List<string> names = new List<string>();
 
         internal Fields(Recordset recordset)
         {
@@ -124,11 +123,10 @@ namespace ADODB
             {
                 throw new InvalidOperationException("Fields cannot be appended to an open Recordset.");
             }
-            if (names.Contains(Name))
+            if (fields.Exists(f => f.Name == Name))
             {
                 throw new ArgumentException("The Recordset already has a field named " + Name + ".");
             }
-            names.Add(Name);
             fields.Add(new Field(recordset, fields.Count, Name, Type));
         }
     }

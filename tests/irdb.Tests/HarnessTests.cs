@@ -11,13 +11,13 @@ namespace irdb.Tests
     // irdbTest subcommands, run as the program is run (they end with Environment.Exit)
     public class HarnessTests
     {
-        internal static (int code, string output) IrdbTest(params string[] args) => IrdbTestTyped("", args);
+        internal static (int code, string output) IrdbTest(params string[] args) => Run("irdbTest", "", args);
 
-        // input: what the user types at the program's prompts
-        static (int code, string output) IrdbTestTyped(string input, params string[] args)
+        // a program of the solution (irdbTest, irdbImport, irdbload) run as dotnet runs it; input: what the user types at its prompts
+        internal static (int code, string output) Run(string program, string input, params string[] args)
         {
             var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardInput = true, UseShellExecute = false };
-            psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "irdbTest.dll"));
+            psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, program + ".dll"));
             foreach (var a in args)
                 psi.ArgumentList.Add(a);
             using var p = Process.Start(psi);
@@ -107,7 +107,7 @@ namespace irdb.Tests
             string file = TempFile("d" + DBConfig.FileExt, "");
             Assert.True(SqlTests.Sample().save(file));
             string sql = TempFile("d.sql", "select a from t\nBREAKPOINT\nselect b from t where a = 1\n");
-            var (code, output) = IrdbTestTyped("select b from t where a = 2\nC\n", "Debug", file, sql);
+            var (code, output) = Run("irdbTest", "select b from t where a = 2\nC\n", "Debug", file, sql);
             Assert.Equal(0, code);
             Assert.Contains("D>\"b\"\r\n\"two\"", output);
             Assert.DoesNotContain("Classname=", output);

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Threading;
 using irdb;
 using Xunit;
@@ -36,7 +35,7 @@ namespace irdb.Tests
         public void ParquetSaveTableAndImport_KeepTheRows()
         {
             string dir = CopyExample();
-            File.WriteAllText(Path.Combine(dir, "roundtrip.imp"), @"DATASOURCE files CSV 'path=' + CURRENTDIR
+            Run(dir, "roundtrip", @"DATASOURCE files CSV 'path=' + CURRENTDIR
 IMPORT products FROM files TABLE products
 SAVETABLE 'products', CURRENTDIR + 'products.parquet', PARQUET
 DATASOURCE pq PARQUET 'path=' + CURRENTDIR
@@ -48,8 +47,6 @@ SQL {
 }
 ASSERT same.ROWCOUNT = 5, 'parquet round trip changed rows'
 ");
-            irdbImport.Program.Main(new[] { Path.Combine(dir, "roundtrip.imp") });
-            Assert.Equal(0, Environment.ExitCode);
         }
 
         [Fact]
@@ -59,16 +56,12 @@ ASSERT same.ROWCOUNT = 5, 'parquet round trip changed rows'
             try
             {
                 string dir = CopyExample();
-                File.WriteAllText(Path.Combine(dir, "sqlsrv.imp"), "DATASOURCE sq SQLSERVER '" + cs + @"'
+                var db = RunAndLoad(dir, "sqlsrv", "DATASOURCE sq SQLSERVER '" + cs + @"'
 IMPORT emp FROM sq TABLE emp
 DATASOURCE dn DOTNET_PROVIDER '" + cs + @"' CLASS 'System.Data.SqlClient'
 IMPORT depts FROM dn SQL { select dname from dept where did < 30 }
 SAVE
 ");
-                irdbImport.Program.Main(new[] { Path.Combine(dir, "sqlsrv.imp") });
-
-                Assert.Equal(0, Environment.ExitCode);
-                var db = new InMemoryDatabase(Path.Combine(dir, "sqlsrv" + DBConfig.FileExt), CancellationToken.None);
                 var rows = SqlTests.Rows(db, "select id, name, sal from emp order by id");
                 Assert.Equal(new object[] { 1L, "ann", 10.5 }, rows[0]);
                 Assert.Equal(new object[] { 2L, "bob", DBNull.Value }, rows[1]);
@@ -85,22 +78,27 @@ SAVE
         public void VariablesAndFieldWrites_ConvertToTheColumnType()
         {
             string dir = CopyExample();
-            File.WriteAllText(Path.Combine(dir, "set.imp"), @"DECLARE @b BIT = TRUE
+            Run(dir, "set", @"DECLARE @b BIT = TRUE
 CREATE TABLE t (d DATETIME, r REAL)
 INSERT INTO t (r) VALUES (1.5)
 SET t.d(0) = '2024-01-05'
 SET t.r(0) = 2.5
 ASSERT @b = TRUE AND t.r(0) = 2.5 AND YEAR(t.d(0)) = 2024, 'set failed'
 ");
-            irdb.import.Program.Main(new[] { Path.Combine(dir, "set.imp") });
-            Assert.Equal(0, Environment.ExitCode);
         }
 
-        static InMemoryDatabase RunAndLoad(string dir, string name, string script)
+        // the import tool runs the script dir/name.imp, which must end with exit code 0
+        static void Run(string dir, string name, string script)
         {
             File.WriteAllText(Path.Combine(dir, name + ".imp"), script);
             irdbImport.Program.Main(new[] { Path.Combine(dir, name + ".imp") });
             Assert.Equal(0, Environment.ExitCode);
+        }
+
+        // Run, then the database the script's SAVE wrote
+        static InMemoryDatabase RunAndLoad(string dir, string name, string script)
+        {
+            Run(dir, name, script);
             return new InMemoryDatabase(Path.Combine(dir, name + DBConfig.FileExt), CancellationToken.None);
         }
 
@@ -128,7 +126,7 @@ INSERT INTO t (f, b, d) VALUES (5, 5, 5)
 INSERT INTO t (f, d) VALUES (2.5m, 1.5)
 SAVE
 ");
-            Assert.Equal(new[] { "2.5||1.5", "5|5|5" }, SqlTests.Rows(db, "select f, b, d from t order by f").Select(r => string.Join("|", r)));
+            Assert.Equal(new[] { "2.5||1.5", "5|5|5" }, SqlTests.Lines(SqlTests.Rows(db, "select f, b, d from t order by f")));
         }
 
         [Fact]
@@ -172,12 +170,7 @@ SAVE
         {
             string dir = CopyExample();
             File.WriteAllText(Path.Combine(dir, "odbc.imp"), "DATASOURCE o DOTNET_PROVIDER 'Driver={no such driver}' CLASS 'System.Data.Odbc'\n");
-            var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-            psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "irdbImport.dll"));
-            psi.ArgumentList.Add(Path.Combine(dir, "odbc.imp"));
-            using var p = Process.Start(psi);
-            string output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
+            var (_, output) = HarnessTests.Run("irdbImport", "", Path.Combine(dir, "odbc.imp"));
             // no ODBC driver here: the connection fails in ODBC's own code, not for want of a factory
             Assert.DoesNotContain("Could not find dot net provider", output);
             Assert.Contains("System.Data.Odbc.Odbc", output);

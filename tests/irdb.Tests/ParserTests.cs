@@ -8,6 +8,12 @@ namespace irdb.Tests
     // The SQL grammar's actions: each statement kind becomes its InMemoryProgram statement
     public class ParserTests
     {
+        static InMemoryProgram Parse(InMemoryDatabase db, string sql, out string errors)
+        {
+            string debug;
+            return db.parseQuery(sql, new ConcurrentDictionary<string, ImpVar>(), out errors, out debug, new InMemoryProgramContext(db, CancellationToken.None));
+        }
+
         [Theory]
         [InlineData("select a from t where a > 1 group by a having count(*) > 0 order by a limit 5", StatementType.SELECT)]
         [InlineData("with w as (select a from t) select a from w", StatementType.WITH)]
@@ -30,9 +36,8 @@ namespace irdb.Tests
         [InlineData("return", StatementType.RETURN)]
         public void StatementKind_ParsesToItsStatement(string sql, StatementType expected)
         {
-            var db = SqlTests.Sample();
-            string errors, debug;
-            InMemoryProgram program = db.parseQuery(sql, new ConcurrentDictionary<string, ImpVar>(), out errors, out debug, new InMemoryProgramContext(db, CancellationToken.None));
+            string errors;
+            InMemoryProgram program = Parse(SqlTests.Sample(), sql, out errors);
             Assert.True(program != null, errors);
             Assert.Equal(expected, program.statements[0].statementType);
         }
@@ -41,11 +46,10 @@ namespace irdb.Tests
         public void PrintedQuery_ParsesAgain()
         {
             var db = SqlTests.Sample();
-            string errors, debug;
-            InMemoryProgram program = db.parseQuery("select b, sum(c) as s from t where a in (1,2) and not b like 'x%' group by b order by b limit 1,2",
-                new ConcurrentDictionary<string, ImpVar>(), out errors, out debug, new InMemoryProgramContext(db, CancellationToken.None));
+            string errors;
+            InMemoryProgram program = Parse(db, "select b, sum(c) as s from t where a in (1,2) and not b like 'x%' group by b order by b limit 1,2", out errors);
             string printed = program.statements[0].ToString();
-            InMemoryProgram again = db.parseQuery(printed, new ConcurrentDictionary<string, ImpVar>(), out errors, out debug, new InMemoryProgramContext(db, CancellationToken.None));
+            InMemoryProgram again = Parse(db, printed, out errors);
             Assert.True(again != null, errors);
             Assert.Equal(printed, again.statements[0].ToString());
         }

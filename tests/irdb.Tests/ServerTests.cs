@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -35,32 +34,14 @@ namespace irdb.Tests
         [Fact]
         public void Server_LoadsListsAndRefusesQueriesWithoutALicence()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "irdbsrv" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            var db = SqlTests.Sample();
-            Assert.True(db.save(Path.Combine(dir, "sample" + DBConfig.FileExt)));
-
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            string ini = Path.Combine(dir, DBConfig.IniFile);
             // the password as irdbTest PwdHash prints it for the ini
             var (code, hash) = HarnessTests.IrdbTest("PwdHash", "secret");
             Assert.Equal(0, code);
-            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=" + hash.Trim() + "\n");
-            var server = new ServerClient(new ServerConfig(ini));
-            new Thread(server.start) { IsBackground = true }.Start();
+            var server = StartServer(out int port, password: hash.Trim());
 
             try
             {
-                IPClient client = null;
-                bool ok = false;
-                for (int i = 0; i < 50 && !ok; i++)
-                {
-                    Thread.Sleep(100);
-                    client = new IPClient("host=localhost;port=" + port + ";pwd=secret", out ok);
-                }
+                var client = new IPClient("host=localhost;port=" + port + ";pwd=secret", out bool ok);
                 Assert.True(ok);
                 Assert.False(new IPClient("host=localhost;port=" + port + ";pwd=wrong", out ok) != null && ok);
 
@@ -94,10 +75,7 @@ namespace irdb.Tests
         [Fact]
         public void Server_ServesHttpClientWhenHttpIsEnabled()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int httpPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int httpPort = FreePort();
             var server = StartServer(out _, "enable_http=true\nhttp_port=" + httpPort + "\n");
             try
             {
@@ -132,18 +110,24 @@ namespace irdb.Tests
             }
         }
 
-        // the server console's start on a free loopback port (password secret, more [general] settings), data_dir holding sample.irdb
-        static ServerClient StartServer(out int port, string moreSettings = "")
+        static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        // the server console's start on a free loopback port (password secret, given as is or hashed; more [general] settings), data_dir holding sample.irdb
+        static ServerClient StartServer(out int port, string moreSettings = "", string password = "secret")
         {
             string dir = Path.Combine(Path.GetTempPath(), "irdbsrv" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             Assert.True(SqlTests.Sample().save(Path.Combine(dir, "sample" + DBConfig.FileExt)));
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            port = FreePort();
             string ini = Path.Combine(dir, DBConfig.IniFile);
-            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=secret\n" + moreSettings);
+            File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=" + password + "\n" + moreSettings);
             var server = new ServerClient(new ServerConfig(ini));
             new Thread(server.start) { IsBackground = true }.Start();
             bool ok = false;
@@ -162,13 +146,8 @@ namespace irdb.Tests
             var server = StartServer(out int port);
             try
             {
-                var psi = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-                psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "irdbload.dll"));
-                psi.ArgumentList.Add("host=localhost;port=" + port + ";pwd=secret;database=sample");
-                using var p = Process.Start(psi);
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                Assert.Equal(0, p.ExitCode);
+                var (code, output) = HarnessTests.Run("irdbload", "", "host=localhost;port=" + port + ";pwd=secret;database=sample");
+                Assert.Equal(0, code);
                 Assert.Contains("File Loaded.", output);
             }
             finally

@@ -110,7 +110,7 @@ namespace irdb.Tests
             Assert.Equal(new[] { "1,1", "1,1", "3,2", "3,2" }, ranks.Select(r => r[2] + "," + r[3]));
             Assert.Equal("b", Rows(db, "select g, count(*) as n from r group by g having g > 'a'").Single()[0]);
             var pivot = Rows(db, "select * from (select g, h, v from r) as src pivot (sum(v) for h in ([1],[2])) as p order by g");
-            Assert.Equal(new[] { "a|10|20", "b||5" }, pivot.Select(r => string.Join("|", r)));
+            Assert.Equal(new[] { "a|10|20", "b||5" }, Lines(pivot));
         }
 
         [Fact]
@@ -126,7 +126,7 @@ namespace irdb.Tests
             var db = new InMemoryDatabase();
             Rows(db, "create table n (a smallint, b tinyint, c real)");
             Rows(db, "insert into n (a,b,c) values (-3, 200, 1.5)");
-            Assert.Equal("-3|200|1.5", string.Join("|", Rows(db, "select a, b, c from n").Single()));
+            Assert.Equal(new[] { "-3|200|1.5" }, Lines(Rows(db, "select a, b, c from n")));
         }
 
         [Fact]
@@ -153,7 +153,7 @@ namespace irdb.Tests
             return db;
         }
 
-        static string[] Lines(object[][] rows) => rows.Select(r => string.Join("|", r)).ToArray();
+        internal static string[] Lines(object[][] rows) => rows.Select(r => string.Join("|", r)).ToArray();
 
         [Fact]
         public void WindowAggregates_OverUngroupedRows()
