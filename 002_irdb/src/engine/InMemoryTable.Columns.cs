@@ -369,41 +369,14 @@ namespace irdb
             return count;
         }
 
-        private static int countDistinct(int[] bitmap, List<byte> list, int cdValues)
+        // the same with the pending ids as a list of byte, ushort or int ids
+        private static int countDistinct<L>(int[] bitmap, List<L> list, int cdValues) where L : struct, IConvertible
         {
             if (list == null)
             {
                 return countBitmapBits(bitmap, cdValues);
             }
-            int[] ids = new int[list.Count];
-            for (int i = 0; i < ids.Length; i++)
-            {
-                ids[i] = list[i];
-            }
-            return countDistinct(bitmap, ids, ids.Length, cdValues);
-        }
-
-        private static int countDistinct(int[] bitmap, List<ushort> list, int cdValues)
-        {
-            if (list == null)
-            {
-                return countBitmapBits(bitmap, cdValues);
-            }
-            int[] ids = new int[list.Count];
-            for (int i = 0; i < ids.Length; i++)
-            {
-                ids[i] = list[i];
-            }
-            return countDistinct(bitmap, ids, ids.Length, cdValues);
-        }
-
-        private static int countDistinct(int[] bitmap, List<int> list, int cdValues)
-        {
-            if (list == null)
-            {
-                return countBitmapBits(bitmap, cdValues);
-            }
-            int[] ids = list.ToArray();
+            int[] ids = SDListSorter.ToIntArray(list);
             return countDistinct(bitmap, ids, ids.Length, cdValues);
         }
 
@@ -426,80 +399,63 @@ namespace irdb
         /// <summary>Single row COUNT DISTINCT: the bits of the (already NULL-cleaned) value id bitmap.</summary>
         public void processOutputCD(String outputName, int[] bitmap, int colPos, bool compileResult, bool hasRow)
         {
-            int count = 0;
-            if (bitmap != null)
-            {
-                for (int w = 0; w < bitmap.Length; w++)
-                {
-                    count += BitOperations.PopCount((uint)bitmap[w]);
-                }
-            }
+            int count = bitmap == null ? 0 : BitCounter.CountBitsParallel(bitmap);
             processOutputGen<int>(outputName, count, "System.Int32", colPos, false, compileResult, hasRow);
+        }
+
+        // COUNT DISTINCT of each group row (array grouping): bitmap and/or pending id list of the row
+        private static int[] countDistinctRows<L>(int[][] bitmaps, List<L>[] lists, int records, int cdValues) where L : struct, IConvertible
+        {
+            int[] counts = new int[records];
+            for (int i = 0; i < records; i++)
+            {
+                counts[i] = countDistinct(bitmaps[i], lists == null ? null : lists[i], cdValues);
+            }
+            return counts;
+        }
+
+        // the same for hash grouping, whose rows are kept in blocks of 16384
+        private static int[] countDistinctRows<L>(int[][][] bitmaps, List<L>[][] lists, int records, int cdValues) where L : struct, IConvertible
+        {
+            int[] counts = new int[records];
+            for (int i = 0; i < records; i++)
+            {
+                List<L>[] listBlock = lists == null ? null : lists[i >> 14];
+                counts[i] = countDistinct(bitmaps[i >> 14][i & 16383], listBlock == null ? null : listBlock[i & 16383], cdValues);
+            }
+            return counts;
         }
 
         /// <summary>COUNT DISTINCT per group (array grouping): bitmap and/or pending id list of each group row.</summary>
         public void processOutputCD(String outputName, int[][] bitmaps, List<byte>[] lists, int records, int colPos, bool compileResult, int cdValues)
         {
-            int[] counts = new int[records];
-            for (int i = 0; i < records; i++)
-            {
-                counts[i] = countDistinct(bitmaps[i], lists == null ? null : lists[i], cdValues);
-            }
-            addCountDistinctColumn(outputName, counts, records, colPos, compileResult);
+            addCountDistinctColumn(outputName, countDistinctRows(bitmaps, lists, records, cdValues), records, colPos, compileResult);
         }
 
         public void processOutputCD(String outputName, int[][] bitmaps, List<ushort>[] lists, int records, int colPos, bool compileResult, int cdValues)
         {
-            int[] counts = new int[records];
-            for (int i = 0; i < records; i++)
-            {
-                counts[i] = countDistinct(bitmaps[i], lists == null ? null : lists[i], cdValues);
-            }
-            addCountDistinctColumn(outputName, counts, records, colPos, compileResult);
+            addCountDistinctColumn(outputName, countDistinctRows(bitmaps, lists, records, cdValues), records, colPos, compileResult);
         }
 
         public void processOutputCD(String outputName, int[][] bitmaps, List<int>[] lists, int records, int colPos, bool compileResult, int cdValues)
         {
-            int[] counts = new int[records];
-            for (int i = 0; i < records; i++)
-            {
-                counts[i] = countDistinct(bitmaps[i], lists == null ? null : lists[i], cdValues);
-            }
-            addCountDistinctColumn(outputName, counts, records, colPos, compileResult);
+            addCountDistinctColumn(outputName, countDistinctRows(bitmaps, lists, records, cdValues), records, colPos, compileResult);
         }
 
         /// <summary>COUNT DISTINCT per group (hash grouping): rows are kept in blocks of 16384.</summary>
         public void processOutputCD(String outputName, int[][][] bitmaps, List<byte>[][] lists, int records, int colPos, int cdValues, bool compileResult)
         {
-            int[] counts = new int[records];
-            for (int i = 0; i < records; i++)
-            {
-                List<byte>[] listBlock = lists == null ? null : lists[i >> 14];
-                counts[i] = countDistinct(bitmaps[i >> 14][i & 16383], listBlock == null ? null : listBlock[i & 16383], cdValues);
-            }
-            addCountDistinctColumn(outputName, counts, records, colPos, compileResult);
+            addCountDistinctColumn(outputName, countDistinctRows(bitmaps, lists, records, cdValues), records, colPos, compileResult);
         }
 
         public void processOutputCD(String outputName, int[][][] bitmaps, List<ushort>[][] lists, int records, int colPos, int cdValues, bool compileResult)
         {
-            int[] counts = new int[records];
-            for (int i = 0; i < records; i++)
-            {
-                List<ushort>[] listBlock = lists == null ? null : lists[i >> 14];
-                counts[i] = countDistinct(bitmaps[i >> 14][i & 16383], listBlock == null ? null : listBlock[i & 16383], cdValues);
-            }
-            addCountDistinctColumn(outputName, counts, records, colPos, compileResult);
+            addCountDistinctColumn(outputName, countDistinctRows(bitmaps, lists, records, cdValues), records, colPos, compileResult);
         }
 
         public void processOutputCD(String outputName, int[][][] bitmaps, List<int>[][] lists, int records, int colPos, int cdValues, bool compileResult)
         {
-            int[] counts = new int[records];
-            for (int i = 0; i < records; i++)
-            {
-                List<int>[] listBlock = lists == null ? null : lists[i >> 14];
-                counts[i] = countDistinct(bitmaps[i >> 14][i & 16383], listBlock == null ? null : listBlock[i & 16383], cdValues);
-            }
-            addCountDistinctColumn(outputName, counts, records, colPos, compileResult);
+            addCountDistinctColumn(outputName, countDistinctRows(bitmaps, lists, records, cdValues), records, colPos, compileResult);
         }
 
         // distinct values collected for a group; a NULL (for reference types) is not counted

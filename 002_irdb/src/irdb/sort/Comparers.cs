@@ -5,14 +5,11 @@ namespace irdb.sort
 	public static class Comparers
 	{
 		// the order values of type T are sorted in: strings follow the collation of the database
-		// (InMemoryDatabase.sComparer, see InMemoryDatabase.setCollation), other types their own CompareTo
+		// (InMemoryDatabase.sComparer, see InMemoryDatabase.setCollation), other types their own CompareTo:
+		// the order the Join_N structs use (Util.getDefaultComparer)
 		public static IComparer<T> getComparer<T>()
 		{
-			if (typeof(T) == typeof(string))
-			{
-				return (IComparer<T>)(object)InMemoryDatabase.sComparer;
-			}
-			return Comparer<T>.Default;
+			return Util.getDefaultComparer<T>();
 		}
 	}
 }

@@ -13,25 +13,9 @@ namespace irdb
 				throw new Exception("Trying to getValues on a column that is not compiled.");
 			}
 			T?[] targetValues = new T?[endRow - startRow];
-			T[] xref = column.xref;
-			int nullValue = column.values; // the compiled value of a null row
-			int compiledValue;
-
 			for (int i = startRow, j = 0; i < endRow; i++, j++)
 			{
-				if (column.values < 255)
-				{
-					compiledValue = column.bitPacked ? column.compiledValuesbyten[i] : column.compiledValuesbyte[i];
-				}
-				else if (column.values < 65535)
-				{
-					compiledValue = column.bitPacked ? column.compiledValuesushortn[i] : column.compiledValuesushort[i];
-				}
-				else
-				{
-					compiledValue = column.bitPacked ? column.compiledValuesintn[i] : column.compiledValuesint[i];
-				}
-				targetValues[j] = compiledValue == nullValue ? null : xref[compiledValue];
+				targetValues[j] = column.isRowNull(i) ? null : column.getValue(i);
 			}
 			return targetValues;
 		}

@@ -98,14 +98,7 @@ namespace irdb
         /// </summary>
         public static byte[] Combine(byte[] first, byte[] second)
         {
-            if (first == null)
-                first = new byte[0];
-            if (second == null)
-                second = new byte[0];
-            byte[] result = new byte[first.Length + second.Length];
-            Buffer.BlockCopy(first, 0, result, 0, first.Length);
-            Buffer.BlockCopy(second, 0, result, first.Length, second.Length);
-            return result;
+            return combine(first, second);
         }
 
         /// <summary>
@@ -130,14 +123,7 @@ namespace irdb
         {
             if (first == null || second == null)
                 return first == second;
-            if (first.Length != second.Length)
-                return false;
-            for (int i = 0; i < first.Length; i++)
-            {
-                if (first[i] != second[i])
-                    return false;
-            }
-            return true;
+            return first.AsSpan().SequenceEqual(second);
         }
 
         /// <summary>
@@ -147,25 +133,7 @@ namespace irdb
         {
             if (hex == null)
                 return null;
-            if (hex.Length % 2 != 0)
-                throw new FormatException("Hex string must have an even number of digits");
-            byte[] result = new byte[hex.Length / 2];
-            for (int i = 0; i < result.Length; i++)
-            {
-                result[i] = (byte)((hexDigit(hex[2 * i]) << 4) | hexDigit(hex[2 * i + 1]));
-            }
-            return result;
-        }
-
-        private static int hexDigit(char c)
-        {
-            if (c >= '0' && c <= '9')
-                return c - '0';
-            if (c >= 'a' && c <= 'f')
-                return c - 'a' + 10;
-            if (c >= 'A' && c <= 'F')
-                return c - 'A' + 10;
-            throw new FormatException("Invalid hex digit " + c);
+            return Convert.FromHexString(hex);
         }
 
         /// <summary>
