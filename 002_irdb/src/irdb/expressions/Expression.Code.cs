@@ -509,12 +509,7 @@ namespace irdb
         // a fragment converted to string (numbers and dates print as CSTR does)
         private static string stringCode(Expression e, InMemoryDatabase db, InMemoryQuery q)
         {
-            string code = e.getCodeFragment(db, q, false);
-            if (e.expData == ExpData.STRING)
-                return code;
-            if (e.expData == ExpData.NULL)
-                return "((String)null)";
-            return "(" + Util.genCSTRCodeFragment(e.expData, "(" + code + ")") + ")";
+            return castCode(e, ExpData.STRING, db, q);
         }
 
         // a fragment converted to int or int? (positions, lengths, counts)
@@ -586,8 +581,9 @@ namespace irdb
         {
             if (comp == ExpComp.LIKE)
             {
-                bool threeValuedLike = isInNot && expData == ExpData.BOOLEAN_NULL;
-                return "ExpressionRuntime." + (threeValuedLike ? "LikeN(" : "Like(") + stringCode(p1, db, q) + ", " + stringCode(p2, db, q) + ")";
+                if (isInNot && expData == ExpData.BOOLEAN_NULL)
+                    return "ExpressionRuntime.LikeN(" + stringCode(p1, db, q) + ", " + stringCode(p2, db, q) + ")";
+                return "SqlLikeStringUtilities.SqlLike(" + stringCode(p2, db, q) + ", " + stringCode(p1, db, q) + ")";
             }
             // x = NULL / x <> NULL mean IS NULL / IS NOT NULL
             if (p2.expData == ExpData.NULL || p1.expData == ExpData.NULL)
@@ -632,11 +628,7 @@ namespace irdb
                 ExpData baseType = common.removeNullableType();
                 string ct = baseType.getDataTypeCS();
                 bool simpleOperators = baseType.IsNumeric() || baseType.IsDate();
-                if (!common.isNullableType() && !threeValued && simpleOperators)
-                {
-                    return "((" + ct + ")(" + a + ") " + getExpCompCSOperator() + " (" + ct + ")(" + b + "))";
-                }
-                if (!common.isNullableType() && !threeValued && (comp == ExpComp.EQ || comp == ExpComp.NEQ))
+                if (!common.isNullableType() && !threeValued && (simpleOperators || comp == ExpComp.EQ || comp == ExpComp.NEQ))
                 {
                     return "((" + ct + ")(" + a + ") " + getExpCompCSOperator() + " (" + ct + ")(" + b + "))";
                 }
@@ -1024,10 +1016,9 @@ namespace irdb
                 case FuncOp_2P.MAX:
                 case FuncOp_2P.MIN:
                     {
-                        ExpData bt = expData.removeNullableType();
-                        string bts = bt.getDataTypeCS();
-                        ExpData nt = bt.constructDatatype(true);
-                        code = "ExpressionRuntime." + (f2 == FuncOp_2P.MAX ? "Max" : "Min") + "<" + bts + ">("
+                        // the MAXLIST / MINLIST helpers of the nullable type: a NULL parameter gives the other one
+                        ExpData nt = expData.constructDatatype(true);
+                        code = "FuncOp_NP_Extensions." + (f2 == FuncOp_2P.MAX ? "MaxList" : "MinList") + "("
                             + castCode(p1, nt, db, q) + ", " + castCode(p2, nt, db, q) + ")";
                         break;
                     }

@@ -949,8 +949,6 @@ namespace irdb
             string debugText;
             db.execute(function.bodyText, functionVars, out error, out debugText, true, functionContext, token);
             functionContext.dropTempTables(db);
-            if (string.Compare(error, "RETURN", StringComparison.OrdinalIgnoreCase) == 0)
-                error = "";
             if (error.Length > 0)
                 return false;
             result = functionContext.returnValue;
@@ -1347,9 +1345,7 @@ namespace irdb
                     return "Subquery " + sql + " returned more than 1 value.";
                 if (result.rowCount == 0)
                 {
-                    ExpData t = result.getColumn(0).getBaseExpData();
-                    Expression nullExp = nullExpression();
-                    setFuncOp_1P(t.getConversionFunction(), nullExp);
+                    setTypedNull(result.getColumn(0).getBaseExpData());
                     return "";
                 }
                 setAtConst(result.getColumn(0).getImpVar(0));
@@ -1403,7 +1399,8 @@ namespace irdb
             if (sub.containLimit() || sub.getColumns().Count == 0 || sub.getColumns()[0].isSelectAll())
                 return notSupported;
             List<WhereExpression> conditions = new List<WhereExpression>();
-            andMembers(sub.getWhere(), conditions);
+            if (sub.getWhere() != null)
+                sub.getWhere().collectConjuncts(conditions);
             WhereExpression rest = null;
             List<Expression> outerKeys = new List<Expression>();
             List<Expression> innerKeys = new List<Expression>();
@@ -1414,13 +1411,7 @@ namespace irdb
                 condition.compileCorrelatedExpFieldsL2(db, sub, q, correlated);
                 if (correlated.Count == 0)
                 {
-                    WhereExpression and = condition;
-                    if (rest != null)
-                    {
-                        and = new WhereExpression();
-                        and.setLogic(ExpLogic.AND, rest, condition);
-                    }
-                    rest = and;
+                    rest = WhereExpression.andWith(rest, condition);
                     continue;
                 }
                 Expression equality = condition.logic == ExpLogic.NONE ? condition.predicate : null;
@@ -1527,20 +1518,6 @@ namespace irdb
             return errors;
         }
 
-        // the members of a where ANDed together
-        private static void andMembers(WhereExpression w, List<WhereExpression> members)
-        {
-            if (w == null)
-                return;
-            if (w.logic == ExpLogic.AND)
-            {
-                andMembers(w.l1, members);
-                andMembers(w.l2, members);
-            }
-            else
-                members.Add(w);
-        }
-
         // Inside subquery sub: the alias of the table of the outer query parentQ that all the fields of the
         // expression belong to; null when it has no field, or a field of sub, or fields of two tables.
         private string outerTableAlias(InMemoryDatabase db, InMemoryQuery sub, InMemoryQuery parentQ)
@@ -1615,11 +1592,7 @@ namespace irdb
                 ExpData t = element.expData.removeNullableType();
                 if (t == ExpData.UNDEF || t == ExpData.NULL)
                     t = expData.removeNullableType();
-                Expression nullExp = nullExpression();
-                if (t == ExpData.UNDEF || t == ExpData.NULL)
-                    setNull();
-                else
-                    setFuncOp_1P(t.getConversionFunction(), nullExp);
+                setTypedNull(t);
                 return;
             }
             foreach (Expression e in children())

@@ -50,15 +50,11 @@ namespace irdb
                 case ExpOp.VARIABLE:
                     return variableName;
                 case ExpOp.PLUS:
-                    return "( " + str(p1) + " + " + str(p2) + " )";
                 case ExpOp.MINUS:
-                    return "( " + str(p1) + " - " + str(p2) + " )";
                 case ExpOp.MULT:
-                    return "( " + str(p1) + " * " + str(p2) + " )";
                 case ExpOp.DIV:
-                    return "( " + str(p1) + " / " + str(p2) + " )";
                 case ExpOp.MOD:
-                    return "( " + str(p1) + " % " + str(p2) + " )";
+                    return "( " + str(p1) + " " + arithmeticSymbol() + " " + str(p2) + " )";
                 case ExpOp.FUNC_1P:
                     return func1PToString();
                 case ExpOp.FUNC_2P:

@@ -245,14 +245,7 @@ namespace irdb
             }
             if (value.isNull())
             {
-                // a NULL of the variable's type
-                ExpData nullType = getExpData(value.getDataType());
-                Expression nullValue = new Expression();
-                nullValue.setNull();
-                if (nullType == ExpData.NULL)
-                    setNull();
-                else
-                    setFuncOp_1P(nullType.getConversionFunction(), nullValue);
+                setTypedNull(getExpData(value.getDataType()));
                 return;
             }
             object v = value.getValue();
@@ -305,6 +298,17 @@ namespace irdb
             }
         }
 
+        // a NULL of type t (converted to it), an untyped NULL when t is not known
+        private void setTypedNull(ExpData t)
+        {
+            if (t == ExpData.UNDEF || t == ExpData.NULL)
+            {
+                setNull();
+                return;
+            }
+            setFuncOp_1P(t.getConversionFunction(), nullExpression());
+        }
+
         // the datatype of a variable's values
         private static ExpData getExpData(ImpDataTypes type)
         {
@@ -353,14 +357,12 @@ namespace irdb
         /// </summary>
         public void resetDBField(QueryField qf)
         {
-            resetNode(ExpOp.DBFIELD, ExpData.UNDEF);
-            queryField = qf;
+            setDBField(qf);
         }
 
         public void setSelectAll()
         {
             resetNode(ExpOp.SELECT_ALL, ExpData.UNDEF);
-            selectAllAlias = null;
         }
 
         public void setSelectAll(string alias)
@@ -664,7 +666,7 @@ namespace irdb
 
         public bool isSimpleNonNullConstant()
         {
-            return isSimpleConstant() && op != ExpOp.NULL;
+            return isSimpleConstant();
         }
 
         public bool isNonNullStringConst()

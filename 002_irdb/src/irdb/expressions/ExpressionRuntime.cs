@@ -119,13 +119,8 @@ namespace irdb
         }
 
         /// <summary>
-        /// str LIKE pattern (SqlLikeStringUtilities); NULL gives false / unknown.
+        /// str LIKE pattern below a NOT (SqlLikeStringUtilities): NULL gives unknown.
         /// </summary>
-        public static bool Like(string str, string pattern)
-        {
-            return SqlLikeStringUtilities.SqlLike(pattern, str);
-        }
-
         public static bool? LikeN(string str, string pattern)
         {
             if (str == null || pattern == null)
@@ -134,20 +129,6 @@ namespace irdb
         }
 
         // ---------------------------------------------------------------- numbers
-
-        public static T? Max<T>(T? a, T? b) where T : struct, IComparable<T>
-        {
-            if (!a.HasValue) return b;
-            if (!b.HasValue) return a;
-            return a.Value.CompareTo(b.Value) >= 0 ? a : b;
-        }
-
-        public static T? Min<T>(T? a, T? b) where T : struct, IComparable<T>
-        {
-            if (!a.HasValue) return b;
-            if (!b.HasValue) return a;
-            return a.Value.CompareTo(b.Value) <= 0 ? a : b;
-        }
 
         public static double? AvgDiv(double? sum, double? count)
         {

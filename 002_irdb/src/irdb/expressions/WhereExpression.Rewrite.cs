@@ -14,7 +14,7 @@ namespace irdb
     public partial class WhereExpression
     {
         // the conjuncts of the top level AND chain (TRUE nodes restrict nothing and are left out)
-        private void collectConjuncts(List<WhereExpression> conjuncts)
+        internal void collectConjuncts(List<WhereExpression> conjuncts)
         {
             if (logic == ExpLogic.AND)
             {
@@ -65,7 +65,7 @@ namespace irdb
             return true;
         }
 
-        private static WhereExpression andWith(WhereExpression left, WhereExpression right)
+        internal static WhereExpression andWith(WhereExpression left, WhereExpression right)
         {
             if (left == null)
                 return right;
