@@ -12,63 +12,6 @@ namespace irdb
     /// </summary>
     public static class BalanceV2Helper
     {
-        // the conditions ANDed together in where (a where that is not an AND is one condition)
-        private static void collectConjuncts(WhereExpression where, List<WhereExpression> conjuncts)
-        {
-            if (where == null)
-            {
-                return;
-            }
-            if (where.logic == ExpLogic.AND)
-            {
-                collectConjuncts(where.l1, conjuncts);
-                collectConjuncts(where.l2, conjuncts);
-                return;
-            }
-            conjuncts.Add(where);
-        }
-
-        // all the fields a condition reads
-        private static void collectFields(WhereExpression where, List<QueryField> fields)
-        {
-            if (where == null)
-            {
-                return;
-            }
-            if (where.predicate != null)
-            {
-                fields.AddRange(where.predicate.getDependantQueryFields());
-            }
-            collectFields(where.l1, fields);
-            collectFields(where.l2, fields);
-            if (where.predicates != null)
-            {
-                foreach (WhereExpression member in where.predicates)
-                {
-                    collectFields(member, fields);
-                }
-            }
-        }
-
-        private static WhereExpression andTogether(List<WhereExpression> conjuncts)
-        {
-            WhereExpression result = null;
-            foreach (WhereExpression conjunct in conjuncts)
-            {
-                if (result == null)
-                {
-                    result = conjunct;
-                }
-                else
-                {
-                    WhereExpression and = new WhereExpression();
-                    and.setLogic(ExpLogic.AND, result, conjunct);
-                    result = and;
-                }
-            }
-            return result;
-        }
-
         private static bool sameField(QueryField a, QueryField b)
         {
             return string.Compare(a.getTableAlias(), b.getTableAlias(), StringComparison.OrdinalIgnoreCase) == 0
@@ -88,12 +31,11 @@ namespace irdb
             }
             Dictionary<string, string> connectedAliases = source.getConnectedAliases(balQf);
             List<WhereExpression> conjuncts = new List<WhereExpression>();
-            collectConjuncts(where, conjuncts);
+            where.collectConjuncts(conjuncts);
             List<WhereExpression> kept = new List<WhereExpression>();
             foreach (WhereExpression conjunct in conjuncts)
             {
-                List<QueryField> fields = new List<QueryField>();
-                collectFields(conjunct, fields);
+                List<QueryField> fields = conjunct.getQueryFields();
                 if (fields.Count == 0)
                 {
                     continue;
@@ -112,7 +54,12 @@ namespace irdb
                     kept.Add(conjunct);
                 }
             }
-            target.setWhere(andTogether(kept));
+            WhereExpression keptWhere = null;
+            foreach (WhereExpression conjunct in kept)
+            {
+                keptWhere = WhereExpression.andWith(keptWhere, conjunct);
+            }
+            target.setWhere(keptWhere);
         }
 
         // copy of the tables of a query, for a query over the same FROM clause

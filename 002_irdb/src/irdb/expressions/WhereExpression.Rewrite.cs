@@ -30,7 +30,7 @@ namespace irdb
         }
 
         // the database fields the condition refers to
-        private List<QueryField> getQueryFields()
+        internal List<QueryField> getQueryFields()
         {
             List<QueryField> fields = new List<QueryField>();
             collectQueryFields(fields);
