@@ -58,6 +58,7 @@ public class StoredProcedure
         target.setProcedure(source.procedureName, InMemoryProgram.Clone(source.program, context));
         target.procedureText = source.procedureText;
         target.bodyText = source.bodyText;
+        target.couldContainTempTables = source.couldContainTempTables;
         for (int x = 0; x < source.getVarCount(); x++)
             target.addVariable(source.variableNames[x], source.varTypes[x], Expression.Clone(source.defaultValues[x]));
         return target;
@@ -335,6 +336,8 @@ public class StoredFunction
         target.functionText = source.functionText;
         target.functionName = source.functionName;
         target.cacheWhileRunning = source.cacheWhileRunning;
+        target.couldContainTempTables = source.couldContainTempTables;
+        target.program = source.program;
         target.queryList = QueryList.Clone(source.queryList);
         target.returnType = source.returnType;
         for (int x = 0; x < source.getVarCount(); x++)
