@@ -884,8 +884,8 @@ public struct Join_15
                   outputXref[intIndex]
                     = outputXrefElement;
                   bool flag;
-                  intPair = lookupDict.GetOrAddValueRef(tgg,  out flag);
-                  if (intIndex != intPair) {
+                  int dictIndex = lookupDict.GetOrAddValueRef(tgg,  out flag);
+                  if (intIndex != dictIndex) {
                     throw new System.Exception
                       ("outputCount Different");
                   }
