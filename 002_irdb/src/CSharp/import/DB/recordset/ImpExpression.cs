@@ -309,7 +309,7 @@ namespace irdb.import
                                 case ImpFunc_2P.FORMAT:
                                     if (type1 == ImpDataTypes.STRING)                          
                                     {
-                                        v3 = v2.ToString();
+                                        v3 = v1.ToString();
                                     }
                                     else if (type1.IsNumeric())
                                     {
