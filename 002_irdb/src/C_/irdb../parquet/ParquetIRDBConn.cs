@@ -145,7 +145,7 @@ public class ParquetIRDBConn
             error = "Import statement for Parquet source contains a having statement which is not supported.";
             return false;
         }
-        if (q!.getGroupBy().Count > 1)
+        if (q!.getGroupBy().Count > 0)
         {
             error = "Import statement for Parquet source contains a group by clause which is not supported.";
             return false;
