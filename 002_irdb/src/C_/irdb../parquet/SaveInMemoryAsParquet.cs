@@ -228,7 +228,7 @@ public class SaveInMemoryAsParquet
 
 
         var schema = new ParquetSchema(fields.ToArray());
-        using Stream fileStream = File.OpenWrite(fileName);
+        using Stream fileStream = File.Create(fileName);
         await using ParquetWriter parquetWriter = await ParquetWriter.CreateAsync(schema, fileStream,
             new ParquetOptions { CompressionMethod = CompressionMethod.Gzip, CompressionLevel = System.IO.Compression.CompressionLevel.Optimal });
        
