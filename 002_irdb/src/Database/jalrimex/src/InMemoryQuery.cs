@@ -2400,6 +2400,10 @@ namespace irdb
                                 }
 
                                 tempTable = tempDB.execute(tempQueryNew, out errors, out debugText, tempQueryNew.ToString(), true, token);
+                                if (tempTable == null || errors.Length > 0)
+                                {
+                                    return true;
+                                }
 
                                 tempTable.setTableName(tempTableName);
                                 tempTable.isTempTable = true;
@@ -4032,6 +4036,10 @@ namespace irdb
 
             string debugText;
             errors = stage1Query.compileSubqueries(db, out debugText, token);
+            if (errors.Length > 0)
+            {
+                return;
+            }
             stage1Query.compileExpFields(db, out errors, false);
             if (errors.Length > 0)
             {
