@@ -393,8 +393,11 @@ namespace irdb
                 if (!localClusteredColumn.isLoaded())
                     db.loadColumn(localClusteredColumn);
 
-                if (clusteredIndex == null) //multiple threads could be calling this, just allow the first one to create the index. 
-                    createClusteredIndex(clusteredOn,false);
+                lock (this)
+                {
+                    if (clusteredIndex == null) //multiple threads could be calling this, just allow the first one to create the index. 
+                        clusteredIndex = new InMemoryIndex(localClusteredColumn);
+                }
             }
 
             return clusteredIndex;
