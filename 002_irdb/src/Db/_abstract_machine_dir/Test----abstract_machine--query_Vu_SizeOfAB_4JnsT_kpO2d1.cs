@@ -326,59 +326,59 @@ tableResult.processOutputRowNums<string>(outputNames[4], t_rownum0, rowCount, "S
     }); // END: Function - Parallel Loop 4
     var action_5 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 5
     {
-tableResult.processOutputRowNums<string>(outputNames[5], t_rownum0, rowCount, "System.String", xref_t2_c6, val_t2_c6, 5, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<string>(outputNames[5], t_rownum1, rowCount, "System.String", xref_t2_c6, val_t2_c6, 5, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 5
     var action_6 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 6
     {
-tableResult.processOutputRowNums<string>(outputNames[6], t_rownum0, rowCount, "System.String", xref_t2_c7, val_t2_c7, 6, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<string>(outputNames[6], t_rownum1, rowCount, "System.String", xref_t2_c7, val_t2_c7, 6, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 6
     var action_7 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 7
     {
-tableResult.processOutputRowNums<string>(outputNames[7], t_rownum0, rowCount, "System.String", xref_t2_c8, val_t2_c8, 7, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<string>(outputNames[7], t_rownum1, rowCount, "System.String", xref_t2_c8, val_t2_c8, 7, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 7
     var action_8 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 8
     {
-tableResult.processOutputRowNums<string>(outputNames[8], t_rownum0, rowCount, "System.String", xref_t2_c9, val_t2_c9, 8, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<string>(outputNames[8], t_rownum1, rowCount, "System.String", xref_t2_c9, val_t2_c9, 8, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 8
     var action_9 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 9
     {
-tableResult.processOutputRowNums<long>(outputNames[9], t_rownum0, rowCount, "System.Int64", xref_t2_c10, val_t2_c10, 9, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<long>(outputNames[9], t_rownum1, rowCount, "System.Int64", xref_t2_c10, val_t2_c10, 9, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 9
     var action_10 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 10
     {
-tableResult.processOutputRowNums<string>(outputNames[10], t_rownum0, rowCount, "System.String", xref_t2_c11, val_t2_c11, 10, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<string>(outputNames[10], t_rownum1, rowCount, "System.String", xref_t2_c11, val_t2_c11, 10, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 10
     var action_11 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 11
     {
-tableResult.processOutputRowNums<long>(outputNames[11], t_rownum0, rowCount, "System.Int64", xref_t2_c12, val_t2_c12, 11, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<long>(outputNames[11], t_rownum1, rowCount, "System.Int64", xref_t2_c12, val_t2_c12, 11, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 11
     var action_12 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 12
     {
-tableResult.processOutputRowNums<long>(outputNames[12], t_rownum0, rowCount, "System.Int64", xref_t2_c13, val_t2_c13, 12, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<long>(outputNames[12], t_rownum1, rowCount, "System.Int64", xref_t2_c13, val_t2_c13, 12, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 12
     var action_13 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 13
     {
-tableResult.processOutputRowNums<long>(outputNames[13], t_rownum0, rowCount, "System.Int64", xref_t2_c14, val_t2_c14, 13, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<long>(outputNames[13], t_rownum1, rowCount, "System.Int64", xref_t2_c14, val_t2_c14, 13, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 13
     var action_14 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 14
     {
-tableResult.processOutputRowNums<long>(outputNames[14], t_rownum0, rowCount, "System.Int64", xref_t2_c15, val_t2_c15, 14, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<long>(outputNames[14], t_rownum1, rowCount, "System.Int64", xref_t2_c15, val_t2_c15, 14, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 14
     var action_15 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 15
     {
-tableResult.processOutputRowNums<long>(outputNames[15], t_rownum0, rowCount, "System.Int64", xref_t2_c16, val_t2_c16, 15, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<long>(outputNames[15], t_rownum1, rowCount, "System.Int64", xref_t2_c16, val_t2_c16, 15, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 15
     var action_16 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 16
     {
-tableResult.processOutputRowNums<long>(outputNames[16], t_rownum0, rowCount, "System.Int64", xref_t2_c17, val_t2_c17, 16, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<long>(outputNames[16], t_rownum1, rowCount, "System.Int64", xref_t2_c17, val_t2_c17, 16, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 16
     var action_17 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 17
     {
-tableResult.processOutputRowNums<double>(outputNames[17], t_rownum0, rowCount, "System.DateTime", xref_t2_c18, val_t2_c18, 17, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<double>(outputNames[17], t_rownum1, rowCount, "System.DateTime", xref_t2_c18, val_t2_c18, 17, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 17
     var action_18 = new Action(() => // BEGIN: Lambda Function - Parallel Loop 18
     {
-tableResult.processOutputRowNums<double>(outputNames[18], t_rownum0, rowCount, "System.DateTime", xref_t2_c19, val_t2_c19, 18, blockCounts, nextRecordD1, compileResults, false);
+tableResult.processOutputRowNums<double>(outputNames[18], t_rownum1, rowCount, "System.DateTime", xref_t2_c19, val_t2_c19, 18, blockCounts, nextRecordD1, compileResults, false);
     }); // END: Function - Parallel Loop 18
 
     var array_of_actions = new Action[19];
