@@ -610,6 +610,8 @@ namespace irdb
 
 					ExpData baseExpData = ExpData.STRING;
 
+					List<Action> pending = new List<Action>();
+
 					for (int i = 0; i < columnCount; i++)
 					{
 
@@ -625,14 +627,15 @@ namespace irdb
 
 							case ExpData.STRING:
 								InMemoryColumn<string> stringcolumn = (InMemoryColumn<string>)columnBase;
-								stringcolumn.Add(value, value == null);
+								string stringValue = value;
+								pending.Add(() => stringcolumn.Add(stringValue, stringValue == null));
 								break;
 
 							case ExpData.DOUBLE:
 								InMemoryColumn<double> doubleColumn = (InMemoryColumn<double>)columnBase;
 								if (value == null || value.Length == 0)
 								{
-									doubleColumn.Add(0D, true);
+									pending.Add(() => doubleColumn.Add(0D, true));
 									break;
 								}
 								double Doubleresult = 0;
@@ -644,7 +647,7 @@ namespace irdb
 									return;
 								}
 
-								doubleColumn.Add(Doubleresult);
+								pending.Add(() => doubleColumn.Add(Doubleresult));
 
 								break;
 
@@ -653,7 +656,7 @@ namespace irdb
 
 								if (value == null || value.Length == 0)
 								{
-									intColumn.Add(0, true);
+									pending.Add(() => intColumn.Add(0, true));
 									break;
 								}
 
@@ -666,7 +669,7 @@ namespace irdb
 									return;
 								}
 
-								intColumn.Add(intResult);
+								pending.Add(() => intColumn.Add(intResult));
 								break;
 
 							case ExpData.LONG:
@@ -674,7 +677,7 @@ namespace irdb
 
 								if (value == null || value.Length == 0)
 								{
-									longColumn.Add(0, true);
+									pending.Add(() => longColumn.Add(0, true));
 									break;
 								}
 
@@ -688,7 +691,7 @@ namespace irdb
 									return;
 								}
 
-								longColumn.Add(Result);
+								pending.Add(() => longColumn.Add(Result));
 								break;
 
 							case ExpData.DATE:
@@ -696,7 +699,7 @@ namespace irdb
 
 								if (value == null || value.Length == 0)
 								{
-									dateColumn.Add(0, true);
+									pending.Add(() => dateColumn.Add(0, true));
 									break;
 								}
 
@@ -709,7 +712,7 @@ namespace irdb
 									return;
 								}
 
-								dateColumn.Add(dateresult, dateresult == 0);
+								pending.Add(() => dateColumn.Add(dateresult, dateresult == 0));
 								break;
 
 							case ExpData.SINGLE:
@@ -717,7 +720,7 @@ namespace irdb
 
 								if (value == null || value.Length == 0)
 								{
-									floatColumn.Add(0, true);
+									pending.Add(() => floatColumn.Add(0, true));
 									break;
 								}
 
@@ -730,7 +733,7 @@ namespace irdb
 									return;
 								}
 
-								floatColumn.Add(floatResult);
+								pending.Add(() => floatColumn.Add(floatResult));
 								break;
 
 							case ExpData.BOOLEAN:
@@ -738,7 +741,7 @@ namespace irdb
 
 								if (value == null || value.Length == 0)
 								{
-									boolColumn.Add(true, true);
+									pending.Add(() => boolColumn.Add(true, true));
 									break;
 								}
 
@@ -752,7 +755,7 @@ namespace irdb
 									return;
 								}
 
-								boolColumn.Add(boolValue);
+								pending.Add(() => boolColumn.Add(boolValue));
 								break;
 
 
@@ -761,7 +764,7 @@ namespace irdb
 
 								if (value == null || value.Length == 0)
 								{
-									byteColumn.Add(0, true);
+									pending.Add(() => byteColumn.Add(0, true));
 									break;
 								}
 
@@ -775,7 +778,7 @@ namespace irdb
 									return;
 								}
 
-								byteColumn.Add(byteValue);
+								pending.Add(() => byteColumn.Add(byteValue));
 								break;
 
 							case ExpData.SHORT:
@@ -783,7 +786,7 @@ namespace irdb
 
 								if (value == null || value.Length == 0)
 								{
-									shortColumn.Add(0, true);
+									pending.Add(() => shortColumn.Add(0, true));
 									break;
 								}
 
@@ -797,19 +800,20 @@ namespace irdb
 									return;
 								}
 
-								shortColumn.Add(shortValue);
+								pending.Add(() => shortColumn.Add(shortValue));
 								break;
 
 
 							case ExpData.NULL:
-								columnBase.addNull();
+								InMemoryColumnBase nullColumn = columnBase;
+								pending.Add(() => nullColumn.addNull());
 								break;
 
 							case ExpData.DECIMAL:
 								InMemoryColumn<decimal> decimalColumn = (InMemoryColumn<decimal>)columnBase;
 								if (value == null || value.Length == 0)
 								{
-									decimalColumn.Add(Decimal.Zero, true);
+									pending.Add(() => decimalColumn.Add(Decimal.Zero, true));
 									break;
 								}
 
@@ -822,7 +826,7 @@ namespace irdb
 									return;
 								}
 
-								decimalColumn.Add(decimalresult);
+								pending.Add(() => decimalColumn.Add(decimalresult));
 
 								break;
 							case ExpData.VECTOR_FLOAT:
@@ -830,7 +834,7 @@ namespace irdb
 
 								if (value == null || value.Length == 0)
 								{
-									vectorColumn.Add(null, true);
+									pending.Add(() => vectorColumn.Add(null, true));
 									break;
 								}
 
@@ -854,7 +858,7 @@ namespace irdb
 
 								}
 
-								vectorColumn.Add(vectorResult, isNull);
+								pending.Add(() => vectorColumn.Add(vectorResult, isNull));
 								break;
 
 							default:
@@ -865,6 +869,9 @@ namespace irdb
 
 					}
 
+
+					foreach (Action pendingAdd in pending)
+						pendingAdd();
 
 					rowCount++;
 
