@@ -552,21 +552,40 @@ namespace irdb
             }
 
             int columnIndex = 0;
+            DataTypes[] tableDatatypes = this.datatype_enum;
+            DataTypes[] appendDatatypes = (DataTypes[])this.datatype_enum.Clone();
             foreach (DataRow row in tempSchemaTable.Rows)
             {
                 String newColumnName = row["ColumnName"].ToString().Trim();
                 String newDatatype = row["DataType"].ToString();
+                if (tempSchemaTable.Columns.Contains("IsRowVersion") && String.Compare(row["IsRowVersion"].ToString().Trim(), "true", StringComparison.OrdinalIgnoreCase) == 0)
+                {
+                    newDatatype = "System.RowVersion";
+                }
 
                 //database type check
-                if (convertDataTypeToEnum(newDatatype) != this.datatype_enum[columnIndex] )
+                if (convertDataTypeToEnum(newDatatype) != convertDataTypeToEnum(this.datatypes[columnIndex]) )
                 {
-                    throw new Exception("Column " + newColumnName + " from sql " + sql + " has an invalid type to append to " + this.columnNames[columnIndex] + ". It should be " + this.datatypes[columnIndex]);
+                    //the first import stored a converted type (e.g. a decimal(5,0) as System.Int32): append the same conversion
+                    appendDatatypes[columnIndex] = appendConversion(newDatatype, this.datatype_enum[columnIndex]);
+                    if (appendDatatypes[columnIndex] == DataTypes.UNKNOWN)
+                    {
+                        throw new Exception("Column " + newColumnName + " from sql " + sql + " has an invalid type to append to " + this.columnNames[columnIndex] + ". It should be " + this.datatypes[columnIndex]);
+                    }
                 }
 
                 columnIndex++;
 
             }
-            appendTable(reader, compileTable, token);
+            this.datatype_enum = appendDatatypes;
+            try
+            {
+                appendTable(reader, compileTable, token);
+            }
+            finally
+            {
+                this.datatype_enum = tableDatatypes;
+            }
 
             reader.Dispose();
             dbCmd.Dispose();
@@ -577,6 +596,35 @@ namespace irdb
                 InMemoryDatabase.loadTimer.addElapsed(timer);
             }
         } //end appendTable
+
+        //the conversion kind that constructInMemoryTable gives a source type stored as tableDatatype
+        private static DataTypes appendConversion(string sourceDatatype, DataTypes tableDatatype)
+        {
+            switch (sourceDatatype)
+            {
+                case "System.Decimal":
+                    if (tableDatatype == DataTypes.INT32) return DataTypes.DECIMAL_TO_INT;
+                    if (tableDatatype == DataTypes.INT64) return DataTypes.DECIMAL_TO_LONG;
+                    if (tableDatatype == DataTypes.DOUBLE) return DataTypes.DECIMAL_TO_DOUBLE;
+                    break;
+                case "System.SByte":
+                    if (tableDatatype == DataTypes.INT16) return DataTypes.SBYTE_TO_INT16;
+                    break;
+                case "System.UInt16":
+                    if (tableDatatype == DataTypes.INT32) return DataTypes.UINT16_TO_INT32;
+                    break;
+                case "System.UInt32":
+                    if (tableDatatype == DataTypes.INT64) return DataTypes.UINT32_TO_INT64;
+                    break;
+                case "System.UInt64":
+                    if (tableDatatype == DataTypes.DECIMAL) return DataTypes.UINT64_TO_DECIMAL;
+                    break;
+                case "System.RowVersion":
+                    if (tableDatatype == DataTypes.INT64) return DataTypes.ROW_VERSION;
+                    break;
+            }
+            return DataTypes.UNKNOWN;
+        }
 
         public void appendTable(DbDataReader reader,bool compile)
         {
