@@ -1107,7 +1107,7 @@ namespace irdb {
 
         public void sortOutputValues<T>(T[] outputValues, int[] originalPos, int noRows) where T: IComparable<T>
         {
-            Array.Sort(originalPos, outputValues, 0, noRows);
+            Array.Sort((int[])originalPos.Clone(), outputValues, 0, noRows);
         }
 
         public InMemoryColumn<T> createOutputColumn<T>(T[] outputValues, int noRows, string outputDatatype) where T: IComparable<T>, IEquatable<T>
