@@ -427,6 +427,8 @@ namespace irdb
             codeBuilder.Append("}\n");
 
             codeBuilder.Replace("GROUPTYPE", typename);
+            if (smallestWorstCaseProductGroup == 1)
+                codeBuilder.Replace(".n1", "");
 
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             sb.Append("Join_" + numberOfColumns.ToString() + "<");
