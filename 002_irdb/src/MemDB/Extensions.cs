@@ -128,6 +128,9 @@ namespace irdb
             if (expData.IsDate() && otherData.IsDate())
                 return true;
 
+            if (expData.IsGuid() && otherData.IsGuid())
+                return true;
+
             if (expData == ExpData.NULL || otherData == ExpData.NULL)
                 return true;
 
