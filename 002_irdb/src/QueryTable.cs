@@ -222,12 +222,12 @@ namespace irdb
 
             if (string.Compare(table1_alias, this.aliasName, StringComparison.OrdinalIgnoreCase) == 0)
             {
-                if (!joins.ContainsKey(table2_alias))
+                if (table2_alias != null && !joins.ContainsKey(table2_alias))
                     joins.Add(table2_alias, join);
             }
             else if (string.Compare(table2_alias, this.aliasName, StringComparison.OrdinalIgnoreCase) == 0)
             {
-                if (!joins.ContainsKey(table1_alias))
+                if (table1_alias != null && !joins.ContainsKey(table1_alias))
                     joins.Add(table1_alias, join);
             }
             else
