@@ -104,8 +104,8 @@ namespace irdb
 			{
 
 				int noblocks1 = source.noBlocks;
-				int noblocks2 = source.rows >> 14;
-				if (source.xrefDict.Count > 0)
+				int noblocks2 = (source.rows - 1) >> 14;
+				if (source.xrefDict != null && source.xrefDict.Count > 0)
 				{
 					DictionaryInt4<T> temp_xref = destination.xrefDict;
 					source.xrefDict.Clone(temp_xref);
