@@ -31,7 +31,7 @@ namespace irdb
                 case FuncOp_3P.STRINGSPLIT: cp.columnWidth = param1.columnWidth; break;
                 case FuncOp_3P.INSERT: cp.columnWidth = param1.columnWidth + param3.columnWidth; break;
                 case FuncOp_3P.REPLACE:
-                    if (param2.columnWidth > param3.columnWidth)
+                    if (param2.columnWidth > param3.columnWidth || param2.columnWidth == 0)
                     {
                         cp.columnWidth = param1.columnWidth;
                     }
@@ -277,6 +277,8 @@ namespace irdb
         {
             if (str1 == null || str2 == null || str3 == null)
                 return null;
+            if (str2.Length == 0)
+                return str1;
             return str1.Replace(str2, str3, StringComparison.OrdinalIgnoreCase);
         }
 
@@ -326,7 +328,7 @@ namespace irdb
             {
                 return strToInsert + str1;
             }
-            if (startPos >= str1.Length)
+            if (startPos > str1.Length)
             {
                 return str1 + strToInsert;
             }
