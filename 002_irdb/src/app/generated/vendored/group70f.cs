@@ -151,7 +151,7 @@ public struct group70f : IEquatable<group70f>, IComparable<group70f>
 
   public override bool Equals(object that)
   {
-    if (that == null)
+    if (that == null || !(that is group70f))
     {
       return false;
     }
