@@ -1075,6 +1075,10 @@ public static ExpData compileExpData(
                     {
                         QueryField qf = expfields.Values.ElementAt(0);
                         var columnHandle = q.getColumn(qf);
+                        if (columnHandle == null)
+                        {
+                            return;
+                        }
                         var item = new GroupbySimplifierItem();
                         item.tableName  = columnHandle.getTableName();
                         item.columnName = columnHandle.getColumnName();
