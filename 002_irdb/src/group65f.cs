@@ -134,7 +134,7 @@ public struct group65f: System.IEquatable<group65f>, System.IComparable<group65f
         this.n65 = p65;
     }
     public override bool Equals(object that) {
-        if (that == null) {
+        if (!(that is group65f)) {
             return false;
         }
         return this.Equals((group65f)that);
