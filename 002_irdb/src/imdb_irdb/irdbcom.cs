@@ -266,7 +266,7 @@ namespace irdb
                 }
             }
 
-            return remoteConnect(conn_host, conn_port, conn_username, conn_password, conn_autotimeout, windowsauth, conn_failover_host, encrypt);
+            return remoteConnect(conn_host, conn_port, conn_username, conn_password, conn_autotimeout, windowsauth, conn_failover_host, encrypt, conn_httpTimeOut);
         }
 
         [ComVisible(true)]
@@ -302,7 +302,7 @@ namespace irdb
         [ComVisible(true)]
         public bool remoteConnect(String host, int port, String username, String password, bool autotimeout)
         {
-            return remoteConnect(host, port, username, password, true, false, "");
+            return remoteConnect(host, port, username, password, autotimeout, false, "");
         }
 
         [ComVisible(true)]
@@ -1035,7 +1035,7 @@ namespace irdb
                 }
 
                 remoteDisconnect();
-                return remoteConnect(connList[0], conn_port, conn_username, conn_password, conn_autotimeout, windowsauth, failoverCommaStr);
+                return remoteConnect(connList[0], conn_port, conn_username, conn_password, conn_autotimeout, windowsauth, failoverCommaStr, encrypt, conn_httpTimeOut);
             }
             return false;
         }
