@@ -98,10 +98,11 @@ namespace irdb.import
                         loopVar.setValue(current);
                         break;
                 }
+                decimal assigned = Convert.ToDecimal(loopVar.getValue());
                 if (!context.executeCommands(commands))
                     return false;
                 // the body may have changed the variable
-                if (!loopVar.isNull())
+                if (!loopVar.isNull() && Convert.ToDecimal(loopVar.getValue()) != assigned)
                     current = Convert.ToDecimal(loopVar.getValue());
             }
             return true;
