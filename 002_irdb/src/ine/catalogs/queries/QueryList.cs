@@ -211,6 +211,10 @@ namespace irdb
                         queryDB.add("result001", result);
                         sql = "select distinct * from result001";
                         InMemoryTable finalResult = queryDB.execute(sql, (ConcurrentDictionary<string, ImpVar>)null, out errorsOutput, compileResult, token);
+                        if (finalResult == null)
+                        {
+                            return null;
+                        }
                         finalResult.cachable = isCachable;
                         return finalResult;
                     }
