@@ -8,6 +8,7 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 
 namespace irdb.io
 {
@@ -408,14 +409,11 @@ namespace irdb.io
                 //
                 // keep unused array positions as arrays are now initialised to zero
                 //
-                if (loopPoint + readBlockSize > maxLength)
+                for (int i = 0; i < readBlockSize; i++)
                 {
-                    Buffer.BlockCopy(buffer, 0, buffer2, 0, readBlockSize * numberType);
-                    Array.Copy(buffer2, 0, objArray, loopPoint, readBlockSize);
-                }
-                else
-                {
-                    Buffer.BlockCopy(buffer, 0, objArray, loopPoint * numberType, readBlockSize * numberType);
+                    int offset = i * numberType;
+                    objArray[loopPoint + i] = new decimal(new int[] { BitConverter.ToInt32(buffer, offset), BitConverter.ToInt32(buffer, offset + 4),
+                        BitConverter.ToInt32(buffer, offset + 8), BitConverter.ToInt32(buffer, offset + 12) });
                 }
                 loopPoint = loopPoint + readBlockSize;
             }
@@ -478,16 +476,30 @@ namespace irdb.io
                 //
                 if (loopPoint + readBlockSize > maxLength)
                 {
-                    Buffer.BlockCopy(buffer, 0, buffer2, 0, readBlockSize * numberType);
+                    CopyBytesToArray(buffer, buffer2, 0, readBlockSize * numberType);
                     Array.Copy(buffer2, 0, objArray, loopPoint, readBlockSize);
                 }
                 else
                 {
-                    Buffer.BlockCopy(buffer, 0, objArray, loopPoint * numberType, readBlockSize * numberType);
+                    CopyBytesToArray(buffer, objArray, loopPoint * numberType, readBlockSize * numberType);
                 }
                 loopPoint = loopPoint + readBlockSize;
             }
             return objArray;
+        }
+
+        // raw byte copy into arrays of non-primitive value types
+        private static void CopyBytesToArray(byte[] source, Array destination, int destinationByteOffset, int byteCount)
+        {
+            GCHandle handle = GCHandle.Alloc(destination, GCHandleType.Pinned);
+            try
+            {
+                Marshal.Copy(source, 0, IntPtr.Add(handle.AddrOfPinnedObject(), destinationByteOffset), byteCount);
+            }
+            finally
+            {
+                handle.Free();
+            }
         }
 
 
