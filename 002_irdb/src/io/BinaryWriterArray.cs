@@ -354,14 +354,10 @@ namespace irdb.io
                     writeBlockSize = (bufferSize / numberType);
                 }
 
-                if (loopPoint + writeBlockSize > maxLength)
+                for (int i = 0; i < writeBlockSize; i++)
                 {
-                    Array.Copy(numbers, loopPoint, buffer2, 0, writeBlockSize);
-                    Buffer.BlockCopy(buffer2, 0, buffer, 0, writeBlockSize * numberType);
-                }
-                else
-                {
-                    Buffer.BlockCopy(numbers, loopPoint * numberType, buffer, 0, writeBlockSize * numberType);
+                    int[] bits = decimal.GetBits(numbers[loopPoint + i]);
+                    Buffer.BlockCopy(bits, 0, buffer, i * numberType, numberType);
                 }
 
                 Write(buffer, 0, writeBlockSize * numberType);
@@ -399,14 +395,10 @@ namespace irdb.io
                     writeBlockSize = (bufferSize / numberType);
                 }
 
-                if (loopPoint + writeBlockSize > maxLength)
+                for (int i = 0; i < writeBlockSize; i++)
                 {
-                    Array.Copy(numbers, loopPoint, buffer2, 0, writeBlockSize);
-                    Buffer.BlockCopy(buffer2, 0, buffer, 0, writeBlockSize * numberType);
-                }
-                else
-                {
-                    Buffer.BlockCopy(numbers, loopPoint * numberType, buffer, 0, writeBlockSize * numberType);
+                    byte[] guidBytes = numbers[loopPoint + i].ToByteArray();
+                    Buffer.BlockCopy(guidBytes, 0, buffer, i * numberType, numberType);
                 }
 
                 Write(buffer, 0, writeBlockSize * numberType);
