@@ -28,7 +28,7 @@ namespace irdb.import
             bool success = true;
             output = "";
 
-            // All parallel lanes run against one clone of the parent context.
+            // Each parallel lane runs against its own clone of the parent context.
             var childContext = context.cloneContext();
 
             // Create a linked cancellation token source that cancels all parallel lanes
@@ -40,15 +40,31 @@ namespace irdb.import
             childContext.cancellationToken = linkedSource.Token;
             childContext.cts = linkedSource;
 
+            var laneContexts = new ImpProgram[commands.Count];
+            for (int ii = 0; ii < commands.Count; ii++)
+            {
+                laneContexts[ii] = context.cloneContext();
+                laneContexts[ii].cancellationToken = linkedSource.Token;
+                laneContexts[ii].cts = linkedSource;
+            }
+
             Parallel.For(0, commands.Count, delegate(int kk)
             {
-                if (success && !childContext.executeCommand(commands[kk]))
+                if (success && !laneContexts[kk].executeCommand(commands[kk]))
                 {
                     success = false;
                     // Cancel sibling lanes immediately on failure
                     parallelTokenSource.Cancel();
                 }
             });
+
+            foreach (var laneContext in laneContexts)
+            {
+                if (laneContext.ExitValue != 0)
+                    childContext.ExitValue = laneContext.ExitValue;
+                if (laneContext.explicitExitValue != 0)
+                    childContext.explicitExitValue = laneContext.explicitExitValue;
+            }
 
             // Copy a non-zero exit value of the lanes up to the parent; a zero
             // leaves any exit value already on the parent in place.
