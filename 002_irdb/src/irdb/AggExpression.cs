@@ -585,6 +585,7 @@ namespace irdb
 		{
 			this.op = aggExp.op;
 			this.expression = aggExp.expression;
+			this.expression2 = aggExp.expression2;
 			this.expdata = aggExp.expdata;
 			this.overClause = aggExp.overClause;
 		}
@@ -612,10 +613,10 @@ namespace irdb
 				overClause.compileOverAggExpressions(aggExps);
 
 				// Now add this set of agg exps
-				String aggExpKey = new AggExpression(op, expression).ToString();
+				String aggExpKey = new AggExpression(op, expression, expression2, null).ToString();
 				if (!aggExps.ContainsKey(aggExpKey))
 				{
-					aggExps.Add(aggExpKey, new AggExpression(op, Expression.Clone(expression)));
+					aggExps.Add(aggExpKey, new AggExpression(op, Expression.Clone(expression), expression2, null));
 				}
 			}
 			else

@@ -682,7 +682,7 @@ namespace irdb
                 overClause.compileOverAggExpressions(aggExps);
 
                 AggExpression newAgg =
-                 new AggExpression(agg, expression);
+                 new AggExpression(agg, expression, expression2, null);
 
                 String tKey = newAgg.ToString();
 
@@ -1165,7 +1165,7 @@ namespace irdb
                 case AggOp.GROUP_CONCAT:
                     {
                         Expression tempExp = new Expression();
-                        AggExpression aggExp = new AggExpression(agg, expression);
+                        AggExpression aggExp = new AggExpression(agg, expression, expression2, null);
                         tempExp.setAggExpression(aggExp);
                         expression = new Expression();
                         expression.setFuncOp_1P(funcOp, tempExp);
