@@ -364,7 +364,7 @@ public class InMemoryIndex {
             }
             PostProcess(value_xref, parentColumn, childColumn, parentVersionID, childVersionID);
         } else if ((isFloatType(parentDataType) && isFloatCompatibleType(childDataType)) ||
-                   (isFloatType(childDataType) && isFloatType(parentDataType))) {
+                   (isFloatType(childDataType) && isFloatCompatibleType(parentDataType))) {
             float[] parentArray = getFloatXref(parentColumn); 
             float[] childArray  = getFloatXref(childColumn); 
             while (index1 < parentRowCount && index2 <= childRowCount) {
@@ -623,6 +623,12 @@ public class InMemoryIndex {
                                         result[i] = byteArray[i];
                                     }
                                     break;
+            case "System.Boolean":  bool[]  boolArray  = ((InMemoryColumn<bool>)column).xref;
+                                    result = new decimal[boolArray.Length];
+                                    for (int i=0; i<boolArray.Length; i++) {
+                                        result[i] = (boolArray[i] == true) ? 1 : 0;
+                                    }
+                                    break;
             default:                result = null;
                                     break;
         }
@@ -665,6 +671,12 @@ public class InMemoryIndex {
                                     result = new float[byteArray.Length];
                                     for (int i=0; i<byteArray.Length; i++) {
                                         result[i] = byteArray[i];
+                                    }
+                                    break;
+            case "System.Boolean":  bool[]  boolArray  = ((InMemoryColumn<bool>)column).xref;
+                                    result = new float[boolArray.Length];
+                                    for (int i=0; i<boolArray.Length; i++) {
+                                        result[i] = (boolArray[i] == true) ? 1 : 0;
                                     }
                                     break;
             default:                result = null;
