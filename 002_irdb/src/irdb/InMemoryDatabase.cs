@@ -1216,7 +1216,7 @@ namespace irdb {
                 } else if (statement.statementType == StatementType.TRY_CATCH) {
                     TryCatchStatement tryCatch = statement.getTryCatchStatement();
                     result = execute("", tryCatch.tryProgram, vars, out errorsOutput, out debugText, compileResults);
-                    if (errorsOutput.Length > 0) {
+                    if (errorsOutput.Length > 0 && !string.Equals(errorsOutput, "RETURN") && !string.Equals(errorsOutput, "BREAK") && !string.Equals(errorsOutput, "CONTINUE")) {
                         errorsOutput = "";
                         result = execute("", tryCatch.catchProgram, vars, out errorsOutput, out debugText, compileResults);
                     }
@@ -1292,7 +1292,9 @@ namespace irdb {
                                 errorsOutput = "";
                                 continue;
                             }
-                            if (string.Equals(errorsOutput, "BREAK") || string.Equals(errorsOutput, "RETURN")) {
+                            if (string.Equals(errorsOutput, "RETURN"))
+                                break;
+                            if (string.Equals(errorsOutput, "BREAK")) {
                                 errorsOutput = "";
                                 break;
                             }
@@ -1621,6 +1623,8 @@ namespace irdb {
                                 }
                             });
                             errorsOutput = finalError;
+                            if (errorFound)
+                                return null;
                         }
                         InMemoryTable oldTable = null;
                         if (FORCE_NEW_TABLE_AFTER_UPDATE) {
@@ -3099,7 +3103,7 @@ namespace irdb {
 
         public string[] getColumnNames(string tableName, List<DataTypes> dataTypes, List<int> columnWidths, List<int> precisions, CancellationToken token) {
             InMemoryTable table = getTable(tableName);
-            if (table == null) {
+            if (table == null && getView(tableName) != null) {
                 StoredView view = getView(tableName);
                 if (view == null)
                     return null;
