@@ -190,6 +190,16 @@ namespace irdb.parquet
                                 {
                                     mapping[fieldPos] = DataTypeMapping.INT_TO_BYTE;
                                 }
+                                else if( sElement.Type == Parquet.Meta.Type.INT32   &&
+                                         sElement.ConvertedType == Parquet.Meta.ConvertedType.DECIMAL)
+                                {
+                                    mapping[fieldPos] = DataTypeMapping.LONG_TO_DECIMAL;
+                                }
+                                else if( sElement.Type == Parquet.Meta.Type.INT32   &&
+                                         sElement.ConvertedType == Parquet.Meta.ConvertedType.TIME_MILLIS)
+                                {
+                                    mapping[fieldPos] = DataTypeMapping.TIMESPAN_TO_DATE;
+                                }
                                 else if( sElement.Type == Parquet.Meta.Type.INT32   )
                                 {
                                     mapping[fieldPos] = DataTypeMapping.INT;
