@@ -387,6 +387,9 @@ namespace irdb
                 case FuncOp_1P.SAFECAST_AS_INT:
                 case FuncOp_1P.SAFECAST_AS_LONG:
                 case FuncOp_1P.SAFECAST_AS_SINGLE:
+                case FuncOp_1P.SAFECAST_AS_DOUBLE:
+                case FuncOp_1P.SAFECAST_AS_DECIMAL:
+                case FuncOp_1P.SAFECAST_AS_DATE:
                 case FuncOp_1P.SAFECAST_AS_UNIQUEIDENTIFIER:
                 case FuncOp_1P.CAST_AS_UNIQUEIDENTIFIER:
                 case FuncOp_1P.CAST_AS_VECTOR:
@@ -664,13 +667,13 @@ namespace irdb
 
                 case FuncOp_1P.CAST_NUM_AS_SINGLE:
                 case FuncOp_1P.CAST_AS_SINGLE:
-                    if (p1.isNullableNumericType() || (p1 == ExpData.STRING && !isConst) || p1 == ExpData.NULL)
+                    if (p1.isNullableNumericType() || (p1 == ExpData.STRING && !isConst) || p1 == ExpData.NULL || p1 == ExpData.DATE_NULL)
                         return ExpData.SINGLE_NULL;
 
                     return ExpData.SINGLE;
 
                 case FuncOp_1P.SAFECAST_AS_SINGLE:
-                    if (p1.isNullableNumericType() || p1 == ExpData.STRING || p1 == ExpData.NULL)
+                    if (p1.isNullableNumericType() || p1 == ExpData.STRING || p1 == ExpData.NULL || p1 == ExpData.DATE_NULL)
                         return ExpData.SINGLE_NULL;
 
                     return ExpData.SINGLE;
