@@ -24,6 +24,7 @@ public class InMemoryProgram
         InMemoryProgram program = new(context);
         program.queryLimit = source.queryLimit;
         program.containsDeclareOrSet = source.containsDeclareOrSet;
+        program.tempdeclared.AddRange(source.tempdeclared);
         foreach (var statement in source.statements) program.addStatement(InMemoryStatement.Clone(statement, context));
 
         return program;
