@@ -117,6 +117,7 @@ public class InMemoryStatement
             tryCatchStatement = TryCatchStatement.Clone(source.tryCatchStatement, context),
             returnStatement = ReturnStatement.Clone(source.returnStatement),
             printStatement = PrintStatement.Clone(source.printStatement),
+            createClusteredIndexStatement = source.createClusteredIndexStatement,
             alterTableSetVolatileStatement = AlterTableSetVolatileStatement.Clone(source.alterTableSetVolatileStatement),
             param1 = source.param1,
             param_int = source.param_int
