@@ -7,7 +7,7 @@ public class SQLParseException : Exception
     private readonly string
         message;
 
-    public SQLParseException(string errMessage)
+    public SQLParseException(string errMessage) : base(errMessage)
     {
         message = errMessage;
     }
