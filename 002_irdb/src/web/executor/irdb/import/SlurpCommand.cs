@@ -82,6 +82,7 @@ namespace irdb.import
 				catch (Exception ex)
 				{
 					output = "Could not list Tables in Datasource " + datasourceName;
+					uniConn.returnConn(conn);
 					return false;
 				}
 
@@ -94,6 +95,7 @@ namespace irdb.import
 					if (context.isCancelled())
 					{
 						output = "Cancelled";
+						uniConn.returnConn(conn);
 						return false;
 					}
 					if (dbType == "SQLServer")
@@ -135,7 +137,10 @@ namespace irdb.import
 					impCommand.addStep(impStep);
 					ConLogger.WriteLine(impCommand.getCommandDescription(context));
 					if (!impCommand.execute(context, out output))
+					{
+						uniConn.returnConn(conn);
 						return false;
+					}
 
 
 				}
@@ -183,6 +188,7 @@ namespace irdb.import
 				if (tables == null)
 				{
 					output = "Error, trying to get table list from " + uniConn.sourceName;
+					uniConn.returnIrdbCom(com);
 					return false;
 				}
 				uniConn.returnIrdbCom(com);
