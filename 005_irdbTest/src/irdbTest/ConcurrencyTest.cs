@@ -61,7 +61,7 @@ public class ConcurrencyTest
             var db = new InMemoryDatabase();
             db.execute("create table test1 ( col1 int, col2 int, col3 dateTime) ", token);
             db.execute("create table test2 ( col1 int, col2 int, col3 dateTime) ", token);
-            var rand = new Random();
+            var rand = Random.Shared;
             int successful = 0;
             var randomSize = numbersRange;
             var options = new ParallelOptions();
