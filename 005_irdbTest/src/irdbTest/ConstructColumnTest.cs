@@ -84,6 +84,10 @@ namespace irdbTest
                             ConLogger.WriteLine("**Error consructing column on " + columns[0].getColumnName() + " " + columns[1].getColumnName());
                             error++;
                         }
+                        finally
+                        {
+                            CombinedColumnConstructor.disableFastConstruction = false;
+                        }
 
                         ConLogger.WriteLine("Passed");
                     }
