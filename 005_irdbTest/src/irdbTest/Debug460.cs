@@ -53,7 +53,7 @@ namespace irdbTest
                ConLogger.WriteLine( errstr );
             else if ( tab == null && stepstr.Length > 0 )
                ConLogger.WriteLine( stepstr );
-            else
+            else if ( tab != null )
                tab.displayCSV();
          }
       }

@@ -54,7 +54,7 @@ namespace irdbTest
                InMemoryTable tab    = context.db.execute( stat.Right(stat.Length-1), context.variables, out errstr, out stepstr, true, context.cancellationToken );
                if ( errstr.Length > 0 )
                   ConLogger.WriteLine( errstr );
-               else
+               else if ( tab != null )
                   tab.displayCSV();
             }
             else
