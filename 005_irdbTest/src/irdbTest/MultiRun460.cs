@@ -134,7 +134,7 @@ namespace irdbTest
             int howManyErrors = 0;
             for ( int j=0; j < noTimeToRun; j++ )
             {
-               if (m460[j].counter>0)
+               if (m460[j].counter>0 || m460[j].finished)
                {
                   howManyWaiting++;
                }
