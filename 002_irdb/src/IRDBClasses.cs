@@ -56,7 +56,7 @@ namespace irdb
 
 		public override bool Equals(Object that)
 		{
-			if (that == null)
+			if (!(that is group41f))
 			{
 				return false;
 			}
@@ -224,7 +224,7 @@ namespace irdb
 
 		public override bool Equals(Object that)
 		{
-			if (that == null)
+			if (!(that is group42f))
 			{
 				return false;
 			}
@@ -395,7 +395,7 @@ namespace irdb
 
 		public override bool Equals(Object that)
 		{
-			if (that == null)
+			if (!(that is group43f))
 			{
 				return false;
 			}

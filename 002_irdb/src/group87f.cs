@@ -185,7 +185,7 @@ namespace irdb
 
         public override bool Equals(object that)
         {
-            if (that == null) { return false; }
+            if (!(that is group87f)) { return false; }
             return this.Equals((group87f)that);
         }
 

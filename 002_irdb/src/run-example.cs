@@ -66,7 +66,7 @@ namespace irdb {
 	    n1 = p1; n2 = p2; n3 = p3; n4 = p4; n5 = p5; n6 = p6; n7 = p7; n8 = p8; n9 = p9; n10 = p10; n11 = p11; n12 = p12; n13 = p13; n14 = p14; n15 = p15; n16 = p16; n17 = p17; n18 = p18; n19 = p19; n20 = p20; n21 = p21; n22 = p22; n23 = p23; n24 = p24; n25 = p25; n26 = p26; n27 = p27; n28 = p28; n29 = p29; n30 = p30; n31 = p31; n32 = p32; n33 = p33; n34 = p34; n35 = p35; n36 = p36; n37 = p37; n38 = p38; n39 = p39; n40 = p40; n41 = p41; n42 = p42; n43 = p43; n44 = p44; n45 = p45; n46 = p46; n47 = p47; 
 	}
 	public override bool Equals(object that) {
-	    if (that == null) {
+	    if (!(that is group47f)) {
 		return false;
 	    }
 	    return Equals((group47f) that);
@@ -331,7 +331,7 @@ namespace irdb {
 	    n1 = p1; n2 = p2; n3 = p3; n4 = p4; n5 = p5; n6 = p6; n7 = p7; n8 = p8; n9 = p9; n10 = p10; n11 = p11; n12 = p12; n13 = p13; n14 = p14; n15 = p15; n16 = p16; n17 = p17; n18 = p18; n19 = p19; n20 = p20; n21 = p21; n22 = p22; n23 = p23; n24 = p24; n25 = p25; n26 = p26; n27 = p27; n28 = p28; n29 = p29; n30 = p30; n31 = p31; n32 = p32; n33 = p33; n34 = p34; n35 = p35; n36 = p36; n37 = p37; n38 = p38; n39 = p39; n40 = p40; n41 = p41; n42 = p42; n43 = p43; n44 = p44; n45 = p45; n46 = p46; n47 = p47; n48 = p48; 
 	}
 	public override bool Equals(object that) {
-	    if (that == null) {
+	    if (!(that is group48f)) {
 		return false;
 	    }
 	    return Equals((group48f) that);

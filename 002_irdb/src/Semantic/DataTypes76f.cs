@@ -164,7 +164,7 @@ namespace irdb
 
         public override bool Equals(object that)
         {
-	        if (that==null) { return false;}
+	        if (!(that is group76f)) { return false;}
 	    	return this.Equals((group76f)that);
         }
 

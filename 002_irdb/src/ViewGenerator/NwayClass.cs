@@ -180,7 +180,7 @@ namespace irdb
 
         public override bool Equals(object that)
         {
-            if(that == null)
+            if(!(that is group84f))
             {
                 return false;
             }

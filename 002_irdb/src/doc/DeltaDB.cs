@@ -55,7 +55,7 @@ namespace irdb {
         }
 
         public override bool Equals(object that) {
-            if (that == null) {
+            if (!(that is group73f)) {
                 return false;
             }
             return Equals((group73f)that);

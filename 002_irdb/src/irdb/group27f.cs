@@ -59,7 +59,7 @@ public struct group27f : IEquatable<group27f>, IComparable<group27f> {
 	n27=p27;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group27f)) {return false;}
 		return Equals((group27f)that);
 	}
 	public bool Equals(group27f that) {

@@ -61,7 +61,7 @@ public struct group28f : IEquatable<group28f>, IComparable<group28f> {
 	n28=p28;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group28f)) {return false;}
 		return Equals((group28f)that);
 	}
 	public bool Equals(group28f that) {

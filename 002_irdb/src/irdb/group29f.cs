@@ -63,7 +63,7 @@ public struct group29f : IEquatable<group29f>, IComparable<group29f> {
 	n29=p29;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group29f)) {return false;}
 		return Equals((group29f)that);
 	}
 	public bool Equals(group29f that) {

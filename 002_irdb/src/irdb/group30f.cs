@@ -65,7 +65,7 @@ public struct group30f : IEquatable<group30f>, IComparable<group30f> {
 	n30=p30;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group30f)) {return false;}
 		return Equals((group30f)that);
 	}
 	public bool Equals(group30f that) {

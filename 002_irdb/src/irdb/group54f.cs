@@ -115,7 +115,7 @@ namespace irdb
 			n54 = p54;
 		}
 
-		public override bool Equals(object that) { return (that == null) ? false : this.Equals((group54f)that); }
+		public override bool Equals(object that) { return (!(that is group54f)) ? false : this.Equals((group54f)that); }
 
 		public bool Equals(group54f that)
 		{

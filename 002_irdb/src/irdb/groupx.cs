@@ -113,7 +113,7 @@ namespace irdb
 			n53 = p53;
 		}
 
-		public override bool Equals(object that) { return (that == null) ? false : this.Equals((group53f)that); }
+		public override bool Equals(object that) { return (!(that is group53f)) ? false : this.Equals((group53f)that); }
 
 		public bool Equals(group53f that)
 		{

@@ -53,7 +53,7 @@ namespace irdb
 
         override public bool Equals(Object that)
         {
-            if (that == null)
+            if (!(that is group31f))
             {
                 return false;
             }
@@ -296,7 +296,7 @@ namespace irdb
 
         override public bool Equals(Object that)
         {
-            if (that == null) return false;
+            if (!(that is group32f)) return false;
             return Equals((group32f)that);
         }
 
@@ -373,7 +373,7 @@ namespace irdb
 
         override public bool Equals(Object that)
         {
-            if (that == null) return false;
+            if (!(that is group33f)) return false;
             return Equals((group33f)that);
         }
 
@@ -421,7 +421,7 @@ namespace irdb
 
         override public bool Equals(Object that)
         {
-            if (that == null) return false;
+            if (!(that is group34f)) return false;
             return Equals((group34f)that);
         }
 

@@ -15,7 +15,7 @@ namespace irdb
 
         public override bool Equals(object that)
         {
-            if (that == null) return false;
+            if (!(that is group94f)) return false;
             return Equals((group94f)that);
         }
 

@@ -155,7 +155,7 @@ public struct group72f : IEquatable<group72f>, IComparable<group72f>
 
     public override bool Equals(object that)
     {
-        if (that == null)
+        if (!(that is group72f))
             return false;
         return Equals((group72f)that);
     }

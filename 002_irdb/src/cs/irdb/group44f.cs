@@ -54,7 +54,7 @@ public struct group44f : IEquatable<group44f>, IComparable<group44f>
 
     public override bool Equals(object that)
     {
-        if (that is null) return false;
+        if (!(that is group44f)) return false;
         return Equals((group44f)that);
     }
 

@@ -55,7 +55,7 @@ public struct group45f : IEquatable<group45f>, IComparable<group45f>
 
     public override bool Equals(object that)
     {
-        if (that is null) return false;
+        if (!(that is group45f)) return false;
         return Equals((group45f)that);
     }
 

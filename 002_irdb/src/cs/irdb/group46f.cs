@@ -56,7 +56,7 @@ public struct group46f : IEquatable<group46f>, IComparable<group46f>
 
     public override bool Equals(object that)
     {
-        if (that is null) return false;
+        if (!(that is group46f)) return false;
         return Equals((group46f)that);
     }
 

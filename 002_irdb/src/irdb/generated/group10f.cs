@@ -25,7 +25,7 @@ public struct group10f : IEquatable<group10f>, IComparable<group10f> {
 	n10=p10;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group10f)) {return false;}
 		return Equals((group10f)that);
 	}
 	public bool Equals(group10f that) {

@@ -27,7 +27,7 @@ public struct group11f : IEquatable<group11f>, IComparable<group11f> {
 	n11=p11;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group11f)) {return false;}
 		return Equals((group11f)that);
 	}
 	public bool Equals(group11f that) {

@@ -29,7 +29,7 @@ public struct group12f : IEquatable<group12f>, IComparable<group12f> {
 	n12=p12;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group12f)) {return false;}
 		return Equals((group12f)that);
 	}
 	public bool Equals(group12f that) {

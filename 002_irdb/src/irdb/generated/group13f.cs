@@ -31,7 +31,7 @@ public struct group13f : IEquatable<group13f>, IComparable<group13f> {
 	n13=p13;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group13f)) {return false;}
 		return Equals((group13f)that);
 	}
 	public bool Equals(group13f that) {

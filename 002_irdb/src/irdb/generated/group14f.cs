@@ -33,7 +33,7 @@ public struct group14f : IEquatable<group14f>, IComparable<group14f> {
 	n14=p14;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group14f)) {return false;}
 		return Equals((group14f)that);
 	}
 	public bool Equals(group14f that) {

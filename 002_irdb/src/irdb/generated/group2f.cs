@@ -9,7 +9,7 @@ public struct group2f : IEquatable<group2f>, IComparable<group2f> {
 	n2=p2;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group2f)) {return false;}
 		return Equals((group2f)that);
 	}
 	public bool Equals(group2f that) {

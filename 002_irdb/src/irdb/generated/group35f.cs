@@ -75,7 +75,7 @@ public struct group35f : IEquatable<group35f>, IComparable<group35f> {
 	n35=p35;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group35f)) {return false;}
 		return Equals((group35f)that);
 	}
 	public bool Equals(group35f that) {

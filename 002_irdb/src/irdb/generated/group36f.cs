@@ -77,7 +77,7 @@ public struct group36f : IEquatable<group36f>, IComparable<group36f> {
 	n36=p36;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group36f)) {return false;}
 		return Equals((group36f)that);
 	}
 	public bool Equals(group36f that) {

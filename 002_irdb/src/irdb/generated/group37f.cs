@@ -79,7 +79,7 @@ public struct group37f : IEquatable<group37f>, IComparable<group37f> {
 	n37=p37;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group37f)) {return false;}
 		return Equals((group37f)that);
 	}
 	public bool Equals(group37f that) {

@@ -81,7 +81,7 @@ public struct group38f : IEquatable<group38f>, IComparable<group38f> {
 	n38=p38;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group38f)) {return false;}
 		return Equals((group38f)that);
 	}
 	public bool Equals(group38f that) {

@@ -83,7 +83,7 @@ public struct group39f : IEquatable<group39f>, IComparable<group39f> {
 	n39=p39;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group39f)) {return false;}
 		return Equals((group39f)that);
 	}
 	public bool Equals(group39f that) {

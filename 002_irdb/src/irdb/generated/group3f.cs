@@ -11,7 +11,7 @@ public struct group3f : IEquatable<group3f>, IComparable<group3f> {
 	n3=p3;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group3f)) {return false;}
 		return Equals((group3f)that);
 	}
 	public bool Equals(group3f that) {

@@ -85,7 +85,7 @@ public struct group40f : IEquatable<group40f>, IComparable<group40f> {
 	n40=p40;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group40f)) {return false;}
 		return Equals((group40f)that);
 	}
 	public bool Equals(group40f that) {

@@ -13,7 +13,7 @@ public struct group4f : IEquatable<group4f>, IComparable<group4f> {
 	n4=p4;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group4f)) {return false;}
 		return Equals((group4f)that);
 	}
 	public bool Equals(group4f that) {

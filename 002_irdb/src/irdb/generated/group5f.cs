@@ -15,7 +15,7 @@ public struct group5f : IEquatable<group5f>, IComparable<group5f> {
 	n5=p5;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group5f)) {return false;}
 		return Equals((group5f)that);
 	}
 	public bool Equals(group5f that) {

@@ -17,7 +17,7 @@ public struct group6f : IEquatable<group6f>, IComparable<group6f> {
 	n6=p6;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group6f)) {return false;}
 		return Equals((group6f)that);
 	}
 	public bool Equals(group6f that) {

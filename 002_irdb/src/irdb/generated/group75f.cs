@@ -155,7 +155,7 @@ public struct group75f : IEquatable<group75f>, IComparable<group75f> {
 	n75=p75;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group75f)) {return false;}
 		return Equals((group75f)that);
 	}
 	public bool Equals(group75f that) {

@@ -161,7 +161,7 @@ public struct group78f : IEquatable<group78f>, IComparable<group78f> {
 	n78=p78;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group78f)) {return false;}
 		return Equals((group78f)that);
 	}
 	public bool Equals(group78f that) {

@@ -163,7 +163,7 @@ public struct group79f : IEquatable<group79f>, IComparable<group79f> {
 	n79=p79;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group79f)) {return false;}
 		return Equals((group79f)that);
 	}
 	public bool Equals(group79f that) {

@@ -19,7 +19,7 @@ public struct group7f : IEquatable<group7f>, IComparable<group7f> {
 	n7=p7;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group7f)) {return false;}
 		return Equals((group7f)that);
 	}
 	public bool Equals(group7f that) {

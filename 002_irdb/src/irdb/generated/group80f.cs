@@ -165,7 +165,7 @@ public struct group80f : IEquatable<group80f>, IComparable<group80f> {
 	n80=p80;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group80f)) {return false;}
 		return Equals((group80f)that);
 	}
 	public bool Equals(group80f that) {

@@ -175,7 +175,7 @@ public struct group85f : IEquatable<group85f>, IComparable<group85f> {
 	n85=p85;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group85f)) {return false;}
 		return Equals((group85f)that);
 	}
 	public bool Equals(group85f that) {

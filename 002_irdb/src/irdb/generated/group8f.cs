@@ -21,7 +21,7 @@ public struct group8f : IEquatable<group8f>, IComparable<group8f> {
 	n8=p8;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group8f)) {return false;}
 		return Equals((group8f)that);
 	}
 	public bool Equals(group8f that) {

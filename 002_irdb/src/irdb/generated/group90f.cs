@@ -185,7 +185,7 @@ public struct group90f : IEquatable<group90f>, IComparable<group90f> {
 	n90=p90;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group90f)) {return false;}
 		return Equals((group90f)that);
 	}
 	public bool Equals(group90f that) {

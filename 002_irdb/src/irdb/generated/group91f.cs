@@ -187,7 +187,7 @@ public struct group91f : IEquatable<group91f>, IComparable<group91f> {
 	n91=p91;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group91f)) {return false;}
 		return Equals((group91f)that);
 	}
 	public bool Equals(group91f that) {

@@ -191,7 +191,7 @@ public struct group93f : IEquatable<group93f>, IComparable<group93f> {
 	n93=p93;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group93f)) {return false;}
 		return Equals((group93f)that);
 	}
 	public bool Equals(group93f that) {

@@ -195,7 +195,7 @@ public struct group95f : IEquatable<group95f>, IComparable<group95f> {
 	n95=p95;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group95f)) {return false;}
 		return Equals((group95f)that);
 	}
 	public bool Equals(group95f that) {

@@ -197,7 +197,7 @@ public struct group96f : IEquatable<group96f>, IComparable<group96f> {
 	n96=p96;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group96f)) {return false;}
 		return Equals((group96f)that);
 	}
 	public bool Equals(group96f that) {

@@ -23,7 +23,7 @@ public struct group9f : IEquatable<group9f>, IComparable<group9f> {
 	n9=p9;
 	}
 	public override bool Equals(object that) {
-		if (that == null) {return false;}
+		if (!(that is group9f)) {return false;}
 		return Equals((group9f)that);
 	}
 	public bool Equals(group9f that) {

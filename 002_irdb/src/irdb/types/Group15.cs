@@ -45,7 +45,7 @@ namespace irdb
         /// <returns></returns>
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group15f))
                 return false;
             return Equals((group15f)that);
         }

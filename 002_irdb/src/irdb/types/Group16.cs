@@ -47,7 +47,7 @@ namespace irdb
         /// <returns></returns>
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group16f))
                 return false;
             return Equals((group16f)that);
         }

@@ -49,7 +49,7 @@ namespace irdb
         /// <returns></returns>
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group17f))
                 return false;
             return Equals((group17f)that);
         }

@@ -51,7 +51,7 @@ namespace irdb
         /// <returns></returns>
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group18f))
                 return false;
             return Equals((group18f)that);
         }

@@ -53,7 +53,7 @@ namespace irdb
         /// <returns></returns>
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group19f))
                 return false;
             return Equals((group19f)that);
         }

@@ -55,7 +55,7 @@ namespace irdb
         /// <returns></returns>
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group20f))
                 return false;
             return Equals((group20f)that);
         }

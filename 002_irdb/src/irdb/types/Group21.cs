@@ -57,7 +57,7 @@ namespace irdb
         /// <returns></returns>
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group21f))
                 return false;
             return Equals((group21f)that);
         }

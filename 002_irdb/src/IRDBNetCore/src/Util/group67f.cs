@@ -145,7 +145,7 @@ public struct group67f : IEquatable<group67f>, IComparable<group67f>
 
     public override bool Equals(object? that)
     {
-        if (that == null)
+        if (!(that is group67f))
         {
 			return false;
 		}

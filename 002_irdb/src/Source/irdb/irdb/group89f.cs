@@ -187,7 +187,7 @@ namespace irdb
         }
     public    override bool Equals(object that)
         {
-            if (that == null) { return false; }
+            if (!(that is group89f)) { return false; }
             return Equals((group89f)that);
         }
     public    bool Equals(group89f that)

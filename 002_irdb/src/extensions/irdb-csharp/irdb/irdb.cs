@@ -194,7 +194,7 @@ namespace irdb
 
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group92f))
             {
                 return false;
             }

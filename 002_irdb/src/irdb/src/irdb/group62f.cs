@@ -14,7 +14,7 @@ namespace irdb
     
     public override bool Equals(object that)
     {
-      if (that == null)
+      if (!(that is group62f))
       {
         return false;
       }

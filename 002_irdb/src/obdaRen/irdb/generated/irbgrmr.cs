@@ -59,7 +59,7 @@ n22 = p22;
  }
 
  public override bool Equals(object that) {
-  if(that==null) { return false; }
+  if(!(that is group22f)) { return false; }
   return Equals((group22f)that);
  }
 
@@ -180,7 +180,7 @@ n23 = p23;
  }
 
  public override bool Equals(object that) {
-  if(that==null) { return false; }
+  if(!(that is group23f)) { return false; }
   return Equals((group23f)that);
  }
 
@@ -305,7 +305,7 @@ n24 = p24;
  }
 
  public override bool Equals(object that) {
-  if(that==null) { return false; }
+  if(!(that is group24f)) { return false; }
   return Equals((group24f)that);
  }
 
@@ -434,7 +434,7 @@ n25 = p25;
  }
 
  public override bool Equals(object that) {
-  if(that==null) { return false; }
+  if(!(that is group25f)) { return false; }
   return Equals((group25f)that);
  }
 
@@ -567,7 +567,7 @@ n26 = p26;
  }
 
  public override bool Equals(object that) {
-  if(that==null) { return false; }
+  if(!(that is group26f)) { return false; }
   return Equals((group26f)that);
  }
 

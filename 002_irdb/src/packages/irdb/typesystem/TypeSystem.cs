@@ -87,7 +87,7 @@ namespace irdb
         }
         public override bool Equals(Object that)
         {
-            if (that == null)
+            if (!(that is group55f))
                 return false;
             return this.Equals((group55f)that);
         }
@@ -350,7 +350,7 @@ namespace irdb
         }
         public override bool Equals(Object that)
         {
-            if (that == null)
+            if (!(that is group56f))
                 return false;
             return this.Equals((group56f)that);
         }

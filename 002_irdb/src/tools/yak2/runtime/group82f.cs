@@ -174,7 +174,7 @@ namespace irdb
 
         public override bool Equals(object that)
         {
-            if (that == null)
+            if (!(that is group82f))
             {
                 return false;
             }

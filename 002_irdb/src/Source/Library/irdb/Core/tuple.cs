@@ -113,7 +113,7 @@ namespace irdb {
 		
 		public override bool Equals(object that)
 		{
-			if(that == null)
+			if(!(that is group49f))
 			{
 				return false;
 			}

@@ -115,7 +115,7 @@ namespace irdb {
 		
 		public override bool Equals(object that)
 		{
-			if(that == null)
+			if(!(that is group50f))
 			{
 				return false;
 			}

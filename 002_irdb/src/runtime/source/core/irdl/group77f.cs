@@ -159,7 +159,7 @@ namespace irdb {
             n77 = p77;
         }
         public override bool Equals(object that) {
-            if (that == null) {
+            if (!(that is group77f)) {
                 return false;
             } else {
                 return Equals((group77f)that);

@@ -118,7 +118,7 @@ namespace irdb {
             this.n57 = p57;
         }
         public override bool Equals(object that) {
-            if (that == null) { return false; }
+            if (!(that is group57f)) { return false; }
             return Equals((group57f)that);
         }
         public bool Equals(group57f that) {

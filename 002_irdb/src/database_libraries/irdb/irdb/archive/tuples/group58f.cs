@@ -120,7 +120,7 @@ namespace irdb {
             this.n58 = p58;
         }
         public override bool Equals(object that) {
-            if (that == null) { return false; }
+            if (!(that is group58f)) { return false; }
             return Equals((group58f)that);
         }
         public bool Equals(group58f that) {

@@ -123,7 +123,7 @@ namespace irdb {
             n59 = p59;
         }
         public override bool Equals(object that) {
-            if (that == null) {
+            if (!(that is group59f)) {
                 return false;
             }
             return Equals((group59f)that);

@@ -125,7 +125,7 @@ namespace irdb {
             n60 = p60;
         }
         public override bool Equals(object that) {
-            if (that == null) {
+            if (!(that is group60f)) {
                 return false;
             }
             return Equals((group60f)that);

@@ -76,7 +76,7 @@ public struct group68f : IEquatable<group68f>, IComparable<group68f> {
 	}
 
 	public override bool Equals(object that) {
-		if (that == null)  return false;
+		if (!(that is group68f))  return false;
 		return this.Equals((group68f) that);
 	}
 
