@@ -122,6 +122,19 @@ namespace irdb.Tests
         }
 
         [Fact]
+        public void DebugAndImpDebug_AnEmptyStatementAtThePromptGoesOn()
+        {
+            var (code, output) = Run("irdbTest", "!\nC\n", "ImpDebug", TempFile("bp.imp", "BREAKPOINT\nPRINT 'after the breakpoint'\n"));
+            Assert.Contains("after the breakpoint", output);
+            Assert.Equal(0, code);
+            string file = TempFile("d" + DBConfig.FileExt, "");
+            Assert.True(SqlTests.Sample().save(file));
+            (code, output) = Run("irdbTest", "\nC\n", "Debug", file, TempFile("d.sql", "select a from t\nBREAKPOINT\nselect b from t where a = 1\n"));
+            Assert.Equal(0, code);
+            Assert.Contains("returned a table with 1 rows", output);
+        }
+
+        [Fact]
         public void LogQueryExtract_KeepsTheWholeDateAndTheQueryOnTheLastLines()
         {
             string log = TempFile("server.log", "12/10/2026 20:23:55 /data/s.irdb Execute SQL select a\nfrom t\nCommand Processed\n"

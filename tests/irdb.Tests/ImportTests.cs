@@ -87,6 +87,38 @@ ASSERT @b = TRUE AND t.r(0) = 2.5 AND YEAR(t.d(0)) = 2024, 'set failed'
 ");
         }
 
+        [Fact]
+        public void ForWithAFractionalStep_AndFormatOfAString()
+        {
+            string dir = CopyExample();
+            Run(dir, "forstep", @"DECLARE @i INT = 0
+DECLARE @n INT = 0
+FOR @i = 1 TO 3 STEP 0.5
+    SET @n = @n + 1
+    ASSERT @n <= 5, 'the FOR loop does not advance'
+END FOR
+ASSERT @n = 5, 'five passes expected'
+ASSERT FORMAT('abc', '0.00') = 'abc', 'format of a string'
+");
+        }
+
+        [Fact]
+        public void AppendFromTheSameSource_KeepsTheDecimalConversions()
+        {
+            using var conn = new System.Data.SQLite.SQLiteConnection("Data Source=:memory:");
+            conn.Open();
+            using (var cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "create table t (d DECIMAL(5,0), e DECIMAL(10,2)); insert into t values (1, 1.5); insert into t values (2, 2.5);";
+                cmd.ExecuteNonQuery();
+            }
+            var t = InMemoryTable.genInmemoryTable("t", conn, "select d, e from t", false);
+            t.appendTable(conn, "select d, e from t", false, CancellationToken.None);
+            var db = new InMemoryDatabase();
+            db.add("t", t);
+            Assert.Equal(new[] { "6|8" }, SqlTests.Lines(SqlTests.Rows(db, "select sum(d), sum(e) from t")));
+        }
+
         // the import tool runs the script dir/name.imp, which must end with exit code 0
         static void Run(string dir, string name, string script)
         {

@@ -32,6 +32,47 @@ end catch");
         }
 
         [Fact]
+        public void ReturnAndBreak_PassThroughTryAndWhile()
+        {
+            var db = SqlTests.Sample();
+            SqlTests.Rows(db, @"begin try
+  return
+end try
+begin catch
+  insert into t (a,b,c) values (40, 'catch', 0)
+end catch
+insert into t (a,b,c) values (50, 'after', 0)");
+            SqlTests.Rows(db, @"declare @i int
+set @i = 0
+while @i < 3
+begin
+  set @i = @i + 1
+  begin try
+    break
+  end try
+  begin catch
+    insert into t (a,b,c) values (70, 'catch', 0)
+  end catch
+  insert into t (a,b,c) values (80 + @i, 'body', 0)
+end");
+            SqlTests.Rows(db, @"while 1 = 1
+begin
+  return
+end
+insert into t (a,b,c) values (60, 'after', 0)");
+            Assert.Empty(SqlTests.Rows(db, "select a from t where a >= 40"));
+        }
+
+        [Fact]
+        public void Procedure_WithCreateClusteredIndex_Runs()
+        {
+            var db = SqlTests.Sample();
+            SqlTests.Rows(db, "create procedure p as create clustered index ix on t (a)");
+            SqlTests.Rows(db, "exec p");
+            Assert.Equal(new[] { 1, 2, 3 }, SqlTests.Rows(db, "select a from t order by a").Select(r => Convert.ToInt32(r[0])));
+        }
+
+        [Fact]
         public void ViewProcedureAndFunction()
         {
             var db = SqlTests.Sample();

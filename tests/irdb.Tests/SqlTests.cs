@@ -212,6 +212,142 @@ namespace irdb.Tests
         }
 
         [Fact]
+        public void OverPartition_MaxKeepsNullsWithTheirRows_AndPercentileKeepsItsFraction()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table w (id int, g int, v int)");
+            foreach (var s in new[] { "(1,2,null)", "(2,1,5)", "(3,2,null)", "(4,1,7)", "(5,3,9)" })
+                Rows(db, "insert into w (id,g,v) values " + s);
+            Assert.Equal(new[] { "1|", "2|7", "3|", "4|7", "5|9" }, Lines(Rows(db, "select id, max(v) over (partition by g) as m from w order by id")));
+            Assert.Equal(new[] { "1|6", "3|9" }, Lines(Rows(db, "select g, percentile_cont(0.5) within group (order by v) over (partition by g) as m from w where g <> 2 group by g order by g")));
+        }
+
+        [Fact]
+        public void UnionOfNullableAndConstantGuid()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table gt (u uniqueidentifier)");
+            Rows(db, "insert into gt (u) values ('6F9619FF-8B86-D011-B42D-00C04FC964FF')");
+            Rows(db, "insert into gt (u) values (null)");
+            var rows = Rows(db, "select u from gt union all select cast('7F9619FF-8B86-D011-B42D-00C04FC964FF' as uniqueidentifier)");
+            Assert.Equal(new Guid("7F9619FF-8B86-D011-B42D-00C04FC964FF"), rows[2][0]);
+        }
+
+        [Theory]
+        [InlineData("int", "real")]
+        [InlineData("real", "bit")]
+        [InlineData("decimal(10,2)", "bit")]
+        public void Join_AcrossCompatibleNumericTypes(string typeA, string typeB)
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, $"create table a (k {typeA}, x varchar(10))");
+            Rows(db, $"create table b (k {typeB}, y varchar(10))");
+            Rows(db, $"insert into a (k, x) values ({(typeA == "bit" ? "true" : "1")}, 'a1')");
+            Rows(db, $"insert into b (k, y) values ({(typeB == "bit" ? "true" : "1")}, 'b1')");
+            Assert.Equal(new[] { "a1|b1" }, Lines(Rows(db, "select a.x, b.y from a inner join b on a.k = b.k")));
+        }
+
+        [Fact]
+        public void InsertAndReplace_AtTheEdges()
+        {
+            Assert.Equal(new[] { "Xabc|abXc|abcX" }, Lines(Rows(new InMemoryDatabase(), "select insert('abc', 1, 'X') as a, insert('abc', 3, 'X') as c, insert('abc', 4, 'X') as d")));
+            Assert.Equal(new[] { "one", "three", "two" }, Lines(Rows(Sample(), "select replace(b, '', 'xy') as r from t order by r")));
+        }
+
+        [Fact]
+        public void CastOfANullableDate_AsReal_GivesNull()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table dd (id int, d datetime)");
+            Rows(db, "insert into dd (id,d) values (1, '2024-01-05')");
+            Rows(db, "insert into dd (id) values (2)");
+            Assert.Equal(new[] { "1|45296", "2|" }, Lines(Rows(db, "select id, cast(d as real) as s from dd order by id")));
+            Assert.Equal(new[] { "1|45296", "2|" }, Lines(Rows(db, "select id, safecast(d as real) as s from dd order by id")));
+        }
+
+        [Fact]
+        public void GroupByOverAnOuterColumn_InACorrelatedSubquery_IsAnErrorNotACrash()
+        {
+            string err = null;
+            var ex = Record.Exception(() => Sample().execute("select a, (select count(*) from t u where u.a = t.a group by u.b, t.c + 1) as k from t",
+                new ConcurrentDictionary<string, ImpVar>(), out err));
+            Assert.Null(ex);
+        }
+
+        [Fact]
+        public void AddRow_ThatFailsToParse_LeavesTheColumnsAligned()
+        {
+            var db = new InMemoryDatabase();
+            Rows(db, "create table t (a int, b int)");
+            string error;
+            db.getTable("t").add(new[] { "1", "x" }, out error);
+            Assert.False(string.IsNullOrEmpty(error));
+            db.getTable("t").add(new[] { "2", "3" }, out error);
+            Assert.Equal(new[] { "2|3" }, Lines(Rows(db, "select a, b from t")));
+        }
+
+        [Fact]
+        public void CloneColumn_OfAFullBlock_AndOfA2DColumn()
+        {
+            var column = new InMemoryColumn<double>();
+            for (int i = 0; i < 16384; i++) column.Add(i);
+            Assert.Equal(16383d, InMemoryColumn<double>.Clone(column).getValue(16383));
+            column.compile();
+            column.decompileColumn2D();
+            Assert.Equal(16383d, InMemoryColumn<double>.Clone(column).getValue(16383));
+        }
+
+        [Fact]
+        public void CombinedColumnOf15Fields_OverTheBitmapCutoff_MatchesTheDictionaryPath()
+        {
+            var cols = new InMemoryColumnBase[15];
+            for (int c = 0; c < 15; c++)
+            {
+                var rnd = new Random(100 + c);
+                var column = new InMemoryColumn<int>();
+                column.setDataType("System.Int32");
+                column.setName("t", "c" + c);
+                for (int i = 0; i < 500001; i++) column.Add(rnd.Next(2));
+                column.compile();
+                cols[c] = column;
+            }
+            try
+            {
+                var fast = CombinedColumnConstructor.constructColumn(cols);
+                CombinedColumnConstructor.disableFastConstruction = true;
+                Assert.True(fast.compareWith(CombinedColumnConstructor.constructColumn(cols)));
+            }
+            finally
+            {
+                CombinedColumnConstructor.disableFastConstruction = false;
+            }
+        }
+
+        [Fact]
+        public async Task ParquetInt32Decimal_Loads()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "irdbpq" + Guid.NewGuid().ToString("N") + ".parquet");
+            try
+            {
+                var d = new Parquet.Schema.DecimalDataField("d", 9, 2, false, true);
+                using (Stream fs = File.Create(file))
+                {
+                    await using var w = await Parquet.ParquetWriter.CreateAsync(new Parquet.Schema.ParquetSchema(d), fs);
+                    using var g = w.CreateRowGroup();
+                    await g.WriteAsync<decimal>(d, new decimal?[] { 1.25m, null });
+                }
+                string err;
+                InMemoryTable back = new irdb.parquet.ParquetIRDBConn("").generateInMemoryTable(file, true, out err, null);
+                Assert.Equal("", err);
+                Assert.Equal(1.25m, Convert.ToDecimal(back.toDataTable().Rows[0]["d"]));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ParseError_IsReportedNotThrown()
         {
             string err;
