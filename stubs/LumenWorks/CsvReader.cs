@@ -1,5 +1,5 @@
 // Stand-in for LumenWorks.Framework.IO.Csv (LumenWorks CSV reader), which NuGet does not serve
-// here. Only the members that irdb's CsvDataReader (002_irdb/src/CsvDataReader.cs) calls are
+// here. Only the members that irdb's CsvDataReader (irdb/csv/CsvDataReader.cs) calls are
 // written, from those calls: a forward-only CSV reader with a header record, a field delimiter,
 // quoted fields (the quote doubled, or the escape character before it, is a literal quote;
 // quoted fields may span lines), comment lines, empty-line skipping and value trimming.
