@@ -12,7 +12,7 @@ namespace irdb.Tests
             Environment.ExitCode = 0;
             string dir = Path.Combine(Path.GetTempPath(), "irdbimp" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            string example = Path.Combine(AppContext.BaseDirectory, "../../../../../002_irdb/src/generated/irdb-import/example");
+            string example = Path.Combine(AppContext.BaseDirectory, "../../../../../irdb/import/example");
             foreach (var f in Directory.GetFiles(example))
                 File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
             return dir;
