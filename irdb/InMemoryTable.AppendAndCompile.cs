@@ -411,9 +411,9 @@ namespace irdb
                                     }
                                 }
                                 rowCount++;
-                                if (rowCount > 2147483646)
+                                if (rowCount > InMemoryDatabase.MAX_ROWS)
                                 {
-                                    throw new Exception("Maximum row count of " + 2147483646 + " exceeded while importing data");
+                                    throw new Exception("Maximum row count of " + InMemoryDatabase.MAX_ROWS + " exceeded while importing data");
                                 }
                                 if ((rowCount % 100000) == 0)
                                 {
@@ -668,9 +668,9 @@ namespace irdb
                                         for (int p = 0; p < size; p++)
                                         {
                                             rowCount++;
-                                            if (rowCount > 2147483646)
+                                            if (rowCount > InMemoryDatabase.MAX_ROWS)
                                             {
-                                                throw new Exception("Maximum row count of " + 2147483646 + " exceeded while importing data");
+                                                throw new Exception("Maximum row count of " + InMemoryDatabase.MAX_ROWS + " exceeded while importing data");
                                             }
                                             if ((rowCount % 100000) == 0)
                                             {

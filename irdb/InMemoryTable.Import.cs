@@ -359,9 +359,9 @@ namespace irdb
                 return false;
             }
 
-            if ((((Int64)rowCount) + ((Int64)newTable.rowCount)) > 2147483646L)
+            if ((((Int64)rowCount) + ((Int64)newTable.rowCount)) > InMemoryDatabase.MAX_ROWS)
             {
-                error = "You are combining two tables, which will exceed the row limit of " + 2147483646;
+                error = "You are combining two tables, which will exceed the row limit of " + InMemoryDatabase.MAX_ROWS;
                 return false;
             }
 
@@ -430,9 +430,9 @@ namespace irdb
                 return false;
             }
 
-            if ((((Int64)rowCount) + ((Int64)1)) > 2147483646L)
+            if ((((Int64)rowCount) + ((Int64)1)) > InMemoryDatabase.MAX_ROWS)
             {
-                errors = "You are combining two tables, which will exceed the row limit of " + 2147483646;
+                errors = "You are combining two tables, which will exceed the row limit of " + InMemoryDatabase.MAX_ROWS;
                 return false;
             }
 

@@ -759,8 +759,8 @@ namespace irdb
         {
             tableName = reader.ReadString();
 
-            if (tableName.Length > 1024)
-                throw new InMemoryColumnIOException("TableName longer than " + 1024);
+            if (tableName.Length > ColumnSanityChecks.TableNameLength)
+                throw new InMemoryColumnIOException("TableName longer than " + ColumnSanityChecks.TableNameLength);
 
             TableTimers timers = null;
             if (!InMemoryDatabase.DisableTimers) 
@@ -777,15 +777,15 @@ namespace irdb
             }
             columnCount = reader.ReadInt32();
             
-            if (columnCount > 32768)
-                throw new InMemoryColumnIOException("No of columns in table greater than " + 32768);
+            if (columnCount > ColumnSanityChecks.MaxColumns)
+                throw new InMemoryColumnIOException("No of columns in table greater than " + ColumnSanityChecks.MaxColumns);
             if (columnCount < 0)
                 throw new InMemoryColumnIOException("Negative number of columns detected");
 
             clusteredOn = reader.ReadString();
 
-            if (clusteredOn.Length > 1024)
-                throw new InMemoryColumnIOException("Clustered on length greater than " + 1024);
+            if (clusteredOn.Length > ColumnSanityChecks.ClusteredOnLength)
+                throw new InMemoryColumnIOException("Clustered on length greater than " + ColumnSanityChecks.ClusteredOnLength);
 
             isMetaData = metaDataOnly;
             

@@ -875,9 +875,9 @@ namespace irdb
 
 					rowCount++;
 
-					if (rowCount > 2147483646)
+					if (rowCount > InMemoryDatabase.MAX_ROWS)
 					{
-						error = "Maximum row count of " + 2147483646 + " exceeded while adding row.";
+						error = "Maximum row count of " + InMemoryDatabase.MAX_ROWS + " exceeded while adding row.";
 						return;
 					}
 

@@ -56,9 +56,9 @@ namespace irdb.io
 
             String columnName = reader.ReadString();
 
-            if (columnName.Length > 1024)
+            if (columnName.Length > ColumnSanityChecks.ColumnNameLength)
             {
-                throw new InMemoryColumnIOException("ColumnName longer than " + 1024);
+                throw new InMemoryColumnIOException("ColumnName longer than " + ColumnSanityChecks.ColumnNameLength);
             }
 
             if (InMemoryDatabase.DEBUG_LAZYLOAD)

@@ -388,7 +388,7 @@ namespace irdb
 					DictionarySlim.DictionaryInt<long> lookupDict = null;
 					Join_12<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12>[] outputXref= null;
 
-					if( (groupCardinality < 1000000000L) && ( (groupCardinality >> 6) < rowCount) )
+					if( (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF) && ( (groupCardinality >> 6) < rowCount) )
 					{
 /*
 	perform a fast construction by using a bitmap. We do this by

@@ -417,7 +417,7 @@ public struct Join_13<P1, P2, P3, P4, P5, P6, P7, P8, P9, P10, P11, P12, P13> :
 			long radix2 = radix3 * (1 + valCount3);
 			long radix1 = radix2 * (1 + valCount2);
 
-			if (groupCardinality < 1000000000L && (groupCardinality >> 6) < rowCount) {
+			if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && (groupCardinality >> 6) < rowCount) {
 				Timer t1 = new Timer("Bitmap");
 				t1.start();
 				int[] uniqueValueBitmap = new int[2 + (groupCardinality >> 5)];

@@ -406,7 +406,7 @@ public struct Join_14<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14> :  ICompar
          radix1P = radix2P * (1 + col2.getValueCount());
          }
 
-         if (groupCardinality < 1000000000 && (groupCardinality>>6) < rowCount)
+         if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && (groupCardinality>>6) < rowCount)
          {
             Timer t1a = new Timer("Bitmap");
             t1a.start();

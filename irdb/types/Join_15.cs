@@ -576,7 +576,7 @@ public struct Join_15
         long radix3P = radix4P * (1 + col4.getValueCount());
         long radix2P = radix3P * (1 + col3.getValueCount());
         long radix1P = radix2P * (1 + col2.getValueCount());
-        if (groupCardinality < 1000000000L &&
+        if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF &&
             groupCardinality >> 6 < rowCount) {
           Timer t = new Timer("Bitmap");
           t.start();

@@ -458,7 +458,7 @@ public struct Join_16<P1,P2,P3,P4,P5,P6,P7,P8,P9,P10,P11,P12,P13,P14,P15,P16>: I
             workLong2P = workLong3P * (1 + valCount3);
             workLong1P = workLong2P * (1 + valCount2);
 
-            if ((groupCardinality < 1000000000) && ((groupCardinality >> 6) < rowCount))
+            if ((groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF) && ((groupCardinality >> 6) < rowCount))
             {
                 Timer timer4 = new Timer ( "Bitmap" );
                 timer4.start();

@@ -523,7 +523,7 @@ namespace irdb
                 long radix2P = radix3P * (1 + col3.getValueCount());
                 long radix1P = radix2P * (1 + col2.getValueCount());
 
-                if ((groupCardinality < (1000000000L)) && ((groupCardinality >> 6) < rowCount)) {
+                if ((groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF) && ((groupCardinality >> 6) < rowCount)) {
                     Timer firstTiming2 = new Timer("Bitmap");
                     firstTiming2.start();
                     int arrayLength = (int)(2 + (groupCardinality >> 5));

@@ -547,7 +547,7 @@ namespace irdb
                 long radix3P = radix4P * (valCount4 + 1);
                 long radix2P = radix3P * (valCount3 + 1);
                 long radix1P = radix2P * (valCount2 + 1);
-                if (groupCardinality < 1000000000 && (groupCardinality >> 6) < rowCount)
+                if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && (groupCardinality >> 6) < rowCount)
                 {
                     Timer t0 = new Timer("Bitmap");
                     t0.start();

@@ -122,7 +122,7 @@ namespace irdb {
                 Join_2<P1,P2>[] outputXref = null;
 
 
-                if (groupCardinality < 1000000000 && groupCardinality/64 < rowCount){
+                if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && groupCardinality/64 < rowCount){
 
                     Timer t1 = new Timer("Bitmap");
                     t1.start();
@@ -583,7 +583,7 @@ namespace irdb {
                 Join_2<P1,P2>[] outputXref = null;
 
 
-                if (groupCardinality < 1000000000 && groupCardinality/64 < rowCount){
+                if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && groupCardinality/64 < rowCount){
 
                     Timer t1 = new Timer("Bitmap");
                     t1.start();

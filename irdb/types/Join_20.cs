@@ -636,7 +636,7 @@ namespace irdb
                 long radix2P = radix3P * (1 + valCount3);
                 long radix1P = radix2P * (1 + valCount2);
 
-                if ((groupCardinality < 1000000000) && ((groupCardinality >> 6) < rowCount))
+                if ((groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF) && ((groupCardinality >> 6) < rowCount))
                 {
                     Timer bitmapTimer = new Timer("Bitmap");
                     bitmapTimer.start();

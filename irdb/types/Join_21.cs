@@ -642,7 +642,7 @@ namespace irdb {
 				radix2P = radix3P * (1+col3.getValueCount());
 				radix1P = radix2P * (1+col2.getValueCount());
 				
-				if (groupCardinality < 1000000000 && groupCardinality >> 6 < rowCount)
+				if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && groupCardinality >> 6 < rowCount)
 				{
 					// may be more efficient to use bit mapping since less bytes to merge below
 					// only good if significant number of CPUs since bitcount may be slowish

@@ -135,7 +135,7 @@ namespace irdb
 
                 int parallel_chunks = 32;
 
-                if (groupCardinality < 1e9 && (groupCardinality >> 6) < rowCount)
+                if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && (groupCardinality >> 6) < rowCount)
                 {
                     //very small domain of answers, lets just use bitmaps
                     Timer j1 = new Timer("Bitmap");

@@ -189,7 +189,7 @@ namespace irdb
                 //for cases with not huge unique values and not too sparse - linear algorithm did not get much faster with larger table
                 //group cardinality can be huge as product bounded by int64. bitmap must fit in memory. 
                 //groupCardinality / 64 is an upper bound on potential cardinality if lower than some degree of row sparseness
-                if (groupCardinality < 1000000000 && (groupCardinality >> 6) < rowCount) //set a one bit for each potential value
+                if (groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && (groupCardinality >> 6) < rowCount) //set a one bit for each potential value
                 {
                     Timer tb = new Timer("Bitmap");
                     tb.start();

@@ -201,7 +201,7 @@ namespace irdb {
                 long radix2P = radix3P * (1L + valCount3); 
                 long radix1P = radix2P * (1L + valCount2); 
 
-                if(cardinality < 1000000000L && (cardinality >> 6) < rowCount) {
+                if(cardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF && (cardinality >> 6) < rowCount) {
                     Timer agg = new Timer("Bitmap");
                     agg.start();
                     int[] uniqueValueBitmap = new int[2 + (cardinality >> 5)];

@@ -575,7 +575,7 @@ int parallel_chunks=32;
         radix2P = radix3P * (1+_mp_col3.getValueCount());
         radix1P = radix2P * (1+_mp_col2.getValueCount());
 
-        if (((groupCardinality < 1000000000) && ((groupCardinality >> 6) < rowCount))) {
+        if (((groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF) && ((groupCardinality >> 6) < rowCount))) {
           Timer t1 = new Timer("Bitmap");
           t1.start();
           int[] uniqueValueBitmap = new int[2 + (groupCardinality >> 5)];

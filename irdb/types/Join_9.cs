@@ -330,7 +330,7 @@ namespace irdb
 
 
 
-                if ((groupCardinality < 1000000000L) && ((groupCardinality >> 6) < rowCount))
+                if ((groupCardinality < InMemoryDatabase.JOIN_BITMAP_CUTOFF) && ((groupCardinality >> 6) < rowCount))
                 {
                     // do perfect hashing with bitmaps
                     Timer bitmapTimer = new Timer("Bitmap");

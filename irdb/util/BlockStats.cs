@@ -100,11 +100,11 @@ namespace irdb
                 int rows = reader.ReadInt32();
                 int columnCount = reader.ReadInt32();
 
-                if (tableName.Length > 1024)
-                    throw new InMemoryColumnIOException("TableName longer than " + 1024);
+                if (tableName.Length > ColumnSanityChecks.TableNameLength)
+                    throw new InMemoryColumnIOException("TableName longer than " + ColumnSanityChecks.TableNameLength);
                 if (rows < 0)
                     throw new InMemoryColumnIOException("Negative Row Count detected.");
-                if (columnCount < 0 || columnCount > 32768)
+                if (columnCount < 0 || columnCount > ColumnSanityChecks.MaxColumns)
                     throw new InMemoryColumnIOException("Invalid number of columns " + columnCount + " in block index.");
 
                 BlockTable table = new BlockTable(tableName, permanentColumns, clusteredOn, rows);
