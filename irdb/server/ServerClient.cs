@@ -595,7 +595,7 @@ namespace irdb.server
                 {
                     var form = System.Web.HttpUtility.ParseQueryString(new StreamReader(request.InputStream).ReadToEnd());
                     string loginUser = form["username"] ?? "";
-                    if (config.verifyPassword(loginUser, form["password"] ?? ""))
+                    if (config.isWrongPassword(loginUser, form["password"] ?? ""))
                     {
                         response.StatusCode = (int)HttpStatusCode.Unauthorized;
                         return;
@@ -1117,7 +1117,7 @@ namespace irdb.server
                                                     // V2 login is not used, so we need to fall back to the plain text login in this case.
                                                     string password = br.ReadString();
                                                     // v1, clear text password authentication.
-                                                    if (config.verifyPassword(username, password))
+                                                    if (config.isWrongPassword(username, password))
                                                     {
                                                         bw.Write(InMemoryDBHost.MAGIC_NUM);
                                                         bw.Write((byte)InMemoryProtocol.ERR);

@@ -723,7 +723,7 @@ public class ServerConfig {
     }
   }
 
-  private bool comparePassword(string enteredPassword, string actualPassword) {
+  private bool passwordDiffers(string enteredPassword, string actualPassword) {
     if (actualPassword.Length == 132 && String.Compare(actualPassword.Left(4).ToLower(), "enc:", StringComparison.OrdinalIgnoreCase) == 0) {// has encoded password
       var key          = actualPassword.Right(128);
       var encodeKeyBin = Util.HexStringToByteArray(key);
@@ -733,15 +733,15 @@ public class ServerConfig {
     return enteredPassword.CompareTo(actualPassword) != 0;
   }
 
-  public bool verifyPassword(string p_username, string p_password) {
+  public bool isWrongPassword(string p_username, string p_password) {
     if (backend == null) {
       if (userDatabase.Length == 0) {
-        return comparePassword(p_password, password);
+        return passwordDiffers(p_password, password);
       }
 
       if (users.ContainsKey(p_username)) {
         var up = users[p_username];
-        return comparePassword(p_password, up);
+        return passwordDiffers(p_password, up);
       }
 
       return false;
