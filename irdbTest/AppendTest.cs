@@ -10,7 +10,7 @@ namespace irdbTest
     public class AppendTest
     {
 
-        public static void test464(String filename, double ratio, CancellationToken token)
+        public static void appendAndCompare(String filename, double ratio, CancellationToken token)
         {
             InMemoryDatabase db = new InMemoryDatabase(filename, token);
             String[] tableNames = db.getTableNames();
@@ -152,7 +152,7 @@ namespace irdbTest
 
             try
             {
-                test464(args[0], ratio, token);
+                appendAndCompare(args[0], ratio, token);
             }
             catch (Exception e)
             {

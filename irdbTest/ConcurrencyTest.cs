@@ -41,9 +41,9 @@ public class ConcurrencyTest
         {
             int.TryParse(args[2], out numbersRange);
         }
-        test569(numberOfRuns, sqlStatementCount, numbersRange, token);
+        runConcurrently(numberOfRuns, sqlStatementCount, numbersRange, token);
     }
-    public static void test569(int numberofRuns, int sqlStatementCount, int numbersRange, CancellationToken token)
+    public static void runConcurrently(int numberofRuns, int sqlStatementCount, int numbersRange, CancellationToken token)
     {
 
         // These make the parser very sensitives to race conditions

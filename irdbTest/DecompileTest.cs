@@ -9,7 +9,7 @@ namespace irdbTest
 {
    public class DecompileTest
    {
-      public static void test460( String fileName,  CancellationToken token )
+      public static void decompileAndCompare( String fileName,  CancellationToken token )
       {
          
          InMemoryDatabase db = new InMemoryDatabase(fileName, token );
@@ -65,7 +65,7 @@ namespace irdbTest
 
          try
          {
-            DecompileTest.test460( args[0],token);
+            DecompileTest.decompileAndCompare( args[0],token);
          }
          catch (Exception e)
          {

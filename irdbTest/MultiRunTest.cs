@@ -103,26 +103,26 @@ namespace irdbTest
          InMemoryDatabase db = new InMemoryDatabase(fileName, token);
          ConLogger.WriteLine("Database Loaded.");
 
-         MultiRuninstance[] m460 = new MultiRuninstance[noTimeToRun];
+         MultiRuninstance[] instances = new MultiRuninstance[noTimeToRun];
          
 
          String sql = File.ReadAllText( sqlFile );
          int i;
          for ( i = 0;  i < noTimeToRun; i++ )
          {
-            m460[i]        = new MultiRuninstance();
-            m460[i].db     = InMemoryDatabase.clone(db);
-            m460[i].db.breakpointHandler = m460[i];
-            m460[i].thread = new Thread( m460[i].doWork);
-            m460[i].sql    = sql;
-            m460[i].token    = token;
-            m460[i].instance = i;
+            instances[i]        = new MultiRuninstance();
+            instances[i].db     = InMemoryDatabase.clone(db);
+            instances[i].db.breakpointHandler = instances[i];
+            instances[i].thread = new Thread( instances[i].doWork);
+            instances[i].sql    = sql;
+            instances[i].token    = token;
+            instances[i].instance = i;
          }
 
          int  k;
          for (k=0; k < noTimeToRun; k++ )
          {   
-            m460[k].thread.Start();
+            instances[k].thread.Start();
          }
 
          int howManyFinished;
@@ -134,11 +134,11 @@ namespace irdbTest
             int howManyErrors = 0;
             for ( int j=0; j < noTimeToRun; j++ )
             {
-               if (m460[j].counter>0 || m460[j].finished)
+               if (instances[j].counter>0 || instances[j].finished)
                {
                   howManyWaiting++;
                }
-               if (m460[j].error)
+               if (instances[j].error)
                {
                   howManyErrors++;
                }
@@ -147,23 +147,23 @@ namespace irdbTest
             if ( howManyErrors > 0 )
             {
                ConLogger.WriteLine("An error trying to execute the sql");
-               if ( m460[0].nextStatement != null  )
-                  ConLogger.WriteLine( m460[0].nextStatement.ToString() );
+               if ( instances[0].nextStatement != null  )
+                  ConLogger.WriteLine( instances[0].nextStatement.ToString() );
                Environment.Exit(-10);
             }
 
             if ( howManyWaiting == noTimeToRun )
             {
-               InMemoryTable lastResult= m460[0].lastResult;
+               InMemoryTable lastResult= instances[0].lastResult;
                ConLogger.WriteLine("");
 
                for (int j=1; j < noTimeToRun; j++ )
                {
-                   if ( ! lastResult.Compare( m460[j].lastResult, false))
+                   if ( ! lastResult.Compare( instances[j].lastResult, false))
                    {
-                     lastResult.Compare( m460[j].lastResult, true );
+                     lastResult.Compare( instances[j].lastResult, true );
           
-                     ConLogger.WriteLine("Inconsistency detected before step " + m460[0].nextStatement?.ToString() );
+                     ConLogger.WriteLine("Inconsistency detected before step " + instances[0].nextStatement?.ToString() );
                      ConLogger.WriteLine("Thread 0 summary:");
                      ConLogger.WriteLine("_________________");
                      lastResult.displayCSV();
@@ -171,7 +171,7 @@ namespace irdbTest
                      ConLogger.WriteLine("");
                      ConLogger.WriteLine("Thread " + j.ToString() + " summary:");
                      ConLogger.WriteLine("_________________");
-                     m460[j].lastResult.displayCSV();
+                     instances[j].lastResult.displayCSV();
                      Environment.Exit(-10);
                   }
                }
@@ -179,14 +179,14 @@ namespace irdbTest
                ConLogger.Write(".");
                for ( int j=0; j < noTimeToRun; j++ )
                {
-                  Interlocked.Decrement( ref m460[j].counter );
+                  Interlocked.Decrement( ref instances[j].counter );
                }
             }
 
             howManyFinished=0;
             for ( int j=0; j < noTimeToRun; j++ )
             {
-               if (m460[j].finished)
+               if (instances[j].finished)
                {
                   howManyFinished++;
                }
@@ -194,7 +194,7 @@ namespace irdbTest
          }  while ( howManyFinished != noTimeToRun );
                
          ConLogger.WriteLine("Program completed successfully.");
-         ConLogger.WriteLine("And produced a table with " + m460[0].lastResult.rowCount.ToString() +" rows.");
+         ConLogger.WriteLine("And produced a table with " + instances[0].lastResult.rowCount.ToString() +" rows.");
       }
 
       public static void Run( String[] args , CancellationToken token )
