@@ -94,8 +94,8 @@ namespace irdb
 					Expression isNull = new Expression();
 					isNull.setComp(ExpComp.EQ, exp, byteInt);
 
-					WhereExpression thenThrooCond = new WhereExpression();
-					thenThrooCond.setPredicate(isNull);
+					WhereExpression isNullCondition = new WhereExpression();
+					isNullCondition.setPredicate(isNull);
 
 					Expression thenParam = new Expression();
 					thenParam.setIntConst(0);
@@ -104,7 +104,7 @@ namespace irdb
 					elseParam.setIntConst(1);
 
 					Expression caseExp = new Expression();
-					caseExp.setCaseStatement(thenThrooCond, thenParam, elseParam);
+					caseExp.setCaseStatement(isNullCondition, thenParam, elseParam);
 
 					AggExpression subExp = new AggExpression(AggOp.SUM, caseExp);
 					Expression aggSubExp = new Expression();

@@ -1758,13 +1758,13 @@ namespace irdb
             clusteredIndexHelper = new ClusteredIndexHelper();
             if (mytable.hasClusteredIndex() && where != null)
             {
-                QueryField schekExp = new QueryField();
-                schekExp.table_alias = table_alias;
-                schekExp.field = mytable.clusteredOn;
+                QueryField clusteredField = new QueryField();
+                clusteredField.table_alias = table_alias;
+                clusteredField.field = mytable.clusteredOn;
                 clusteredIndexHelper.column = mytable.getClusteredColumn();
                 clusteredIndexHelper.index = mytable.getClusteredIndex(db);
                 clusteredIndexHelper.table_alias = table_alias;
-                clusteredIndexHelper.queryField = schekExp;
+                clusteredIndexHelper.queryField = clusteredField;
 
 
                 where.compileClusteredIndexHelper(db, query, clusteredIndexHelper, out errorsOutput);

@@ -25,11 +25,11 @@ namespace irdb
         {
 
             int typeInt = reader.ReadInt32();
-            bool bIsSset = false;
+            bool isNull = false;
             if (typeInt >= 65536)
             {
                 typeInt = typeInt - 65536;
-                bIsSset = true;
+                isNull = true;
             }
             ImpDataTypes dataType = (ImpDataTypes)typeInt;
             switch (dataType)
@@ -38,7 +38,7 @@ namespace irdb
                     {
                         ImpVariable<double> dVar = new ImpVariable<double>();
 
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             dVar.value = reader.ReadDouble();
                         }
@@ -54,7 +54,7 @@ namespace irdb
                 case ImpDataTypes.STRING:
                     {
                         ImpVariable<String> sVar = new ImpVariable<string>();
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             sVar.value = reader.ReadString();
                         }
@@ -71,7 +71,7 @@ namespace irdb
                     {
                         ImpVariable<Boolean> boolVar = new ImpVariable<bool>();
 
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             boolVar.value = reader.ReadBoolean();
                         }
@@ -87,7 +87,7 @@ namespace irdb
                 case ImpDataTypes.DATETIME:
                     {
                         ImpVariable<DateTime> dateVar = new ImpVariable<DateTime>();
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             dateVar.value = DateTime.FromBinary(reader.ReadInt64());
                         }
@@ -103,7 +103,7 @@ namespace irdb
                 case ImpDataTypes.INT32:
                     {
                         ImpVariable<Int32> int32Var = new ImpVariable<Int32>();
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             int32Var.value = reader.ReadInt32();
                         }
@@ -119,7 +119,7 @@ namespace irdb
                 case ImpDataTypes.INT64:
                     {
                         ImpVariable<Int64> int64Var = new ImpVariable<Int64>();
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             int64Var.value = reader.ReadInt64();
                         }
@@ -137,7 +137,7 @@ namespace irdb
                 case ImpDataTypes.DECIMAL:
                     {
                         ImpVariable<decimal> decimalVar = new ImpVariable<decimal>();
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             decimalVar.value = reader.ReadDecimal();
                         }
@@ -153,7 +153,7 @@ namespace irdb
                 case ImpDataTypes.GUID:
                     {
                         ImpVariable<Guid> guidVar = new ImpVariable<Guid>();
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             byte[] guidBytes = reader.ReadBytes(16);
 
@@ -180,7 +180,7 @@ namespace irdb
                     {
                         ImpVariable<VectorFloat> vectorVar = new ImpVariable<VectorFloat>();
 
-                        if (!bIsSset)
+                        if (!isNull)
                         {
                             int numElements = reader.ReadInt32();
                             VectorFloat v = new VectorFloat();

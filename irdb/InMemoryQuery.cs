@@ -4475,20 +4475,20 @@ namespace irdb
 
                                     if (column.isLastPriceColumnWithZeroes())
                                     {
-                                        InMemoryQuery tempme = BalanceV2Helper.constructLastPriceWithZeroesDatesWrapperQuery(db, finalBalanceSubqueryInMem,
+                                        InMemoryQuery lastPriceDatesQuery = BalanceV2Helper.constructLastPriceWithZeroesDatesWrapperQuery(db, finalBalanceSubqueryInMem,
                                             originalQueryNoInnerJoinsOrderByClause, column, counterTS, beforePrimaryKeys, afterPrimaryKeys, connectedAliases);
-                                        ConLogger.WriteLine(tempme.ToString());
-                                        errors = tempme.compileSubqueries(db, out debugText, token);
+                                        ConLogger.WriteLine(lastPriceDatesQuery.ToString());
+                                        errors = lastPriceDatesQuery.compileSubqueries(db, out debugText, token);
                                         if (errors.Length > 0)
                                         {
                                             return;
                                         }
-                                        tempme.compileExpFields(db, out errors, false);
+                                        lastPriceDatesQuery.compileExpFields(db, out errors, false);
                                         if (errors.Length > 0)
                                         {
                                             return;
                                         }
-                                        InMemoryTable table3 = db.execute(tempme, out errors, out debugText, tempme.ToString(), true, token);
+                                        InMemoryTable table3 = db.execute(lastPriceDatesQuery, out errors, out debugText, lastPriceDatesQuery.ToString(), true, token);
                                         if (errors.Length > 0)
                                         {
                                             return;

@@ -373,18 +373,18 @@ namespace irdb.import
                                 case ImpFunc_2P.CHARINDEX:
                                     if (DBConfig.useSQLStandardForCharIndex)
                                     {
-                                        string sss11111 = v1.ToString();
-                                        string sss22222 = v2.ToString();
-                                        int charIndex = FuncOp_2p_Extensions.CharIndexIRDB(sss11111, sss22222) ?? 0;
+                                        string string1 = v1.ToString();
+                                        string string2 = v2.ToString();
+                                        int charIndex = FuncOp_2p_Extensions.CharIndexIRDB(string1, string2) ?? 0;
                                         ImpVariable<int> intResult1 = new ImpVariable<int>();
                                         intResult1.setValue(charIndex);
                                         return intResult1;
                                     }
                                     else
                                     {
-                                        string ssss11111 = v1.ToString();
-                                        string ssss22222 = v2.ToString();
-                                        int charIndex = FuncOp_2p_Extensions.CharIndexIRDB(ssss22222, ssss11111) ?? 0;
+                                        string string1 = v1.ToString();
+                                        string string2 = v2.ToString();
+                                        int charIndex = FuncOp_2p_Extensions.CharIndexIRDB(string2, string1) ?? 0;
                                         ImpVariable<int> intResult1 = new ImpVariable<int>();
                                         intResult1.setValue(charIndex);
                                         return intResult1;
@@ -459,10 +459,10 @@ namespace irdb.import
                                         output = p2.ToString() + " is not a valid input to the TRUNC function. Second Parameter needs to be numeric.";
                                         return null;
                                     }
-                                    double aaa = (double)v1;
+                                    double value = (double)v1;
                                     double ten = 10.0;
-                                     double powresaa = Math.Pow(ten, (int)v2);
-                                     double truncResult = Math.Truncate(aaa * powresaa) / powresaa;
+                                     double scale = Math.Pow(ten, (int)v2);
+                                     double truncResult = Math.Truncate(value * scale) / scale;
                                     ImpVariable<double> truncIntResult = new ImpVariable<double>();
                                     truncIntResult.setValue(truncResult);
                                     return truncIntResult;
@@ -498,9 +498,9 @@ namespace irdb.import
                                         output = p2.ToString() + " is not a valid input to the MIN function. Second Parameter needs to be numeric.";
                                         return null;
                                     }
-                                     double aaaa = (double)v1;
-                                     double bbbb = (double)v2;
-                                     double minResult = Math.Min(aaaa, bbbb);
+                                     double minLeft = (double)v1;
+                                     double minRight = (double)v2;
+                                     double minResult = Math.Min(minLeft, minRight);
                                     ImpVariable<double> minIntResult = new ImpVariable<double>();
                                     minIntResult.setValue(minResult);
                                     return minIntResult;
@@ -517,9 +517,9 @@ namespace irdb.import
                                         output = p2.ToString() + " is not a valid input to the MAX function. Second Parameter needs to be numeric.";
                                         return null;
                                     }
-                                     double caa = (double)v1;
-                                     double cbb = (double)v2;
-                                     double maxResult = Math.Max(caa, cbb);
+                                     double maxLeft = (double)v1;
+                                     double maxRight = (double)v2;
+                                     double maxResult = Math.Max(maxLeft, maxRight);
                                     ImpVariable<double> maxIntResult = new ImpVariable<double>();
                                     maxIntResult.setValue(maxResult);
                                     return maxIntResult;
@@ -1160,18 +1160,18 @@ namespace irdb.import
                             }                                
                             if (DBConfig.useSQLStandardForCharIndex)
                             {
-                                string sss11111 = v1f3.ToString();
-                                string sss22222 = v2f3.ToString();
-                                int charIndex = FuncOp_3p_Extensions.CharIndexIRDB(sss11111, sss22222, (int)v3f3)?? 0;
+                                string string1 = v1f3.ToString();
+                                string string2 = v2f3.ToString();
+                                int charIndex = FuncOp_3p_Extensions.CharIndexIRDB(string1, string2, (int)v3f3)?? 0;
                                 ImpVariable<int> charIntResult1 = new ImpVariable<int>();
                                 charIntResult1.setValue(charIndex);
                                 return charIntResult1;
                             }
                             else
                             {
-                                string ssss11111 = v1f3.ToString();
-                                string ssss22222 = v2f3.ToString();
-                                int charIndex = FuncOp_3p_Extensions.CharIndexIRDB(ssss22222, ssss11111, (int) v3f3) ?? 0;
+                                string string1 = v1f3.ToString();
+                                string string2 = v2f3.ToString();
+                                int charIndex = FuncOp_3p_Extensions.CharIndexIRDB(string2, string1, (int) v3f3) ?? 0;
                                 ImpVariable<int> charIntResult2 = new ImpVariable<int>();
                                 charIntResult2.setValue(charIndex);
                                 return charIntResult2;
@@ -1279,38 +1279,38 @@ namespace irdb.import
                             DateTime v22f3 = (DateTime)v2f3;
                             DateTime v33f3 = (DateTime)v3f3;
                             TimeSpan span = v33f3 - v22f3;
-                            long rvf3 = 0;
+                            long dateDiff = 0;
                             switch (v11f3)
                             {
                                 case "dd":
                                 case "d":
-                                    rvf3 = (long) span.TotalDays;
+                                    dateDiff = (long) span.TotalDays;
                                     break;
                                 case "ww":
                                 case "w":
-                                    rvf3 = (long) (span.TotalDays / 7);
+                                    dateDiff = (long) (span.TotalDays / 7);
                                     break;
                                 case "mm":
                                 case "m":
-                                    rvf3 = NDate.MonthDiff(v22f3, v33f3);
+                                    dateDiff = NDate.MonthDiff(v22f3, v33f3);
                                     break;
                                 case "q":
-                                    rvf3 = NDate.MonthDiff(v22f3, v33f3)/3;
+                                    dateDiff = NDate.MonthDiff(v22f3, v33f3)/3;
                                     break;
                                 case "yy":
                                 case "yyyy":
                                 case "y":
-                                    rvf3 = NDate.YearDiff(v22f3, v33f3);
+                                    dateDiff = NDate.YearDiff(v22f3, v33f3);
                                     break;
                                 case "hh":
                                 case "h":
-                                    rvf3 = (long) span.TotalHours;
+                                    dateDiff = (long) span.TotalHours;
                                     break;
                                 case "n":
-                                    rvf3 = (long) span.TotalMinutes;
+                                    dateDiff = (long) span.TotalMinutes;
                                     break;
                                 case "s":
-                                    rvf3 = (long) span.TotalSeconds;
+                                    dateDiff = (long) span.TotalSeconds;
                                     break;
                                 default:
                                     {
@@ -1320,7 +1320,7 @@ namespace irdb.import
                                     }
                             }
                             ImpVariable<long> datePartDF = new ImpVariable<long>();
-                            datePartDF.setValue(rvf3);
+                            datePartDF.setValue(dateDiff);
                             return datePartDF;
                     }
                     break;

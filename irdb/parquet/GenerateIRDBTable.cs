@@ -518,9 +518,9 @@ namespace irdb.parquet
                                             else if(fastAppend)
                                             {
                                                 appendTimer.start();
-                                                var  arrayy      = (double[]) pqDoubleColumn.DefinedData;
+                                                var  definedValues      = (double[]) pqDoubleColumn.DefinedData;
                                                 var  bitArray    = pqDoubleColumn.DefinitionLevels;
-                                                irdbDoubleColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                                irdbDoubleColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
                                             }
                                             else
                                             {
@@ -620,9 +620,9 @@ namespace irdb.parquet
                                         else if(fastAppend)
                                         {
                                               appendTimer.start();
-                                              var  arrayy   = (int[]) pqIntColumn.DefinedData;
+                                              var  definedValues   = (int[]) pqIntColumn.DefinedData;
                                               var  bitArray = pqIntColumn.DefinitionLevels;
-                                              irdbIntColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                              irdbIntColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
                                         }
                                         else
                                         {
@@ -693,9 +693,9 @@ namespace irdb.parquet
                                         else if(fastAppend)
                                         {
                                              appendTimer.start();
-                                             var arrayy      = (long[]) pqLongColumn.DefinedData;
+                                             var definedValues      = (long[]) pqLongColumn.DefinedData;
                                              var bitArray    = pqLongColumn.DefinitionLevels;
-                                             irdbLongColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                             irdbLongColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
                                         }
                                         else
                                         {
@@ -733,9 +733,9 @@ namespace irdb.parquet
                                         else if(fastAppend)
                                         {
                                              appendTimer.start();
-                                             var arrayy      = (short[]) pqShortColumn.DefinedData;
+                                             var definedValues      = (short[]) pqShortColumn.DefinedData;
                                              var bitArray    = pqShortColumn.DefinitionLevels;
-                                             irdbShortColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                             irdbShortColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
 
                                         }
                                         else
@@ -840,9 +840,9 @@ namespace irdb.parquet
                                         else if(fastAppend)
                                         {
                                              appendTimer.start();
-                                             var arrayy      = (byte[]) pqByteColumn.DefinedData;
+                                             var definedValues      = (byte[]) pqByteColumn.DefinedData;
                                              var bitArray    = pqByteColumn.DefinitionLevels;
-                                             irdbByteColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                             irdbByteColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
 
                                         }
                                         else
@@ -980,9 +980,9 @@ namespace irdb.parquet
                                         else if(fastAppend)
                                         {
                                             appendTimer.start();
-                                            var arrayy      = (Boolean[]) pqBoolColumn.DefinedData;
+                                            var definedValues      = (Boolean[]) pqBoolColumn.DefinedData;
                                             var bitArray    = pqBoolColumn.DefinitionLevels;
-                                            irdbBoolColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                            irdbBoolColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
                                         }
                                         else
                                         {
@@ -1020,9 +1020,9 @@ namespace irdb.parquet
                                         else if(fastAppend)
                                         {
                                             appendTimer.start();
-                                            var  arrayy      = (float[]) pqFloatColumn.DefinedData;
+                                            var  definedValues      = (float[]) pqFloatColumn.DefinedData;
                                             var  bitArray    = pqFloatColumn.DefinitionLevels;
-                                            irdbFloatColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                            irdbFloatColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
                                         }
                                         else
                                         {
@@ -1060,9 +1060,9 @@ namespace irdb.parquet
                                         else if(fastAppend)
                                         {
                                             appendTimer.start();
-                                            var arrayy   = (Guid[]) pqGuidColumn.DefinedData;
+                                            var definedValues   = (Guid[]) pqGuidColumn.DefinedData;
                                             var bitArray = pqGuidColumn.DefinitionLevels;
-                                            irdbGuidColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                            irdbGuidColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
 
                                         }
                                         else
@@ -1103,9 +1103,9 @@ namespace irdb.parquet
                                         else if(fastAppend)
                                         {
                                              appendTimer.start();
-                                             var arrayy      = (decimal[]) pqDecimalColumn.DefinedData;
+                                             var definedValues      = (decimal[]) pqDecimalColumn.DefinedData;
                                              var bitArray    = pqDecimalColumn.DefinitionLevels;
-                                             irdbDecimalColumn.addArrayParquet(arrayy, bitArray, df.MaxDefinitionLevel);
+                                             irdbDecimalColumn.addArrayParquet(definedValues, bitArray, df.MaxDefinitionLevel);
                                         }
                                         else
                                         {

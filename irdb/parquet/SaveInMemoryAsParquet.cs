@@ -337,25 +337,25 @@ public class SaveInMemoryAsParquet
                         {
 
                          
-                            ByteArray[] owt = (ByteArray[])col.getValuesAsArray(startRow, endRow);
-                            byte[][] settt = new byte[owt.Length][];
-                            for (int i=0; i < owt.Length; i++)
+                            ByteArray[] values = (ByteArray[])col.getValuesAsArray(startRow, endRow);
+                            byte[][] parquetValues = new byte[values.Length][];
+                            for (int i=0; i < values.Length; i++)
                             {
-                                settt[i] = owt[i] != null ? owt[i].bytes : null;
+                                parquetValues[i] = values[i] != null ? values[i].bytes : null;
                             }
-                            newCol = new DataColumn(schema.DataFields[k], settt);
+                            newCol = new DataColumn(schema.DataFields[k], parquetValues);
                            
                             break;
                         }
                     case "System.Float[]":
                         {
-                            VectorFloat[] owt = (VectorFloat[])col.getValuesAsArray(startRow, endRow);
-                            float[][] settt = new float[owt.Length][];
-                            for (int i = 0; i < owt.Length; i++)
+                            VectorFloat[] values = (VectorFloat[])col.getValuesAsArray(startRow, endRow);
+                            float[][] parquetValues = new float[values.Length][];
+                            for (int i = 0; i < values.Length; i++)
                             {
-                                settt[i] = owt[i] != null ? owt[i].floats : null;
+                                parquetValues[i] = values[i] != null ? values[i].floats : null;
                             }
-                            newCol = new DataColumn(schema.DataFields[k], settt);
+                            newCol = new DataColumn(schema.DataFields[k], parquetValues);
                             break;
                         }
 
@@ -415,30 +415,30 @@ public class SaveInMemoryAsParquet
                         {
                             if (col.doesSupportsNulls() > 0)
                             {
-                                double?[] setttt =  ((InMemoryColumn<double>)col).getValuesAsNullableArray(startRow, endRow);
+                                double?[] oaDates =  ((InMemoryColumn<double>)col).getValuesAsNullableArray(startRow, endRow);
                                 
                                 
-                                DateTime?[] settt = new DateTime?[setttt.Length];
-                                for (int i = 0; i < setttt.Length; i++)
+                                DateTime?[] parquetValues = new DateTime?[oaDates.Length];
+                                for (int i = 0; i < oaDates.Length; i++)
                                 {
-                                    settt[i] = setttt[i] == null? null: DateTime.FromOADate((double)setttt[i]);
+                                    parquetValues[i] = oaDates[i] == null? null: DateTime.FromOADate((double)oaDates[i]);
                                 }
 
-                                newCol = new DataColumn(schema.DataFields[k], settt);
+                                newCol = new DataColumn(schema.DataFields[k], parquetValues);
                             
                             }
                             else
                             {
-                                 double[] setttt =  (double[])col.getValuesAsArray(startRow, endRow);
+                                 double[] oaDates =  (double[])col.getValuesAsArray(startRow, endRow);
                               
                                 
-                                DateTime[] settt = new DateTime[setttt.Length];
-                                for (int i = 0; i < setttt.Length; i++)
+                                DateTime[] parquetValues = new DateTime[oaDates.Length];
+                                for (int i = 0; i < oaDates.Length; i++)
                                 {
-                                    settt[i] = DateTime.FromOADate(setttt[i]);
+                                    parquetValues[i] = DateTime.FromOADate(oaDates[i]);
                                 }
 
-                                newCol = new DataColumn(schema.DataFields[k], settt);
+                                newCol = new DataColumn(schema.DataFields[k], parquetValues);
                                
                             }
                             break;

@@ -5181,10 +5181,10 @@ namespace irdb
 					byte min = __compiledValues[start];
 					for (int i = start + 1; i < end; i++)
 					{
-						byte neventry = __compiledValues[i];
-						if (neventry < min)
+						byte compiledValue = __compiledValues[i];
+						if (compiledValue < min)
 						{
-							min = neventry; //null is the highest code so any non null value is always used as the min.
+							min = compiledValue; //null is the highest code so any non null value is always used as the min.
 						}
 					}
 
@@ -5218,10 +5218,10 @@ namespace irdb
 					ushort min = __compiledValues[start];
 					for (int i = start + 1; i < end; i++)
 					{
-						ushort neventry = __compiledValues[i];
-						if (neventry < min)
+						ushort compiledValue = __compiledValues[i];
+						if (compiledValue < min)
 						{
-							min = neventry; //null is the highest code so any non null value is always used as the min.
+							min = compiledValue; //null is the highest code so any non null value is always used as the min.
 						}
 					}
 
@@ -5254,10 +5254,10 @@ namespace irdb
 					int min = __compiledValues[start];
 					for (int i = start + 1; i < end; i++)
 					{
-						int neventry = __compiledValues[i];
-						if (neventry < min)
+						int compiledValue = __compiledValues[i];
+						if (compiledValue < min)
 						{
-							min = neventry; //null is the highest code so any non null value is always used as the min.
+							min = compiledValue; //null is the highest code so any non null value is always used as the min.
 						}
 					}
 
@@ -5296,12 +5296,12 @@ namespace irdb
 
 					for (int i = start + 1; i < end; i++)
 					{
-						byte neventry = __compiledValues[i];
+						byte compiledValue = __compiledValues[i];
 
 
-						if (neventry > max && neventry != values || max == values)
+						if (compiledValue > max && compiledValue != values || max == values)
 						{
-							max = neventry;
+							max = compiledValue;
 						}
 					}
 
@@ -5336,11 +5336,11 @@ namespace irdb
 
 					for (int i = start + 1; i < end; i++)
 					{
-						ushort neventry = __compiledValues[i];
+						ushort compiledValue = __compiledValues[i];
 
-						if (neventry > max && neventry != values || max == values)
+						if (compiledValue > max && compiledValue != values || max == values)
 						{
-							max = neventry;
+							max = compiledValue;
 						}
 					}
 
@@ -5375,11 +5375,11 @@ namespace irdb
 
 					for (int i = start + 1; i < end; i++)
 					{
-						int neventry = __compiledValues[i];
+						int compiledValue = __compiledValues[i];
 
-						if (neventry > max && neventry != values || max == values)
+						if (compiledValue > max && compiledValue != values || max == values)
 						{
-							max = neventry;
+							max = compiledValue;
 						}
 					}
 

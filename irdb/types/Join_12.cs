@@ -839,32 +839,32 @@ namespace irdb
 						PQuickSort.QuicksortParallel(workLong);
 						tt2.stop();
 						tt2.displayTimings();
-						long ityValue = workLong[0];
+						long currentValue = workLong[0];
 						
 						long sortedG;
 						List<long> gList;
 						gList = new System.Collections.Generic.List<long>();
-						if (ityValue != groupCardinality)
+						if (currentValue != groupCardinality)
 						{
 							uniqueValues = 1;
-							gList.Add(ityValue);
+							gList.Add(currentValue);
 						}
 						
 						for (int gIt = 1; gIt < rowCount; gIt++)
 						{
 							sortedG = workLong[gIt];
-							if (ityValue != sortedG)
+							if (currentValue != sortedG)
 							{
 								uniqueValues++;
 								gList.Add(sortedG);
 							}
-							ityValue = sortedG;
+							currentValue = sortedG;
 						}
-						if( ityValue == groupCardinality && uniqueValues > 0)
+						if( currentValue == groupCardinality && uniqueValues > 0)
 							uniqueValues --;
 						
-						Timer hoby = new Timer("xref");
-						hoby.start();
+						Timer xrefTimer = new Timer("xref");
+						xrefTimer.start();
 
 						lookupDict = new DictionarySlim.DictionaryInt<long>(uniqueValues);
 
@@ -947,8 +947,8 @@ namespace irdb
 							}
                         } );
 						
-						hoby.stop();
-						hoby.displayTimings();	
+						xrefTimer.stop();
+						xrefTimer.displayTimings();	
 					}
 					if(lookupDict.Count != uniqueValues)
 					{

@@ -817,10 +817,10 @@ public struct Join_15
           for (int k1 = 0; k1 < uniqueValueBitmap.Length; k1++) {
             if (uniqueValueBitmap[k1] !=0) {
               intValue  = uniqueValueBitmap[k1];
-              long tgg = ((long)k1) << 5;
+              long groupIndex = ((long)k1) << 5;
               intPair = 0;
               while (intPair < 32) {
-                range = tgg;
+                range = groupIndex;
                 if ((intValue & idLookup[intPair]) != 0) {
                   int id1 = (int)(range/radix1P);
                   range -= id1 * radix1P;
@@ -884,7 +884,7 @@ public struct Join_15
                   outputXref[intIndex]
                     = outputXrefElement;
                   bool flag;
-                  int dictIndex = lookupDict.GetOrAddValueRef(tgg,  out flag);
+                  int dictIndex = lookupDict.GetOrAddValueRef(groupIndex,  out flag);
                   if (intIndex != dictIndex) {
                     throw new System.Exception
                       ("outputCount Different");
@@ -892,7 +892,7 @@ public struct Join_15
                   intIndex++;
                 }
                 intPair++;
-                tgg++;
+                groupIndex++;
               }
             }
           }
