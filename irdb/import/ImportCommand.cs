@@ -55,7 +55,7 @@ namespace irdb.import
                     output = "Could not find Datasource " + step.datasourceName + " in IMPORT of " + name;
                     return false;
                 }
-                UniConnection uniConn = (UniConnection)context.connections[step.datasourceName];
+                UniConnection uniConn = context.connections[step.datasourceName];
 
                 string sourceDescription;
                 string sql = step.getSQL(context, uniConn, out sourceDescription, out output);

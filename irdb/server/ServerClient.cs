@@ -497,7 +497,7 @@ namespace irdb.server
                             {
                                 ConLogger.WriteLine("Exception Generated in Accepting Http Request and Launching new Thread");
                                 ConLogger.WriteLine(e.ToString());
-                                Thread.Sleep((int)1);
+                                Thread.Sleep(1);
                             }
                         }
                     }
@@ -553,7 +553,7 @@ namespace irdb.server
                     {
                         ConLogger.WriteLine("Exception Generated in Accepting Socket and Launching new Thread");
                         ConLogger.WriteLine(e.ToString());
-                        Thread.Sleep((int)1);
+                        Thread.Sleep(1);
                     }
                 }
             }

@@ -26,7 +26,7 @@ namespace irdb.import
                 output = "Could not find Datasource " + datasourceName;
                 return false;
             }
-            UniConnection uniConn = (UniConnection)context.connections[datasourceName];
+            UniConnection uniConn = context.connections[datasourceName];
             if (allowDrop)
                 uniConn.allowDrop = true;
             else

@@ -39,7 +39,7 @@ namespace irdb.import
                 output = "Could not find Datasource " + step.datasourceName;
                 return false;
             }
-            UniConnection uniConn = (UniConnection)context.connections[step.datasourceName];
+            UniConnection uniConn = context.connections[step.datasourceName];
             if (!uniConn.isDBConn())
             {
                 output = "A dynamic table needs an ADO.NET datasource; " + step.datasourceName + " is " + uniConn.type.ToString() + ".";

@@ -50,7 +50,7 @@ namespace irdb.import
                 output = "Could not find Datasource " + datasourceName;
                 return false;
             }
-            UniConnection uniConn = (UniConnection)context.connections[datasourceName];
+            UniConnection uniConn = context.connections[datasourceName];
             if (!uniConn.allowDrop)
             {
                 output = "Dropping tables is not allowed on Datasource " + datasourceName + ". Use ALLOW DROP first.";

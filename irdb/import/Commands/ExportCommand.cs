@@ -86,7 +86,7 @@ namespace irdb.import
                 output = "Could not find Datasource " + datasourceName;
                 return false;
             }
-            UniConnection uniConn = (UniConnection)context.connections[datasourceName];
+            UniConnection uniConn = context.connections[datasourceName];
 
             if (uniConn.isLocalIRDB())
             {

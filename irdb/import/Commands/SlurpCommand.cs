@@ -58,7 +58,7 @@ namespace irdb.import
 				return false;
 			}
 			bool worked = true;
-			UniConnection uniConn = (UniConnection)context.connections[datasourceName];
+			UniConnection uniConn = context.connections[datasourceName];
 			DbConnection conn = uniConn.getConnInstance(out worked, out output, context.cancellationToken);
 			if (!worked)
 				return false;
