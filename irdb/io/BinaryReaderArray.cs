@@ -367,19 +367,6 @@ namespace irdb.io
             int numberType = sizeof(Decimal);
             decimal[] objArray = new decimal[arraySize + zeroElements];
 
-            decimal[] buffer2 = null;
-
-            // arrays of length longer than the .Net Maximum return error
-            //
-            int maxLength = (2000000000 / numberType);
-
-            // We allocate a buffer2, when the numbers required are too long
-            //
-            if (objArray.Length > maxLength)
-            {
-                    buffer2 = new decimal[buffer.Length / numberType];
-            }
-
             int bufferSize = buffer.Length;
             int loopPoint = 0;
 

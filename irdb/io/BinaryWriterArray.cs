@@ -331,17 +331,6 @@ namespace irdb.io
 
             int fullArraysize = numbers.Length - endEntriesToSkip;
 
-            decimal[] buffer2 = null;
-
-            // arrays of length longer than the .Net Maximum return error
-            //
-            int maxLength = (2000000000 / numberType);
-
-            if (numbers.Length > maxLength)
-            {
-                buffer2 = new decimal[buffer.Length / numberType];
-            }
-
             int bufferSize = buffer.Length;
             int loopPoint = 0;
 
@@ -371,17 +360,6 @@ namespace irdb.io
             int numberType = 16;
 
             int fullArraysize = numbers.Length - endEntriesToSkip;
-
-            Guid[] buffer2 = null;
-
-            // arrays of length longer than the .Net Maximum return error
-            //
-            int maxLength = (2000000000 / numberType);
-
-            if (numbers.Length > maxLength)
-            {
-                buffer2 = new Guid[buffer.Length / numberType];
-            }
 
             int bufferSize = buffer.Length;
             int loopPoint = 0;
