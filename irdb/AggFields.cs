@@ -1105,8 +1105,8 @@ namespace irdb
                         if (sc2.isSimpleDistinct())
                         {
                             string dtr2 = sc2.getDatatypeAgg2(db, query);
-                            code.Append(" dest_totalb" + k.ToString() + "[destGroupRowD1]=new " + dtr2 + "[16384];");
                             code.Append("if (destGroupRowD1>=dest_totalb" + k.ToString() + ".Length  ) { dest_totalb" + k.ToString() + "=Util.expandArray(  dest_totalb" + k.ToString() + ");}");
+                            code.Append(" dest_totalb" + k.ToString() + "[destGroupRowD1]=new " + dtr2 + "[16384];");
                         }
 
                     }

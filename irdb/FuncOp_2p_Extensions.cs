@@ -238,11 +238,11 @@ namespace irdb
                 case FuncOp_2P.TRUNCATE:
                 case FuncOp_2P.ROUND:
                     return ExpData.INT;
-                case FuncOp_2P.CONTAINS:
+                case FuncOp_2P.SUBSTRING:
                 case FuncOp_2P.REMOVE:
                     return ExpData.INT;
 
-                case FuncOp_2P.SUBSTRING:
+                case FuncOp_2P.CONTAINS:
                 case FuncOp_2P.CHARINDEX:
                 case FuncOp_2P.STARTSWITH:
                 case FuncOp_2P.ENDSWITH:
@@ -497,8 +497,8 @@ namespace irdb
             if (startPos < 1)
                 startPos = 1;
 
-            if (startPos >= str1.Length)
-                startPos = str1.Length;
+            if (startPos > str1.Length)
+                startPos = str1.Length + 1;
 
             return (str1.Remove(startPos - 1));
         }

@@ -24,6 +24,7 @@ public class SaveInMemoryAsParquet
         catch (ArgumentException e)
         {
             ConLogger.WriteLine("Caught ArgumentException: " + e.Message);
+            throw;
         }
     }
 

@@ -744,7 +744,7 @@ public class ServerConfig {
         return passwordDiffers(p_password, up);
       }
 
-      return false;
+      return true;
     } else {
       return !backend.verifyPassword(p_username, p_password);
     }
@@ -760,8 +760,9 @@ public class ServerConfig {
         if (users.ContainsKey(p_username)) {
           actualPassword = users[p_username];
         }
-
-        return false;
+        else {
+          return false;
+        }
       }
 
       //take the alleged users password and calcualte it's key
@@ -771,7 +772,7 @@ public class ServerConfig {
         keyForActualPassword = Util.HexStringToByteArray(key);
       }
       else {
-        keyForActualPassword = IPClient.getBasePasswordHash(password);
+        keyForActualPassword = IPClient.getBasePasswordHash(actualPassword);
       }
 
       byte[] combined = null;

@@ -120,7 +120,7 @@ namespace irdb.Tests
         }
 
         // the server console's start on a free loopback port (password secret, given as is or hashed; more [general] settings), data_dir holding sample.irdb
-        static ServerClient StartServer(out int port, string moreSettings = "", string password = "secret")
+        static ServerClient StartServer(out int port, string moreSettings = "", string password = "secret", Dictionary<string, string> users = null)
         {
             string dir = Path.Combine(Path.GetTempPath(), "irdbsrv" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -128,7 +128,13 @@ namespace irdb.Tests
             port = FreePort();
             string ini = Path.Combine(dir, DBConfig.IniFile);
             File.WriteAllText(ini, "[general]\nport=" + port + "\ndata_dir=" + dir + "\npassword=" + password + "\n" + moreSettings);
-            var server = new ServerClient(new ServerConfig(ini));
+            var config = new ServerConfig(ini);
+            if (users != null)   // as reloadUserdatabase fills them from the user_database's organisations
+            {
+                config.userDatabase = "user_database";
+                foreach (var user in users) config.users[user.Key] = user.Value;
+            }
+            var server = new ServerClient(config);
             new Thread(server.start) { IsBackground = true }.Start();
             bool ok = false;
             for (int i = 0; i < 50 && !ok; i++)
@@ -138,6 +144,31 @@ namespace irdb.Tests
             }
             Assert.True(ok);
             return server;
+        }
+
+        [Fact]
+        public void Login_WithAUserDatabase_TakesEachUsersOwnPassword()
+        {
+            var server = StartServer(out int port, users: new Dictionary<string, string> { ["default"] = "secret", ["alice"] = "apple" });
+            try
+            {
+                bool ok;
+                foreach (bool hashed in new[] { false, true })
+                {
+                    IPClient.HASH_PASSWORDS_AUTH = hashed;
+                    new IPClient("host=localhost;port=" + port + ";username=alice;pwd=apple", out ok);
+                    Assert.True(ok);
+                    new IPClient("host=localhost;port=" + port + ";username=alice;pwd=secret", out ok);
+                    Assert.False(ok);
+                    new IPClient("host=localhost;port=" + port + ";username=nobody;pwd=apple", out ok);
+                    Assert.False(ok);
+                }
+            }
+            finally
+            {
+                IPClient.HASH_PASSWORDS_AUTH = false;
+                server.closeSocket();
+            }
         }
 
         [Fact]

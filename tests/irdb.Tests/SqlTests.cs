@@ -248,10 +248,26 @@ namespace irdb.Tests
         }
 
         [Fact]
-        public void InsertAndReplace_AtTheEdges()
+        public void InsertReplaceAndRemove_AtTheEdges()
         {
             Assert.Equal(new[] { "Xabc|abXc|abcX" }, Lines(Rows(new InMemoryDatabase(), "select insert('abc', 1, 'X') as a, insert('abc', 3, 'X') as c, insert('abc', 4, 'X') as d")));
             Assert.Equal(new[] { "one", "three", "two" }, Lines(Rows(Sample(), "select replace(b, '', 'xy') as r from t order by r")));
+            Assert.Equal(new[] { "ab|abc" }, Lines(Rows(new InMemoryDatabase(), "select remove('abc', 3) as a, remove('abc', 5) as b")));
+        }
+
+        [Fact]
+        public void PreparedQuery_TypesTheParametersOfContainsAndSubstring()
+        {
+            var db = Sample();
+            string err, debugText;
+            var contains = db.prepareQuery("select a from t where contains(b, ?) order by a");
+            var rows = contains.substituteParams(db, new List<QueryParam> { new QueryParam("t") }, out err, out debugText, CancellationToken.None);
+            Assert.True(err == "", err);
+            Assert.Equal(new[] { "2", "3" }, Lines(rows.toDataTable().Rows.Cast<DataRow>().Select(r => r.ItemArray).ToArray()));
+            var substring = db.prepareQuery("select substring(b, ?) as s from t order by a");
+            rows = substring.substituteParams(db, new List<QueryParam> { new QueryParam("2") }, out err, out debugText, CancellationToken.None);
+            Assert.True(err == "", err);
+            Assert.Equal(new[] { "ne", "wo", "hree" }, Lines(rows.toDataTable().Rows.Cast<DataRow>().Select(r => r.ItemArray).ToArray()));
         }
 
         [Fact]
